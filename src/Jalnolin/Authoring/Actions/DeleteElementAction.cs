@@ -1,0 +1,38 @@
+using Framework = Jalnolin.Framework.Elements;
+using Jalnolin.Framework;
+using Prime31.MessageKitLite;
+
+namespace Jalnolin.Authoring.Actions
+{
+	/// <summary>
+	/// Mirror of CreateElementAction: Redo removes and posts DeleteElement, Undo re-adds and posts
+	/// CreateElement.
+	/// </summary>
+	public class DeleteElementAction : IUndoableAction
+	{
+		private Page page;
+		private Framework.Element element;
+		
+		public DeleteElementAction(Page page, Framework.Element element)
+		{
+			this.page = page;
+			this.element = element;
+		}
+
+		#region IUndoableAction implementation
+
+		public void Redo()
+		{
+			page.Elements.Remove (element);
+			MessageKitLite<Page, Framework.Element>.Post ((int)Events.DeleteElement, page, element);
+		}
+
+		public void Undo()
+		{
+			page.Elements.Add (element);
+			MessageKitLite<Page, Framework.Element>.Post ((int)Events.CreateElement, page, element);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,16 @@
+namespace Jalnolin.Authoring.Ui
+{
+    /// <summary>
+    /// Tooltib Popup with text.
+    /// </summary>
+    public interface ITooltipPopup
+    {
+        /// <summary>
+        /// Gets the text.
+        /// </summary>
+        /// <value>
+        /// The text.
+        /// </value>
+        string Text { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using MessageKit;
+
+namespace Jalnolin.Authoring.Ui
+{
+    /// <summary>
+    /// Behaves exactly like EditMenuManager; it adds nothing of its own.
+    /// </summary>
+    public class QuickActionsManager : EditMenuManager
+    {
+    }
+}

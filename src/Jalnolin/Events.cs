@@ -1,0 +1,147 @@
+namespace Jalnolin
+{
+    /// <summary>
+    /// Every member has an explicit, consecutive hex value. Append new events with the next unused
+    /// value. Changing or reusing an existing value would make code that compares the integer value
+    /// match a different event.
+    /// </summary>
+    public enum Events
+    {
+        /// <summary>
+        /// Zero is also the default of any unset Events field.
+        /// </summary>
+        None = 0x0,
+
+        // book events
+        BookLoaded = 0x0001,
+        // workflow management
+        ChangeScene = 0x0002,
+        ChangeSceneEnded = 0x0003,
+        SpreadSelected = 0x0004,
+        ShowYesNoDialog = 0x0005,
+        ShowOkCancelDialog = 0x0006,
+        PromptDeleteSpread = 0x0007,
+
+        ShowErrorDialog = 0x0008,
+        ActionOccurred = 0x0009,
+        ReorderBookPage = 0x000a,
+        // page environment
+        CreateImageRequested = 0x000b,
+        CreateTextRequested = 0x000c,
+        ImageSelectionError = 0x000d,
+
+        ElementCreated = 0x000e,
+        ElementDeleted = 0x000f,
+        MoveElement = 0x0010,
+        /// <summary>
+        /// Verb-first names such as MoveElement are phrased as requests. Past-tense names such as
+        /// ElementMoved are phrased as reports after the change.
+        /// </summary>
+        ElementMoved = 0x0011,
+        DeleteElementRequest = 0x0012,
+        ElementSelected = 0x0013,
+        PromptDeleteElement = 0x0014,
+        UndoAction = 0x0015,
+        RedoAction = 0x0016,
+        ShowLoadDialog = 0x0017,
+        ShowSaveDialog = 0x0018,
+        LoadBookDialog = 0x0019,
+        SaveBookDialog = 0x001a,
+        ErrorLoadingBook = 0x001b,
+        SaveBook = 0x001c,
+        LoadBook = 0x001d,
+        SaveBookAs = 0x001e,
+        UserInputError = 0x001f,
+        ElementResized = 0x0020,
+        BookBackgroundChanged = 0x0021,
+        EditText = 0x0022,
+        FetchImages = 0x0023,
+        ErrorFetchingImages = 0x0024,
+        WorkspaceZoomed = 0x0025,
+        BookPageReordered = 0x0026,
+        ResetWorkspaceView = 0x0027,
+        ElementOrderChanged = 0x0028,
+        FetchSounds = 0x0029,
+        ErrorFetchingSounds = 0x002a,
+        SoundSelectionError = 0x002b,
+        InsertSoundRequested = 0x002c,
+        ErrorNoElementSelected = 0x002d,
+        RefreshToolbar = 0x002e,
+        RemoveSoundPrompt = 0x002f,
+        EditElementSound = 0x0030,
+        EditSpreadPlaylist = 0x0031,
+        FitElementToPage = 0x0032,
+        InsertAnimationRequested = 0x0033,
+        RemoveAnimationPrompt = 0x0034,
+        InsertMinigameRequested = 0x0035,
+        EditElementAnimation = 0x0036,
+        EditElementMinigame = 0x0037,
+        CreateVideoRequested = 0x0038,
+        PreviousPageRequested = 0x0039,
+        NextPageRequested = 0x003a,
+        NextPageTurn = 0x003b,
+        PreviousPageTurn = 0x003c,
+        UpdateBookCoverTexture = 0x003d,
+        ReleaseCamera = 0x003e,
+        ReleasePage = 0x003f,
+        ReleaseMediaPlayer = 0x0040,
+        PageTurned = 0x0041,
+        LeftPageTurned = 0x0042,
+        RightPageTurned = 0x0043,
+        InsertLinkRequested = 0x0044,
+        EditElementLink = 0x0045,
+        // customization
+        ChangeBookBackground = 0x0046,
+        ResetBookBackground = 0x0047,
+        ChangePageBackground = 0x0048,
+        PageBackgroundChanged = 0x0049,
+        ShowLoadingScreen = 0x004a,
+        HideLoadingScreen = 0x004b,
+        ElementRotated = 0x004c,
+        BringElementToFront = 0x004d,
+        BringElementToBack = 0x004e,
+        TurnThePage = 0x004f,
+        ErrorSavingBook = 0x0050,
+        EpisodeLoaded = 0x0051,
+        FetchVideos = 0x0052,
+        VideoSelectionError = 0x0053,
+        Change3DRoom = 0x0054,
+        EnvironmentSceneLoaded = 0x0055,
+        RefreshPageThumbnails = 0x0056,
+        QuitApplicationPrompt = 0x0057,
+        ShowElementHierarchy = 0x0058,
+        LockElement = 0x0059,
+        UnlockElement = 0x005a,
+        CopyElement = 0x005b,
+        CutElement = 0x005c,
+        PasteElement = 0x005d,
+        CreateElement = 0x005e,
+        DeleteElement = 0x005f,
+        HideTooltip = 0x0060,
+        ShowTooltip = 0x0061,
+        ChangeBookFontStyle = 0x0062,
+        BookFontStyleChanged = 0x0063,
+        BookSaved = 0x0064,
+        ShowNotification = 0x0065,
+        AuthenticationError = 0x0066,
+        AssetsRefreshed = 0x0067,
+        AssetsFetched = 0x0068,
+        ErrorLoadingAssets = 0x0069,
+        ErrorFetchingAsset = 0x006a,
+        ProjectLoaded = 0x006b,
+        PromptSaveBook = 0x006c,
+        ToggleFullscreen = 0x006d,
+        ElementDragged = 0x006e,
+        DummyElementSelected = 0x006f,
+        DummyElementRotated = 0x0070,
+        FontLoaded = 0x0071,
+        EnableMenuLoadingScreen = 0x0072,
+        DisableMenuLoadingScreen = 0x0073,
+        AddScene = 0x0074, 
+        DestroyAllManagers = 0x0075,
+        /// <summary>
+        /// Highest value is 0x0076 (118); the next new event takes 0x0077.
+        /// </summary>
+        VrControllersReady = 0x0076,
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using Jalnolin.Framework;
+
+namespace Jalnolin.Tests
+{
+	public class DialoguesTest : MonoBehaviour
+	{
+		private int i;
+
+		private void Awake()
+		{
+			// Kept across scene loads, so the counter keeps climbing between scenes.
+			DontDestroyOnLoad (gameObject);
+		}
+
+		[ContextMenu("Show Error")]
+		private void ShowError()
+		{
+			// Each dialog gets a distinct message: 1, 2, 3, and so on.
+			i++;
+			this.ShowErrorDialog (i.ToString());
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour yet. Start and Update are empty.
+/// </summary>
+public class WorkspaceMenu : MonoBehaviour
+{
+	void Start()
+	{
+	}
+	
+	void Update()
+	{
+	}
+}
