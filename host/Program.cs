@@ -1,0 +1,12 @@
+using System;
+
+namespace Jalnolin.Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            return 0;
+        }
+    }
+}

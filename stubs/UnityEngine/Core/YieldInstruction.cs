@@ -1,0 +1,28 @@
+// Stand-in for Unity's yield instructions. The coroutine scheduler (Coroutine.cs) waits on each:
+// an AsyncOperation until isDone, a CustomYieldInstruction while keepWaiting.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public virtual bool isDone { get; internal set; }
+
+        public virtual float progress { get { return isDone ? 1f : 0f; } }
+    }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current { get { return null; } }
+
+        public bool MoveNext() { return keepWaiting; }
+
+        public virtual void Reset() { }
+    }
+}
