@@ -139,9 +139,19 @@ namespace Jalnolin
         DisableMenuLoadingScreen = 0x0073,
         AddScene = 0x0074, 
         DestroyAllManagers = 0x0075,
-        /// <summary>
-        /// Highest value is 0x0076 (118); the next new event takes 0x0077.
-        /// </summary>
         VrControllersReady = 0x0076,
+        PushUndoableAction = 0x0077,
+        RepositionSpread = 0x0078,
+        LanguageChanged = 0x0079,
+        LanguageChangeCallback = 0x007a,
+        LoadingUIComplete = 0x007b,
+        LoadMemory = 0x007c,
+        UriFontDownloaded = 0x007d,
+        TURNTHEPAGELEFT = 0x007e,
+        TURNTHEPAGERIGHT = 0x007f,
+        /// <summary>
+        /// Highest value is 0x0080 (128); the next new event takes 0x0081.
+        /// </summary>
+        CloseAllDialogRequested = 0x0080,
     }
 }

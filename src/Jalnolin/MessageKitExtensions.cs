@@ -4,7 +4,6 @@ using Prime31.MessageKitLite;
 using Jalnolin.Authoring.Actions;
 
 using Jalnolin.Common.Ui;
-using Jalnolin.Authoring.Ui.MessageKitActions;
 
 namespace Jalnolin
 {

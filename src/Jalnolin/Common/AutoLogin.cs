@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using LanneTra.Utils.RestUtil;
 using Prime31.MessageKitLite;
 using Jalnolin.Framework;
-using Jalnolin.Framework.Messaging;
 using Jalnolin.Authoring;
 using Jalnolin.Authoring.Ui;
 using Jalnolin.Common.Ui;

@@ -1,4 +1,3 @@
-using Messages;
 using LanneTra.Utils.RestUtil;
 using Jalnolin.Framework;
 using Jalnolin.Player;

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using LanneTra.Utils;
+using RestUtil = LanneTra.Utils.RestUtil;
 using Prime31.MessageKitLite;
-using Jalnolin.Editor;
 using Stories.Framework.Api;
 using System;
 using System.Collections.Generic;

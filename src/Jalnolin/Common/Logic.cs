@@ -1,6 +1,4 @@
-using Helpers;
 using UnityEngine;
-using Jalnolin.Filtering;
 using Jalnolin.Player.VR.Controller;
 using Prime31.MessageKitLite;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using LanneTra.Utils;
+using RestUtil = LanneTra.Utils.RestUtil;
 using LanneTra.Utils.Rest;
 using Stories.Framework;
 using Stories.Framework.Api;
@@ -38,7 +39,7 @@ namespace Jalnolin.Common
 
         private static RestManager instance;
 
-        private RestUtil restUtil;
+        private RestUtil.RestUtil restUtil;
         private string accessToken;
         private string refreshToken;
         private int m_CurrentProjectId;
@@ -72,7 +73,7 @@ namespace Jalnolin.Common
 
             // RestUtil is bound to this MonoBehaviour, so requests keep running across scene loads
             // only because of DontDestroyOnLoad above.
-            restUtil = RestUtil.Initialize(this);
+            restUtil = RestUtil.RestUtil.Initialize(this);
         }
 
         public static void GetAccessToken(string username, string password, Action onCompletion,

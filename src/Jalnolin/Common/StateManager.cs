@@ -107,7 +107,7 @@ namespace Jalnolin.Common
         {
             // Serializing needs the book in its pre-serialization form, so it is converted and
             // then restored to keep the in-memory book usable.
-            IBookDataManipulator bookDataManipulator = new Jalnolin.Authoring.Ui.AuthoringBookDataManipulator();
+            IBookDataManipulator bookDataManipulator = new Jalnolin.Framework.AuthoringBookDataManipulator();
             bookDataManipulator.OnBeforeSerialization(ref bookData);
             Debug.Log(BookSerializer.Serialize(bookData));
             bookDataManipulator.OnAfterDeserialization(ref bookData);

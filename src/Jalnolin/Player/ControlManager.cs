@@ -1,4 +1,3 @@
-using Messages;
 using Jalnolin.Common;
 using Jalnolin.Framework;
 using Jalnolin.Framework.Input;
@@ -27,7 +26,7 @@ namespace Jalnolin.Player
             this.Post<string, Action<Jalnolin.Framework.Book>>(Events.ChangeScene, "book-auth", delegate (Jalnolin.Framework.Book bookData)
             {
                 new PlayerBookDataManipulator().OnBeforeSerialization(ref bookData);
-                new Jalnolin.Authoring.Ui.AuthoringBookDataManipulator().OnAfterDeserialization(ref bookData);
+                new Jalnolin.Framework.AuthoringBookDataManipulator().OnAfterDeserialization(ref bookData);
             });
         }
 

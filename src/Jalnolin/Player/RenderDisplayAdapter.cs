@@ -4,7 +4,6 @@ using Prime31.MessageKitLite;
 using Jalnolin.Common;
 using Jalnolin.Framework;
 using Jalnolin.Framework.Input;
-using Jalnolin.Framework.Spreads;
 using Jalnolin.Player.Display;
 using Jalnolin.Player.Rendering;
 using UnityEngine;

@@ -2,7 +2,7 @@ using Jalnolin.Common;
 using Jalnolin.Framework;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using AuthoringBookDataManipulator = Jalnolin.Authoring.Ui.AuthoringBookDataManipulator;
+using AuthoringBookDataManipulator = Jalnolin.Framework.AuthoringBookDataManipulator;
 
 namespace Jalnolin.Player {
     /// <summary>

@@ -117,7 +117,7 @@ namespace Jalnolin.Tools
             // analysed.
             if (newBook != null && newBook.IsValid && newBook.HasErrors == false)
             {
-                var authoringBookDataManipulator = new Jalnolin.Authoring.Ui.AuthoringBookDataManipulator();
+                var authoringBookDataManipulator = new Jalnolin.Framework.AuthoringBookDataManipulator();
                 authoringBookDataManipulator.OnAfterDeserialization(ref newBook);
 
                 AnalyseBook(newBook, episode.Id);

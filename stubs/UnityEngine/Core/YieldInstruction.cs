@@ -1,4 +1,4 @@
-// Stand-in for Unity's yield instructions. The coroutine scheduler (Coroutine.cs) waits on each:
+// Stands in for Unity's yield instructions. The coroutine scheduler (Engine.cs) waits on each:
 // an AsyncOperation until isDone, a CustomYieldInstruction while keepWaiting.
 using System.Collections;
 

@@ -4,7 +4,6 @@ namespace Jalnolin.Authoring.Ui
 	using System.Collections.Generic;
 	using UnityEngine;
 	using UnityEngine.UI;
-	using Jalnolin.Authoring.Elements;
 	using Jalnolin.Common;
 	using static Jalnolin.Common.AnimationManager;
 	using static Extensions;

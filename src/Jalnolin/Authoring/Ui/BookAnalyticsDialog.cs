@@ -1,4 +1,3 @@
-using LanneTra.Common;
 using Prime31.MessageKitLite;
 using Jalnolin.Common;
 using Jalnolin.Framework;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using LanneTra.Utils.RestUtil;
 using Prime31.MessageKitLite;
-using Jalnolin.Bridge;
 using Jalnolin.Common;
 using Jalnolin.Framework;
 using Stories.Framework.Api;

@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json;
 using LanneTra.Utils.RestUtil;
 using Prime31.MessageKitLite;
-using Jalnolin.Bridge;
 using Jalnolin.Common;
 using Jalnolin.Framework;
 using Stories.Framework.Api;

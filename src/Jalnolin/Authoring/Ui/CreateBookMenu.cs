@@ -1,5 +1,4 @@
 using System;
-using Jalnolin.Bridge;
 using Jalnolin.Common;
 using Jalnolin.Common.Ui;
 using Jalnolin.Framework;

@@ -1,4 +1,4 @@
-using MessageKit;
+using Prime31.MessageKitLite;
 using Jalnolin.Authoring.Actions;
 using Jalnolin.Common;
 using Jalnolin.Framework;

@@ -99,7 +99,7 @@ namespace Jalnolin.Authoring.Ui
             float value;
             if (!float.TryParse(text, out value))
             {
-                MessageKit.ErrorDialogExtensions.ShowErrorDialog(this, errorName.T(), null);
+                ErrorDialogExtensions.ShowErrorDialog(this, errorName.T(), null);
                 value = oldValue;
             }
 

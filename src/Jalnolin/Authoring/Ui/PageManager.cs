@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using Prime31.MessageKitLite;
 using Jalnolin.Authoring.Actions;
 using Jalnolin.Framework;
-using Jalnolin.Framework.Assets.Format.Serializers;
 using Jalnolin.Framework.Elements;
 using Stories.Framework.Api;
-using Stories.Framework.Common.Validation;
 using UnityEngine;
 using UnityEngine.UI;
 

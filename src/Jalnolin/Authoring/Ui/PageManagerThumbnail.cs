@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Prime31.MessageKitLite;
 using Jalnolin.Framework;
-using Jalnolin.Framework.Assets.Format.Serializers;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using System;
 namespace Jalnolin.Authoring.Ui
 {
     using Common;
-    using Framework.Pages;
     using UnityEngine;
     using UnityEngine.UI;
     using System.Collections.Generic;

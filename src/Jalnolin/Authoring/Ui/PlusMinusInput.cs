@@ -1,7 +1,6 @@
 #region
 
 using System;
-using Common.Ui;
 using Jalnolin.Framework;
 using UnityEngine;
 using UnityEngine.UI;

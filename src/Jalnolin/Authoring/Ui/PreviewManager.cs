@@ -1,4 +1,4 @@
-using MessageKit;
+using Prime31.MessageKitLite;
 using Jalnolin.Framework.Input;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using MessageKit;
+using Prime31.MessageKitLite;
 
 namespace Jalnolin.Authoring.Ui
 {

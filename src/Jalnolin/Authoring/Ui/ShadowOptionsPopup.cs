@@ -1,7 +1,6 @@
 #region
 
 using System;
-using Common;
 using Jalnolin.Common;
 using UnityEngine;
 

@@ -1,10 +1,9 @@
 using Jalnolin.Common;
 using UnityEngine;
 using UnityEngine.UI;
-using MessageKit;
+using Prime31.MessageKitLite;
 using System.Collections.Generic;
 using System;
-using Common.Ui;
 
 namespace Jalnolin.Authoring.Ui
 {

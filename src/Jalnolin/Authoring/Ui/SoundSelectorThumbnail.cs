@@ -1,6 +1,6 @@
 #region
 
-using MessageKit;
+using Prime31.MessageKitLite;
 using Jalnolin.Common;
 using System;
 using System.Collections;

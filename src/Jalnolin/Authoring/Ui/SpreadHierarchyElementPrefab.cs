@@ -1,6 +1,5 @@
 using System;
 using Jalnolin.Common;
-using Jalnolin.Framework.Assets.Format.Serializers;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Prime31.MessageKitLite;
-using Jalnolin.Authoring.Ui.Settings;
 using Jalnolin.Framework;
 
 namespace Jalnolin.Authoring.Ui {

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using Jalnolin.Common;
-using Jalnolin.Framework.Data;
 
 namespace Jalnolin.Authoring.Ui
 {

@@ -1,4 +1,3 @@
-using Messages;
 using Jalnolin.Common;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Jalnolin.Common;
-using UniGif;
+using static UniGif;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using Jalnolin.Common;
 using Jalnolin.Framework;
 using Jalnolin.Framework.Elements;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Jalnolin.Player.Rendering {

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace Jalnolin.Host
+{
+    /// <summary>
+    /// Does Unity's part: the engine settings, the scene builders, the boot scene, the frame loop,
+    /// and the person's input lines (click, type, key, drag, scroll, wait, tree, quit).
+    /// </summary>
+    public class Host
+    {
+        public readonly HostSettings Settings;
+
+        public Host(HostSettings settings)
+        {
+            Settings = settings;
+        }
+
+        public void Start()
+        {
+            EngineHost.Reset();
+            EngineHost.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Settings.DataDir, "persistent")).FullName;
+            EngineHost.DataPath = Directory.CreateDirectory(Path.Combine(Settings.DataDir, "data")).FullName;
+            EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+            Scenes.Register(Settings);
+            SceneManager.LoadScene(Scenes.Boot, LoadSceneMode.Single);
+            EngineHost.Frame();
+        }
+
+        /// <summary>
+        /// Runs frames at game pace and takes one input line at a time; "wait" holds the next line
+        /// back for that much game time. Ends on "quit", Application.Quit or the end of the input.
+        /// </summary>
+        public void RunConsole(TextReader input, TextWriter output)
+        {
+            var lines = new BlockingCollection<string>();
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = input.ReadLine()) != null)
+                    lines.Add(line);
+                lines.CompleteAdding();
+            }) { IsBackground = true };
+            reader.Start();
+
+            float resumeAt = 0f;
+            while (!EngineHost.QuitRequested)
+            {
+                EngineHost.Frame();
+                Thread.Sleep((int)(EngineHost.FrameTime * 1000));
+                if (Time.time < resumeAt)
+                    continue;
+                string next;
+                if (lines.TryTake(out next))
+                {
+                    float wait;
+                    if (!Execute(next, output, out wait))
+                        break;
+                    resumeAt = Time.time + wait;
+                }
+                else if (lines.IsCompleted)
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Applies one input line. Returns false on "quit"; wait is the game time to let pass
+        /// before the next line.
+        /// </summary>
+        public bool Execute(string line, TextWriter output, out float wait)
+        {
+            wait = 0f;
+            string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return true;
+            string rest = words.Length > 1 ? words[1] : "";
+            try
+            {
+                switch (words[0])
+                {
+                    case "click":
+                        Report(output, line, EventSystem.Click(Target(rest)));
+                        break;
+                    case "type":
+                    {
+                        string[] parts = rest.Split(new[] { ' ' }, 2);
+                        Report(output, line, EventSystem.Type(Target(parts[0]), parts.Length > 1 ? parts[1] : ""));
+                        break;
+                    }
+                    case "key":
+                    {
+                        var key = (KeyCode)Enum.Parse(typeof(KeyCode), rest.Trim(), true);
+                        EngineHost.KeyDown(key);
+                        EngineHost.Frame();
+                        EngineHost.KeyUp(key);
+                        break;
+                    }
+                    case "drag":
+                    {
+                        string[] parts = rest.Split(' ');
+                        var delta = new Vector2(Number(parts[1]), Number(parts[2]));
+                        Report(output, line, EventSystem.Drag(Target(parts[0]), delta));
+                        break;
+                    }
+                    case "scroll":
+                        EngineHost.MouseScrollDelta = new Vector2(0f, Number(rest));
+                        break;
+                    case "wait":
+                        wait = Number(rest);
+                        break;
+                    case "tree":
+                        output.Write(Tree(rest.Trim()));
+                        break;
+                    case "quit":
+                        return false;
+                    default:
+                        output.WriteLine("unknown input: " + line);
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                output.WriteLine(line + ": " + e.Message);
+            }
+            return true;
+        }
+
+        private static float Number(string text)
+        {
+            return float.Parse(text.Trim(), CultureInfo.InvariantCulture);
+        }
+
+        private static GameObject Target(string path)
+        {
+            GameObject target = EngineHost.Find(path.Trim());
+            if (target == null)
+                throw new ArgumentException("no object at " + path.Trim());
+            return target;
+        }
+
+        private static void Report(TextWriter output, string line, bool taken)
+        {
+            if (!taken)
+                output.WriteLine(line + ": not taken (inactive or not interactable)");
+        }
+
+        /// <summary>
+        /// The screen as text: the active objects, their visible texts and states.
+        /// </summary>
+        public static string Tree(string path = "")
+        {
+            var text = new StringBuilder();
+            if (path.Length > 0)
+            {
+                GameObject root = EngineHost.Find(path);
+                if (root != null)
+                    Print(root, 0, text);
+            }
+            else
+            {
+                foreach (GameObject root in EngineHost.Roots())
+                    Print(root, 0, text);
+            }
+            return text.ToString();
+        }
+
+        private static void Print(GameObject go, int depth, StringBuilder text)
+        {
+            if (!go.activeInHierarchy)
+                return;
+            text.Append(' ', depth * 2).Append(go.name);
+            foreach (Component component in new Component[] { go.GetComponent<UnityEngine.UI.Text>(),
+                go.GetComponent<TMPro.TMP_Text>(), go.GetComponent<UnityEngine.UI.InputField>(), go.GetComponent<UnityEngine.UI.Toggle>(),
+                go.GetComponent<UnityEngine.UI.Dropdown>(), go.GetComponent<UnityEngine.UI.Slider>(), go.GetComponent<UnityEngine.UI.Button>() })
+            {
+                if (component != null)
+                    text.Append(" [").Append(State(component)).Append(']');
+            }
+            text.AppendLine();
+            foreach (Transform child in go.transform)
+                Print(child.gameObject, depth + 1, text);
+        }
+
+        private static string State(Component component)
+        {
+            if (component is UnityEngine.UI.Text)
+                return "text: " + ((UnityEngine.UI.Text)component).text;
+            if (component is TMPro.TMP_Text)
+                return "text: " + ((TMPro.TMP_Text)component).text;
+            if (component is UnityEngine.UI.InputField)
+                return "input: " + ((UnityEngine.UI.InputField)component).text;
+            if (component is UnityEngine.UI.Toggle)
+                return ((UnityEngine.UI.Toggle)component).isOn ? "on" : "off";
+            if (component is UnityEngine.UI.Dropdown)
+            {
+                var dropdown = (UnityEngine.UI.Dropdown)component;
+                return "choice: " + (dropdown.options.Count > dropdown.value ? dropdown.options[dropdown.value].text : "");
+            }
+            if (component is UnityEngine.UI.Slider)
+                return "value: " + ((UnityEngine.UI.Slider)component).value.ToString(CultureInfo.InvariantCulture);
+            return ((UnityEngine.UI.Button)component).interactable ? "button" : "button, disabled";
+        }
+    }
+}

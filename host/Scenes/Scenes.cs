@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace Jalnolin.Host
+{
+    /// <summary>
+    /// The scene builders, registered under the names the code loads. Engine scene files are not
+    /// written: each builder creates its scene's root objects with the project's components, and
+    /// the engine wires their references as a scene would.
+    /// </summary>
+    public static partial class Scenes
+    {
+        /// <summary>
+        /// The first scene Unity loads (build index 0); the code never names it.
+        /// </summary>
+        public const string Boot = "boot";
+
+        public static HostSettings Settings;
+
+        public static void Register(HostSettings settings)
+        {
+            Settings = settings;
+            EngineHost.RegisterScene(Boot, BuildBoot);
+        }
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for Unity's Camera: its projection settings and target texture, and the screen-to-ray
+// math of a pinhole or orthographic camera. Nothing is rendered.
+namespace UnityEngine
+{
+    public sealed class Camera : Behaviour
+    {
+        public bool orthographic { get; set; }
+
+        public float orthographicSize { get; set; } = 5f;
+
+        public float fieldOfView { get; set; } = 60f;
+
+        public float nearClipPlane { get; set; } = 0.3f;
+
+        public float farClipPlane { get; set; } = 1000f;
+
+        public RenderTexture targetTexture { get; set; }
+
+        // Unity's main camera is the enabled one tagged "MainCamera"; here it is the first active,
+        // enabled camera that draws to the screen, not into a texture.
+        public static Camera main
+        {
+            get
+            {
+                foreach (Camera camera in FindObjectsOfType<Camera>())
+                {
+                    if (camera.isActiveAndEnabled && camera.targetTexture == null)
+                        return camera;
+                }
+                return null;
+            }
+        }
+
+        // The ray starts on the near plane, at the screen point given in pixels from the bottom
+        // left of the target texture (or the screen).
+        public Ray ScreenPointToRay(Vector3 pos)
+        {
+            float width = targetTexture != null ? targetTexture.width : Screen.width;
+            float height = targetTexture != null ? targetTexture.height : Screen.height;
+            float x = pos.x / width * 2f - 1f;
+            float y = pos.y / height * 2f - 1f;
+            Vector3 forward = transform.rotation * Vector3.forward;
+            Vector3 right = transform.rotation * Vector3.right;
+            Vector3 up = transform.rotation * Vector3.up;
+
+            if (orthographic)
+            {
+                Vector3 origin = transform.position + forward * nearClipPlane
+                    + right * (x * orthographicSize * width / height) + up * (y * orthographicSize);
+                return new Ray(origin, forward);
+            }
+
+            float tan = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            Vector3 direction = forward + right * (x * tan * width / height) + up * (y * tan);
+            return new Ray(transform.position + direction * nearClipPlane, direction.normalized);
+        }
+    }
+}
