@@ -1,4 +1,8 @@
+using Jalnolin.Common;
+using Jalnolin.Common.Ui;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Jalnolin.Host
 {
@@ -9,7 +13,78 @@ namespace Jalnolin.Host
         /// </summary>
         private static void BuildBoot()
         {
-            new GameObject("Managers");
+            var configuration = ScriptableObject.CreateInstance<Configuration>();
+            // The program talks to the API the host was given, never to the hosts written in
+            // Configuration.cs.
+            configuration.ApiHost = Settings.ApiUrl;
+            configuration.AssetBundleHost = Settings.ApiUrl;
+            configuration.DefaultLocale = "en_US";
+            configuration.Languages = new[] { new LanguagePack { LanguageCode = "en_US" }, new LanguagePack { LanguageCode = "ja_JP" } };
+
+            var managers = new GameObject("Managers");
+            Build.Set(managers.AddComponent<Config>(), "configuration", configuration);
+            Build.Set(managers.GetComponent<Config>(), "applicationMode", Settings.Mode);
+            managers.AddComponent<ScreenManager>();
+            new GameObject("RestManager").AddComponent<RestManager>();
+            managers.AddComponent<StateManager>();
+            // The libraries' stand-in picture for a thumbnail that could not be fetched.
+            var thumbnail = new Texture2D(64, 64);
+            configuration.DefaultThumbnail = Sprite.Create(thumbnail, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
+            managers.AddComponent<ImageLibrary>();
+            managers.AddComponent<GifLibrary>();
+            managers.AddComponent<AudioLibrary>();
+            managers.AddComponent<VideoLibrary>();
+            var font = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>();
+            font.name = configuration.DefaultFontName;
+            Build.Set(managers.AddComponent<FontLibrary>(), "fonts", new System.Collections.Generic.List<TMPro.TMP_FontAsset> { font });
+            managers.AddComponent<EventSystem>();
+
+            BuildDialogs();
+        }
+
+        /// <summary>
+        /// The dialog canvas every scene uses.
+        /// </summary>
+        private static void BuildDialogs()
+        {
+            GameObject canvas = Build.Add<Canvas>(null, "Persistent").gameObject;
+            Build.Set(canvas.AddComponent<Persistent>(), "m_Singleton", true);
+
+            ErrorDialog error = Dialog<ErrorDialog>(canvas, "ErrorDialog");
+            Dialog<AlertDialog>(canvas, "AlertDialog");
+            Build.Button(Dialog<InputDialog>(canvas, "InputDialog").gameObject, "cancelButton", "Cancel");
+
+            LoadDialog load = Dialog<LoadDialog>(canvas, "LoadDialog");
+            Build.Button(load.gameObject, "cancelButton", "Cancel");
+            GameObject entry = Build.Child(Build.Child(load.gameObject, "entryContainer"), "entryPrefab");
+            entry.AddComponent<Image>();
+            entry.AddComponent<Button>();
+            Build.Set(entry.AddComponent<LoadDialogEntry>(), "text", Build.Add<Text>(entry, "text"));
+            Build.Set(load, "entryPrefab", entry);
+            Build.Set(load, "entryContainer", entry.transform.parent);
+
+            Build.Set(Build.Add<LoadingScreen>(canvas, "LoadingScreen"), "textPrompt", null);
+        }
+
+        /// <summary>
+        /// A dialog with its title and message texts (translated on the way, as TranslateMe does)
+        /// and its labelled OK button.
+        /// </summary>
+        private static T Dialog<T>(GameObject canvas, string name) where T : MenuBehaviour
+        {
+            T dialog = Build.Add<T>(canvas, name);
+            foreach (string field in new[] { "title", "message" })
+            {
+                Text text = Build.Add<Text>(dialog.gameObject, field);
+                Build.Set(dialog, field, text);
+                if (dialog is ErrorDialog)
+                    Build.Set(dialog, field == "title" ? "m_TranslateTitle" : "m_TranslateMessage", text.gameObject.AddComponent<TranslateMe>());
+            }
+            if (dialog is ErrorDialog)
+                Build.Set(dialog, "cancelButton", Build.Button(dialog.gameObject, "cancelButton", "OK"));
+            if (dialog is AlertDialog || dialog is InputDialog || dialog is LoadDialog)
+                Build.Set(dialog, "okButton", Build.Button(dialog.gameObject, "okButton", "OK"));
+            return dialog;
         }
     }
 }

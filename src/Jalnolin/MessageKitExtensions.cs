@@ -82,6 +82,11 @@ namespace Jalnolin
 			MessageKitLite<T, U>.Post( (int)evt, payload1, payload2 );
 		}
 
+		// More payloads after the first arrive together as one array: Post(evt, key, "1", "4") reaches IMessageReceiver<string, string[]>
+		public static void Post<T, U>( this UnityEngine.Object obj, Events evt, T payload1, params U[] payloads ) {
+			MessageKitLite<T, U[]>.Post( (int)evt, payload1, payloads );
+		}
+
 		#endregion
 		
 	}

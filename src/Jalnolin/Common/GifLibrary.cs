@@ -84,7 +84,7 @@ namespace Jalnolin.Common
 
         /// <summary>
         /// On failure the callback still gets null so a waiting caller is never left hanging, and
-        /// in Player mode the preload count still advances.
+        /// the preload count still advances.
         /// </summary>
         protected override void FetchAsset(int episodeId, int assetId, Action<GifData> onAssetFetched = null, Action<RestUtil.RestCallError> onError = null)
         {
@@ -103,8 +103,6 @@ namespace Jalnolin.Common
                       onAssetFetched(null);
                   if (onError != null)
                       onError(error);
-                  if (Config.ApplicationMode == ApplicationMode.Player)
-                      OnAssetPreloaded();
               });
         }
 
@@ -138,10 +136,6 @@ namespace Jalnolin.Common
                     }
                     if (onGifDecoded != null)
                         onGifDecoded(gifData);
-                    // In Player mode a preload success passes through here and again in the
-                    // PreloadAsset callback, so one asset can advance the preload count twice.
-                    if (Config.ApplicationMode == ApplicationMode.Player)
-                        OnAssetPreloaded();
                 }));
         }
 
@@ -224,8 +218,7 @@ namespace Jalnolin.Common
               (data) =>
               {
                   this.Post(Events.ShowLoadingScreen, "loading_gifs", (AssetCounter + 1).ToString(), TotalAssets.ToString());
-                  if (Config.ApplicationMode == ApplicationMode.Player)
-                      OnAssetPreloaded();
+                  OnAssetPreloaded();
               });
         }
 

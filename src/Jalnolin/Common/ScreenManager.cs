@@ -16,6 +16,7 @@ namespace Jalnolin.Common
 		{
 		    this
 		        .AddObserver<bool>(Events.ToggleFullscreen);
+		    this.Observe(Events.ToggleFullscreen);
 		}
 
 		/// <summary>
@@ -25,6 +26,7 @@ namespace Jalnolin.Common
 		{
 		    this
 		        .RemoveObserver<bool>(Events.ToggleFullscreen);
+		    this.StopObserving(Events.ToggleFullscreen);
 		}
 
 		/// <summary>

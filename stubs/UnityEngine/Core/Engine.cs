@@ -24,7 +24,7 @@ namespace UnityEngine
 
         // Creation: while s_Deferred is set (a scene builder or an Instantiate is running), new MonoBehaviours wait
         // in it for the wiring before they get their messages; while s_AssetDepth > 0, new GameObjects are assets.
-        internal static int s_AssetDepth;
+        static int s_AssetDepth;
         static List<MonoBehaviour> s_Deferred;
         static SceneData s_Building;
 
