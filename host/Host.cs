@@ -30,6 +30,7 @@ namespace Jalnolin.Host
             EngineHost.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Settings.DataDir, "persistent")).FullName;
             EngineHost.DataPath = Directory.CreateDirectory(Path.Combine(Settings.DataDir, "data")).FullName;
             EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+            WebglPage.Open(Settings.DataDir);
             Scenes.Register(Settings);
             SceneManager.LoadScene(Scenes.Boot, LoadSceneMode.Single);
             EngineHost.Frame();

@@ -71,6 +71,7 @@ public class ColorImage : MonoBehaviour
 		// picker must be assigned before Awake. Removing the listener in OnDestroy stops the
 		// picker from calling into a destroyed image.
 		picker.onValueChanged.AddListener(ColorChanged);
+		ColorChanged(picker.CurrentColor);
 	}
 
 	void OnDestroy()

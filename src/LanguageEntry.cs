@@ -1,4 +1,5 @@
 using System;
+using Jalnolin;
 using Jalnolin.Common;
 using UnityEngine;
 using UnityEngine.UI;

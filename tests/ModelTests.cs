@@ -16,6 +16,12 @@ namespace Jalnolin.Tests
 {
     public class ModelTests
     {
+        // FontStyle.Default reads the Configuration defaults through Config.
+        public ModelTests()
+        {
+            TestHost.Start();
+        }
+
         private static Book makeBook()
         {
             var book = new Book { Name = "Tale", Version = "3", DataVersion = Book.LatestDataVersion, Size = new Float2(200, 100) };

@@ -18,6 +18,7 @@ namespace Jalnolin.Host
             // Configuration.cs.
             configuration.ApiHost = Settings.ApiUrl;
             configuration.AssetBundleHost = Settings.ApiUrl;
+            configuration.Version = "1";
             configuration.DefaultLocale = "en_US";
             configuration.Languages = new[] { new LanguagePack { LanguageCode = "en_US" }, new LanguagePack { LanguageCode = "ja_JP" } };
 
@@ -50,12 +51,11 @@ namespace Jalnolin.Host
             GameObject canvas = Build.Add<Canvas>(null, "Persistent").gameObject;
             Build.Set(canvas.AddComponent<Persistent>(), "m_Singleton", true);
 
-            ErrorDialog error = Dialog<ErrorDialog>(canvas, "ErrorDialog");
-            Dialog<AlertDialog>(canvas, "AlertDialog");
-            Build.Button(Dialog<InputDialog>(canvas, "InputDialog").gameObject, "cancelButton", "Cancel");
+            Dialog<ErrorDialog>(canvas, "ErrorDialog", "OK");
+            Dialog<AlertDialog>(canvas, "AlertDialog", "Cancel");
+            Dialog<InputDialog>(canvas, "InputDialog", "Cancel");
 
-            LoadDialog load = Dialog<LoadDialog>(canvas, "LoadDialog");
-            Build.Button(load.gameObject, "cancelButton", "Cancel");
+            LoadDialog load = Dialog<LoadDialog>(canvas, "LoadDialog", "Cancel");
             GameObject entry = Build.Child(Build.Child(load.gameObject, "entryContainer"), "entryPrefab");
             entry.AddComponent<Image>();
             entry.AddComponent<Button>();
@@ -63,14 +63,19 @@ namespace Jalnolin.Host
             Build.Set(load, "entryPrefab", entry);
             Build.Set(load, "entryContainer", entry.transform.parent);
 
-            Build.Set(Build.Add<LoadingScreen>(canvas, "LoadingScreen"), "textPrompt", null);
+            Build.Add<LoadingScreen>(canvas, "LoadingScreen");
+            // The menus' loading overlay, hidden until asked for.
+            MenuLoadingScreen menuLoading = Build.Add<MenuLoadingScreen>(canvas, "MenuLoadingScreen");
+            GameObject overlay = Build.Child(menuLoading.gameObject, "m_LoadingScreen");
+            overlay.SetActive(false);
+            Build.Set(menuLoading, "m_LoadingScreen", overlay);
         }
 
         /// <summary>
         /// A dialog with its title and message texts (translated on the way, as TranslateMe does)
-        /// and its labelled OK button.
+        /// and its labelled buttons.
         /// </summary>
-        private static T Dialog<T>(GameObject canvas, string name) where T : MenuBehaviour
+        private static T Dialog<T>(GameObject canvas, string name, string cancelLabel) where T : MenuBehaviour
         {
             T dialog = Build.Add<T>(canvas, name);
             foreach (string field in new[] { "title", "message" })
@@ -80,9 +85,8 @@ namespace Jalnolin.Host
                 if (dialog is ErrorDialog)
                     Build.Set(dialog, field == "title" ? "m_TranslateTitle" : "m_TranslateMessage", text.gameObject.AddComponent<TranslateMe>());
             }
-            if (dialog is ErrorDialog)
-                Build.Set(dialog, "cancelButton", Build.Button(dialog.gameObject, "cancelButton", "OK"));
-            if (dialog is AlertDialog || dialog is InputDialog || dialog is LoadDialog)
+            Build.Set(dialog, "cancelButton", Build.Button(dialog.gameObject, "cancelButton", cancelLabel));
+            if (!(dialog is ErrorDialog) || dialog is AlertDialog)
                 Build.Set(dialog, "okButton", Build.Button(dialog.gameObject, "okButton", "OK"));
             return dialog;
         }

@@ -20,6 +20,8 @@ namespace Jalnolin.Host
         {
             Settings = settings;
             EngineHost.RegisterScene(Boot, BuildBoot);
+            EngineHost.RegisterScene(Login, BuildLogin);
+            EngineHost.RegisterScene(AuthCreate, BuildAuthCreate);
         }
     }
 }

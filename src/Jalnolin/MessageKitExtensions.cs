@@ -167,9 +167,7 @@ namespace Jalnolin
         }
 
 		public static void ShowLoadDialog(this UnityEngine.Object obj, string title, string message, Action<string> okButtonClicked, Action cancelButtonClicked = null) {
-			// Load and save both use InputDialog.Data. The OK callback receives a string, and only
-			// the event tells the two apart.
-			obj.Post(Events.ShowLoadDialog, new InputDialog.Data() {
+			obj.Post(Events.ShowLoadDialog, new LoadDialog.Data() {
 				Title = title,
 				Message = message,
 				OnOkButton = okButtonClicked,

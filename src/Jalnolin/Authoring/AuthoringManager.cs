@@ -15,7 +15,7 @@ namespace Jalnolin.Authoring {
         /// Runs in Awake so the manipulator is set before any Start code uses the cacher.
         /// </summary>
         private void Awake() {  
-            bookCacher.Manipulator = new AuthoringBookDataManipulator();
+            bookCacher.Manipulator = new Jalnolin.Framework.AuthoringBookDataManipulator();
         }
     }
 }

@@ -159,6 +159,10 @@ namespace Jalnolin.Common
             // Choosing a project stores its id for the next session before merging.
             projectChooser.Open(projects, project => {
                 LoginCredentials.ProjectID = project.Id;
+                if (Config.ApplicationMode == ApplicationMode.Authoring) {
+                    showEpisodeChooser(project.Episodes);
+                    return;
+                }
                 BookMerger.Instance.MergeEpisodes(project.Id);
             },true, () => {
                 this.ShowYesNoDialog("logout_application_prompt".T(), () => 

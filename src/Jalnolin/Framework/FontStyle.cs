@@ -38,12 +38,16 @@ namespace Jalnolin.Framework {
 		/// </summary>
 		public static FontStyle Default() {
 			return new FontStyle {
-				FontName = "Arial",
-				FontSize = 50f,
-				Alignment = TextAlignmentOptions.TopLeft,
-				Color = Color.black,
-				Outline = new OutlineSettings { Color = Color.red },
-				Shadow = new ShadowSettings { Color = Color.gray }
+				FontName = Common.Config.DefaultFontName,
+				FontSize = Common.Config.DefaultFontSize,
+				Alignment = Common.Config.DefaultTextAlignment,
+				Color = Common.Config.DefaultTextColor,
+				CharacterSpacing = Common.Config.DefaultCharacterSpacing,
+				LineSpacing = Common.Config.DefaultLineSpacing,
+				FaceSoftness = Common.Config.DefaultFaceSoftness,
+				Outline = new OutlineSettings { Color = Common.Config.DefaultOutlineColor, Thickness = Common.Config.DefaultOutlineThickness },
+				Shadow = new ShadowSettings { Color = Common.Config.DefaultShadowColor, Softness = Common.Config.DefaultShadowSoftness,
+					Offset = new Vector2(Common.Config.DefaultShadowOffset, Common.Config.DefaultShadowOffset) }
 			};
 		}
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using Jalnolin.Common;
 using Jalnolin.Framework;
+using Stories.Framework.Api;
 using UnityEngine;
 
 namespace Jalnolin.Player {
@@ -48,7 +49,9 @@ namespace Jalnolin.Player {
 
 		private IEnumerator changeScene(Book data) {
 			// BookLoaded is posted before ChangeScene so the book data is available when the scene
-			// switches, and only once both libraries report initialized.
+			// switches, and only once both libraries report initialized. An empty episode, as
+			// BookMerger posts, lets the libraries initialize with no assets.
+			this.Post(Events.EpisodeLoaded, new Episode());
 			yield return new WaitUntil(() => ImageLibrary.Instance.IsInitialized && AudioLibrary.Instance.IsInitialized);
 			this.Post(Events.BookLoaded, data);
 			this.Post(Events.ChangeScene, "player-main");

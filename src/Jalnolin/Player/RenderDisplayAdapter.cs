@@ -18,7 +18,7 @@ namespace Jalnolin.Player {
     /// index, points the static and rotating page meshes at camera textures, and posts room and
     /// page-turn events.
     /// </summary>
-    public class RenderDisplayAdapter : MonoBehaviour, IMessageReceiver<Book> {
+    public class RenderDisplayAdapter : MonoBehaviour, IMessageReceiver, IMessageReceiver<Book> {
         public static RenderDisplayAdapter Instance;
 
         [SerializeField]

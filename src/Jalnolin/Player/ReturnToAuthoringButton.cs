@@ -22,7 +22,7 @@ namespace Jalnolin.Player {
         private void returnToAuthoring() {
             // The book goes through the player serialization step and then the authoring
             // deserialization step, in that order.
-            this.Post(Events.ChangeScene, "book-auth", delegate(Book bookData) {
+            this.Post<string, System.Action<Book>>(Events.ChangeScene, "book-auth", delegate(Book bookData) {
                 new PlayerBookDataManipulator().OnBeforeSerialization(ref bookData);
                 new AuthoringBookDataManipulator().OnAfterDeserialization(ref bookData);
             });

@@ -120,16 +120,33 @@ namespace UnityEngine
                 Debug.LogWarning("Can't add component '" + componentType.Name + "' to " + name + " because it already has one.");
                 return null;
             }
-            foreach (RequireComponent req in componentType.GetCustomAttributes<RequireComponent>(true))
+            // Two components that require each other are added once each: a requirement met by a
+            // component still being added (itself or a subclass) counts as met.
+            s_Adding.Add(componentType);
+            try
             {
-                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null)
-                    AddComponent(req.m_Type0);
-                if (req.m_Type1 != null && GetComponent(req.m_Type1) == null)
-                    AddComponent(req.m_Type1);
+                foreach (RequireComponent req in componentType.GetCustomAttributes<RequireComponent>(true))
+                {
+                    if (req.m_Type0 != null && GetComponent(req.m_Type0) == null && !Adding(req.m_Type0))
+                        AddComponent(req.m_Type0);
+                    if (req.m_Type1 != null && GetComponent(req.m_Type1) == null && !Adding(req.m_Type1))
+                        AddComponent(req.m_Type1);
+                }
+            }
+            finally
+            {
+                s_Adding.Remove(componentType);
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Engine.Attach(this, c);
             return c;
+        }
+
+        static readonly List<Type> s_Adding = new List<Type>();
+
+        static bool Adding(Type required)
+        {
+            return s_Adding.Exists(required.IsAssignableFrom);
         }
     }
 }

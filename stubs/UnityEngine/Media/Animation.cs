@@ -1,13 +1,26 @@
 // Stand-in for Unity's animation components (Animator, Animation, AnimationClip, AnimationState):
 // they keep the parameters and states the code sets; no curves are evaluated.
+// The Animator's controller and clips are art, so the host says what they would do (Unity has no such member):
+//   animator.AddTransition(string trigger, string state, float seconds, string animationEvent)
+//       when trigger is set, the trigger is used up, the animator enters state, and after seconds of game time
+//       animationEvent is sent, as the state's clip would send it, to every script on the animator's object that
+//       has such a method (private ones too); null animationEvent: no event. A trigger with no transition stays
+//       set, as in Unity. Instantiate copies the transitions.
+//   string animator.CurrentState    the state last entered ("" before any)
+//   bool animator.IsSet(string trigger), animator.GetBool(string name)    what the code set
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        private readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-        private readonly HashSet<int> triggers = new HashSet<int>();
+        // Lists, not dictionaries: Instantiate gives a clone its own copy of lists only.
+        private List<int> bools = new List<int>();
+        private List<int> triggers = new List<int>();
+        private List<AnimatorTransition> transitions = new List<AnimatorTransition>();
+
+        public string CurrentState { get; private set; } = "";
 
         public static int StringToHash(string name)
         {
@@ -16,13 +29,62 @@ namespace UnityEngine
 
         public void SetBool(int id, bool value)
         {
-            bools[id] = value;
+            bools.Remove(id);
+            if (value)
+                bools.Add(id);
+        }
+
+        public bool GetBool(string name)
+        {
+            return bools.Contains(StringToHash(name));
         }
 
         public void SetTrigger(int id)
         {
-            triggers.Add(id);
+            AnimatorTransition transition = transitions.Find(x => StringToHash(x.trigger) == id);
+            if (transition == null)
+            {
+                if (!triggers.Contains(id))
+                    triggers.Add(id);
+                return;
+            }
+            triggers.Remove(id);
+            CurrentState = transition.state;
+            if (transition.animationEvent == null)
+                return;
+            foreach (Component component in gameObject.m_Components)
+            {
+                MonoBehaviour script = component as MonoBehaviour;
+                if (script != null && HasMethod(script.GetType(), transition.animationEvent))
+                    script.Invoke(transition.animationEvent, transition.seconds);
+            }
         }
+
+        private static bool HasMethod(System.Type type, string name)
+        {
+            for (; type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+                if (type.GetMethod(name, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)
+                    return true;
+            return false;
+        }
+
+        public bool IsSet(string trigger)
+        {
+            return triggers.Contains(StringToHash(trigger));
+        }
+
+        public void AddTransition(string trigger, string state, float seconds, string animationEvent)
+        {
+            transitions.Add(new AnimatorTransition { trigger = trigger, state = state, seconds = seconds, animationEvent = animationEvent });
+        }
+    }
+
+    internal class AnimatorTransition
+    {
+        public string trigger;
+        public string state;
+        public float seconds;
+        public string animationEvent;
     }
 
     public sealed class AnimationClip : Object

@@ -22,9 +22,9 @@ namespace Jalnolin.Authoring.Actions
 			undoableActions = new LinkedList<IUndoableAction> ();
 			redoableActions = new LinkedList<IUndoableAction> ();
 
-			this.AddObserver (Events.ActionOccurred);
+			this.AddObserver<IUndoableAction> (Events.ActionOccurred, Events.PushUndoableAction);
 			this.Observe (Events.UndoAction, Events.RedoAction);
-			this.AddObserver (Events.SpreadSelected);
+			this.AddObserver<int> (Events.SpreadSelected);
 		}
 
 		public void Start()
@@ -38,9 +38,9 @@ namespace Jalnolin.Authoring.Actions
 
 		public void OnDestroy()
 		{
-			this.RemoveObserver (Events.ActionOccurred);
+			this.RemoveObserver<IUndoableAction> (Events.ActionOccurred, Events.PushUndoableAction);
 			this.StopObserving (Events.UndoAction, Events.RedoAction);
-			this.RemoveObserver (Events.SpreadSelected);
+			this.RemoveObserver<int> (Events.SpreadSelected);
 		}
 
 		private void undo(KeyCode key = KeyCode.None)

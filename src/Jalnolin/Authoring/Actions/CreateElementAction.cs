@@ -1,12 +1,12 @@
 using Jalnolin.Framework;
-using Framework = Jalnolin.Framework.Elements;
 using Prime31.MessageKitLite;
 
 namespace Jalnolin.Authoring.Actions
 {
+	using Framework = Jalnolin.Framework.Elements;
 	/// <summary>
-	/// Redo adds the element to the page and posts CreateElement for listeners. Undo reverses both
-	/// with DeleteElement.
+	/// Redo adds the element to the page and posts ElementCreated for listeners. Undo reverses both
+	/// with ElementDeleted.
 	/// </summary>
 	public class CreateElementAction : IUndoableAction
 	{
@@ -24,13 +24,13 @@ namespace Jalnolin.Authoring.Actions
 		public void Redo ()
 		{
 			page.Elements.Add (element);
-			MessageKitLite<Page, Framework.Element>.Post ((int)Events.CreateElement, page, element);
+			MessageKitLite<Page, Framework.Element>.Post ((int)Events.ElementCreated, page, element);
 		}
 
 		public void Undo ()
 		{
 			page.Elements.Remove (element);
-			MessageKitLite<Page, Framework.Element>.Post ((int)Events.DeleteElement, page, element);
+			MessageKitLite<Page, Framework.Element>.Post ((int)Events.ElementDeleted, page, element);
 		}
 
 		#endregion

@@ -1,12 +1,12 @@
-using Framework = Jalnolin.Framework.Elements;
 using Jalnolin.Framework;
 using Prime31.MessageKitLite;
 
 namespace Jalnolin.Authoring.Actions
 {
+	using Framework = Jalnolin.Framework.Elements;
 	/// <summary>
-	/// Mirror of CreateElementAction: Redo removes and posts DeleteElement, Undo re-adds and posts
-	/// CreateElement.
+	/// Mirror of CreateElementAction: Redo removes and posts ElementDeleted, Undo re-adds and posts
+	/// ElementCreated.
 	/// </summary>
 	public class DeleteElementAction : IUndoableAction
 	{
@@ -24,13 +24,13 @@ namespace Jalnolin.Authoring.Actions
 		public void Redo()
 		{
 			page.Elements.Remove (element);
-			MessageKitLite<Page, Framework.Element>.Post ((int)Events.DeleteElement, page, element);
+			MessageKitLite<Page, Framework.Element>.Post ((int)Events.ElementDeleted, page, element);
 		}
 
 		public void Undo()
 		{
 			page.Elements.Add (element);
-			MessageKitLite<Page, Framework.Element>.Post ((int)Events.CreateElement, page, element);
+			MessageKitLite<Page, Framework.Element>.Post ((int)Events.ElementCreated, page, element);
 		}
 
 		#endregion

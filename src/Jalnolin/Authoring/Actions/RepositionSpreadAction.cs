@@ -4,7 +4,7 @@ using Jalnolin.Framework;
 
 namespace Jalnolin.Authoring.Actions {
     /// <summary>
-    /// Undoable swap of two spreads in a shared list, with a RepositionSpread message so views can
+    /// Undoable swap of two spreads in a shared list, with a BookPageReordered message so views can
     /// follow the change.
     /// </summary>
     public class RepositionSpreadAction : IUndoableAction {
@@ -23,15 +23,14 @@ namespace Jalnolin.Authoring.Actions {
         }
         
         public void Redo() {
-            // A swap is its own inverse, so undo swaps the same pair and posts the indices
-            // reversed.
+            // A swap is its own inverse, so undo swaps the same pair.
             spreadList.Swap(oldIndex, newIndex);
-            MessageKitLite<int, int>.Post((int) Events.RepositionSpread, oldIndex, newIndex);
+            MessageKitLite.Post((int) Events.BookPageReordered);
         }
 
         public void Undo() {
             spreadList.Swap(newIndex, oldIndex);
-            MessageKitLite<int, int>.Post((int) Events.RepositionSpread, newIndex, oldIndex);
+            MessageKitLite.Post((int) Events.BookPageReordered);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Jalnolin.Authoring.Ui
 	public class AnimationKeyframePanel : MonoBehaviour
 	{
 		[SerializeField]
-		Text header = null;
+		UnityEngine.UI.Text header = null;
 
 		[SerializeField]
 		PlusMinusInput delayInput = null;
@@ -70,7 +70,7 @@ namespace Jalnolin.Authoring.Ui
 				data.Sound.Id = value;
 
 				if (selectSoundButton != null)
-					selectSoundButton.GetComponentInChildren<Text>().text = value.HasValue ? AudioLibrary.Instance.Sounds[value.Value].Name : T("choose_sound");
+					selectSoundButton.GetComponentInChildren<UnityEngine.UI.Text>().text = value.HasValue ? AudioLibrary.Instance.Sounds[value.Value].Name : "choose_sound".T();
 
 				if (soundDelayInput != null)
 					soundDelayInput.interactable = value != 0 || value == null;
@@ -134,11 +134,11 @@ namespace Jalnolin.Authoring.Ui
 		}
 		void selectSoundClicked()
 		{
-			SoundSelector.Open(Data.Sound.Id, ignoringDataCallback: () =>
+			SoundSelector.Open(Data.Sound.Id, onRemoveClicked: () =>
 			{
 				// Ignoring the selector clears the sound, setting its id to null.
 				changeSound(null);
-			}, checkoutCallback: (assetId) =>
+			}, onOkClicked: (assetId) =>
 			{
 				changeSound(assetId);
 			});
@@ -180,7 +180,7 @@ namespace Jalnolin.Authoring.Ui
 				initialize();
 
 			// Index is zero-based; the header shows it one-based, so index 0 reads "Key 1".
-			header.text = $"{T("key")} {Index + 1}";
+			header.text = $"{"key".T()} {Index + 1}";
 
 			soundId = data.Sound.Id;
 

@@ -10,7 +10,7 @@ namespace Jalnolin.Authoring.Ui
 	public class AnimationKeyframeView : MonoBehaviour, IPointerDownHandler
 	{
 		[SerializeField]
-		Text text = null;
+		UnityEngine.UI.Text text = null;
 
 		[SerializeField]
 		Button deleteKeyframeButton = null;
@@ -28,7 +28,7 @@ namespace Jalnolin.Authoring.Ui
 		/// <summary>
 		/// Index is zero-based but shown one-based.
 		/// </summary>
-		public int Index { set => text.text = $"{T("key")} {value + 1}"; }
+		public int Index { set => text.text = $"{"key".T()} {value + 1}"; }
 
 		public Action<AnimationKeyframeView> OnClicked { get; set; }
 		public Action<AnimationKeyframeView> OnDeleteClicked { get; set; }

@@ -147,7 +147,7 @@ namespace Jalnolin.Authoring.Ui
             // these subscriptions accumulate across openings.
             elementController.OnDummyElementSelected += onDummyElementSelected;
             elementController.OnKeyframeDataChanged += onKeyframeDataChanged;
-            this.Post(message: Events.DummyElementSelected, data: default(Element));
+            this.Post(Events.DummyElementSelected, default(Element));
             IsOpen = true;
         }
 
@@ -317,7 +317,7 @@ namespace Jalnolin.Authoring.Ui
             {
                 selectedKeyframeIndex = -1;
                 resize();
-                this.Post(message: Events.DummyElementSelected, data: default(Element));
+                this.Post(Events.DummyElementSelected, default(Element));
                 return;
             }
 
@@ -382,7 +382,7 @@ namespace Jalnolin.Authoring.Ui
             if (animatedElement != null)
             {
                 animatedElement.OnResize -= onAnimatedElementResize;
-                this.Post(message: Events.DummyElementSelected, data: default(Element));
+                this.Post(Events.DummyElementSelected, default(Element));
                 this.PostMessage(Events.RefreshPageThumbnails);
             }
 

@@ -14,18 +14,18 @@ namespace Jalnolin.Authoring.Ui
     {
         const string DECIMAL_FORMAT = "{0:0.00}";
         [SerializeField] Button closeButton;
-        [SerializeField] Text totalImagesDisplay;
-        [SerializeField] Text totalTextsDisplay;
-        [SerializeField] Text totalVideosDisplay;
-        [SerializeField] Text totalAnimationsDisplay;
-        [SerializeField] Text totalSoundsDisplay;
-        [SerializeField] Text totalLinksDisplay;
-        [SerializeField] Text totalPlaylistsDisplay;
-        [SerializeField] Text wordsPerPageDisplay;
-        [SerializeField] Text wordsInBookDisplay;
-        [SerializeField] Text charactersPerPageDisplay;
-        [SerializeField] Text charactersPerWordDisplay;
-        [SerializeField] Text uniqueWordsDisplay;
+        [SerializeField] UnityEngine.UI.Text totalImagesDisplay;
+        [SerializeField] UnityEngine.UI.Text totalTextsDisplay;
+        [SerializeField] UnityEngine.UI.Text totalVideosDisplay;
+        [SerializeField] UnityEngine.UI.Text totalAnimationsDisplay;
+        [SerializeField] UnityEngine.UI.Text totalSoundsDisplay;
+        [SerializeField] UnityEngine.UI.Text totalLinksDisplay;
+        [SerializeField] UnityEngine.UI.Text totalPlaylistsDisplay;
+        [SerializeField] UnityEngine.UI.Text wordsPerPageDisplay;
+        [SerializeField] UnityEngine.UI.Text wordsInBookDisplay;
+        [SerializeField] UnityEngine.UI.Text charactersPerPageDisplay;
+        [SerializeField] UnityEngine.UI.Text charactersPerWordDisplay;
+        [SerializeField] UnityEngine.UI.Text uniqueWordsDisplay;
         /// <summary>
         /// Set only by BookLoaded, so it stays null until a book has been loaded.
         /// </summary>

@@ -10,7 +10,7 @@ namespace Jalnolin.Authoring.Ui
     [RequireComponent(typeof(Button))]
     public class ColorChooserButton : MonoBehaviour
     {
-        [SerializeField] Image selectedColorImage;
+        [SerializeField] UnityEngine.UI.Image selectedColorImage;
         Button button;
         Color oldColor;
         Color currentColor = Color.white;

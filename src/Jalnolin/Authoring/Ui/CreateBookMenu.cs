@@ -114,8 +114,8 @@ namespace Jalnolin.Authoring.Ui
                 this.ShowErrorDialog(Extensions.T("loaded_book_invalid"));
                 return;
             }
-	        // The loaded book is not posted; only the scene is changed.
-	        showMainScene(book);
+	        new AuthoringBookDataManipulator().OnAfterDeserialization(ref book);
+	        this.Post(Events.BookLoaded, book);
 	    }
 
         public void onMessageReceived(int messageType, Book payload1)

@@ -73,7 +73,7 @@ namespace Jalnolin.Authoring.Ui
             // The element's page is found within the current spread only, so the spread index must
             // be up to date.
             var currentSpread = this.bookData.Spreads[this.currentSpread];
-            Page page;
+            Framework.Page page;
 
             // If the left page is null or doesn't contain the element, the right page is assumed.
             if (currentSpread.LeftPage != null && currentSpread.LeftPage.Elements.Contains(elementData))

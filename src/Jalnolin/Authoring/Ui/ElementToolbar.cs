@@ -26,6 +26,7 @@ namespace Jalnolin.Authoring.Ui
         protected ColorPickerWindow colorPicker;
 
         protected Element ko;
+        protected Element element { get { return ko; } }
         private System.Collections.Generic.List<IToolbarPopup> popups;
         private bool isDummy;
         #endregion

@@ -9,7 +9,7 @@ namespace Jalnolin.Authoring.Ui
     /// One resize/rotate handle; drag events are forwarded with its axis constraint and the
     /// transform of the opposite handle.
     /// </summary>
-    [RequireComponent(typeof(Image))]
+    [RequireComponent(typeof(UnityEngine.UI.Image))]
     public class GrabPoint : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerEnterHandler,
         IPointerExitHandler
     {
@@ -28,7 +28,7 @@ namespace Jalnolin.Authoring.Ui
             public Transform OppositePoint;
         }
 
-        private Image image;
+        private UnityEngine.UI.Image image;
         private bool dragged;
         private bool isRotateHandle;
 
@@ -84,7 +84,7 @@ namespace Jalnolin.Authoring.Ui
 
         public void Awake()
         {
-            this.image = this.GetComponent<Image>();
+            this.image = this.GetComponent<UnityEngine.UI.Image>();
         }
 
         public void OnBeginDrag(PointerEventData eventData)

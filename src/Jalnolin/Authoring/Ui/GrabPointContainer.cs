@@ -21,7 +21,7 @@ namespace Jalnolin.Authoring.Ui {
             set {
                 if (selectedElement == null) return;
                 grabPoints.ForEach(grabPoint => {
-                    if (grabPoint.Constraint == Elements.DragConstraint.Rotate)
+                    if (grabPoint.Constraint == GrabPoint.ConstraintTypes.None)
                         grabPoint.IsRotateHandle = value;
                     else
                         grabPoint.SetActive(!value);
@@ -124,7 +124,8 @@ namespace Jalnolin.Authoring.Ui {
             }
         }
         public void onMessageReceived(int messageType, float payload) {
-            // Not used
+            changeZoom(payload);
+            currentZoom = payload;
         }
         /// <summary>
         /// Only the deletion of the element that is currently selected clears the handles.

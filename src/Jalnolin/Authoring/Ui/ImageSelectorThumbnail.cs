@@ -14,10 +14,10 @@ namespace Jalnolin.Authoring.Ui
         private GameObject selectionIndicator;
 
         [SerializeField]
-        private Image textureImage;
+        private UnityEngine.UI.Image textureImage;
 
         [SerializeField]
-        private Text textureName;
+        private UnityEngine.UI.Text textureName;
 
         public Action<ImageSelectorThumbnail> OnClick;
         public Action<ImageSelectorThumbnail> OnDoubleClick;

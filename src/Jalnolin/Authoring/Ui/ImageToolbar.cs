@@ -12,7 +12,7 @@ namespace Jalnolin.Authoring.Ui
     /// Options bar for a selected image element. It hides itself for non-image elements and when an
     /// element is deleted.
     /// </summary>
-    public class ImageToolbar : ElementToolbar, IMessageReceiver<Page, Element>
+    public class ImageToolbar : ElementToolbar, IMessageReceiver<Framework.Page, Framework.Elements.Element>
 	{
         [Header("Image Options")]
         [SerializeField]
@@ -109,12 +109,12 @@ namespace Jalnolin.Authoring.Ui
 
         private void fitToRightClicked()
         {
-            this.Post(Events.FitElementToPage, Page.Types.Right);
+            this.Post(Events.FitElementToPage, Framework.Page.Types.Right);
         }
 
         private void fitToLeftClicked()
         {
-            this.Post(Events.FitElementToPage, Page.Types.Left);
+            this.Post(Events.FitElementToPage, Framework.Page.Types.Left);
         }
 
         private void preserveAspectChanged(bool value)
@@ -142,7 +142,7 @@ namespace Jalnolin.Authoring.Ui
 			selectedImage.IsGif = value;
         }
 
-		public void onMessageReceived(int messageType, Page page, Element element)
+		public void onMessageReceived(int messageType, Framework.Page page, Framework.Elements.Element element)
 		{
 			switch ((Events)messageType)
 			{

@@ -24,7 +24,7 @@ namespace Jalnolin.Authoring.Ui
 				gameType = value;
 				// The object name and label both come from the enum name.
 				name = value.ToString();
-				GetComponentInChildren<Text>().text = value.ToString();
+				GetComponentInChildren<UnityEngine.UI.Text>().text = value.ToString();
 			}
 		}
 

@@ -63,7 +63,7 @@ namespace Jalnolin.Authoring.Ui {
         }
 
         private void addSpreadClicked() {
-            Spread newSpread = Spread.CreateNormal();
+            Framework.Spread newSpread = Framework.Spread.CreateNormal();
             // The new spread goes right after the selected one. For example, with spread 2
             // selected it becomes spread 3 and the old spread 3 shifts to 4.
             int newSpreadPosition = selectedSpread + 1;

@@ -12,7 +12,7 @@ namespace Jalnolin.Authoring.Ui {
     /// moved.
     /// </summary>
     [RequireComponent(typeof(Toggle), typeof(PageManagerThumbnailDragHandler))]
-    public class PageManagerThumbnail : MonoBehaviour, IMessageReceiver, IMessageReceiver<Element, Vector3>, IMessageReceiver<Page, Framework.Elements.Element> {
+    public class PageManagerThumbnail : MonoBehaviour, IMessageReceiver, IMessageReceiver<Element, Vector3>, IMessageReceiver<Framework.Page, Framework.Elements.Element> {
         public Action<int> OnClick { get; set; }
         public bool IsSelected {
             get { return toggle.isOn; }
@@ -21,8 +21,8 @@ namespace Jalnolin.Authoring.Ui {
 
         public ToggleGroup ToggleGroup { set { toggle.group = value; } }
 
-        Spread spreadData;
-        public Spread SpreadData {
+        Framework.Spread spreadData;
+        public Framework.Spread SpreadData {
             set {
                 spreadData = value;
                 updateView();
@@ -46,7 +46,7 @@ namespace Jalnolin.Authoring.Ui {
         [Serializable]
         internal struct SpreadDisplayProperties {
             public GameObject Container;
-            public Text PageNumberDisplay;
+            public UnityEngine.UI.Text PageNumberDisplay;
         }
 
         [Serializable]
@@ -61,7 +61,7 @@ namespace Jalnolin.Authoring.Ui {
 
         [Serializable]
         internal struct TypedSpreadDisplay {
-            public Spread.Types Type;
+            public Framework.Spread.Types Type;
             public SpreadDisplayProperties Containers;
         }
 
@@ -84,13 +84,13 @@ namespace Jalnolin.Authoring.Ui {
 
         public void Awake() {
             toggle = GetComponent<Toggle>();
-            this.AddObserver<Page, Framework.Elements.Element>(Events.ElementCreated, Events.ElementDeleted);
+            this.AddObserver<Framework.Page, Framework.Elements.Element>(Events.ElementCreated, Events.ElementDeleted);
             this.AddObserver<Element, Vector3>(Events.ElementMoved);
             this.Observe(Events.RefreshPageThumbnails);
         }
 
         public void OnDestroy() {
-            this.RemoveObserver<Page, Framework.Elements.Element>(Events.ElementCreated, Events.ElementDeleted);
+            this.RemoveObserver<Framework.Page, Framework.Elements.Element>(Events.ElementCreated, Events.ElementDeleted);
             this.RemoveObserver<Element, Vector3>(Events.ElementMoved);
             this.StopObserving(Events.RefreshPageThumbnails);
         }
@@ -114,7 +114,7 @@ namespace Jalnolin.Authoring.Ui {
             }
 
             // Cover thumbnails cannot be dragged. Nothing here ever re-enables dragging.
-            if (spreadData.Type != Spread.Types.Normal) {
+            if (spreadData.Type != Framework.Spread.Types.Normal) {
                 GetComponent<PageManagerThumbnailDragHandler>().enabled = false;
             }
 
@@ -129,7 +129,7 @@ namespace Jalnolin.Authoring.Ui {
             display.Containers.Container.SetActive(true);
             updateElements();
 
-            if (display.Type == Spread.Types.Normal) {
+            if (display.Type == Framework.Spread.Types.Normal) {
                 // Normal spread n shows pages 2n and 2n+1; for example, position 3 shows "6 - 7".
                 // This also renames the GameObject.
                 name = string.Format("{0} - {1}", (position * 2).ToString(), (position * 2 + 1).ToString());
@@ -138,7 +138,7 @@ namespace Jalnolin.Authoring.Ui {
             else {
                 // The front cover shows "1". The back cover shows 2n, so in a five-spread book the
                 // back cover at position 4 shows "8".
-                display.Containers.PageNumberDisplay.text = display.Type == Spread.Types.FrontCover ? "1" : (position * 2).ToString();
+                display.Containers.PageNumberDisplay.text = display.Type == Framework.Spread.Types.FrontCover ? "1" : (position * 2).ToString();
             }
         }
 
@@ -176,8 +176,8 @@ namespace Jalnolin.Authoring.Ui {
             // The page holder is picked by book type. Each side is shown only if the spread has a
             // page of that side.
             TypedPageHolder holder = Array.Find(pageTypesHolders, x => x.Type == bookType);
-            holder.Left.SetActive(spreadData.Pages.Exists(page => page.Type == Page.Types.Left));
-            holder.Right.SetActive(spreadData.Pages.Exists(page => page.Type == Page.Types.Right));
+            holder.Left.SetActive(spreadData.Pages.Exists(page => page.Type == Framework.Page.Types.Left));
+            holder.Right.SetActive(spreadData.Pages.Exists(page => page.Type == Framework.Page.Types.Right));
         }
 
         private void updateElements() {
@@ -185,7 +185,7 @@ namespace Jalnolin.Authoring.Ui {
             showContainedElements(spreadData.RightPageElements, rightPageContentsDisplays);
         }
 
-        public void onMessageReceived(int messageType, Page payload1, Framework.Elements.Element payload2) {
+        public void onMessageReceived(int messageType, Framework.Page payload1, Framework.Elements.Element payload2) {
             // Events for pages in other spreads are ignored.
             if (spreadData.LeftPage != payload1 && spreadData.RightPage != payload1) {
                 return;

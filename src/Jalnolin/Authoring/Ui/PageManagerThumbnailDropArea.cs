@@ -7,7 +7,7 @@ namespace Jalnolin.Authoring.Ui {
     /// Temporary drop target shown while a thumbnail is dragged. It highlights on hover and reports
     /// enter and exit to its owner.
     /// </summary>
-    [RequireComponent(typeof(Image))]
+    [RequireComponent(typeof(UnityEngine.UI.Image))]
     public class PageManagerThumbnailDropArea : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler {
         public delegate void PointerEnterDelegate(PageManagerThumbnailDropArea area);
         public delegate void PointerExitDelegate(PageManagerThumbnailDropArea area);
@@ -18,11 +18,11 @@ namespace Jalnolin.Authoring.Ui {
 
         [SerializeField] Color hoverColor;
 
-        Image image;
+        UnityEngine.UI.Image image;
         Color originalColor;
 
         public void Awake() {
-            image = GetComponent<Image>();
+            image = GetComponent<UnityEngine.UI.Image>();
             originalColor = image.color;
         }
 

@@ -18,9 +18,9 @@ namespace Jalnolin.Authoring.Ui
 
         private Action onCancelClicked;
 
-        private Action<Page> onPageSelected;
+        private Action<Framework.Page> onPageSelected;
 
-        private Spread spreadData;
+        private Framework.Spread spreadData;
 
         public RectTransform DialogRectTransform => (RectTransform)this.transform;
 
@@ -36,11 +36,11 @@ namespace Jalnolin.Authoring.Ui
         /// straight away and never shows the dialog; the cancel callback is not stored in that
         /// case.
         /// </summary>
-        public void Open(Spread spreadData, Action<Page> onPageSelected, Action onCancelClicked = null)
+        public void Open(Framework.Spread spreadData, Action<Framework.Page> onPageSelected, Action onCancelClicked = null)
         {
             this.spreadData = spreadData;
 
-            if (spreadData.Type != Spread.Types.Normal && onPageSelected != null)
+            if (spreadData.Type != Framework.Spread.Types.Normal && onPageSelected != null)
             {
                 // Left page is preferred, with the right page as the fallback when the spread has
                 // no left page.

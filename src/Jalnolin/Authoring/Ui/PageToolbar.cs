@@ -14,7 +14,7 @@ namespace Jalnolin.Authoring.Ui
     /// Toolbar for the selected element: shows whether it has a sound, animation, mini-game or
     /// link, and offers lock and stacking order buttons.
     /// </summary>
-    public class PageToolbar : MonoBehaviour, IMessageReceiver, IMessageReceiver<Episode>, IMessageReceiver<Page, Jalnolin.Framework.Elements.Element>
+    public class PageToolbar : MonoBehaviour, IMessageReceiver, IMessageReceiver<Episode>, IMessageReceiver<Jalnolin.Framework.Page, Jalnolin.Framework.Elements.Element>
     {
         [SerializeField]
         private Toggle animationDisplay;
@@ -75,7 +75,7 @@ namespace Jalnolin.Authoring.Ui
             this.AddObserver<Episode>(new Events[]{
                 Events.EpisodeLoaded
             });
-            this.AddObserver<Page, Jalnolin.Framework.Elements.Element>(new Events[]{
+            this.AddObserver<Jalnolin.Framework.Page, Jalnolin.Framework.Elements.Element>(new Events[]{
                 Events.ElementDeleted
             });
         }
@@ -120,7 +120,7 @@ namespace Jalnolin.Authoring.Ui
             this.RemoveObserver<Episode>(new Events[]{
                 Events.EpisodeLoaded
             });
-            this.RemoveObserver<Page, Jalnolin.Framework.Elements.Element>(new Events[]{
+            this.RemoveObserver<Jalnolin.Framework.Page, Jalnolin.Framework.Elements.Element>(new Events[]{
                 Events.ElementDeleted
             });
         }
@@ -270,7 +270,7 @@ namespace Jalnolin.Authoring.Ui
             }
         }
 
-        public void onMessageReceived(int messageType, Page payload1, Jalnolin.Framework.Elements.Element payload2)
+        public void onMessageReceived(int messageType, Jalnolin.Framework.Page payload1, Jalnolin.Framework.Elements.Element payload2)
         {
             switch ((Events)messageType)
             {

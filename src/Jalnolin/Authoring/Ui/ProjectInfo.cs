@@ -15,11 +15,11 @@ namespace Jalnolin.Authoring.Ui
         #region Fields
 
         [SerializeField]
-        private Text projectName;
+        private UnityEngine.UI.Text projectName;
         [SerializeField]
-        private Text episodeType;
+        private UnityEngine.UI.Text episodeType;
         [SerializeField]
-        private Text projectVersion;
+        private UnityEngine.UI.Text projectVersion;
         #endregion
 
         #region Private methods
@@ -41,14 +41,14 @@ namespace Jalnolin.Authoring.Ui
 
         public void Awake()
         {
-            this.AddObserver(Events.EpisodeLoaded);
-            this.AddObserver(Events.BookLoaded);
+            this.AddObserver<Episode>(Events.EpisodeLoaded);
+            this.AddObserver<Book>(Events.BookLoaded);
         }
 
         public void OnDestroy()
         {
-            this.RemoveObserver(Events.EpisodeLoaded);
-            this.RemoveObserver(Events.BookLoaded);
+            this.RemoveObserver<Episode>(Events.EpisodeLoaded);
+            this.RemoveObserver<Book>(Events.BookLoaded);
         }
 
         #endregion

@@ -32,7 +32,7 @@ namespace Jalnolin.Authoring.Ui
         [SerializeField]
         private GameObject selectionIndicator;
         [SerializeField]
-        private Text nameDisplay;
+        private UnityEngine.UI.Text nameDisplay;
         [SerializeField]
         private TwoStateButton previewButton;
 

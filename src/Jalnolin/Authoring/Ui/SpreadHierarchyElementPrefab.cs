@@ -42,8 +42,8 @@ namespace Jalnolin.Authoring.Ui {
             }
         }
 
-        [SerializeField] Image image;
-        [SerializeField] Text text;
+        [SerializeField] UnityEngine.UI.Image image;
+        [SerializeField] UnityEngine.UI.Text text;
         [SerializeField] Sprite imageSprite;
         [SerializeField] Sprite videoSprite;
         [SerializeField] Sprite textSprite;
@@ -110,7 +110,7 @@ namespace Jalnolin.Authoring.Ui {
             else if (elementData is Framework.Elements.Video) {
                 image.sprite = videoSprite;
 
-                resourceAssetName = VideoLibrary.Instance.GetAssetName(((Framework.Elements.Image)elementData).Id);
+                resourceAssetName = VideoLibrary.Instance.GetAssetName(((Framework.Elements.Video)elementData).Id);
             }
 
             // The lock button is re-synced with the model every time an element is assigned.

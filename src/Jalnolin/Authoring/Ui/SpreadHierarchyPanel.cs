@@ -10,7 +10,7 @@ namespace Jalnolin.Authoring.Ui
     using UnityEngine.UI;
 
     [RequireComponent(typeof(ToggleGroup))]
-    public class SpreadHierarchyPanel : MonoBehaviour, IPopupDialog, ICenteredDialog, IMessageReceiver<Element>, IMessageReceiver<int>, IMessageReceiver<Page,Jalnolin.Framework.Elements.Element>, IMessageReceiver<Jalnolin.Authoring.Ui.Element,UnityEngine.Vector3>, IMessageReceiver<Jalnolin.Framework.Elements.Element>
+    public class SpreadHierarchyPanel : MonoBehaviour, IPopupDialog, ICenteredDialog, IMessageReceiver<Element>, IMessageReceiver<int>, IMessageReceiver<Jalnolin.Framework.Page,Jalnolin.Framework.Elements.Element>, IMessageReceiver<Jalnolin.Authoring.Ui.Element,UnityEngine.Vector3>, IMessageReceiver<Jalnolin.Framework.Elements.Element>
     {
         [SerializeField]
         private Button closeButton;
@@ -60,7 +60,7 @@ namespace Jalnolin.Authoring.Ui
 
         private Jalnolin.Framework.Elements.Element selectedElementData;
 
-        private Spread spreadData;
+        private Framework.Spread spreadData;
 
         public bool IsOpen
         {
@@ -95,7 +95,7 @@ Events.ElementSelected
             {
 Events.SpreadSelected
             });
-            this.AddObserver<Page, Jalnolin.Framework.Elements.Element>(new Events[]
+            this.AddObserver<Jalnolin.Framework.Page, Jalnolin.Framework.Elements.Element>(new Events[]
             {
 Events.ElementCreated,
 Events.ElementDeleted
@@ -127,7 +127,7 @@ Events.ElementSelected
             {
 Events.SpreadSelected
             });
-            this.RemoveObserver<Page, Jalnolin.Framework.Elements.Element>(new Events[]
+            this.RemoveObserver<Jalnolin.Framework.Page, Jalnolin.Framework.Elements.Element>(new Events[]
             {
 Events.ElementCreated,
 Events.ElementDeleted
@@ -147,10 +147,10 @@ Events.UnlockElement
         /// Rows are cleared here and respawned by the next Update, since clearing resets both
         /// hashes to -1.
         /// </summary>
-        public void Open(Spread spreadData)
+        public void Open(Framework.Spread spreadData)
         {
             // Any spread type other than Normal gets half the width, e.g. 800 becomes 400.
-            this.resize(spreadData.Type == Spread.Types.Normal);
+            this.resize(spreadData.Type == Framework.Spread.Types.Normal);
             this.leftPageContainer.SetActive(spreadData.HasLeftPage);
             this.rightPageContainer.SetActive(spreadData.HasRightPage);
             this.spreadData = spreadData;
@@ -284,9 +284,9 @@ Events.UnlockElement
 
         private void clearRightPageElements()
         {
-            this.leftPageElements.ForEach(delegate (SpreadHierarchyElementPrefab x) { Destroy(x.gameObject); });
-            this.leftPageElements.Clear();
-            this.leftPageElementHash = -1;
+            this.rightPageElements.ForEach(delegate (SpreadHierarchyElementPrefab x) { Destroy(x.gameObject); });
+            this.rightPageElements.Clear();
+            this.rightPageElementHash = -1;
         }
 
         private void clearElements()
@@ -326,7 +326,7 @@ Events.UnlockElement
             }
         }
 
-        public void onMessageReceived(int messageType, Page payload1, Jalnolin.Framework.Elements.Element payload2)
+        public void onMessageReceived(int messageType, Jalnolin.Framework.Page payload1, Jalnolin.Framework.Elements.Element payload2)
         {
             switch ((Events)messageType)
             {
@@ -348,6 +348,7 @@ Events.UnlockElement
         {
             switch ((Events)messageType)
             {
+                case Events.SpreadSelected:
                 case Events.CloseAllDialogRequested:
 
                     this.Hide();

@@ -14,7 +14,7 @@ namespace Jalnolin.Authoring.Ui
         #region Fields
 
         [SerializeField]
-        private Text pageNumbersDisplay;
+        private UnityEngine.UI.Text pageNumbersDisplay;
 
         [SerializeField]
         private Button previousSpreadButton;
@@ -31,16 +31,16 @@ namespace Jalnolin.Authoring.Ui
 
         private void Awake()
         {
-            this.AddObserver(Events.SpreadSelected);
-            this.AddObserver(Events.BookLoaded);
+            this.AddObserver<int>(Events.SpreadSelected);
+            this.AddObserver<Book>(Events.BookLoaded);
             previousSpreadButton.onClick.AddListener(previousSpreadClicked);
             nextSpreadButton.onClick.AddListener(nextSpreadClicked);
         }
 
         private void OnDestroy()
         {
-            this.RemoveObserver(Events.SpreadSelected);
-            this.RemoveObserver(Events.BookLoaded);
+            this.RemoveObserver<int>(Events.SpreadSelected);
+            this.RemoveObserver<Book>(Events.BookLoaded);
         }
 
         #endregion
@@ -82,15 +82,15 @@ namespace Jalnolin.Authoring.Ui
             string text;
             switch (newSpread.Type)
             {
-                case Spread.Types.Normal:
+                case Framework.Spread.Types.Normal:
                     // Spread n covers pages 2n and 2n+1, so spread 3 shows "6 - 7".
                     text = string.Format("{0} - {1}", newSpreadIndex * 2, newSpreadIndex * 2 + 1);
                     break;
-                case Spread.Types.FrontCover:
+                case Framework.Spread.Types.FrontCover:
                     // The front cover shows only its right-hand page, so spread 0 shows "1".
                     text = string.Format("{0}", newSpreadIndex * 2 + 1);
                     break;
-                case Spread.Types.BackCover:
+                case Framework.Spread.Types.BackCover:
                     // The back cover shows only its left-hand page, so spread 5 shows "10".
                     text = string.Format("{0}", newSpreadIndex * 2);
                     break;

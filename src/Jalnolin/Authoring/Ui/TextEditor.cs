@@ -33,7 +33,7 @@ namespace Jalnolin.Authoring.Ui
         [SerializeField] private Button closeButton;
         [SerializeField] private Button copyFromHtmlButton;
 
-        [SerializeField] Text m_CharCountText = null;
+        [SerializeField] UnityEngine.UI.Text m_CharCountText = null;
         [SerializeField] GameObject m_CheckingIcon = null;
 
         Action<string> onOkClicked;

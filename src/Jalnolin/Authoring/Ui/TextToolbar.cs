@@ -15,7 +15,7 @@ namespace Jalnolin.Authoring.Ui
     /// Toolbar for a text element's font, style and effects; every change posts an undoable action
     /// and then updates the text.
     /// </summary>
-    public class TextToolbar : ElementToolbar, IMessageReceiver<Page, Element>
+    public class TextToolbar : ElementToolbar, IMessageReceiver<Framework.Page, Framework.Elements.Element>
     {
         [Header("Text Options")]
         [SerializeField] Dropdown fontChooser = null;
@@ -387,7 +387,7 @@ namespace Jalnolin.Authoring.Ui
         /// <summary>
         /// Any deleted element hides the toolbar, whether or not it was the selected one.
         /// </summary>
-        public void onMessageReceived(int messageType, Page payload1, Element payload2)
+        public void onMessageReceived(int messageType, Framework.Page payload1, Framework.Elements.Element payload2)
         {
             Events message = (Events)messageType;
             switch (message)

@@ -13,7 +13,7 @@ namespace Jalnolin.Authoring.Ui
     public class TooltipPopup : MonoBehaviour
     {
         #region Inspector Variables
-        [SerializeField] private Text text;
+        [SerializeField] private UnityEngine.UI.Text text;
 
         [SerializeField] private Vector2 sizeOffset;
 

@@ -17,7 +17,7 @@ namespace Jalnolin.Authoring.Ui
         /// <summary>
         /// Menu name text.
         /// </summary>
-        [SerializeField] private Text text;
+        [SerializeField] private UnityEngine.UI.Text text;
 
         /// <summary>
         /// Text color when menu is open.

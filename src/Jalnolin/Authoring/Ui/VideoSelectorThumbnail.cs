@@ -17,9 +17,9 @@ namespace Jalnolin.Authoring.Ui
         #region Inspector Variables
         [SerializeField] private GameObject selectionIndicator;
 
-        [SerializeField] private Image videoThumb;
+        [SerializeField] private UnityEngine.UI.Image videoThumb;
 
-        [SerializeField] private Text videoName;
+        [SerializeField] private UnityEngine.UI.Text videoName;
         #endregion
 
         #region Accessors

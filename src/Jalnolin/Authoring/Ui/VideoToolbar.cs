@@ -11,14 +11,14 @@ namespace Jalnolin.Authoring.Ui
     /// <summary>
     /// Represents a toolbar above the primary workspace that represents useful tools for changing properties of the video element.
     /// </summary>
-    public class VideoToolbar : ElementToolbar, IMessageReceiver<Page, Element>
+    public class VideoToolbar : ElementToolbar, IMessageReceiver<Framework.Page, Framework.Elements.Element>
     {
         #region Inspector Variables
         [Header("Video Options")]
         /// <summary>
         /// Name of the selected video.
         /// </summary>
-        [SerializeField] private Text videoName;
+        [SerializeField] private UnityEngine.UI.Text videoName;
 
         /// <summary>
         /// Width field.
@@ -169,7 +169,7 @@ namespace Jalnolin.Authoring.Ui
         /// </summary>
         private void fitToRightClicked()
         {
-            this.Post(Events.FitElementToPage, Page.Types.Right);
+            this.Post(Events.FitElementToPage, Framework.Page.Types.Right);
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace Jalnolin.Authoring.Ui
         /// </summary>
         private void fitToLeftClicked()
         {
-            this.Post(Events.FitElementToPage, Page.Types.Left);
+            this.Post(Events.FitElementToPage, Framework.Page.Types.Left);
         }
 
         /// <summary>
@@ -387,7 +387,7 @@ namespace Jalnolin.Authoring.Ui
         /// <param name="messageType">Message type.</param>
         /// <param name="payload1">First message payload.</param>
         /// <param name="payload2">Second message payload.</param>
-        public void onMessageReceived(int messageType, Page payload1, Element payload2)
+        public void onMessageReceived(int messageType, Framework.Page payload1, Framework.Elements.Element payload2)
         {
             // Only ElementDeleted is handled. Other message types are ignored.
             var type = (Events)messageType;

@@ -12,7 +12,7 @@ namespace Jalnolin.Player.Display
     /// </summary>
     public class Page : MonoBehaviour
     {
-        public Spread RenderedSpread { get; set; }
+        public Rendering.Spread RenderedSpread { get; set; }
 
         public int RenderingIndex { get; set; }
 

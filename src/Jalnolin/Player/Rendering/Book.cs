@@ -20,7 +20,7 @@ namespace Jalnolin.Player.Rendering {
             Data.Spreads.ForEach(x => spawnSpread(x, Data.Spreads.IndexOf(x)));
         }
 
-        private void spawnSpread(Spread spreadData, int index) {
+        private void spawnSpread(Framework.Spread spreadData, int index) {
         }
     }
 }

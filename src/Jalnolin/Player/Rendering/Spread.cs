@@ -25,7 +25,7 @@ namespace Jalnolin.Player.Rendering {
 
         private List<Element> elements = new List<Element>();
 
-        [SerializeField] private Image leftPageBackground, rightPageBackground;
+        [SerializeField] private UnityEngine.UI.Image leftPageBackground, rightPageBackground;
 
         [SerializeField] private GameObject elementPrefab;
         [SerializeField] private Transform elementContainer;
@@ -109,11 +109,11 @@ namespace Jalnolin.Player.Rendering {
             }
         }
 
-        private void applySettings(Image background, PageSettings settings) {
+        private void applySettings(UnityEngine.UI.Image background, PageSettings settings) {
             applyBackgroundSettings(background, settings.Background ?? DefaultSettings.Background.Value);
         }
 
-        private void applyBackgroundSettings(Image background, BackgroundSettings settings) {
+        private void applyBackgroundSettings(UnityEngine.UI.Image background, BackgroundSettings settings) {
             // The callback may arrive after the image was replaced or destroyed, so it checks the
             // target is still alive. The returned sprite is applied immediately and may be
             // replaced when the callback fires.

@@ -20,6 +20,7 @@ namespace Jalnolin.Player.Ui {
         public override void Awake() {
             base.Awake();
             loadBookButton.onClick.AddListener(loadBookClicked);
+            bookCacher.Manipulator = new PlayerBookDataManipulator();
             this.AddObserver<Book>(Events.BookLoaded);
         }
 
@@ -32,9 +33,6 @@ namespace Jalnolin.Player.Ui {
         }
 
         private void showMainScene(Book bookData) {
-            // Sets the player-side manipulator before the scene change so the cached book is
-            // processed for playback.
-            bookCacher.Manipulator = new PlayerBookDataManipulator();
             this.Post(Events.ChangeScene, "player-main");
         }
 

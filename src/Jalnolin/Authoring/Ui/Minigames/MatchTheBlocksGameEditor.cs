@@ -62,7 +62,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
             entries.ForEach(x => Destroy(x.gameObject));
             entries.Clear();
             addImageButton.ImageId = -1;
-            addSoundButton.GetComponentInChildren<Text>().text = "match_the_blocks_word_sound".T();
+            addSoundButton.GetComponentInChildren<UnityEngine.UI.Text>().text = "match_the_blocks_word_sound".T();
         }
         #endregion
         
@@ -154,7 +154,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
         {
             // A null sound shows the localized placeholder label. Any other value is looked up by
             // id in AudioLibrary.
-            addSoundButton.GetComponentInChildren<Text>().text = sound.HasValue ? AudioLibrary.Instance.Sounds[sound.Value].Name : "match_the_blocks_word_sound".T();
+            addSoundButton.GetComponentInChildren<UnityEngine.UI.Text>().text = sound.HasValue ? AudioLibrary.Instance.Sounds[sound.Value].Name : "match_the_blocks_word_sound".T();
             matchTheBlocksData.Sound = sound;
         }
         #endregion

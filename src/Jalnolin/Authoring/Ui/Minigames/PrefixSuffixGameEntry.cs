@@ -27,7 +27,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
         #region Getters & Setter
         public string Text 
         { 
-            set { button.GetComponentInChildren<Text>().text = value; }
+            set { button.GetComponentInChildren<UnityEngine.UI.Text>().text = value; }
         }
 
         public bool IsSelected

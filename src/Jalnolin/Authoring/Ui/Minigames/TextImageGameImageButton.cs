@@ -12,8 +12,8 @@ namespace Jalnolin.Authoring.Ui.Minigames
 	public class TextImageGameImageButton : MonoBehaviour
 	{
 		[SerializeField]
-		private Image image;
-		private Text text;
+		private UnityEngine.UI.Image image;
+		private UnityEngine.UI.Text text;
 
 		private int imageId;
 
@@ -39,7 +39,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
 
 		public void Awake()
 		{
-			text = GetComponentInChildren<Text>();
+			text = GetComponentInChildren<UnityEngine.UI.Text>();
 
 			// Keeps picture proportions inside the fixed button area.
 			image.preserveAspect = true;

@@ -14,7 +14,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
 		private Image background;
 
 		[SerializeField]
-		private Text displayText;
+		private UnityEngine.UI.Text displayText;
 
 		private Button button;
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Prime31.MessageKitLite;
+using Jalnolin.Player.VR.Data;
 
 namespace Jalnolin.Player.VR.Controller
 {

@@ -1,0 +1,299 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Jalnolin.Common;
+using Jalnolin.Common.Ui;
+using Jalnolin.Framework;
+using Jalnolin.Host;
+using Prime31.MessageKitLite;
+using Stories.Framework.Api;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Jalnolin.Tests
+{
+    /// <summary>
+    /// The login and auth-create scenes (issue 5) against the stand-in server, on a copy of its
+    /// sample data (user anna / moonfox, project 1 with the episodes Cover and In the forest).
+    /// </summary>
+    public class LoginTests : IDisposable, IMessageReceiver<string>
+    {
+        private readonly string data;
+        private readonly StoriesApi.Server server;
+        private readonly string url;
+        private readonly List<string> scenes = new List<string>();
+
+        public LoginTests()
+        {
+            data = Path.Combine(Path.GetTempPath(), "jalnolin-login-" + Path.GetRandomFileName());
+            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
+            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            // A second project, so that the chooser's filter has something to leave out.
+            File.WriteAllText(Path.Combine(data, "projects.json"),
+                "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [1, 2]}," +
+                " {\"Id\": 2, \"Title\": \"Empty shelf\", \"Cover\": null, \"Episodes\": []}]");
+            server = new StoriesApi.Server(data);
+            url = server.Start(0);
+            // The session's credentials are process state: each test starts without them.
+            LoginCredentials.Username = null;
+            LoginCredentials.Password = null;
+            LoginCredentials.ProjectID = -1;
+            MessageKitLite<string>.AddObserver((int)Events.ChangeScene, this);
+            MessageKitLite<string>.AddObserver((int)Events.AddScene, this);
+        }
+
+        public void Dispose()
+        {
+            MessageKitLite<string>.RemoveObserver((int)Events.ChangeScene, this);
+            MessageKitLite<string>.RemoveObserver((int)Events.AddScene, this);
+            EngineHost.Reset();
+            server.Stop();
+            Directory.Delete(data, true);
+        }
+
+        public void onMessageReceived(int messageType, string payload)
+        {
+            scenes.Add((messageType == (int)Events.AddScene ? "+" : "") + payload);
+        }
+
+        private static void Wait(Func<bool> done)
+        {
+            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
+        }
+
+        private Host.Host Start(ApplicationMode mode, bool createNew = false)
+        {
+            Host.Host host = TestHost.Start(url, mode, createNew);
+            Wait(() => EngineHost.Find(createNew ? "AuthCreate" : "Login/LoginScreen") != null);
+            EngineHost.RunFrames(2);
+            return host;
+        }
+
+        private static void SignIn(Host.Host host, string username, string password)
+        {
+            host.Input("type Login/LoginScreen/usernameField " + username);
+            host.Input("type Login/LoginScreen/passwordField " + password);
+            host.Input("click Login/LoginScreen/okButton");
+        }
+
+        /// <summary>
+        /// The texts of the chooser's entries on screen.
+        /// </summary>
+        private static List<string> Entries(string chooser)
+        {
+            return EngineHost.Find(chooser + "/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false)
+                .Select(x => x.text).ToList();
+        }
+
+        /// <summary>
+        /// Clicks the entry showing the text, then OK, as the person picks from the list.
+        /// </summary>
+        private static void Choose(Host.Host host, string chooser, string text)
+        {
+            GameObject entry = EngineHost.Find(chooser + "/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false)
+                .First(x => x.text == text).transform.parent.gameObject;
+            Assert.True(EventSystem.Click(entry));
+            host.Input("click " + chooser + "/okButton");
+        }
+
+        private static T Cached<T>(string field) where T : class
+        {
+            return (T)Build.Get(EngineHost.Find("Managers").GetComponent<StateManager>(), field);
+        }
+
+        private static Configuration Configuration()
+        {
+            return (Configuration)Build.Get(EngineHost.Find("Managers").GetComponent<Config>(), "configuration");
+        }
+
+        [Fact]
+        public void SignInShowsTheServersMessageOnAWrongPasswordThenOpensTheProjectChooser()
+        {
+            var host = Start(ApplicationMode.Player);
+            Assert.True(TestHost.Open("Login/LoginScreen"));
+
+            // OK with the fields left empty.
+            host.Input("click Login/LoginScreen/okButton");
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            Assert.True(TestHost.Open("Login/LoginScreen"));
+
+            // Return in the password field signs in, as OK does.
+            host.Input("type Login/LoginScreen/usernameField anna");
+            host.Input("type Login/LoginScreen/passwordField sunfox");
+            host.Input("key Return");
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal("Invalid username and password combination", TestHost.Text("Persistent/ErrorDialog/message"));
+            Assert.False(TestHost.Open("Login/LoginScreen"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            Assert.True(TestHost.Open("Login/LoginScreen"));
+            Assert.False(TestHost.Open("Login/ProjectChooser"));
+
+            SignIn(host, "anna", "moonfox");
+            Wait(() => TestHost.Open("Login/ProjectChooser"));
+            Assert.Equal(new[] { "The Fox and the Moon", "Empty shelf" }, Entries("Login/ProjectChooser"));
+        }
+
+        [Fact]
+        public void ChoosingAProjectInThePlayerMergesItsEpisodesIntoOneBook()
+        {
+            var host = Start(ApplicationMode.Player);
+            SignIn(host, "anna", "moonfox");
+            Wait(() => TestHost.Open("Login/ProjectChooser"));
+
+            host.Input("type Login/ProjectChooser/entryFilter MOON");
+            Assert.Equal(new[] { "The Fox and the Moon" }, Entries("Login/ProjectChooser"));
+            host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
+            host.Input("click Login/ProjectChooser/okButton");
+            Wait(() => scenes.Contains("book-player"));
+
+            Assert.Equal(new[] { "+vr-player-module", "book-player" }, scenes);
+            Assert.Equal(1, LoginCredentials.ProjectID);
+            var book = Cached<Book>("bookData");
+            Assert.Equal("The Fox and the Moon", book.Name);
+            // The cover's front, then its back page beside the forest's first page, then the forest.
+            Assert.Equal(new[] { Spread.Types.FrontCover, Spread.Types.Normal, Spread.Types.Normal }, book.Spreads.Select(x => x.Type));
+            Assert.Equal(2, book.Spreads[1].Pages.Count);
+            Assert.Equal("cover", book.Spreads[0].ThreeDRoom);
+            Assert.Equal("forest", book.Spreads[2].ThreeDRoom);
+        }
+
+        [Fact]
+        public void ChoosingAProjectAndAnEpisodeInAuthoringOpensTheEpisodesBook()
+        {
+            var host = Start(ApplicationMode.Authoring);
+            Configuration().AutomaticalyLoadFirstEpisode = false;
+            SignIn(host, "anna", "moonfox");
+            Wait(() => TestHost.Open("Login/ProjectChooser"));
+            Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
+            Assert.True(TestHost.Open("Login/EpisodeChooser"));
+            Assert.Equal(new[] { "Cover", "In the forest" }, Entries("Login/EpisodeChooser"));
+
+            Choose(host, "Login/EpisodeChooser", "In the forest");
+            Wait(() => scenes.Contains("book-auth"));
+
+            Assert.DoesNotContain("+vr-player-module", scenes);
+            Assert.Equal(2, Cached<Episode>("episodeData").Id);
+            var book = Cached<Book>("bookData");
+            Assert.Equal("In the forest", book.Name);
+            // Millimetres on the server, canvas units in the editor.
+            Assert.Equal(200 * Config.MmToAuthoringCanvasUnits, book.Size.X, 3);
+        }
+
+        [Fact]
+        public void WithAutomaticLoadTheProjectsFirstEpisodeOpensWithoutAsking()
+        {
+            var host = Start(ApplicationMode.Authoring);
+            SignIn(host, "anna", "moonfox");
+            Wait(() => TestHost.Open("Login/ProjectChooser"));
+            Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
+            Wait(() => scenes.Contains("book-auth"));
+
+            Assert.False(TestHost.Open("Login/EpisodeChooser"));
+            Assert.Equal(1, Cached<Episode>("episodeData").Id);
+        }
+
+        [Fact]
+        public void CreatingABookGivesCoversAroundTheNormalSpreadsOfThePresetSize()
+        {
+            var host = Start(ApplicationMode.Authoring, createNew: true);
+            Assert.Equal(new[] { "auth-create" }, scenes);
+
+            host.Input("click AuthCreate/CreateBookMenu/Portrait");
+            Assert.Equal("21", EngineHost.Find("AuthCreate/CreateBookMenu/widthField").GetComponent<UnityEngine.UI.InputField>().text);
+            host.Input("type AuthCreate/CreateBookMenu/pageNumberField 5");
+            host.Input("type AuthCreate/CreateBookMenu/bookNameField Moon diary");
+            host.Input("click AuthCreate/CreateBookMenu/createBookButton");
+            Wait(() => scenes.Contains("book-auth"));
+
+            var book = Cached<Book>("bookData");
+            Assert.Equal("Moon diary", book.Name);
+            Assert.Equal(new[] { Spread.Types.FrontCover, Spread.Types.Normal, Spread.Types.Normal, Spread.Types.Normal, Spread.Types.BackCover },
+                book.Spreads.Select(x => x.Type));
+            Assert.Equal(210 * Config.MmToAuthoringCanvasUnits, book.Size.X, 2);
+            Assert.Equal(297 * Config.MmToAuthoringCanvasUnits, book.Size.Y, 2);
+        }
+
+        [Fact]
+        public void LoggingOutReopensTheLoginScreenAndQuitEndsTheProgram()
+        {
+            var host = Start(ApplicationMode.Player);
+            SignIn(host, "anna", "moonfox");
+            Wait(() => TestHost.Open("Login/ProjectChooser"));
+
+            host.Input("click Login/ProjectChooser/cancelButton");
+            Assert.True(TestHost.Open("Persistent/AlertDialog"));
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.True(TestHost.Open("Login/LoginScreen"));
+            Assert.False(TestHost.Open("Login/ProjectChooser"));
+
+            host.Input("click Login/QuitButton");
+            host.Input("click Persistent/AlertDialog/cancelButton");
+            Assert.False(EngineHost.QuitRequested);
+            host.Input("click Login/QuitButton");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.True(EngineHost.QuitRequested);
+        }
+
+        /// <summary>
+        /// The book files part of a book-auth opened through --create-new, built as the host's
+        /// book-auth builder holds it.
+        /// </summary>
+        private static void BookAuthWithFiles()
+        {
+            EngineHost.RegisterScene("book-auth", () => Scenes.BookAuthFiles(new GameObject("BookAuth")));
+        }
+
+        private static string Saved(Book book)
+        {
+            return BookSerializer.Serialize(book);
+        }
+
+        [Fact]
+        public void ABookSavedAsAFileOpensAgainFromTheEditorAndFromTheCreateMenu()
+        {
+            var host = Start(ApplicationMode.Authoring, createNew: true);
+            BookAuthWithFiles();
+            host.Input("type AuthCreate/CreateBookMenu/bookNameField Moon diary");
+            host.Input("click AuthCreate/CreateBookMenu/createBookButton");
+            Wait(() => EngineHost.Find("BookAuth/BookFiles") != null);
+            EngineHost.RunFrames(2);
+            string created = Saved(Cached<Book>("bookData"));
+
+            // File > Save As in the editor.
+            new GameObject("menu").PostMessage(Events.SaveBookAs);
+            Assert.True(TestHost.Open("Persistent/InputDialog"));
+            host.Input("type Persistent/InputDialog/inputField diary");
+            host.Input("click Persistent/InputDialog/okButton");
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "diary.book")));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+
+            // File > Load in the editor lists the saved files.
+            new GameObject("menu").PostMessage(Events.LoadBook);
+            Assert.True(TestHost.Open("Persistent/LoadDialog"));
+            Assert.Equal("diary.book", TestHost.Text("Persistent/LoadDialog/entryContainer/entryPrefab(Clone)/text"));
+            host.Input("click Persistent/LoadDialog/entryContainer/entryPrefab(Clone)");
+            host.Input("click Persistent/LoadDialog/okButton");
+            Wait(() => Saved(Cached<Book>("bookData")) != created || !TestHost.Open("Persistent/LoadingScreen"));
+            Assert.Equal(created, Saved(Cached<Book>("bookData")));
+
+            // The create menu's Load button.
+            new GameObject("menu").Post(Events.ChangeScene, "auth-create");
+            Wait(() => EngineHost.Find("AuthCreate") != null);
+            EngineHost.RunFrames(2);
+            scenes.Clear();
+            host.Input("click AuthCreate/CreateBookMenu/loadBookButton");
+            host.Input("click Persistent/LoadDialog/entryContainer/entryPrefab(Clone)");
+            host.Input("click Persistent/LoadDialog/okButton");
+            Assert.Equal(new[] { "book-auth" }, scenes);
+            Assert.Equal(created, Saved(Cached<Book>("bookData")));
+        }
+    }
+}

@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using Jalnolin.Common;
+using LanneTra.Utils.RestUtil;
+using Prime31.MessageKitLite;
+using Stories.Framework.Api;
+using UnityEngine;
+using Xunit;
+
+namespace Jalnolin.Tests
+{
+    /// <summary>
+    /// The REST client and the asset libraries against the stand-in server, on a copy of its
+    /// sample data (user anna / moonfox).
+    /// </summary>
+    public class RestTests : IDisposable
+    {
+        private readonly string data;
+        private readonly StoriesApi.Server server;
+        private readonly StringWriter requests = new StringWriter();
+        private readonly string url;
+
+        public RestTests()
+        {
+            data = Path.Combine(Path.GetTempPath(), "jalnolin-api-" + Path.GetRandomFileName());
+            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
+            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            server = new StoriesApi.Server(data) { Log = TextWriter.Synchronized(requests) };
+            url = server.Start(0);
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            server.Stop();
+            Directory.Delete(data, true);
+        }
+
+        /// <summary>
+        /// Makes the call, runs frames until it answers, and returns the result (fails on an error).
+        /// </summary>
+        private static T Call<T>(Action<Action<T>, Action<RestCallError>> call) where T : class
+        {
+            T result = null;
+            RestCallError error = null;
+            call(x => result = x, x => error = x);
+            Assert.True(EngineHost.RunUntil(() => result != null || error != null, 10), "no answer");
+            Assert.True(error == null, error == null ? null : error.Code + " " + error.Description);
+            return result;
+        }
+
+        private static void Wait(Func<bool> done)
+        {
+            Assert.True(EngineHost.RunUntil(done, 10));
+        }
+
+        private static void SignIn()
+        {
+            Call<string>((ok, fail) => RestManager.GetAccessToken("anna", "moonfox", () => ok("signed in"), fail));
+        }
+
+        [Fact]
+        public void SignInRejectsAWrongPasswordAndRefreshesAnExpiredTokenOnce()
+        {
+            TestHost.Start(url);
+            RestCallError wrong = null;
+            RestManager.GetAccessToken("anna", "sunfox", () => { }, e => wrong = e);
+            Wait(() => wrong != null);
+            Assert.Equal("Invalid username and password combination", wrong.Response.Message);
+
+            SignIn();
+            Assert.False(string.IsNullOrEmpty(LoginCredentials.AccessToken));
+            RestManager.AccessToken = "expired";
+            Assert.Single(Call<List<Project>>(RestManager.GetProjects));
+            Assert.Equal(new[] { "POST /oauth/v2/token -> 400", "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 401",
+                "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 200" },
+                requests.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim().Replace("//", "/")));
+        }
+
+        [Fact]
+        public void ProjectsAndEpisodesAreWhatTheServerHolds()
+        {
+            TestHost.Start(url);
+            SignIn();
+            Project listed = Call<List<Project>>(RestManager.GetProjects).Single();
+            Assert.Equal("The Fox and the Moon", listed.Title);
+            Assert.Equal(new[] { "Cover", "In the forest" }, listed.Episodes.Select(x => x.Title));
+
+            Project project = Call<Project>((ok, fail) => RestManager.GetProject(1, ok, fail));
+            Assert.Equal("1", project.Cover.Id);
+            Assert.Equal("cover", project.Episodes[0].State.Description);
+
+            Episode episode = Call<Episode>((ok, fail) => RestManager.GetEpisode(2, ok, fail));
+            Assert.Equal("forest", episode.State.Description);
+            Assert.Equal(File.ReadAllText(Path.Combine(data, "books", "2.json")), episode.Book);
+            Assert.Equal(new[] { "fox", "clip" }, episode.Assets.Select(x => x.Name));
+            Assert.Empty(Call<List<StatusResponse>>((ok, fail) => RestManager.GetStatuses(2, ok, fail)));
+        }
+
+        [Fact]
+        public void AnEpisodesAssetsFillTheLibraries()
+        {
+            // One episode holding an image, a GIF, a sound and a video.
+            File.WriteAllText(Path.Combine(data, "episodes.json"), "[{\"Id\": 1, \"Title\": \"Cover\", \"State\": \"cover\", \"Assets\": [1, 2, 3, 4]}]");
+            TestHost.Start(url);
+            SignIn();
+            Episode episode = Call<Episode>((ok, fail) => RestManager.GetEpisode(1, ok, fail));
+            Assert.False(TestHost.Open("Persistent/LoadingScreen"));
+            MessageKitLite<Episode>.Post((int)Events.EpisodeLoaded, episode);
+            Wait(() => ImageLibrary.Instance.IsInitialized && GifLibrary.Instance.IsInitialized &&
+                AudioLibrary.Instance.IsInitialized && VideoLibrary.Instance.IsInitialized);
+            // The libraries' progress ("loading_thumbs", "1", "1") reaches the loading screen.
+            Assert.True(TestHost.Open("Persistent/LoadingScreen"));
+
+            Assert.Equal("moon", ImageLibrary.Instance.Thumbnails[1].name);
+            Assert.Equal(4, ImageLibrary.Instance.Thumbnails[1].texture.width);
+            Assert.Equal("fox", GifLibrary.Instance.GetAssetName(2));
+            Assert.Equal("wind", AudioLibrary.Instance.Sounds[3].Name);
+            Assert.Equal(new[] { 4 }, VideoLibrary.Instance.Thumbnails.Keys);
+            Assert.Equal("clip", VideoLibrary.Instance.GetName(4));
+
+            Sprite image = Call<Sprite>((ok, fail) => ImageLibrary.Instance.GetAsset(1, ok, fail));
+            Assert.Equal(new[] { 8, 6 }, new[] { image.texture.width, image.texture.height });
+            GifData gif = Call<GifData>((ok, fail) => GifLibrary.Instance.GetAsset(2, ok, fail));
+            Assert.Equal(new[] { 2, 8, 8 }, new[] { gif.Textures.Count, gif.Width, gif.Height });
+            AudioClip sound = Call<AudioClip>((ok, fail) => AudioLibrary.Instance.GetAsset(3, ok, fail));
+            Assert.Equal(0.324f, sound.length, 3);
+
+            // The players stream the video from its path without a token.
+            string path = VideoLibrary.Instance.GetPath(4) + "/stream";
+            Assert.Equal(url + "api/v2/episode/1/asset/4/stream", path);
+            Assert.Equal(HttpStatusCode.OK, new HttpClient().Send(new HttpRequestMessage(HttpMethod.Get, path)).StatusCode);
+        }
+
+        [Theory]
+        [InlineData(ApplicationMode.Player)]
+        [InlineData(ApplicationMode.Authoring)]
+        public void PreloadingCountsEachAssetOnceSoItEnds(ApplicationMode mode)
+        {
+            TestHost.Start(url, mode);
+            SignIn();
+            // As BookMerger does with the merged episodes' asset ids.
+            ImageLibrary.Instance.AddAssets(1, new List<int> { 1 });
+            AudioLibrary.Instance.AddAssets(1, new List<int> { 3 });
+            GifLibrary.Instance.AddAssets(2, new List<int> { 2 });
+            VideoLibrary.Instance.AddAssets(2, new List<int> { 4 });
+            ImageLibrary.Instance.PreloadAssets();
+            AudioLibrary.Instance.PreloadAssets();
+            GifLibrary.Instance.PreloadAssets();
+            VideoLibrary.Instance.PreloadAssets();
+
+            Wait(() => AudioLibrary.Instance.AssetsPreloaded && ImageLibrary.Instance.AssetsPreloaded &&
+                VideoLibrary.Instance.AssetsPreloaded && GifLibrary.Instance.AssetsPreloaded);
+            EngineHost.RunFrames(10);
+            Assert.True(GifLibrary.Instance.AssetsPreloaded);
+            Assert.Equal(6, ImageLibrary.Instance.GetAsset(1).texture.height);
+        }
+
+        [Fact]
+        public void ASaveAndAnAutosaveAreListedBackNewestLast()
+        {
+            TestHost.Start(url);
+            SignIn();
+            string book = File.ReadAllText(Path.Combine(data, "books", "1.json"));
+            Call<string>((ok, fail) => RestManager.SaveBook(1, book, () => ok("saved"), fail, false, "first draft"));
+            // The autosave comes after the token expired: it is refreshed and the save sent again, once.
+            RestManager.AccessToken = "expired";
+            Call<string>((ok, fail) => RestManager.SaveBook(1, book.Replace("The Fox and the Moon", "Moon draft"), () => ok("saved"), fail, true));
+
+            List<StatusResponse> statuses = Call<List<StatusResponse>>((ok, fail) => RestManager.GetStatuses(1, ok, fail));
+            Assert.Equal(new[] { "first draft", "autosave" }, statuses.Select(x => x.Name));
+            Assert.Equal(book, statuses[0].Status);
+            Assert.Contains("Moon draft", statuses[1].Status);
+        }
+
+        [Fact]
+        public void TheFontBundleGivesTheJapaneseFont()
+        {
+            TestHost.Start(url);
+            AssetBundle bundle = Call<AssetBundle>((ok, fail) => RestManager.GetAssetBundle("arialunibundle", ok, fail));
+            Assert.Equal("ARIALUNI", bundle.LoadAsset<Font>("ARIALUNI").name);
+        }
+    }
+}
