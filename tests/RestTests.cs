@@ -63,6 +63,16 @@ namespace Jalnolin.Tests
             Assert.True(EngineHost.RunUntil(done, 10));
         }
 
+        /// <summary>
+        /// Starts the program and lets the boot scene's 2 s pass: its change to login re-posts the
+        /// episode StateManager holds, so the person acts after it, as in the program.
+        /// </summary>
+        private void Start(ApplicationMode mode = ApplicationMode.Authoring)
+        {
+            TestHost.Start(url, mode);
+            EngineHost.RunFor(2.5f);
+        }
+
         private static void SignIn()
         {
             Call<string>((ok, fail) => RestManager.GetAccessToken("anna", "moonfox", () => ok("signed in"), fail));
@@ -71,7 +81,7 @@ namespace Jalnolin.Tests
         [Fact]
         public void SignInRejectsAWrongPasswordAndRefreshesAnExpiredTokenOnce()
         {
-            TestHost.Start(url);
+            Start();
             RestCallError wrong = null;
             RestManager.GetAccessToken("anna", "sunfox", () => { }, e => wrong = e);
             Wait(() => wrong != null);
@@ -89,7 +99,7 @@ namespace Jalnolin.Tests
         [Fact]
         public void ProjectsAndEpisodesAreWhatTheServerHolds()
         {
-            TestHost.Start(url);
+            Start();
             SignIn();
             Project listed = Call<List<Project>>(RestManager.GetProjects).Single();
             Assert.Equal("The Fox and the Moon", listed.Title);
@@ -111,7 +121,7 @@ namespace Jalnolin.Tests
         {
             // One episode holding an image, a GIF, a sound and a video.
             File.WriteAllText(Path.Combine(data, "episodes.json"), "[{\"Id\": 1, \"Title\": \"Cover\", \"State\": \"cover\", \"Assets\": [1, 2, 3, 4]}]");
-            TestHost.Start(url);
+            Start();
             SignIn();
             Episode episode = Call<Episode>((ok, fail) => RestManager.GetEpisode(1, ok, fail));
             Assert.False(TestHost.Open("Persistent/LoadingScreen"));
@@ -146,7 +156,7 @@ namespace Jalnolin.Tests
         [InlineData(ApplicationMode.Authoring)]
         public void PreloadingCountsEachAssetOnceSoItEnds(ApplicationMode mode)
         {
-            TestHost.Start(url, mode);
+            Start(mode);
             SignIn();
             // As BookMerger does with the merged episodes' asset ids.
             ImageLibrary.Instance.AddAssets(1, new List<int> { 1 });
@@ -168,7 +178,7 @@ namespace Jalnolin.Tests
         [Fact]
         public void ASaveAndAnAutosaveAreListedBackNewestLast()
         {
-            TestHost.Start(url);
+            Start();
             SignIn();
             string book = File.ReadAllText(Path.Combine(data, "books", "1.json"));
             Call<string>((ok, fail) => RestManager.SaveBook(1, book, () => ok("saved"), fail, false, "first draft"));
@@ -185,7 +195,7 @@ namespace Jalnolin.Tests
         [Fact]
         public void TheFontBundleGivesTheJapaneseFont()
         {
-            TestHost.Start(url);
+            Start();
             AssetBundle bundle = Call<AssetBundle>((ok, fail) => RestManager.GetAssetBundle("arialunibundle", ok, fail));
             Assert.Equal("ARIALUNI", bundle.LoadAsset<Font>("ARIALUNI").name);
         }

@@ -3,6 +3,7 @@ using Jalnolin.Authoring.Ui;
 using Jalnolin.Common.Ui;
 using UnityEngine;
 using UnityEngine.UI;
+using Text = UnityEngine.UI.Text;
 
 namespace Jalnolin.Host
 {

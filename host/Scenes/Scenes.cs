@@ -22,6 +22,7 @@ namespace Jalnolin.Host
             EngineHost.RegisterScene(Boot, BuildBoot);
             EngineHost.RegisterScene(Login, BuildLogin);
             EngineHost.RegisterScene(AuthCreate, BuildAuthCreate);
+            EngineHost.RegisterScene(BookAuth, BuildBookAuth);
         }
     }
 }

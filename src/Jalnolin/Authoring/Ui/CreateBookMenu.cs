@@ -60,18 +60,18 @@ namespace Jalnolin.Authoring.Ui
 	        bookData.Settings = new PageSettings(Config.DefaultPageSettings);
             bookData.Settings.Font = FontStyle.Default();
             // the first spread is always a cover spread
-            bookData.Spreads.Add(Spread.CreateFrontCover());
+            bookData.Spreads.Add(Framework.Spread.CreateFrontCover());
 
 	        // how many spreads we need to add to reach the set pages
 	        var totalNormalSpreads = (pages / 2) + pages % 2;
 	        
 	        // add the normal spreads
 	        for (var i = 0; i < totalNormalSpreads; i++) {
-	            bookData.Spreads.Add(Spread.CreateNormal());
+	            bookData.Spreads.Add(Framework.Spread.CreateNormal());
 	        }
 
 	        // add the back cover spread
-            bookData.Spreads.Add(Spread.CreateBackCover());
+            bookData.Spreads.Add(Framework.Spread.CreateBackCover());
             
             // Posting BookLoaded also reaches this menu, which then changes scene.
             this.Post(Events.BookLoaded, bookData);

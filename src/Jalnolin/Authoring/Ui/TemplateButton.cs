@@ -25,7 +25,7 @@ namespace Jalnolin.Authoring.Ui
         private float unitsToCm;
 
         [SerializeField]
-        private Text text;
+        private UnityEngine.UI.Text text;
 
         private float width;
         private float height;

@@ -36,7 +36,21 @@ namespace Jalnolin.Host
             BookAuthToolbar(canvas);
             BookAuthPageManager(canvas);
             BookAuthMedia();
+            BookAuthEditingTools(canvas);
+            BookAuthSaving(canvas);
         }
+
+        /// <summary>
+        /// The editing tools (text, toolbars, sounds, animations, links, mini-games, backgrounds,
+        /// playlists), written beside this file.
+        /// </summary>
+        static partial void BookAuthEditingTools(GameObject canvas);
+
+        /// <summary>
+        /// Saving, loading, autosave, statistics, project info, tooltips and analytics, written
+        /// beside this file.
+        /// </summary>
+        static partial void BookAuthSaving(GameObject canvas);
 
         /// <summary>
         /// The view (zoom and pan) holding the Workspace with its Spread of two Pages and the
