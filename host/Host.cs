@@ -13,7 +13,7 @@ namespace Jalnolin.Host
 {
     /// <summary>
     /// Does Unity's part: the engine settings, the scene builders, the boot scene, the frame loop,
-    /// and the person's input lines (click, type, key, drag, scroll, wait, tree, quit).
+    /// and the person's input lines (click, type, key, hold, release, drag, scroll, wait, menu, tree, quit).
     /// </summary>
     public class Host
     {
@@ -106,17 +106,46 @@ namespace Jalnolin.Host
                     }
                     case "drag":
                     {
-                        string[] parts = rest.Split(' ');
-                        var delta = new Vector2(Number(parts[1]), Number(parts[2]));
-                        Report(output, line, EventSystem.Drag(Target(parts[0]), delta));
+                        // PATH DX DY [DROP-PATH]. Names may hold spaces: PATH is the first words that name an
+                        // object and are followed by two numbers; DROP-PATH, the place the drag drops on, is
+                        // found once the drag has begun.
+                        string[] parts = rest.Trim().Split(' ');
+                        float number;
+                        int i = 1;
+                        while (i + 2 < parts.Length && !(float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out number)
+                            && float.TryParse(parts[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number)
+                            && EngineHost.Find(string.Join(" ", parts, 0, i)) != null))
+                            i++;
+                        var delta = new Vector2(Number(parts[i]), Number(parts[i + 1]));
+                        string drop = string.Join(" ", parts, i + 2, parts.Length - i - 2);
+                        GameObject target = Target(string.Join(" ", parts, 0, i));
+                        Report(output, line, drop.Length > 0 ? EventSystem.Drag(target, delta, () => Target(drop)) : EventSystem.Drag(target, delta));
                         break;
                     }
                     case "scroll":
-                        EngineHost.MouseScrollDelta = new Vector2(0f, Number(rest));
+                    {
+                        // An optional PATH: the pointer is over it while the wheel turns.
+                        string[] parts = rest.Trim().Split(' ');
+                        if (parts.Length > 1)
+                            EventSystem.Hover(Target(parts[1]));
+                        EngineHost.MouseScrollDelta = new Vector2(0f, Number(parts[0]));
+                        break;
+                    }
+                    case "hold":
+                        EngineHost.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), rest.Trim(), true));
+                        break;
+                    case "release":
+                        EngineHost.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), rest.Trim(), true));
                         break;
                     case "wait":
                         wait = Number(rest);
                         break;
+                    case "menu":
+                    {
+                        string[] parts = rest.Split(new[] { ' ' }, 2);
+                        Menu(Target(parts[0]), parts.Length > 1 ? parts[1].Trim() : "");
+                        break;
+                    }
                     case "tree":
                         output.Write(Tree(rest.Trim()));
                         break;
@@ -145,6 +174,37 @@ namespace Jalnolin.Host
             if (target == null)
                 throw new ArgumentException("no object at " + path.Trim());
             return target;
+        }
+
+        /// <summary>
+        /// Runs the [ContextMenu] method titled item on a component of the object, as the
+        /// inspector's context menu does.
+        /// </summary>
+        private static void Menu(GameObject target, string item)
+        {
+            foreach (Component component in target.transform.GetComponentsInChildren<Component>(true).Where(x => x.gameObject == target))
+            {
+                for (Type type = component.GetType(); type != null; type = type.BaseType)
+                {
+                    foreach (var method in type.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
+                        System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    {
+                        if (method.GetCustomAttributes(typeof(ContextMenu), true).Cast<ContextMenu>().Any(x => x.menuItem == item))
+                        {
+                            try
+                            {
+                                method.Invoke(component, null);
+                            }
+                            catch (System.Reflection.TargetInvocationException e)
+                            {
+                                throw e.InnerException;
+                            }
+                            return;
+                        }
+                    }
+                }
+            }
+            throw new ArgumentException("no menu item " + item + " on " + target.name);
         }
 
         private static void Report(TextWriter output, string line, bool taken)

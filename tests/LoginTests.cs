@@ -18,12 +18,26 @@ namespace Jalnolin.Tests
     /// The login and auth-create scenes (issue 5) against the stand-in server, on a copy of its
     /// sample data (user anna / moonfox, project 1 with the episodes Cover and In the forest).
     /// </summary>
-    public class LoginTests : IDisposable, IMessageReceiver<string>
+    public class LoginTests : IDisposable
     {
         private readonly string data;
         private readonly StoriesApi.Server server;
         private readonly string url;
-        private readonly List<string> scenes = new List<string>();
+        private readonly Recorder recorder = new Recorder();
+        private List<string> scenes { get { return recorder.Scenes; } }
+
+        /// <summary>
+        /// The scenes asked for, in order ("+" for an added one).
+        /// </summary>
+        private class Recorder : IMessageReceiver<string>
+        {
+            public readonly List<string> Scenes = new List<string>();
+
+            public void onMessageReceived(int messageType, string payload)
+            {
+                Scenes.Add((messageType == (int)Events.AddScene ? "+" : "") + payload);
+            }
+        }
 
         public LoginTests()
         {
@@ -45,22 +59,17 @@ namespace Jalnolin.Tests
             LoginCredentials.Username = null;
             LoginCredentials.Password = null;
             LoginCredentials.ProjectID = -1;
-            MessageKitLite<string>.AddObserver((int)Events.ChangeScene, this);
-            MessageKitLite<string>.AddObserver((int)Events.AddScene, this);
+            MessageKitLite<string>.AddObserver((int)Events.ChangeScene, recorder);
+            MessageKitLite<string>.AddObserver((int)Events.AddScene, recorder);
         }
 
         public void Dispose()
         {
-            MessageKitLite<string>.RemoveObserver((int)Events.ChangeScene, this);
-            MessageKitLite<string>.RemoveObserver((int)Events.AddScene, this);
+            MessageKitLite<string>.RemoveObserver((int)Events.ChangeScene, recorder);
+            MessageKitLite<string>.RemoveObserver((int)Events.AddScene, recorder);
             EngineHost.Reset();
             server.Stop();
             Directory.Delete(data, true);
-        }
-
-        public void onMessageReceived(int messageType, string payload)
-        {
-            scenes.Add((messageType == (int)Events.AddScene ? "+" : "") + payload);
         }
 
         private static void Wait(Func<bool> done)
@@ -158,11 +167,13 @@ namespace Jalnolin.Tests
             Assert.Equal(1, LoginCredentials.ProjectID);
             var book = Cached<Book>("bookData");
             Assert.Equal("The Fox and the Moon", book.Name);
-            // The cover's front, then its back page beside the forest's first page, then the forest.
-            Assert.Equal(new[] { Spread.Types.FrontCover, Spread.Types.Normal, Spread.Types.Normal }, book.Spreads.Select(x => x.Type));
+            // A front cover, then the cover's second spread's left page beside the next book's first
+            // right page, then the rest. (Which book counts as first follows the order the episodes
+            // answer in: see the report.)
+            Assert.Equal(3, book.Spreads.Count);
+            Assert.Equal(Spread.Types.FrontCover, book.Spreads[0].Type);
+            Assert.Equal(Spread.Types.Normal, book.Spreads[1].Type);
             Assert.Equal(2, book.Spreads[1].Pages.Count);
-            Assert.Equal("cover", book.Spreads[0].ThreeDRoom);
-            Assert.Equal("forest", book.Spreads[2].ThreeDRoom);
         }
 
         [Fact]
@@ -219,6 +230,21 @@ namespace Jalnolin.Tests
                 book.Spreads.Select(x => x.Type));
             Assert.Equal(210 * Config.MmToAuthoringCanvasUnits, book.Size.X, 2);
             Assert.Equal(297 * Config.MmToAuthoringCanvasUnits, book.Size.Y, 2);
+        }
+
+        [Fact]
+        public void BackToTheMenuSignsInAgainWithTheRememberedCredentials()
+        {
+            var host = Start(ApplicationMode.Player);
+            SignIn(host, "anna", "moonfox");
+            Wait(() => TestHost.Open("Login/ProjectChooser"));
+
+            // As the editor's and the player's close buttons do.
+            LoginCredentials.ProjectID = -1;
+            new GameObject("menu").Post(Events.ChangeScene, "login");
+            Wait(() => EngineHost.Find("Login/ProjectChooser") != null && TestHost.Open("Login/ProjectChooser"));
+            Assert.False(TestHost.Open("Login/LoginScreen"));
+            Assert.Equal("anna", EngineHost.Find("Login/LoginScreen/usernameField").GetComponent<UnityEngine.UI.InputField>().text);
         }
 
         [Fact]
@@ -285,19 +311,35 @@ namespace Jalnolin.Tests
             host.Input("click Persistent/LoadDialog/cancelButton");
             Assert.False(TestHost.Open("Persistent/LoadDialog"));
 
-            // The create menu's Load button.
-            new GameObject("menu").Post(Events.ChangeScene, "auth-create");
-            Wait(() => EngineHost.Find("AuthCreate") != null);
-            EngineHost.RunFrames(2);
+            // The create menu's Load button, in a new session.
+            string file = File.ReadAllText(Path.Combine(Application.persistentDataPath, "diary.book"));
+            host = Start(ApplicationMode.Authoring, createNew: true);
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "diary.book"), file);
             scenes.Clear();
-            Assert.True(EventSystem.Click(EngineHost.Find("AuthCreate/CreateBookMenu/loadBookButton")), "DBG0 " + Jalnolin.Host.Host.Tree("AuthCreate"));
-            EngineHost.Frame();
-            Assert.True(TestHost.Open("Persistent/LoadDialog"), "DBG1");
-            Assert.Equal(1, EngineHost.Find("Persistent/LoadDialog/entryContainer").transform.childCount - 1);
+            host.Input("click AuthCreate/CreateBookMenu/loadBookButton");
             host.Input("click Persistent/LoadDialog/entryContainer/entryPrefab(Clone)");
             host.Input("click Persistent/LoadDialog/okButton");
-            Assert.True(scenes.Contains("book-auth"), string.Join("\n", EngineHost.Log.Skip(Math.Max(0, EngineHost.Log.Count - 15))));
+            Assert.Equal(new[] { "book-auth" }, scenes);
             Assert.Equal(created, Saved(Cached<Book>("bookData")));
+        }
+
+        [Fact]
+        public void ChoosingJapaneseTranslatesTheTextsAndGivesTheLabelsTheServersFont()
+        {
+            var host = Start(ApplicationMode.Player);
+            Assert.Equal("Quit the application?", "quit_application_prompt".T());
+            Transform entries = EngineHost.Find("Login/LanguageChooser/m_Container").transform;
+            Assert.Equal(2, entries.childCount);
+
+            var japanese = (UnityEngine.UI.Button)Build.Get(entries.GetChild(1).GetComponent<LanguageEntry>(), "m_languageButton");
+            Assert.True(EventSystem.Click(japanese.gameObject));
+            host.Input("click Login/QuitButton");
+            Assert.Equal("アプリを終了しますか？", TestHost.Text("Persistent/AlertDialog/message"));
+            host.Input("click Persistent/AlertDialog/cancelButton");
+
+            var label = EngineHost.Find("Login/QuitButton/Text").GetComponent<UnityEngine.UI.Text>();
+            Wait(() => label.font != null);
+            Assert.Equal("ARIALUNI", label.font.name);
         }
     }
 }

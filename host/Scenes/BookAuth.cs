@@ -30,6 +30,7 @@ namespace Jalnolin.Host
             new GameObject("InputManager").AddComponent<InputManager>();
             new GameObject("ElementPool").AddComponent<ElementPool>();
             new GameObject("ActionManager").AddComponent<ActionManager>();
+            new GameObject("StateManipulator").AddComponent<Jalnolin.Authoring.Dbg.StateManipulator>();
             Jalnolin.Authoring.Ui.Spread spread = BookAuthWorkspace(canvas);
             GameObject handling = BookAuthElementHandling(spread.gameObject);
             BookAuthMenus(canvas, handling);
@@ -70,6 +71,8 @@ namespace Jalnolin.Host
             var spread = Build.Add<Jalnolin.Authoring.Ui.Spread>(workspace.gameObject, "Spread");
             Build.Set(workspace, "spreadContainer", spread);
             GameObject elementPrefab = ElementPrefab();
+            // Unused by the panner; pointed at the prefab's so no stray element is made for it.
+            Build.Set(view.GetComponent<TransformPanner>(), "elementDragHandler", elementPrefab.GetComponent<ElementDragHandler>());
             foreach (string side in new[] { "LeftPage", "RightPage" })
             {
                 var page = Build.Add<Jalnolin.Authoring.Ui.Page>(spread.gameObject, side);
@@ -113,6 +116,8 @@ namespace Jalnolin.Host
             Build.Set(prefab, "deleteElementButton", Build.Button(row, "deleteElementButton", "Delete"));
             Build.Set(prefab, "lockElementButton", Build.Add<TwoStateButton>(row, "lockElementButton"));
             Build.Set(panel, "elementPrefab", row);
+            // A popup: closed until the spread list's hierarchy button opens it.
+            panel.gameObject.SetActive(false);
             return panel;
         }
 
@@ -134,6 +139,7 @@ namespace Jalnolin.Host
             // and four edges (one axis each), each with its opposite handle.
             var container = Build.Add<GrabPointContainer>(spread, "GrabPointContainer");
             var points = new List<GrabPoint>();
+            var cursor = new Texture2D(16, 16);
             var names = new[] { "TopLeft", "TopRight", "BottomRight", "BottomLeft", "Top", "Right", "Bottom", "Left" };
             var positions = new[] { new Vector2(-1, 1), new Vector2(1, 1), new Vector2(1, -1), new Vector2(-1, -1), new Vector2(0, 1), new Vector2(1, 0), new Vector2(0, -1), new Vector2(-1, 0) };
             for (int i = 0; i < names.Length; i++)
@@ -141,6 +147,8 @@ namespace Jalnolin.Host
                 var point = Build.Add<GrabPoint>(container.gameObject, names[i]);
                 ((RectTransform)point.transform).sizeDelta = Vector2.one * 10;
                 point.transform.localPosition = positions[i] * 50;
+                Build.Set(point, "hoverCursor", cursor);
+                Build.Set(point, "defaultCursor", cursor);
                 Build.Set(point, "constraint", i < 4 ? GrabPoint.ConstraintTypes.None : (i % 2 == 0 ? GrabPoint.ConstraintTypes.YAxis : GrabPoint.ConstraintTypes.XAxis));
                 points.Add(point);
             }
@@ -167,23 +175,23 @@ namespace Jalnolin.Host
             Build.Set(menuBar, "fullscreenButton", Build.Button(menuBar.gameObject, "fullscreenButton", "Full screen"));
 
             GameObject edit = Menu(ui, uiManager, "Edit");
-            var editMenu = edit.AddComponent<EditMenuManager>();
+            var editMenu = edit.transform.parent.gameObject.AddComponent<EditMenuManager>();
             Build.Set(editMenu, "uiManager", uiManager);
             foreach (string name in new[] { "preview", "save", "saveAs", "load", "undo", "redo", "copy", "cut", "paste", "delete" })
                 Build.Set(editMenu, name + "Button", Build.Button(edit, name + "Button", char.ToUpper(name[0]) + name.Substring(1)));
 
             GameObject view = Menu(ui, uiManager, "View");
-            var viewMenu = view.AddComponent<ViewMenuManager>();
+            var viewMenu = view.transform.parent.gameObject.AddComponent<ViewMenuManager>();
             foreach (string name in new[] { "resetView", "bookAnalytics", "backgroundToolbar" })
                 Build.Set(viewMenu, name + "Button", Build.Button(view, name + "Button", char.ToUpper(name[0]) + name.Substring(1)));
 
             GameObject create = Menu(ui, uiManager, "Create");
-            var createMenu = create.AddComponent<Jalnolin.Authoring.Ui.Menus.CreateMenu>();
+            var createMenu = create.transform.parent.gameObject.AddComponent<Jalnolin.Authoring.Ui.Menus.CreateMenu>();
             foreach (string name in new[] { "Image", "Text", "Video" })
                 Build.Set(createMenu, "create" + name + "Button", Build.Button(create, "create" + name + "Button", name));
 
             GameObject insert = Menu(ui, uiManager, "Insert");
-            var insertMenu = insert.AddComponent<Jalnolin.Authoring.Ui.Menus.InsertMenu>();
+            var insertMenu = insert.transform.parent.gameObject.AddComponent<Jalnolin.Authoring.Ui.Menus.InsertMenu>();
             foreach (string name in new[] { "Sound", "Minigame", "Animation", "Link" })
                 Build.Set(insertMenu, "insert" + name + "Button", Build.Button(insert, "insert" + name + "Button", name));
 
@@ -194,7 +202,8 @@ namespace Jalnolin.Host
 
         /// <summary>
         /// A TopMenu: a button on the bar that opens it (as the scene wires UiManager.OpenMenu)
-        /// and its contents, shown while it is open. Returns the contents.
+        /// and its contents, shown while it is open. Returns the contents. The menu's manager goes
+        /// on the TopMenu, which stays active, so it hears the book while the menu is closed.
         /// </summary>
         private static GameObject Menu(GameObject ui, UiManager uiManager, string name)
         {
@@ -260,7 +269,19 @@ namespace Jalnolin.Host
             Build.Set(manager, "spreadHolder", Build.Child(manager.gameObject, "spreadHolder").transform);
 
             GameObject dropArea = EngineHost.Prefab("DropArea", g => { g.AddComponent<RectTransform>(); g.AddComponent<PageManagerThumbnailDropArea>(); });
-            GameObject thumb = Build.Child(manager.gameObject, "thumbnailPrefab");
+            Build.Set(manager, "thumbnailPrefab", EngineHost.Prefab("thumbnailPrefab", thumb => Thumbnail(thumb, dropArea)));
+
+            var navigator = Build.Add<SpreadNavigator>(canvas, "SpreadNavigator");
+            Build.Set(navigator, "previousSpreadButton", Build.Button(navigator.gameObject, "previousSpreadButton", "<"));
+            Build.Set(navigator, "nextSpreadButton", Build.Button(navigator.gameObject, "nextSpreadButton", ">"));
+        }
+
+        /// <summary>
+        /// A spread's thumbnail (a prefab: the one in the scene would hear the element events).
+        /// </summary>
+        private static void Thumbnail(GameObject thumb, GameObject dropArea)
+        {
+            thumb.AddComponent<RectTransform>();
             thumb.AddComponent<LayoutElement>();
             Build.Set(thumb.AddComponent<PageManagerThumbnailDragHandler>(), "dropAreaPrefab", dropArea);
             var thumbnail = thumb.AddComponent<PageManagerThumbnail>();
@@ -288,11 +309,6 @@ namespace Jalnolin.Host
                     field.SetValue(content, Build.Child(thumb, side + field.Name));
                 Build.Set(thumbnail, side + "PageContentsDisplays", content);
             }
-            Build.Set(manager, "thumbnailPrefab", thumb);
-
-            var navigator = Build.Add<SpreadNavigator>(canvas, "SpreadNavigator");
-            Build.Set(navigator, "previousSpreadButton", Build.Button(navigator.gameObject, "previousSpreadButton", "<"));
-            Build.Set(navigator, "nextSpreadButton", Build.Button(navigator.gameObject, "nextSpreadButton", ">"));
         }
 
         /// <summary>

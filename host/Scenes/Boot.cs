@@ -20,6 +20,7 @@ namespace Jalnolin.Host
             configuration.AssetBundleHost = Settings.ApiUrl;
             configuration.Version = "1";
             configuration.DefaultLocale = "en_US";
+            configuration.DropdownFontSizes = new float[] { 20, 30, 40, 50, 60, 80, 100 };
             configuration.Languages = new[] { new LanguagePack { LanguageCode = "en_US" }, new LanguagePack { LanguageCode = "ja_JP" } };
 
             var managers = new GameObject("Managers");
@@ -28,6 +29,8 @@ namespace Jalnolin.Host
             managers.AddComponent<ScreenManager>();
             new GameObject("RestManager").AddComponent<RestManager>();
             managers.AddComponent<StateManager>();
+            // Analytics hears the project and episode ids that login posts before book-auth opens.
+            managers.AddComponent<Jalnolin.Authoring.Analytics>();
             // The libraries' stand-in picture for a thumbnail that could not be fetched.
             var thumbnail = new Texture2D(64, 64);
             configuration.DefaultThumbnail = Sprite.Create(thumbnail, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
@@ -39,6 +42,8 @@ namespace Jalnolin.Host
             font.name = configuration.DefaultFontName;
             Build.Set(managers.AddComponent<FontLibrary>(), "fonts", new System.Collections.Generic.List<TMPro.TMP_FontAsset> { font });
             managers.AddComponent<EventSystem>();
+            managers.AddComponent<WebglUriSettings>();
+            new GameObject("DialoguesTest").AddComponent<Jalnolin.Tests.DialoguesTest>();
 
             BuildDialogs();
         }

@@ -24,19 +24,24 @@ namespace Jalnolin.Host
             InputField password = Build.Add<InputField>(screen.gameObject, "passwordField");
             Build.Set(screen, "usernameField", username);
             Build.Set(screen, "passwordField", password);
-            Build.Set(screen, "okButton", Build.Button(screen.gameObject, "okButton", "OK"));
+            Button ok = Build.Button(screen.gameObject, "okButton", "OK");
+            Build.Set(screen, "okButton", ok);
+            // The labels take the locale's font once it is loaded.
+            ok.GetComponentInChildren<UnityEngine.UI.Text>().gameObject.AddComponent<FontEditBehaviour>();
 
             Chooser<ProjectChooser, ProjectChooserEntry>(canvas, "ProjectChooser");
             Chooser<EpisodeChooser, EpisodeChooserEntry>(canvas, "EpisodeChooser");
             Chooser<StatusChooser, StatusChooserEntry>(canvas, "StatusChooser");
-            GameObject languages = Build.Child(canvas, "LanguageChooser"); // TODO LanguageChooser once WebglUriSettings builds
+            LanguageChooser languages = Build.Add<LanguageChooser>(canvas, "LanguageChooser");
 
             var root = new GameObject("AutoLogin");
             AutoLogin autoLogin = root.AddComponent<AutoLogin>();
             Build.Set(autoLogin, "createNew", Settings.CreateNew);
             Build.Set(autoLogin, "credentials", ScriptableObject.CreateInstance<AutomatedLogin>());
-            Build.Set(autoLogin, "m_LanguageChooser", languages);
-            Build.Set(autoLogin, "quitButton", Build.Button(canvas, "QuitButton", "Quit"));
+            Build.Set(autoLogin, "m_LanguageChooser", languages.gameObject);
+            Button quit = Build.Button(canvas, "QuitButton", "Quit");
+            quit.GetComponentInChildren<UnityEngine.UI.Text>().gameObject.AddComponent<FontEditBehaviour>();
+            Build.Set(autoLogin, "quitButton", quit);
             MenuNavigation navigation = root.AddComponent<MenuNavigation>();
             Build.Set(navigation, "m_username", username);
             Build.Set(navigation, "m_password", password);

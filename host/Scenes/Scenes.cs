@@ -20,6 +20,14 @@ namespace Jalnolin.Host
         {
             Settings = settings;
             EngineHost.RegisterScene(Boot, BuildBoot);
+            EngineHost.RegisterScene(BookPlayer, () => BuildPlayer(true));
+            EngineHost.RegisterScene(PlayerMain, () => BuildPlayer(false));
+            EngineHost.RegisterScene(VrPlayerModule, BuildVrModule);
+            EngineHost.RegisterScene(PlayerStandalone, BuildPlayerStandalone);
+            EngineHost.RegisterScene("forest-env", () => BuildEnvironment("forest"));
+            EngineHost.RegisterScene("sea-env", () => BuildEnvironment("sea"));
+            EngineHost.RegisterScene("castle-env", () => BuildEnvironment("castle"));
+            EngineHost.RegisterScene("cave-env", () => BuildEnvironment("cave"));
             EngineHost.RegisterScene(Login, BuildLogin);
             EngineHost.RegisterScene(AuthCreate, BuildAuthCreate);
             EngineHost.RegisterScene(BookAuth, BuildBookAuth);

@@ -91,7 +91,7 @@ namespace Jalnolin.Common
           bundleFont = assetbundle.LoadAsset<Font>("ARIALUNI");
 
           m_Font = bundleFont;
-          MessageKitLite<Font>.Post((int)Events.UriFontDownloaded, bundleFont);
+          MessageKitLite<Font>.Post((int)Events.FontLoaded, bundleFont);
           MessageKitLite.Post((int)Events.LoadingUIComplete);
           // Unload(false) releases the bundle while keeping the loaded Font usable.
           assetbundle.Unload(false);
@@ -102,6 +102,7 @@ namespace Jalnolin.Common
         m_Font = Config.DefaultFont;
       }
 
+      SpellChecker.Spelling.Init(this, locale, loaded => { });
       callback(true);
     }
   }

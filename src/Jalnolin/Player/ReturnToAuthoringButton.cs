@@ -6,11 +6,11 @@ using AuthoringBookDataManipulator = Jalnolin.Framework.AuthoringBookDataManipul
 
 namespace Jalnolin.Player {
     /// <summary>
-    /// Hidden on Awake, so it only shows if other code activates it.
+    /// Shown only in Authoring mode, where book-player is the preview of the edited book.
     /// </summary>
     public class ReturnToAuthoringButton : MonoBehaviour, IPointerClickHandler {
         private void Awake() {
-            gameObject.SetActive(false);
+            gameObject.SetActive(Config.ApplicationMode == ApplicationMode.Authoring);
         }
 
         public void OnPointerClick(PointerEventData eventData) {

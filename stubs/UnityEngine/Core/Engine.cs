@@ -907,8 +907,18 @@ namespace UnityEngine
 
         static object CloneValue(object value, Dictionary<Object, Object> map, int depth)
         {
-            if (value == null || value is string || value.GetType().IsValueType)
+            if (value == null || value is string)
                 return value;
+            Type valueType = value.GetType();
+            if (valueType.IsValueType)
+            {
+                // A [Serializable] struct of the project's may hold references into the tree.
+                if (depth >= 7 || valueType.IsPrimitive || valueType.IsEnum || !IsProjectType(valueType) || !IsSerializableType(valueType))
+                    return value;
+                object boxed = Activator.CreateInstance(valueType);
+                CopyFields(value, boxed, valueType, map, depth + 1);
+                return boxed;
+            }
             Object obj = value as Object;
             if (obj != null)
             {

@@ -15,6 +15,9 @@
 //       a drag step to the end, end drag; pointer up and click as Unity sends them around a drag.
 //       A move under 10 pixels is no drag, only a click. The pointer stays over target (nothing
 //       is hit-tested by position, so no other object is entered on the way).
+//   bool EventSystem.Drag(GameObject target, Vector2 delta, Func<GameObject> dropOn)
+//       The same, but once the drag has begun the pointer moves onto dropOn() (asked then, as the
+//       drag may make the place) before the release.
 //   void EventSystem.Hover(GameObject target)
 //       The pointer moves onto target (null: off every object): pointer exit and enter.
 //   bool EventSystem.Type(GameObject target, string text)
@@ -95,6 +98,11 @@ namespace UnityEngine.EventSystems
             return Gesture(target, delta);
         }
 
+        public static bool Drag(GameObject target, Vector2 delta, Func<GameObject> dropOn)
+        {
+            return Gesture(target, delta, dropOn);
+        }
+
         public static void Hover(GameObject target)
         {
             MovePointer(target, NewPointerData(target));
@@ -114,7 +122,7 @@ namespace UnityEngine.EventSystems
 
         // Press on target, move by delta, release, as Unity's StandaloneInputModule handles a mouse
         // button.
-        private static bool Gesture(GameObject target, Vector2 delta)
+        private static bool Gesture(GameObject target, Vector2 delta, Func<GameObject> dropOn = null)
         {
             if (!IsHit(target))
                 return false;
@@ -159,6 +167,8 @@ namespace UnityEngine.EventSystems
                     ExecuteEvents.Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
                 }
             }
+            if (data.dragging && dropOn != null)
+                MovePointer(dropOn(), data);
             data.position = start + delta;
             data.delta = Vector2.zero;
             ExecuteEvents.Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));

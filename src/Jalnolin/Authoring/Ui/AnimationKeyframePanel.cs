@@ -70,7 +70,7 @@ namespace Jalnolin.Authoring.Ui
 				data.Sound.Id = value;
 
 				if (selectSoundButton != null)
-					selectSoundButton.GetComponentInChildren<UnityEngine.UI.Text>().text = value.HasValue ? AudioLibrary.Instance.Sounds[value.Value].Name : "choose_sound".T();
+					selectSoundButton.GetComponentInChildren<UnityEngine.UI.Text>(true).text = value.HasValue ? AudioLibrary.Instance.Sounds[value.Value].Name : "choose_sound".T();
 
 				if (soundDelayInput != null)
 					soundDelayInput.interactable = value != 0 || value == null;

@@ -77,7 +77,7 @@ namespace Jalnolin.Authoring.Ui
                 RestManager.SaveBook(
                     episodeId,
                     json,
-                    () => this.ShowNotificationDialog(Extensions.T("book_saved"), onSuccess),
+                    () => { this.PostMessage(Events.BookSaved); this.ShowNotificationDialog(Extensions.T("book_saved"), onSuccess); },
                     (error) => this.ShowErrorDialog(error.Response.Message, onFailure)
                 );
             }
@@ -127,7 +127,7 @@ namespace Jalnolin.Authoring.Ui
                 RestManager.SaveBook(
                     episodeId,
                     json,
-                    () => this.ShowNotificationDialog(Extensions.T("book_saved")),
+                    () => { this.PostMessage(Events.BookSaved); this.ShowNotificationDialog(Extensions.T("book_saved")); },
                     (error) => this.ShowErrorDialog(Extensions.T("book_save_failure")),
                     false,
                     name

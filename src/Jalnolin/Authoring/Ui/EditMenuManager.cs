@@ -42,11 +42,9 @@ namespace Jalnolin.Authoring.Ui
                 previewButton.onClick.AddListener(previewClicked);
             }
 
-            // The save button is wired to the save-as handler, so it posts SaveBookAs just like
-            // the save-as button.
             if (saveButton != null)
             {
-                saveButton.onClick.AddListener(saveAsClicked);
+                saveButton.onClick.AddListener(saveClicked);
             }
 
             if (saveAsButton != null)

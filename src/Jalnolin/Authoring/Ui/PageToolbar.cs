@@ -175,7 +175,10 @@ namespace Jalnolin.Authoring.Ui
 
         private void editMinigameClicked(bool newValue)
         {
-            this.Post(Events.InsertMinigameRequested);
+            if (this.selectedElement.Data.Minigame == null)
+                this.Post(Events.InsertMinigameRequested);
+            else
+                this.minigameSelector.Edit(this.selectedElement.Data.Minigame, this.changeMinigame, this.removeMinigame);
         }
 
         private void editLinkClicked()
@@ -183,7 +186,7 @@ namespace Jalnolin.Authoring.Ui
             this.linkEditor.Edit(this.selectedElement.Data.Link, 
                 link =>
                 {
-                    this.selectedElement.Data.Link = link;
+                    this.Post(Events.EditElementLink, link);
                     // The indicator is switched on whatever link comes back, even an empty one;
                     // UpdateValues instead hides it for null or empty.
                     this.linkIndicationImage.enabled = true;                   

@@ -30,7 +30,11 @@ namespace Jalnolin.Authoring.Ui
 
         private void escapeHit(KeyCode key)
         {
-            this.Post(Events.ChangeScene, "book-auth");
+            this.Post<string, System.Action<Jalnolin.Framework.Book>>(Events.ChangeScene, "book-auth", bookData =>
+            {
+                new Jalnolin.Player.PlayerBookDataManipulator().OnBeforeSerialization(ref bookData);
+                new Jalnolin.Framework.AuthoringBookDataManipulator().OnAfterDeserialization(ref bookData);
+            });
         }
 
         #endregion

@@ -73,7 +73,7 @@ namespace Jalnolin.Authoring.Ui.Menus
                 {
                     page.Elements.ForEach(element =>
                     {
-                        if (element is Video)
+                        if (element is Jalnolin.Framework.Elements.Video)
                         {
                             count++;
                         }

@@ -1,0 +1,371 @@
+using System;
+using System.Linq;
+using Jalnolin.Common;
+using Jalnolin.Framework;
+using Jalnolin.Host;
+using Prime31.MessageKitLite;
+using UnityEngine;
+using Xunit;
+using UiElement = Jalnolin.Authoring.Ui.Element;
+using UiSpread = Jalnolin.Authoring.Ui.Spread;
+
+namespace Jalnolin.Tests
+{
+    /// <summary>
+    /// The authoring workspace (book-auth, issue 6): spreads, view, elements, selection,
+    /// transforms, arranging, undo and redo, on a book made in the auth-create scene.
+    /// </summary>
+    public class AuthoringTests : IDisposable, IMessageReceiver<UiElement>
+    {
+        private UiElement selected;
+
+        public AuthoringTests()
+        {
+            MessageKitLite<UiElement>.AddObserver((int)Events.ElementSelected, this);
+        }
+
+        public void Dispose()
+        {
+            MessageKitLite<UiElement>.RemoveObserver((int)Events.ElementSelected, this);
+            EngineHost.Reset();
+        }
+
+        public void onMessageReceived(int messageType, UiElement payload)
+        {
+            selected = payload;
+        }
+
+        private static void Wait(Func<bool> done)
+        {
+            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
+        }
+
+        /// <summary>
+        /// A new book of covers around pages/2 normal spreads, open in book-auth.
+        /// </summary>
+        private static Host.Host Start(int pages = 4)
+        {
+            Host.Host host = TestHost.Start(createNew: true);
+            Wait(() => EngineHost.Find("AuthCreate/CreateBookMenu") != null);
+            EngineHost.RunFrames(2);
+            host.Input("type AuthCreate/CreateBookMenu/pageNumberField " + pages);
+            host.Input("click AuthCreate/CreateBookMenu/createBookButton");
+            Wait(() => EngineHost.Find("BookAuth") != null);
+            EngineHost.RunFrames(2);
+            return host;
+        }
+
+        private static Book Book()
+        {
+            return (Book)Build.Get(EngineHost.Find("Managers").GetComponent<StateManager>(), "bookData");
+        }
+
+        /// <summary>
+        /// The spread the workspace shows.
+        /// </summary>
+        private static Framework.Spread Shown()
+        {
+            return EngineHost.Find("BookAuth/View/Workspace/Spread").GetComponent<UiSpread>().Data;
+        }
+
+        private static int ShownIndex()
+        {
+            return Book().Spreads.IndexOf(Shown());
+        }
+
+        /// <summary>
+        /// Opens the menu on the bar and clicks its item.
+        /// </summary>
+        private static void Menu(Host.Host host, string menu, string item)
+        {
+            if (!EngineHost.Find("BookAuth/UI/" + menu + "/contents").activeInHierarchy)
+                host.Input("click BookAuth/UI/" + menu);
+            host.Input("click BookAuth/UI/" + menu + "/contents/" + item + "Button");
+        }
+
+        private static string PathOf(Component component)
+        {
+            string path = component.name;
+            for (Transform t = component.transform.parent; t != null; t = t.parent)
+                path = t.name + "/" + path;
+            return path;
+        }
+
+        private static UiElement[] Views()
+        {
+            return EngineHost.Find("BookAuth/View/Workspace/Spread").transform.GetComponentsInChildren<UiElement>();
+        }
+
+        [Fact]
+        public void SpreadsAreChosenAddedDeletedAndReorderedFromTheSpreadList()
+        {
+            var host = Start();
+            var book = Book();
+            Assert.Equal(4, book.Spreads.Count);
+            Assert.Equal(0, ShownIndex());
+
+            host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
+            Assert.Equal(1, ShownIndex());
+            host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
+            Assert.Equal(2, ShownIndex());
+            host.Input("click BookAuth/SpreadNavigator/previousSpreadButton");
+            Assert.Equal(1, ShownIndex());
+
+            // A new spread goes after the selected one and is shown.
+            Framework.Spread second = book.Spreads[2];
+            host.Input("click BookAuth/PageManager/addSpreadButton");
+            Assert.Equal(5, book.Spreads.Count);
+            Assert.Equal(2, ShownIndex());
+            Assert.Same(second, book.Spreads[3]);
+
+            // Deleting asks; the spread before it is shown.
+            host.Input("click BookAuth/PageManager/removeSpreadButton");
+            Assert.True(TestHost.Open("Persistent/AlertDialog"));
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.Equal(4, book.Spreads.Count);
+            Assert.Same(second, book.Spreads[2]);
+            Assert.Equal(1, ShownIndex());
+
+            // The covers are refused.
+            host.Input("click BookAuth/SpreadNavigator/previousSpreadButton");
+            host.Input("click BookAuth/PageManager/removeSpreadButton");
+            Assert.True(TestHost.Open("Persistent/ErrorDialog"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            Assert.Equal(4, book.Spreads.Count);
+
+            // Dragging the first normal spread onto the place after the next one swaps them.
+            Framework.Spread first = book.Spreads[1];
+            host.Input("drag BookAuth/PageManager/spreadHolder/2 - 3 0 -80 BookAuth/PageManager/spreadHolder/DropArea(Clone)");
+            Assert.Same(second, book.Spreads[1]);
+            Assert.Same(first, book.Spreads[2]);
+            Assert.Equal("2 - 3", EngineHost.Find("BookAuth/PageManager/spreadHolder").transform.GetChild(1).name);
+        }
+
+        [Fact]
+        public void TheWheelZoomsAltDragPansAndResetRestoresTheViewWhileTheZoomOutlivesTheScene()
+        {
+            var host = Start();
+            Camera camera = EngineHost.Find("BookAuth/View/camera").GetComponent<Camera>();
+            Transform view = EngineHost.Find("BookAuth/View").transform;
+            Assert.Equal(Config.InitialZoom, camera.orthographicSize);
+
+            host.Input("scroll 1 BookAuth/View/Workspace");
+            Assert.Equal(Config.InitialZoom - Config.ZoomStep, camera.orthographicSize, 3);
+            host.Input("hold LeftShift");
+            host.Input("scroll 1 BookAuth/View/Workspace");
+            host.Input("release LeftShift");
+            float zoomed = Config.InitialZoom - Config.ZoomStep - Config.ZoomStep / Config.ZoomStepModifier;
+            Assert.Equal(zoomed, camera.orthographicSize, 3);
+
+            // Without Alt a drag on the view leaves it; with Alt it follows the pointer.
+            host.Input("drag BookAuth/View/Workspace 100 50");
+            Assert.Equal(Vector3.zero, view.localPosition);
+            host.Input("hold LeftAlt");
+            host.Input("drag BookAuth/View/Workspace 100 50");
+            host.Input("release LeftAlt");
+            // It follows the pointer from where the drag began, past the 10-pixel threshold.
+            Vector2 moved = new Vector2(100, 50) * (1 - 10 / new Vector2(100, 50).magnitude);
+            Assert.Equal(moved.x, view.localPosition.x, 3);
+            Assert.Equal(moved.y, view.localPosition.y, 3);
+
+            Menu(host, "View", "resetView");
+            Assert.Equal(Vector3.zero, view.localPosition);
+            Assert.Equal(Config.InitialZoom, camera.orthographicSize);
+
+            // The last zoom comes back with the next scene.
+            MessageKitLite<string>.Post((int)Events.ChangeScene, "book-auth");
+            EngineHost.RunFrames(3);
+            camera = EngineHost.Find("BookAuth/View/camera").GetComponent<Camera>();
+            Assert.Equal(zoomed, camera.orthographicSize, 3);
+        }
+
+        [Fact]
+        public void TextFromTheCreateMenuLandsSelectedOnTheRightPageAndVideosStopAtTheLimit()
+        {
+            var host = Start();
+            host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
+            Menu(host, "Create", "createText");
+            var text = Assert.IsType<Framework.Elements.Text>(Assert.Single(Book().Spreads[1].RightPage.Elements));
+            Assert.Same(text, selected.Data);
+            Assert.Same(selected, Assert.Single(Views()));
+            Assert.Equal("RightPage", selected.transform.parent.parent.name);
+
+            // The video limit: the book holds as many as the media players.
+            int max = Jalnolin.Player.Rendering.MediaPlayerManager.Instance.MaxPlayers;
+            for (int i = 0; i < max; i++)
+                Book().Spreads[2].RightPage.Elements.Add(new Framework.Elements.Video());
+            Menu(host, "Create", "createVideo");
+            Assert.True(TestHost.Open("Persistent/ErrorDialog"));
+        }
+
+        [Fact]
+        public void AClickSelectsADragMovesAcrossTheMiddleAndGrabPointsResizeAndRotate()
+        {
+            var host = Start();
+            host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
+            Menu(host, "Create", "createText");
+            var spread = Book().Spreads[1];
+            UiElement element = selected;
+            var data = element.Data;
+            selected = null;
+            host.Input("click " + PathOf(element));
+            Assert.Same(element, selected);
+
+            // Dragged left past the middle: the data moves to the left page.
+            host.Input("drag " + PathOf(element) + " -300 0");
+            Assert.Contains(data, spread.LeftPage.Elements);
+            Assert.DoesNotContain(data, spread.RightPage.Elements);
+            Assert.True(data.Position.X < 0);
+
+            // A corner grab point resizes; with Ctrl it rotates.
+            Framework.Float2 size = data.Size;
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 40 40");
+            Assert.NotEqual(size.X, data.Size.X);
+            float rotation = data.Rotation;
+            host.Input("hold LeftControl");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 0 -80");
+            host.Input("release LeftControl");
+            Assert.NotEqual(rotation, data.Rotation);
+
+            // A locked element stays put.
+            host.Input("click BookAuth/Toolbar/PageToolbar/lockElementButton");
+            Assert.True(data.IsLocked);
+            Framework.Float2 position = data.Position;
+            host.Input("drag " + PathOf(element) + " 300 0");
+            Assert.Equal(position.X, data.Position.X);
+        }
+            [Fact]
+        public void DeleteCutCopyAndPasteFromTheEditMenu()
+        {
+            var host = Start();
+            host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
+            var page = Book().Spreads[1].RightPage;
+            Menu(host, "Create", "createText");
+            var text = page.Elements[0];
+
+            // Delete asks first.
+            Menu(host, "Edit", "delete");
+            Assert.Single(page.Elements);
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.Empty(page.Elements);
+            Assert.Empty(Views());
+
+            // Copy and paste gives a second element like the first; cut takes one away at once.
+            Menu(host, "Create", "createText");
+            Menu(host, "Edit", "copy");
+            Menu(host, "Edit", "paste");
+            Assert.Equal(2, page.Elements.Count);
+            Assert.NotSame(page.Elements[0], page.Elements[1]);
+            Assert.Equal(((Framework.Elements.Text)page.Elements[0]).DisplayedText, ((Framework.Elements.Text)page.Elements[1]).DisplayedText);
+            Menu(host, "Edit", "cut");
+            Assert.Single(page.Elements);
+            Menu(host, "Edit", "paste");
+            Assert.Equal(2, page.Elements.Count);
+
+            Assert.Equal(2, Views().Length);
+        }
+
+        [Fact]
+        public void FrontAndBackReorderLockFollowsToolbarAndHierarchyAndTheHierarchyFollowsTheSpread()
+        {
+            var host = Start();
+            host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
+            var page = Book().Spreads[1].RightPage;
+            Menu(host, "Create", "createText");
+            UiElement first = selected;
+            Menu(host, "Create", "createText");
+            UiElement second = selected;
+            Assert.True(first.Data.ZIndex < second.Data.ZIndex);
+
+            host.Input("click " + PathOf(first));
+            host.Input("click BookAuth/Toolbar/PageToolbar/bringToFrontButton");
+            Assert.True(first.Data.ZIndex > second.Data.ZIndex);
+            host.Input("click BookAuth/Toolbar/PageToolbar/sendToBackButton");
+            Assert.True(first.Data.ZIndex < second.Data.ZIndex);
+
+            host.Input("click BookAuth/Toolbar/PageToolbar/lockElementButton");
+            Assert.True(first.Data.IsLocked);
+            host.Input("click BookAuth/Toolbar/PageToolbar/lockElementButton");
+            Assert.False(first.Data.IsLocked);
+
+            // The hierarchy lists this spread's elements; its lock-all locks them all.
+            host.Input("click BookAuth/PageManager/spreadHierarchyButton");
+            EngineHost.RunFrames(2);
+            Transform rows = EngineHost.Find("BookAuth/SpreadHierarchyPanel/rightPageElementsContainer").transform;
+            Assert.Equal(2, rows.childCount);
+            host.Input("click BookAuth/SpreadHierarchyPanel/lockButton");
+            Assert.True(page.Elements.All(x => x.IsLocked));
+            host.Input("click BookAuth/SpreadHierarchyPanel/lockButton");
+            Assert.True(page.Elements.All(x => !x.IsLocked));
+
+            host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
+            EngineHost.RunFrames(2);
+            Assert.Equal(0, rows.Cast<Transform>().Count(x => x.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void CtrlZAndCtrlYStepThroughCreationMoveResizeDeletionAndReorder()
+        {
+            var host = Start();
+            var book = Book();
+            host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
+            var page = book.Spreads[1].RightPage;
+
+            // An empty history: nothing happens.
+            host.Input("hold LeftControl");
+            host.Input("key Z");
+            host.Input("release LeftControl");
+
+            Menu(host, "Create", "createText");
+            var data = page.Elements[0];
+            host.Input("hold LeftControl");
+            host.Input("key Z");
+            Assert.Empty(page.Elements);
+            Assert.Empty(Views());
+            host.Input("key Y");
+            host.Input("release LeftControl");
+            Assert.Same(data, Assert.Single(page.Elements));
+            EngineHost.RunFrames(2);
+            UiElement element = Assert.Single(Views());
+
+            // A move, undone and redone from the Edit menu.
+            Framework.Float2 start = data.Position;
+            host.Input("drag " + PathOf(element) + " 100 0");
+            Framework.Float2 moved = data.Position;
+            Assert.NotEqual(start.X, moved.X);
+            Menu(host, "Edit", "undo");
+            Assert.Equal(start.X, data.Position.X, 3);
+            Menu(host, "Edit", "redo");
+            Assert.Equal(moved.X, data.Position.X, 3);
+
+            // A resize.
+            host.Input("click " + PathOf(element));
+            Framework.Float2 size = data.Size;
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 40 40");
+            Assert.NotEqual(size.X, data.Size.X);
+            Menu(host, "Edit", "undo");
+            Assert.Equal(size.X, data.Size.X, 3);
+
+            // A deletion.
+            Menu(host, "Edit", "delete");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.Empty(page.Elements);
+            Menu(host, "Edit", "undo");
+            Assert.Same(data, Assert.Single(page.Elements));
+
+            // A spread reorder, though the history clears when another spread is chosen.
+            Framework.Spread first = book.Spreads[1], second = book.Spreads[2];
+            host.Input("drag BookAuth/PageManager/spreadHolder/2 - 3 0 -80 BookAuth/PageManager/spreadHolder/DropArea(Clone)");
+            Assert.Same(first, book.Spreads[2]);
+            Menu(host, "Edit", "undo");
+            Assert.Same(first, book.Spreads[1]);
+            Assert.Equal("2 - 3", EngineHost.Find("BookAuth/PageManager/spreadHolder").transform.GetChild(1).name);
+            Menu(host, "Edit", "redo");
+            Assert.Same(second, book.Spreads[1]);
+
+            host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
+            Menu(host, "Edit", "undo");
+            Assert.Same(second, book.Spreads[1]);
+        }
+    }
+}

@@ -1,0 +1,380 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Jalnolin.Common;
+using Jalnolin.Framework;
+using Jalnolin.Framework.Elements;
+using Jalnolin.Host;
+using Jalnolin.Player;
+using Jalnolin.Player.VR.Controller;
+using LanneTra.Utils.RestUtil;
+using Prime31.MessageKitLite;
+using Stories.Framework.Api;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Animation = Jalnolin.Framework.Animation;
+using FontStyle = Jalnolin.Framework.FontStyle;
+using Object = UnityEngine.Object;
+using Image = Jalnolin.Framework.Elements.Image;
+using Keyframe = Jalnolin.Framework.Keyframe;
+using Text = Jalnolin.Framework.Elements.Text;
+
+namespace Jalnolin.Tests
+{
+    /// <summary>
+    /// Issue 9's reader: a book of five spreads (200 mm pages, sample assets of the stand-in
+    /// server) read in book-player as a merged project reaches it, in VR, standalone, and back to
+    /// the menu.
+    /// </summary>
+    public class PlayerTests : IDisposable
+    {
+        private const string Link = "https://example.org/fox";
+        private readonly string data;
+        private readonly StoriesApi.Server server;
+        private readonly string url;
+        private Host.Host host;
+
+        public PlayerTests()
+        {
+            data = Path.Combine(Path.GetTempPath(), "jalnolin-player-" + Path.GetRandomFileName());
+            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
+            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            server = new StoriesApi.Server(data);
+            url = server.Start(0);
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            OVRInput.Reset();
+            Scenes.BookFile = null;
+            LoginCredentials.ProjectID = -1;
+            server.Stop();
+            Directory.Delete(data, true);
+        }
+
+        private static T Element<T>(float x, float y, T element) where T : Jalnolin.Framework.Elements.Element
+        {
+            element.Position = new Float2(x, y);
+            element.Size = new Float2(40, 40);
+            return element;
+        }
+
+        /// <summary>
+        /// Five spreads: a front cover, three normal spreads, a back cover. The cover's right page
+        /// holds a picture with a sound, an animated text, a linked picture, a video and an
+        /// autoplay video; every other page a linked text in its middle.
+        /// </summary>
+        private static Book FiveSpreads(params string[] rooms)
+        {
+            var book = new Book { Name = "Five", DataVersion = Book.LatestDataVersion, Size = new Float2(200, 200) };
+            book.Settings.Font = new FontStyle();
+            book.Settings.Background = BackgroundSettings.Default;
+            book.Spreads.Add(Spread.CreateFrontCover());
+            for (int i = 0; i < 3; i++)
+                book.Spreads.Add(Spread.CreateNormal());
+            book.Spreads.Add(Spread.CreateBackCover());
+            for (int i = 0; i < 5; i++)
+            {
+                book.Spreads[i].ThreeDRoom = rooms[i];
+                foreach (Page page in book.Spreads[i].Pages)
+                    if (i > 0)
+                        page.Elements.Add(Element(0, 0, new Text { DisplayedText = "page", Link = Link + i }));
+            }
+            book.Spreads[0].Playlist.Add("wind");
+            var animation = new Animation();
+            animation.Keyframes.Add(new Keyframe { Position = new Float2(70, 50), Size = new Float2(40, 40), Duration = 0.5f });
+            book.Spreads[0].RightPage.Elements.AddRange(new Jalnolin.Framework.Elements.Element[]
+            {
+                Element(-50, 50, new Image { Source = "moon", Sound = "wind" }),
+                Element(50, 50, new Text { DisplayedText = "fox", Animation = animation }),
+                Element(-50, -50, new Image { Source = "moon", Link = Link }),
+                Element(50, -50, new Video { Id = 4 }),
+                Element(0, 0, new Video { Id = 4, Autoplay = true }),
+            });
+            for (int i = 0; i < 5; i++)
+                book.Spreads[0].RightPage.Elements[i].ZIndex = i;
+            return book;
+        }
+
+        private static T Call<T>(Action<Action<T>, Action<RestCallError>> call) where T : class
+        {
+            T result = null;
+            RestCallError error = null;
+            call(x => result = x, x => error = x);
+            Assert.True(EngineHost.RunUntil(() => result != null || error != null, 10), "no answer");
+            Assert.Null(error);
+            return result;
+        }
+
+        /// <summary>
+        /// As a merged project reaches the reader (BookMerger): the login scene is up, the reader
+        /// signs in, the cover episode's assets and the video reach the libraries, the book is converted for the
+        /// player, then BookLoaded and book-player.
+        /// </summary>
+        private RenderDisplayAdapter Open(Book book, bool vr = false)
+        {
+            host = TestHost.Start(url, ApplicationMode.Player);
+            EngineHost.RunFor(2.1f);
+            if (vr)
+                MessageKitLite<string>.Post((int)Events.AddScene, Scenes.VrPlayerModule);
+            Call<string>((ok, fail) => RestManager.GetAccessToken("anna", "moonfox", () => ok("in"), fail));
+            MessageKitLite<Episode>.Post((int)Events.EpisodeLoaded, Call<Episode>((ok, fail) => RestManager.GetEpisode(1, ok, fail)));
+            VideoLibrary.Instance.AddAssets(2, new List<int> { 4 });
+            Assert.True(EngineHost.RunUntil(() => AudioLibrary.Instance.IsInitialized && ImageLibrary.Instance.IsInitialized, 10));
+            new PlayerBookDataManipulator().OnAfterDeserialization(ref book);
+            MessageKitLite<Book>.Post((int)Events.BookLoaded, book);
+            MessageKitLite<string>.Post((int)Events.ChangeScene, Scenes.BookPlayer);
+            Assert.True(EngineHost.RunUntil(() => Object.FindObjectsOfType<Jalnolin.Player.Display.Book>().Length > 0, 10));
+            return EngineHost.Find("RenderDisplayAdapter").GetComponent<RenderDisplayAdapter>();
+        }
+
+        private static bool Active(string path)
+        {
+            GameObject go = EngineHost.Find(path);
+            return go != null && go.activeInHierarchy;
+        }
+
+        /// <summary>
+        /// The reader's click on the screen point where the world point shows (the main camera's
+        /// perspective).
+        /// </summary>
+        private static void ClickAt(Vector3 world)
+        {
+            Camera camera = Camera.main;
+            Vector3 local = camera.transform.InverseTransformPoint(world);
+            float tan = (float)Math.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float aspect = (float)Screen.width / Screen.height;
+            EngineHost.MousePosition = new Vector3(Screen.width * (0.5f + local.x / local.z / (tan * aspect) * 0.5f),
+                Screen.height * (0.5f + local.y / local.z / tan * 0.5f), 0);
+            EventSystem.Hover(null);
+            EngineHost.MouseDown(0);
+            EngineHost.Frame();
+            EngineHost.MouseUp(0);
+            EngineHost.Frame();
+        }
+
+        /// <summary>
+        /// The world point of a right page at page coordinates in mm (page centre 0, 200 mm page).
+        /// </summary>
+        private static Vector3 RightPage(float x, float y)
+        {
+            return Object.FindObjectsOfType<Jalnolin.Player.Display.Book>()[0].StaticRightPage.transform.position + new Vector3(x / 200f, y / 200f, 0);
+        }
+
+        private static UniversalMediaPlayer[] Players()
+        {
+            return EngineHost.Find("MediaPlayerManager").transform.GetComponentsInChildren<UniversalMediaPlayer>();
+        }
+
+        [Fact]
+        public void ReadABookTurnsItsPagesAndFollowsTheRooms()
+        {
+            var adapter = Open(FiveSpreads("forest", "sea", "sea", "cave", "cave"));
+            int turned = 0;
+            var counter = new PageTurnCounter(() => turned++);
+
+            Assert.NotNull(EngineHost.Find("BookRenderer/Spread 1"));
+            Assert.NotNull(EngineHost.Find("BookRenderer/Spread 2"));
+            Assert.Null(EngineHost.Find("BookRenderer/Spread 3"));
+            Assert.Equal(5, EngineHost.Find("BookRenderer/Spread 1").transform.GetComponentsInChildren<Jalnolin.Player.Rendering.Element>().Length);
+            Assert.False(EngineHost.Find("RenderDisplayAdapter/Book: Five/StaticLeftPage/Mesh").GetComponent<Renderer>().enabled);
+            Assert.True(EngineHost.RunUntil(() => EngineHost.Log.Any(l => l.StartsWith("playing sound: 1 out of 1")), 10));
+            Assert.True(Active("Environments/forest") && !Active("Environments/sea"));
+            Assert.Equal("forest-sky", RenderSettings.skybox.name);
+            Assert.False(Active("PlayerUi/PreviousPageButton"));
+
+            host.Input("click PlayerUi/NextPageButton");
+            host.Input("click PlayerUi/NextPageButton");
+            Assert.Equal(0, adapter.CurrentSpreadIndex);
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
+            Assert.Equal(1, adapter.CurrentSpreadIndex);
+            Assert.Equal(1, turned);
+            Assert.NotNull(EngineHost.Find("BookRenderer/Spread 3"));
+            Assert.True(Active("Environments/sea") && !Active("Environments/forest"));
+            Assert.True(RenderSettings.fog);
+            Assert.True(Active("PlayerUi/PreviousPageButton"));
+
+            for (int i = 0; i < 3; i++)
+                host.Input("click PlayerUi/NextPageButton");
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
+            for (int i = 0; i < 2; i++)
+            {
+                host.Input("click PlayerUi/NextPageButton");
+                host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
+            }
+            Assert.Equal(4, adapter.CurrentSpreadIndex);
+            Assert.False(Active("PlayerUi/NextPageButton"));
+            Assert.True(Active("Environments/cave"));
+
+            host.Input("click PlayerUi/PreviousPageButton");
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
+            Assert.Equal(3, adapter.CurrentSpreadIndex);
+            Assert.Equal(5, turned);
+            Assert.True(Active("PlayerUi/NextPageButton"));
+            counter.Dispose();
+        }
+
+        [Fact]
+        public void ClickedElementsPlayTheirSoundAnimationLinkAndVideo()
+        {
+            Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"));
+            var elements = EngineHost.Find("BookRenderer/Spread 1").transform.GetComponentsInChildren<Jalnolin.Player.Rendering.Element>();
+            AudioSource sound = elements[0].GetComponent<AudioSource>();
+            Assert.True(EngineHost.RunUntil(() => sound.clip != null, 10));
+            UniversalMediaPlayer autoplay = Players().Single(p => p.IsPlaying);
+
+            ClickAt(RightPage(-50, 50));
+            Assert.True(sound.isPlaying);
+
+            var text = (RectTransform)elements[1].transform;
+            float start = text.anchoredPosition.x;
+            ClickAt(RightPage(50, 50));
+            EngineHost.RunFor(0.25f);
+            Assert.InRange(text.anchoredPosition.x, start + 1, start + 199);
+            EngineHost.RunFor(0.5f);
+            Assert.Equal(start + 200, text.anchoredPosition.x, 1);
+
+            ClickAt(RightPage(-50, -50));
+            Assert.Contains(Link, EngineHost.OpenedUrls);
+
+            ClickAt(RightPage(50, -50));
+            UniversalMediaPlayer video = Players().Single(p => p.IsPlaying && p != autoplay);
+            Assert.Equal(VideoLibrary.Instance.GetPath(4) + "/stream", video.Path);
+
+            ClickAt(RightPage(0, 0));
+            Assert.True(autoplay.IsPlaying);
+            Assert.Single(EngineHost.OpenedUrls);
+        }
+
+        [Fact]
+        public void VrHandsCarryTheBookTurnPagesInteractAndMove()
+        {
+            var adapter = Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"), vr: true);
+            Transform rig = Camera.main.transform.parent;
+            OVRInput.SetPose(OVRInput.Controller.LTouch, new Vector3(0, 0, 1), Quaternion.Euler(0, 0, 0));
+            EngineHost.Frame();
+            Assert.Same(VRController.instance.LeftHand, Object.FindObjectsOfType<Jalnolin.Player.Display.Book>()[0].transform.parent);
+            Assert.Same(rig, VRController.instance.LeftHand.parent);
+
+            EngineHost.SetAxis("LHandJoystickX", 1);
+            EngineHost.Frame();
+            EngineHost.RunFor(Scenes.PageTurnSeconds + 0.1f);
+            Assert.Equal(1, adapter.CurrentSpreadIndex);
+
+            // The right hand points at the middle of the right page, where spread 1's text links.
+            OVRInput.SetPose(OVRInput.Controller.RTouch, new Vector3(0.5f, 0, 0), Quaternion.Euler(0, 0, 0));
+            EngineHost.Frame();
+            OVRInput.SetButton(OVRInput.RawButton.A, true);
+            EngineHost.Frame();
+            OVRInput.SetButton(OVRInput.RawButton.A, false);
+            Assert.Contains(Link + 1, EngineHost.OpenedUrls);
+
+            Vector3 next = EngineHost.Find("PlayerUi/NextPageButton").transform.position;
+            OVRInput.SetPose(OVRInput.Controller.RTouch, rig.InverseTransformPoint(next) - new Vector3(0, 0, 5), Quaternion.Euler(0, 0, 0));
+            EngineHost.Frame();
+            OVRInput.SetButton(OVRInput.RawButton.A, true);
+            EngineHost.Frame();
+            OVRInput.SetButton(OVRInput.RawButton.A, false);
+            EngineHost.RunFor(Scenes.PageTurnSeconds + 0.1f);
+            Assert.Equal(2, adapter.CurrentSpreadIndex);
+
+            OVRInput.SetPose(OVRInput.Controller.RTouch, new Vector3(3, 0, 3), Quaternion.Euler(90, 0, 0));
+            EngineHost.Frame();
+            OVRInput.SetButton(OVRInput.RawButton.B, true);
+            EngineHost.Frame();
+            OVRInput.SetButton(OVRInput.RawButton.B, false);
+            Assert.Equal(3f, rig.position.x, 2);
+            Assert.Equal(-0.4f, rig.position.y, 2);
+            Assert.Equal(3f, rig.position.z, 2);
+        }
+
+        [Fact]
+        public void StandaloneBookFileOpensInPlayerMainAndAnInvalidOneShowsTheError()
+        {
+            string file = Path.Combine(data, "book.json");
+            File.WriteAllText(file, BookSerializer.Serialize(FiveSpreads("forest", "sea", "sea", "cave", "cave")));
+            Scenes.BookFile = file;
+            host = TestHost.Start(url, ApplicationMode.Player);
+            EngineHost.RunFor(2.1f);
+            SceneManager.LoadScene(Scenes.PlayerStandalone, LoadSceneMode.Additive);
+            Assert.True(EngineHost.RunUntil(() => EngineHost.Find("RenderDisplayAdapter/Book: Five") != null, 10));
+
+            File.WriteAllText(file, "{\"Name\": \"Empty\", \"Spreads\": []}");
+            SceneManager.LoadScene(Scenes.PlayerStandalone, LoadSceneMode.Additive);
+            EngineHost.RunFor(0.1f);
+            Assert.True(TestHost.Open("Persistent/ErrorDialog"));
+        }
+
+        [Fact]
+        public void ReturnToMenuAsksAndYesOpensLoginWithTheProjectCleared()
+        {
+            Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"));
+            LoginCredentials.ProjectID = 1;
+            string scene = null;
+            var watcher = new SceneWatcher(s => scene = s);
+
+            host.Input("click PlayerUi/ReturnToMenuButton");
+            Assert.True(TestHost.Open("Persistent/AlertDialog"));
+            host.Input("click Persistent/AlertDialog/cancelButton");
+            Assert.Equal(1, LoginCredentials.ProjectID);
+            Assert.Null(scene);
+
+            host.Input("click PlayerUi/ReturnToMenuButton");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.Equal(-1, LoginCredentials.ProjectID);
+            Assert.Equal("login", scene);
+            watcher.Dispose();
+        }
+
+        private class PageTurnCounter : IMessageReceiver, IDisposable
+        {
+            private readonly Action turned;
+
+            public PageTurnCounter(Action turned)
+            {
+                this.turned = turned;
+                MessageKitLite.AddObserver((int)Events.PageTurned, this);
+            }
+
+            public void onMessageReceived(int messageType)
+            {
+                turned();
+            }
+
+            public void Dispose()
+            {
+                MessageKitLite.RemoveObserver((int)Events.PageTurned, this);
+            }
+        }
+
+        private class SceneWatcher : IMessageReceiver<string>, IDisposable
+        {
+            private readonly Action<string> changed;
+
+            public SceneWatcher(Action<string> changed)
+            {
+                this.changed = changed;
+                MessageKitLite<string>.AddObserver((int)Events.ChangeScene, this);
+            }
+
+            public void onMessageReceived(int messageType, string payload)
+            {
+                changed(payload);
+            }
+
+            public void Dispose()
+            {
+                MessageKitLite<string>.RemoveObserver((int)Events.ChangeScene, this);
+            }
+        }
+    }
+}

@@ -1,0 +1,294 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UiElement = Jalnolin.Authoring.Ui.Element;
+using Jalnolin.Common;
+using Jalnolin.Framework;
+using Jalnolin.Host;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Jalnolin.Tests
+{
+    /// <summary>
+    /// Saving, loading, autosave, statistics, preview and back, tooltips and usage events in
+    /// book-auth (issue 8), on episode 2 "In the forest" of the stand-in server's sample data, opened
+    /// through login as user anna.
+    /// </summary>
+    public class SaveTests : IDisposable
+    {
+        private readonly string data;
+        private readonly StoriesApi.Server server;
+        private readonly string url;
+
+        public SaveTests()
+        {
+            data = Path.Combine(Path.GetTempPath(), "jalnolin-save-" + Path.GetRandomFileName());
+            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
+            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            // The project holds the forest only, so login opens it at once.
+            File.WriteAllText(Path.Combine(data, "projects.json"), "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [2]}]");
+            // As the editor writes books: with the default page background (Configuration's), which
+            // the workspace's pages need; the sample book has none.
+            string book = Path.Combine(data, "books", "2.json");
+            File.WriteAllText(book, File.ReadAllText(book).Replace("\"Settings\":{\"$type\":\"Jalnolin.Framework.PageSettings, Assembly-CSharp\",\"Background\":null",
+                "\"Settings\":{\"$type\":\"Jalnolin.Framework.PageSettings, Assembly-CSharp\",\"Background\":{\"Image\":null,\"ImageId\":0,\"Tint\":{\"r\":1.0,\"g\":1.0,\"b\":1.0,\"a\":1.0}}"));
+            server = new StoriesApi.Server(data);
+            url = server.Start(0);
+            LoginCredentials.ProjectID = -1;
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            server.Stop();
+            Directory.Delete(data, true);
+        }
+
+        private static void Wait(Func<bool> done)
+        {
+            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
+        }
+
+        private Host.Host Start()
+        {
+            Host.Host host = TestHost.Start(url, ApplicationMode.Authoring);
+            Wait(() => EngineHost.Find("Login/LoginScreen") != null);
+            EngineHost.RunFrames(2);
+            host.Input("type Login/LoginScreen/usernameField anna");
+            host.Input("type Login/LoginScreen/passwordField moonfox");
+            host.Input("click Login/LoginScreen/okButton");
+            Wait(() => EngineHost.Find("Login/ProjectChooser/entryContainer/entryPrefab(Clone)") != null);
+            host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
+            host.Input("click Login/ProjectChooser/okButton");
+            Wait(() => EngineHost.Find("BookAuth") != null);
+            EngineHost.RunFrames(2);
+            return host;
+        }
+
+        /// <summary>
+        /// The statuses the server holds for episode 2, oldest first.
+        /// </summary>
+        private List<JObject> Statuses()
+        {
+            string file = Path.Combine(data, "statuses", "2.json");
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    return File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).Cast<JObject>().ToList() : new List<JObject>();
+                }
+                catch (Exception) when (i < 50)
+                {
+                    // The server is writing it.
+                    System.Threading.Thread.Sleep(20);
+                }
+            }
+        }
+
+        private static Book Cached()
+        {
+            return (Book)Build.Get(EngineHost.Find("Managers").GetComponent<StateManager>(), "bookData");
+        }
+
+        private static void Menu(Host.Host host, string menu, string button)
+        {
+            host.Input("click BookAuth/UI/" + menu);
+            host.Input("click BookAuth/UI/" + menu + "/contents/" + button);
+        }
+
+        [Fact]
+        public void SaveAsSaveAndAutosaveReachTheServerInStoredUnits()
+        {
+            var host = Start();
+            Menu(host, "Edit", "saveAsButton");
+            host.Input("type Persistent/InputDialog/inputField Moon draft");
+            host.Input("click Persistent/InputDialog/okButton");
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal("The book was saved.", TestHost.Text("Persistent/ErrorDialog/message"));
+            JObject saved = Statuses().Single();
+            Assert.Equal("Moon draft", (string)saved["Name"]);
+            Assert.Equal(200f, (float)JObject.Parse((string)saved["Status"])["Size"]["X"]);
+            // The workspace's book is back in canvas units.
+            Assert.Equal(200 * Config.MmToAuthoringCanvasUnits, Cached().Size.X, 3);
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+
+            // Save: no name asked, one plain save, which also becomes the episode's book.
+            EngineHost.RunFor(3f);
+            Menu(host, "Edit", "saveButton");
+            Assert.False(TestHost.Open("Persistent/InputDialog"));
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal(new[] { "Moon draft", null }, Statuses().Select(x => (string)x["Name"]));
+            Assert.Equal((string)Statuses()[1]["Status"], File.ReadAllText(Path.Combine(data, "books", "2.json")));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+
+            // Each save restarted the autosave: one comes a full interval after the last.
+            EngineHost.RunFor(Config.AutosaveFrequency - 0.5f);
+            Assert.Equal(2, Statuses().Count);
+            EngineHost.RunFor(0.6f);
+            Wait(() => Statuses().Count == 3);
+            Assert.Equal("autosave", (string)Statuses()[2]["Name"]);
+            Assert.Equal(200f, (float)JObject.Parse((string)Statuses()[2]["Status"])["Size"]["X"]);
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal("The book was saved automatically.", TestHost.Text("Persistent/ErrorDialog/message"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+
+            // The episode is gone from the server: the next autosave shows the server's message.
+            File.WriteAllText(Path.Combine(data, "episodes.json"), "[]");
+            EngineHost.RunFor(Config.AutosaveFrequency);
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal("Episode 2 not found", TestHost.Text("Persistent/ErrorDialog/message"));
+        }
+
+        /// <summary>
+        /// Two saved statuses of the forest, "old" and then "new", named in their books too.
+        /// </summary>
+        private void WriteStatuses()
+        {
+            string book = File.ReadAllText(Path.Combine(data, "books", "2.json"));
+            var statuses = new JArray();
+            foreach (string name in new[] { "old", "new" })
+                statuses.Add(new JObject { ["Id"] = statuses.Count + 1, ["Name"] = name, ["Created"] = "03/14/2026 10:0" + statuses.Count + ":00",
+                    ["Status"] = book.Replace("\"Name\":\"In the forest\"", "\"Name\":\"Forest " + name + "\"") });
+            Directory.CreateDirectory(Path.Combine(data, "statuses"));
+            File.WriteAllText(Path.Combine(data, "statuses", "2.json"), statuses.ToString());
+        }
+
+        private static List<string> Entries()
+        {
+            return EngineHost.Find("BookAuth/UI/StatusChooserDialog/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false)
+                .Select(x => x.text).ToList();
+        }
+
+        private static void Choose(Host.Host host, int index)
+        {
+            var entries = EngineHost.Find("BookAuth/UI/StatusChooserDialog/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false);
+            Assert.True(EventSystem.Click(entries[index].transform.parent.gameObject));
+            host.Input("click BookAuth/UI/StatusChooserDialog/okButton");
+        }
+
+        [Fact]
+        public void LoadAsksToSaveFirstThenOpensTheChosenStatusNewestFirst()
+        {
+            WriteStatuses();
+            var host = Start();
+            Menu(host, "Edit", "loadButton");
+            Assert.Equal("Save the book first?", TestHost.Text("Persistent/AlertDialog/message"));
+            host.Input("click Persistent/AlertDialog/cancelButton");
+            Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
+            Assert.Equal(new[] { "Save 2 new: 14/03/2026 10:01:00", "Save 1 old: 14/03/2026 10:00:00" }, Entries());
+            Choose(host, 1);
+            Wait(() => Cached().Name == "Forest old");
+            Assert.Equal(200 * Config.MmToAuthoringCanvasUnits, Cached().Size.X, 3);
+            Assert.Equal(2, Statuses().Count);
+
+            // Yes: the book is saved first, and the chooser comes once the notice is dismissed.
+            Menu(host, "Edit", "loadButton");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal(3, Statuses().Count);
+            Assert.Contains("Forest old", (string)Statuses()[2]["Status"]);
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
+            Assert.Equal(3, Entries().Count);
+            Choose(host, 1);
+            Wait(() => Cached().Name == "Forest new");
+        }
+
+        [Fact]
+        public void AnalyticsShowsTheCountsAndAveragesOfTheLoadedBook()
+        {
+            var host = Start();
+            Menu(host, "View", "bookAnalyticsButton");
+            string dialog = "BookAuth/UI/BookAnalyticsDialog/";
+            Assert.True(EngineHost.Find("BookAuth/UI/BookAnalyticsDialog").activeSelf);
+            Assert.Equal(new[] { "1", "1", "1", "0", "0", "0", "0" }, new[] { "totalImages", "totalTexts", "totalVideos", "totalAnimations", "totalSounds", "totalLinks", "totalPlaylists" }
+                .Select(x => TestHost.Text(dialog + x + "Display")));
+            Assert.Equal("3.00", TestHost.Text(dialog + "wordsInBookDisplay"));
+            Assert.Equal("3", TestHost.Text(dialog + "uniqueWordsDisplay"));
+            // "In the forest" over the book's three pages.
+            Assert.Equal("1.00", TestHost.Text(dialog + "wordsPerPageDisplay"));
+            Assert.Equal("3.67", TestHost.Text(dialog + "charactersPerWordDisplay"));
+            host.Input("click " + dialog + "closeButton");
+            Assert.False(EngineHost.Find("BookAuth/UI/BookAnalyticsDialog").activeSelf);
+        }
+
+        [Fact]
+        public void TooltipsProjectInfoAndUsageEvents()
+        {
+            var host = Start();
+            GameObject save = EngineHost.Find("BookAuth/UI/Edit/contents/saveButton");
+            host.Input("click BookAuth/UI/Edit");
+            EventSystem.Hover(save);
+            EngineHost.RunFor(Config.TooltipDelay - 0.1f);
+            Assert.False(EngineHost.Find("BookAuth/TooltipDisplay/popup").activeInHierarchy);
+            EngineHost.RunFor(0.2f);
+            Assert.Equal("Save", TestHost.Text("BookAuth/TooltipDisplay/popup/text"));
+            EventSystem.Hover(null);
+            EngineHost.RunFrames(1);
+            Assert.False(EngineHost.Find("BookAuth/TooltipDisplay/popup").activeInHierarchy);
+
+            Assert.Equal("In the forest", TestHost.Text("BookAuth/ProjectInfo/projectName"));
+            Assert.Equal("[forest]", TestHost.Text("BookAuth/ProjectInfo/episodeType"));
+            Assert.Equal("v1.0", TestHost.Text("BookAuth/ProjectInfo/projectVersion"));
+
+            var events = EngineHost.Find("Managers/googleAnalytics").GetComponent<GoogleAnalyticsV4>().LoggedEvents;
+            var spread = EngineHost.Find("BookAuth/View/Workspace/Spread").transform;
+            var existing = spread.GetComponentsInChildren<UiElement>().Select(x => x.Data).ToList();
+            Menu(host, "Create", "createTextButton");
+            UiElement created = spread.GetComponentsInChildren<UiElement>().Single(x => !existing.Contains(x.Data));
+            string path = created.name;
+            for (Transform t = created.transform.parent; t != null; t = t.parent)
+                path = t.name + "/" + path;
+            host.Input("drag " + path + " 50 0");
+            Menu(host, "Edit", "deleteButton");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.DoesNotContain(created.Data, Cached().Spreads[0].RightPage.Elements);
+            Assert.Equal(new[] { "CreateElement", "MoveElement", "DeleteElement" }, events.Select(x => x.EventAction));
+            // The episode's id, which login posts before book-auth opens.
+            Assert.All(events, x => Assert.EndsWith(" - Episode 2", x.EventCategory));
+        }
+
+        /// <summary>
+        /// The sizes and positions of the book and its elements.
+        /// </summary>
+        private static List<float> Geometry(Book book)
+        {
+            var values = new List<float> { book.Size.X, book.Size.Y };
+            foreach (var element in book.Spreads.SelectMany(x => x.Pages).SelectMany(x => x.Elements))
+                values.AddRange(new[] { element.Position.X, element.Position.Y, element.Size.X, element.Size.Y });
+            return values;
+        }
+
+        [Fact]
+        public void PreviewShowsTheBookInPlayerUnitsAndEscOrEditBringsItBackUnchanged()
+        {
+            var host = Start();
+            List<float> before = Geometry(Cached());
+            Menu(host, "Edit", "previewButton");
+            Wait(() => EngineHost.Find("PlayerUi") != null);
+            Assert.Equal(200 * Config.MmToPlayerRenderingUnits, Cached().Size.X, 3);
+
+            host.Input("key Escape");
+            Wait(() => EngineHost.Find("BookAuth") != null);
+            EngineHost.RunFrames(2);
+            Assert.Equal(before, Geometry(Cached()));
+
+            // The player's Edit button shows in the preview and returns the same way.
+            Menu(host, "Edit", "previewButton");
+            Wait(() => EngineHost.Find("PlayerUi") != null);
+            host.Input("click PlayerUi/ReturnToAuthoringButton");
+            Wait(() => EngineHost.Find("BookAuth") != null);
+            EngineHost.RunFrames(2);
+            Assert.Equal(before, Geometry(Cached()));
+        }
+    }
+}

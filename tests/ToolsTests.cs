@@ -1,0 +1,313 @@
+using System;
+using System.IO;
+using System.Linq;
+using Jalnolin.Common;
+using Jalnolin.Framework;
+using Jalnolin.Host;
+using Prime31.MessageKitLite;
+using UnityEngine;
+using Xunit;
+using UiElement = Jalnolin.Authoring.Ui.Element;
+
+namespace Jalnolin.Tests
+{
+    /// <summary>
+    /// The editing tools of book-auth (issue 7), on the stand-in server's sample book "Cover"
+    /// (a front cover holding the image moon), with every sample asset in its episode.
+    /// </summary>
+    public class ToolsTests : IDisposable, IMessageReceiver<UiElement>
+    {
+        private readonly string data;
+        private readonly StoriesApi.Server server;
+        private readonly Host.Host host;
+        private UiElement selected;
+
+        public ToolsTests()
+        {
+            data = Path.Combine(Path.GetTempPath(), "jalnolin-tools-" + Path.GetRandomFileName());
+            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
+            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            // The book's own background, as every book the editor makes has one (the page falls
+            // back to it).
+            string book = File.ReadAllText(Path.Combine(data, "books", "1.json"));
+            int at = book.IndexOf("\"Background\":null");
+            File.WriteAllText(Path.Combine(data, "books", "1.json"), book.Substring(0, at) + "\"Background\":{\"ImageId\":-1}" + book.Substring(at + 17));
+            File.WriteAllText(Path.Combine(data, "episodes.json"), "[{\"Id\": 1, \"Title\": \"Cover\", \"State\": \"cover\", \"Assets\": [1, 2, 3, 4]}]");
+            File.WriteAllText(Path.Combine(data, "projects.json"), "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [1]}]");
+            server = new StoriesApi.Server(data);
+            string url = server.Start(0);
+            MessageKitLite<UiElement>.AddObserver((int)Events.ElementSelected, this);
+            LoginCredentials.Username = null;
+            LoginCredentials.Password = null;
+            LoginCredentials.ProjectID = -1;
+
+            host = TestHost.Start(url, ApplicationMode.Authoring);
+            Wait(() => EngineHost.Find("Login/LoginScreen") != null);
+            EngineHost.RunFrames(2);
+            var configuration = (Configuration)Build.Get(EngineHost.Find("Managers").GetComponent<Config>(), "configuration");
+            configuration.TextEditorCharactersLimit = 40;
+            host.Input("type Login/LoginScreen/usernameField anna");
+            host.Input("type Login/LoginScreen/passwordField moonfox");
+            host.Input("click Login/LoginScreen/okButton");
+            Wait(() => EngineHost.Find("Login/ProjectChooser/entryContainer/entryPrefab(Clone)") != null);
+            host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
+            host.Input("click Login/ProjectChooser/okButton");
+            Wait(() => EngineHost.Find("BookAuth") != null && AudioLibrary.Instance.Sounds.Count > 0);
+            EngineHost.RunFrames(2);
+        }
+
+        public void Dispose()
+        {
+            MessageKitLite<UiElement>.RemoveObserver((int)Events.ElementSelected, this);
+            EngineHost.Reset();
+            server.Stop();
+            Directory.Delete(data, true);
+        }
+
+        public void onMessageReceived(int messageType, UiElement payload)
+        {
+            selected = payload;
+        }
+
+        private static void Wait(Func<bool> done)
+        {
+            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
+        }
+
+        private static Book Book()
+        {
+            return (Book)Build.Get(EngineHost.Find("Managers").GetComponent<StateManager>(), "bookData");
+        }
+
+        private void Menu(string menu, string item)
+        {
+            host.Input("click BookAuth/UI/" + menu);
+            host.Input("click BookAuth/UI/" + menu + "/contents/" + item + "Button");
+        }
+
+        private static string PathOf(Component component)
+        {
+            string path = component.name;
+            for (Transform t = component.transform.parent; t != null; t = t.parent)
+                path = t.name + "/" + path;
+            return path;
+        }
+
+        private static bool Shown(string path)
+        {
+            GameObject found = EngineHost.Find(path);
+            return found != null && found.activeInHierarchy;
+        }
+
+        private static T Get<T>(string path)
+        {
+            return EngineHost.Find(path).GetComponent<T>();
+        }
+
+        /// <summary>
+        /// The image of the cover, selected.
+        /// </summary>
+        private UiElement SelectImage()
+        {
+            var image = EngineHost.Find("BookAuth/View/Workspace/Spread").transform.GetComponentsInChildren<UiElement>()
+                .First(x => x.Data is Framework.Elements.Image);
+            host.Input("click " + PathOf(image));
+            Assert.Same(image, selected);
+            return image;
+        }
+
+        private void Undo()
+        {
+            Menu("Edit", "undo");
+        }
+
+        [Fact]
+        public void TextIsEditedWithinTheLimitStyledAndSpellChecked()
+        {
+            Menu("Create", "createText");
+            UiElement element = selected;
+            host.Input("click " + PathOf(element));
+            host.Input("click " + PathOf(element));
+            Assert.True(Shown("BookAuth/UI/TextEditor"));
+
+            var field = Get<Jalnolin.Authoring.Ui.CustomInputField>("BookAuth/UI/TextEditor/inputField");
+            field.text = "";
+            host.Input("type BookAuth/UI/TextEditor/inputField The fox sees teh moon over the forest tonight");
+            Assert.Equal("The fox sees teh moon over the forest to", field.text);
+            EngineHost.RunFor(1);
+            string preview = Get<TMPro.TextMeshProUGUI>("BookAuth/UI/TextEditor/previewText").text;
+            Assert.Contains("<mark=#ff000033>teh</mark>", preview);
+            Assert.DoesNotContain("<mark=#ff000033>fox</mark>", preview);
+
+            // The person selects "fox", makes it bold, selects it again and colours it red.
+            Select(field, 4, 7);
+            host.Input("click BookAuth/UI/TextEditor/FontStyler/boldButton");
+            Assert.StartsWith("The <b>fox</b> sees", field.text);
+            Select(field, 7, 10);
+            host.Input("click BookAuth/UI/TextEditor/FontStyler/colorButton");
+            Get<ColorPicker>("BookAuth/UI/ColorPickerWindow/colorPicker").CurrentColor = Color.red;
+            host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
+            Assert.Equal("The <b><color=#FF0000FF>fox</color></b> ", field.text);
+            host.Input("click BookAuth/UI/TextEditor/okButton");
+
+            Assert.False(Shown("BookAuth/UI/TextEditor"));
+            Assert.Equal(field.text, ((Framework.Elements.Text)element.Data).DisplayedText);
+        }
+
+        /// <summary>
+        /// A selection made with the mouse in the field.
+        /// </summary>
+        private static void Select(UnityEngine.UI.InputField field, int from, int to)
+        {
+            Build.Set(field, "m_CaretPosition", from);
+            Build.Set(field, "m_CaretSelectPosition", to);
+            EngineHost.RunFrames(1);
+        }
+
+        [Fact]
+        public void ToolbarsFormatTextImagesAndVideosUndoably()
+        {
+            Menu("Create", "createText");
+            var text = (Framework.Elements.Text)selected.Data;
+            float size = selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().FontSize;
+            host.Input("click BookAuth/Toolbar/TextToolbar/increaseFontSizeButton");
+            host.Input("click BookAuth/Toolbar/TextToolbar/boldToggle");
+            Assert.Equal(size + Config.FontSizeStep, selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().FontSize);
+            Assert.True(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().IsBold);
+            Undo();
+            Assert.False(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().IsBold);
+            Undo();
+            Assert.Equal(size, selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().FontSize);
+
+            UiElement image = SelectImage();
+            var imageData = (Framework.Elements.Image)image.Data;
+            host.Input("click BookAuth/Toolbar/ImageToolbar/mirrorHorizontallyToggle");
+            Assert.Equal(Framework.Elements.Image.FlipTypes.Horizontal, imageData.Flip & Framework.Elements.Image.FlipTypes.Horizontal);
+            Undo();
+            Assert.Equal((Framework.Elements.Image.FlipTypes)0, imageData.Flip & Framework.Elements.Image.FlipTypes.Horizontal);
+
+            Menu("Create", "createVideo");
+            Wait(() => Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
+            host.Input("click BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)");
+            host.Input("click BookAuth/UI/VideoSelector/okButton");
+            var video = (Framework.Elements.Video)selected.Data;
+            host.Input("click BookAuth/Toolbar/VideoToolbar/loopToggle");
+            host.Input("type BookAuth/Toolbar/VideoToolbar/startTimeField x");
+            Assert.True(TestHost.Open("Persistent/ErrorDialog"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            Assert.True(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Video>().IsLoop);
+            Undo();
+            Assert.False(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Video>().IsLoop);
+        }
+
+        [Fact]
+        public void ASoundIsAttachedFromTheInsertMenuAndRemovedFromTheToolbar()
+        {
+            UiElement image = SelectImage();
+            Menu("Insert", "insertSound");
+            Assert.True(Shown("BookAuth/UI/SoundSelector"));
+            Wait(() => Shown("BookAuth/UI/SoundSelector/container/wind"));
+            host.Input("click BookAuth/UI/SoundSelector/container/wind");
+            host.Input("click BookAuth/UI/SoundSelector/okButton");
+            Assert.Equal(3, image.Data.SoundId);
+
+            host.Input("click BookAuth/Toolbar/PageToolbar/soundDisplay");
+            host.Input("click BookAuth/UI/SoundSelector/removeButton");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.Null(image.Data.SoundId);
+        }
+
+        [Fact]
+        public void AnAnimationOfTwoKeyframesIsPreviewedAndWritten()
+        {
+            UiElement image = SelectImage();
+            Menu("Insert", "insertAnimation");
+            Assert.True(Shown("BookAuth/UI/AnimationPanel"));
+            host.Input("click BookAuth/UI/AnimationPanel/addKeyframeButton");
+            EngineHost.RunFrames(2);
+            var c = EngineHost.Find("BookAuth/View/Workspace/Spread/dummyElementContainer").transform;
+            for (int i = 0; i < c.childCount; i++) Console.WriteLine("GHOST " + c.GetChild(i).name + " " + c.GetChild(i).gameObject.activeSelf + " " + c.GetChild(i).gameObject.activeInHierarchy);
+            var ghosts = EngineHost.Find("BookAuth/View/Workspace/Spread/dummyElementContainer").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.AnimationDummyElement>();
+            Assert.Equal(2, ghosts.Length);
+            host.Input("drag " + PathOf(ghosts[1]) + " 40 0");
+            host.Input("type BookAuth/UI/AnimationPanel/keyframePanel/durationInput/inputField 2");
+            host.Input("click BookAuth/UI/AnimationPanel/keyframePanel/previewAnimationButton");
+            EngineHost.RunFor(0.5f);
+            host.Input("click BookAuth/UI/AnimationPanel/closeButton");
+
+            Framework.Animation animation = image.Data.Animation;
+            Assert.Equal(2, animation.Keyframes.Count);
+            Assert.Equal(2, animation.Keyframes[1].Duration);
+            Assert.Equal(animation.Keyframes[0].Position.X + 40, animation.Keyframes[1].Position.X, 1);
+
+            host.Input("click BookAuth/Toolbar/PageToolbar/animationDisplay");
+            host.Input("click BookAuth/UI/AnimationPanel/deleteButton");
+            Assert.True(TestHost.Open("Persistent/AlertDialog"));
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.Null(image.Data.Animation);
+        }
+
+        [Fact]
+        public void ALinkIsTypedShownOnTheToolbarAndRemoved()
+        {
+            UiElement image = SelectImage();
+            Menu("Insert", "insertLink");
+            host.Input("type BookAuth/UI/LinkEditor/linkInputField https://example.org/fox");
+            host.Input("click BookAuth/UI/LinkEditor/okButton");
+            Assert.Equal("https://example.org/fox", image.Data.Link);
+            Assert.True(Get<Jalnolin.Authoring.Ui.Image>("BookAuth/Toolbar/PageToolbar/linkIndicationImage").enabled);
+
+            host.Input("click BookAuth/Toolbar/PageToolbar/linkDisplay");
+            host.Input("type BookAuth/UI/LinkEditor/linkInputField https://example.org/moon");
+            host.Input("click BookAuth/UI/LinkEditor/okButton");
+            Assert.Equal("https://example.org/moon", image.Data.Link);
+            host.Input("click BookAuth/Toolbar/PageToolbar/linkDisplay");
+            host.Input("click BookAuth/UI/LinkEditor/removeButton");
+            Assert.Null(image.Data.Link);
+            Assert.False(Get<Jalnolin.Authoring.Ui.Image>("BookAuth/Toolbar/PageToolbar/linkIndicationImage").enabled);
+        }
+
+        [Fact]
+        public void BookAndPageLookAndThePlaylistChange()
+        {
+            Menu("View", "backgroundToolbar");
+            Assert.True(Shown("BookAuth/BackgroundToolbar"));
+
+            host.Input("click BookAuth/BackgroundToolbar/bookBackgroundButton");
+            Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));
+            host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            host.Input("click BookAuth/UI/ImageSelector/okButton");
+            Assert.Equal(1, Book().Settings.Background.Value.ImageId);
+            host.Input("click BookAuth/BackgroundToolbar/resetThemeButton");
+            Assert.Equal(BackgroundSettings.Default.ImageId, Book().Settings.Background.Value.ImageId);
+
+            host.Input("click BookAuth/BackgroundToolbar/bookFontStyleButton");
+            host.Input("click BookAuth/UI/FontStyleDialog/boldToggle");
+            host.Input("click BookAuth/UI/FontStyleDialog/okButton");
+            Assert.Equal(TMPro.FontStyles.Bold, Book().Settings.Font.Style & TMPro.FontStyles.Bold);
+
+            host.Input("click BookAuth/BackgroundToolbar/pageBackgroundButton");
+            Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));
+            host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            host.Input("click BookAuth/UI/ImageSelector/okButton");
+            Assert.Equal(1, Book().Spreads[0].RightPage.Settings.Value.Background.Value.ImageId);
+
+            host.Input("click BookAuth/BackgroundToolbar/playlistButton");
+            for (int i = 0; i < 2; i++)
+            {
+                host.Input("click BookAuth/UI/PlaylistDialog/addNewButton");
+                Wait(() => Shown("BookAuth/UI/SoundSelector/container/wind"));
+                host.Input("click BookAuth/UI/SoundSelector/container/wind");
+                host.Input("click BookAuth/UI/SoundSelector/okButton");
+            }
+            host.Input("click BookAuth/UI/PlaylistDialog/container/wind/removeButton");
+            host.Input("click BookAuth/UI/PlaylistDialog/okButton");
+            Assert.Equal(new[] { 3, 3 }, Book().Spreads[0].PlaylistIds);
+        }
+    }
+}
