@@ -34,6 +34,13 @@ namespace Jalnolin.Host
             Scenes.Register(Settings);
             SceneManager.LoadScene(Scenes.Boot, LoadSceneMode.Single);
             EngineHost.Frame();
+            Scenes.BookFile = Settings.BookFile;
+            if (Settings.BookFile != null)
+            {
+                // The standalone player's entry comes in beside the first scene StateManager loads.
+                EngineHost.RunUntil(() => EngineHost.Find("Login") != null, 10f);
+                SceneManager.LoadScene(Scenes.PlayerStandalone, LoadSceneMode.Additive);
+            }
         }
 
         /// <summary>

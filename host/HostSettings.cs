@@ -6,7 +6,7 @@ namespace Jalnolin.Host
 {
     /// <summary>
     /// The start's settings, from its command line:
-    /// [--api URL] [--data DIR] [--mode Authoring|Player] [--create-new]
+    /// [--api URL] [--data DIR] [--mode Authoring|Player] [--create-new] [--book FILE]
     /// </summary>
     public class HostSettings
     {
@@ -17,6 +17,10 @@ namespace Jalnolin.Host
         public string DataDir = Path.Combine(Path.GetTempPath(), "jalnolin");
         public ApplicationMode Mode = ApplicationMode.Player;
         public bool CreateNew;
+        /// <summary>
+        /// A book file for the standalone player's entry (AutoBookLoader); null: none.
+        /// </summary>
+        public string BookFile;
 
         public static HostSettings Parse(string[] args)
         {
@@ -29,6 +33,7 @@ namespace Jalnolin.Host
                     case "--data": settings.DataDir = args[++i]; break;
                     case "--mode": settings.Mode = (ApplicationMode)Enum.Parse(typeof(ApplicationMode), args[++i], true); break;
                     case "--create-new": settings.CreateNew = true; break;
+                    case "--book": settings.BookFile = args[++i]; break;
                     default: throw new ArgumentException("unknown argument " + args[i]);
                 }
             }

@@ -199,6 +199,70 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void AnImageChosenInTheSelectorLandsSelectedOnTheShownSpreadAndFitsTheLeftPage()
+        {
+            string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jalnolin-auth-" + System.IO.Path.GetRandomFileName());
+            string sample = System.IO.Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
+            foreach (string file in System.IO.Directory.GetFiles(sample, "*", System.IO.SearchOption.AllDirectories))
+            {
+                string copy = System.IO.Path.Combine(data, System.IO.Path.GetRelativePath(sample, file));
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
+                System.IO.File.Copy(file, copy);
+            }
+            // The forest episode opens first; its book gets its own background, as every book the
+            // editor makes has one (pages fall back to it).
+            System.IO.File.WriteAllText(System.IO.Path.Combine(data, "projects.json"),
+                "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [2, 1]}]");
+            string bookFile = System.IO.Path.Combine(data, "books", "2.json");
+            System.IO.File.WriteAllText(bookFile, System.IO.File.ReadAllText(bookFile).Replace("\"Background\":null", "\"Background\":{\"ImageId\":-1}"));
+            var server = new StoriesApi.Server(data);
+            try
+            {
+                LoginCredentials.Username = null;
+                LoginCredentials.Password = null;
+                LoginCredentials.ProjectID = -1;
+                var host = TestHost.Start(server.Start(0));
+                Wait(() => EngineHost.Find("Login/LoginScreen") != null);
+                EngineHost.RunFrames(2);
+                host.Input("type Login/LoginScreen/usernameField anna");
+                host.Input("type Login/LoginScreen/passwordField moonfox");
+                host.Input("click Login/LoginScreen/okButton");
+                Wait(() => EngineHost.Find("Login/ProjectChooser/entryContainer/entryPrefab(Clone)") != null);
+                host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
+                host.Input("click Login/ProjectChooser/okButton");
+                Wait(() => EngineHost.Find("BookAuth") != null);
+                EngineHost.RunFrames(2);
+
+                host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
+                Assert.Equal(2, Shown().Pages.Count);
+                Menu(host, "Create", "createImage");
+                Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
+                var thumbnail = EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)").GetComponent<Jalnolin.Authoring.Ui.ImageSelectorThumbnail>();
+                host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+                host.Input("click BookAuth/UI/ImageSelector/okButton");
+                var image = Assert.IsType<Framework.Elements.Image>(selected.Data);
+                Assert.Equal(thumbnail.ImageId, image.Id);
+                Assert.Contains(image, Shown().RightPage.Elements);
+
+                // Fit to the left page: the data moves there, fills it and is locked; the view follows.
+                UiElement view = selected;
+                host.Input("click BookAuth/Toolbar/ImageToolbar/fitToLeftButton");
+                Assert.Contains(image, Shown().LeftPage.Elements);
+                Assert.DoesNotContain(image, Shown().RightPage.Elements);
+                Assert.Equal(Book().Size.X, image.Size.X, 3);
+                Assert.True(image.IsLocked);
+                Assert.Equal(image.Position.X, view.RectTransform.anchoredPosition.x, 3);
+                Assert.Equal("LeftPage", view.transform.parent.parent.name);
+            }
+            finally
+            {
+                EngineHost.Reset();
+                server.Stop();
+                System.IO.Directory.Delete(data, true);
+            }
+        }
+
+        [Fact]
         public void AClickSelectsADragMovesAcrossTheMiddleAndGrabPointsResizeAndRotate()
         {
             var host = Start();
@@ -234,17 +298,19 @@ namespace Jalnolin.Tests
             host.Input("drag " + PathOf(element) + " 300 0");
             Assert.Equal(position.X, data.Position.X);
         }
-            [Fact]
-        public void DeleteCutCopyAndPasteFromTheEditMenu()
+
+        [Fact]
+        public void DeleteFromTheHierarchyAndCutCopyAndPasteFromTheEditMenu()
         {
             var host = Start();
             host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
             var page = Book().Spreads[1].RightPage;
             Menu(host, "Create", "createText");
-            var text = page.Elements[0];
 
-            // Delete asks first.
-            Menu(host, "Edit", "delete");
+            // The hierarchy row's delete asks first (Edit › Delete: see the undo test).
+            host.Input("click BookAuth/PageManager/spreadHierarchyButton");
+            EngineHost.RunFrames(2);
+            host.Input("click BookAuth/SpreadHierarchyPanel/rightPageElementsContainer/elementPrefab(Clone)/deleteElementButton");
             Assert.Single(page.Elements);
             host.Input("click Persistent/AlertDialog/okButton");
             Assert.Empty(page.Elements);
@@ -261,7 +327,6 @@ namespace Jalnolin.Tests
             Assert.Single(page.Elements);
             Menu(host, "Edit", "paste");
             Assert.Equal(2, page.Elements.Count);
-
             Assert.Equal(2, Views().Length);
         }
 

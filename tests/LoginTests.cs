@@ -68,6 +68,9 @@ namespace Jalnolin.Tests
             MessageKitLite<string>.RemoveObserver((int)Events.ChangeScene, recorder);
             MessageKitLite<string>.RemoveObserver((int)Events.AddScene, recorder);
             EngineHost.Reset();
+            LoginCredentials.Username = null;
+            LoginCredentials.Password = null;
+            LoginCredentials.ProjectID = -1;
             server.Stop();
             Directory.Delete(data, true);
         }

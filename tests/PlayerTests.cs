@@ -302,10 +302,7 @@ namespace Jalnolin.Tests
         {
             string file = Path.Combine(data, "book.json");
             File.WriteAllText(file, BookSerializer.Serialize(FiveSpreads("forest", "sea", "sea", "cave", "cave")));
-            Scenes.BookFile = file;
-            host = TestHost.Start(url, ApplicationMode.Player);
-            EngineHost.RunFor(2.1f);
-            SceneManager.LoadScene(Scenes.PlayerStandalone, LoadSceneMode.Additive);
+            host = TestHost.Start(url, ApplicationMode.Player, bookFile: file);
             Assert.True(EngineHost.RunUntil(() => EngineHost.Find("RenderDisplayAdapter/Book: Five") != null, 10));
 
             File.WriteAllText(file, "{\"Name\": \"Empty\", \"Spreads\": []}");

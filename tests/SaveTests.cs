@@ -36,11 +36,6 @@ namespace Jalnolin.Tests
             }
             // The project holds the forest only, so login opens it at once.
             File.WriteAllText(Path.Combine(data, "projects.json"), "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [2]}]");
-            // As the editor writes books: with the default page background (Configuration's), which
-            // the workspace's pages need; the sample book has none.
-            string book = Path.Combine(data, "books", "2.json");
-            File.WriteAllText(book, File.ReadAllText(book).Replace("\"Settings\":{\"$type\":\"Jalnolin.Framework.PageSettings, Assembly-CSharp\",\"Background\":null",
-                "\"Settings\":{\"$type\":\"Jalnolin.Framework.PageSettings, Assembly-CSharp\",\"Background\":{\"Image\":null,\"ImageId\":0,\"Tint\":{\"r\":1.0,\"g\":1.0,\"b\":1.0,\"a\":1.0}}"));
             server = new StoriesApi.Server(data);
             url = server.Start(0);
             LoginCredentials.ProjectID = -1;

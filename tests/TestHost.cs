@@ -10,10 +10,10 @@ namespace Jalnolin.Tests
     /// </summary>
     public static class TestHost
     {
-        public static Host.Host Start(string apiUrl = "http://127.0.0.1:9/", ApplicationMode mode = ApplicationMode.Authoring, bool createNew = false)
+        public static Host.Host Start(string apiUrl = "http://127.0.0.1:9/", ApplicationMode mode = ApplicationMode.Authoring, bool createNew = false, string bookFile = null)
         {
             string dataDir = Path.Combine(Path.GetTempPath(), "jalnolin-test-" + Path.GetRandomFileName());
-            var host = new Host.Host(new HostSettings { ApiUrl = apiUrl, DataDir = dataDir, Mode = mode, CreateNew = createNew });
+            var host = new Host.Host(new HostSettings { ApiUrl = apiUrl, DataDir = dataDir, Mode = mode, CreateNew = createNew, BookFile = bookFile });
             host.Start();
             return host;
         }

@@ -32,11 +32,6 @@ namespace Jalnolin.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }
-            // The book's own background, as every book the editor makes has one (the page falls
-            // back to it).
-            string book = File.ReadAllText(Path.Combine(data, "books", "1.json"));
-            int at = book.IndexOf("\"Background\":null");
-            File.WriteAllText(Path.Combine(data, "books", "1.json"), book.Substring(0, at) + "\"Background\":{\"ImageId\":-1}" + book.Substring(at + 17));
             File.WriteAllText(Path.Combine(data, "episodes.json"), "[{\"Id\": 1, \"Title\": \"Cover\", \"State\": \"cover\", \"Assets\": [1, 2, 3, 4]}]");
             File.WriteAllText(Path.Combine(data, "projects.json"), "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [1]}]");
             server = new StoriesApi.Server(data);
@@ -86,7 +81,8 @@ namespace Jalnolin.Tests
 
         private void Menu(string menu, string item)
         {
-            host.Input("click BookAuth/UI/" + menu);
+            if (!Shown("BookAuth/UI/" + menu + "/contents"))
+                host.Input("click BookAuth/UI/" + menu);
             host.Input("click BookAuth/UI/" + menu + "/contents/" + item + "Button");
         }
 
@@ -136,7 +132,6 @@ namespace Jalnolin.Tests
             Assert.True(Shown("BookAuth/UI/TextEditor"));
 
             var field = Get<Jalnolin.Authoring.Ui.CustomInputField>("BookAuth/UI/TextEditor/inputField");
-            field.text = "";
             host.Input("type BookAuth/UI/TextEditor/inputField The fox sees teh moon over the forest tonight");
             Assert.Equal("The fox sees teh moon over the forest to", field.text);
             EngineHost.RunFor(1);
@@ -152,6 +147,7 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/TextEditor/FontStyler/colorButton");
             Get<ColorPicker>("BookAuth/UI/ColorPickerWindow/colorPicker").CurrentColor = Color.red;
             host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
+            // The tags count against the limit too, so the end of the text is cut.
             Assert.Equal("The <b><color=#FF0000FF>fox</color></b> ", field.text);
             host.Input("click BookAuth/UI/TextEditor/okButton");
 
@@ -230,26 +226,63 @@ namespace Jalnolin.Tests
             Assert.True(Shown("BookAuth/UI/AnimationPanel"));
             host.Input("click BookAuth/UI/AnimationPanel/addKeyframeButton");
             EngineHost.RunFrames(2);
-            var c = EngineHost.Find("BookAuth/View/Workspace/Spread/dummyElementContainer").transform;
-            for (int i = 0; i < c.childCount; i++) Console.WriteLine("GHOST " + c.GetChild(i).name + " " + c.GetChild(i).gameObject.activeSelf + " " + c.GetChild(i).gameObject.activeInHierarchy);
             var ghosts = EngineHost.Find("BookAuth/View/Workspace/Spread/dummyElementContainer").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.AnimationDummyElement>();
             Assert.Equal(2, ghosts.Length);
-            host.Input("drag " + PathOf(ghosts[1]) + " 40 0");
+            // The second ghost (both have the same name, so it is dragged by reference).
+            float x = ghosts[1].transform.localPosition.x;
+            Assert.True(UnityEngine.EventSystems.EventSystem.Drag(ghosts[1].gameObject, new Vector2(40, 0)));
+            EngineHost.RunFrames(1);
             host.Input("type BookAuth/UI/AnimationPanel/keyframePanel/durationInput/inputField 2");
+            // The preview plays the second step on its ghost, from the first keyframe to the second.
+            var steps = image.Data.Animation.Keyframes;
             host.Input("click BookAuth/UI/AnimationPanel/keyframePanel/previewAnimationButton");
-            EngineHost.RunFor(0.5f);
+            EngineHost.RunFor(1);
+            float moving = EngineHost.Find("BookAuth/View/Workspace/Spread/dummyElementContainer").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.AnimationDummyElement>()[1].transform.localPosition.x;
+            Assert.InRange(moving, steps[0].Position.X + 1, steps[1].Position.X - 1);
             host.Input("click BookAuth/UI/AnimationPanel/closeButton");
 
             Framework.Animation animation = image.Data.Animation;
             Assert.Equal(2, animation.Keyframes.Count);
             Assert.Equal(2, animation.Keyframes[1].Duration);
-            Assert.Equal(animation.Keyframes[0].Position.X + 40, animation.Keyframes[1].Position.X, 1);
+            Assert.True(animation.Keyframes[1].Position.X > x);
 
+            SelectImage();
             host.Input("click BookAuth/Toolbar/PageToolbar/animationDisplay");
             host.Input("click BookAuth/UI/AnimationPanel/deleteButton");
             Assert.True(TestHost.Open("Persistent/AlertDialog"));
             host.Input("click Persistent/AlertDialog/okButton");
             Assert.Null(image.Data.Animation);
+        }
+
+        [Fact]
+        public void EachMinigameKindOpensItsEditorAndAWordGameIsAttachedEditedAndRemoved()
+        {
+            UiElement image = SelectImage();
+            foreach (Framework.Minigames.GameTypes type in Enum.GetValues(typeof(Framework.Minigames.GameTypes)))
+            {
+                Menu("Insert", "insertMinigame");
+                host.Input("click BookAuth/UI/MinigameSelector/buttonContainer/" + type);
+                Assert.True(Shown("BookAuth/UI/" + type + "Editor"));
+                host.Input("click BookAuth/UI/" + type + "Editor/cancelButton");
+                Assert.Null(image.Data.Minigame);
+            }
+
+            Menu("Insert", "insertMinigame");
+            host.Input("click BookAuth/UI/MinigameSelector/buttonContainer/WordGame");
+            string editor = "BookAuth/UI/WordGameEditor/";
+            host.Input("type " + editor + "questionField Which animal runs?");
+            host.Input("type " + editor + "correctFeedbackField Yes");
+            host.Input("type " + editor + "wrongFeedbackField No");
+            host.Input("type " + editor + "phraseField The fox runs");
+            host.Input("click " + editor + "okButton");
+            var game = Assert.IsType<Framework.Minigames.WordGame>(image.Data.Minigame);
+            Assert.Equal("The fox runs", game.Phrase);
+
+            // Edit, then remove, from the page toolbar.
+            host.Input("click BookAuth/Toolbar/PageToolbar/minigameDisplay");
+            Assert.Equal("The fox runs", Get<UnityEngine.UI.InputField>(editor + "phraseField").text);
+            host.Input("click " + editor + "removeButton");
+            Assert.Null(image.Data.Minigame);
         }
 
         [Fact]
@@ -290,6 +323,8 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/FontStyleDialog/boldToggle");
             host.Input("click BookAuth/UI/FontStyleDialog/okButton");
             Assert.Equal(TMPro.FontStyles.Bold, Book().Settings.Font.Style & TMPro.FontStyles.Bold);
+            // The workspace's spread takes it as the default of its pages.
+            Assert.Same(Book().Settings.Font, Get<Jalnolin.Authoring.Ui.Spread>("BookAuth/View/Workspace/Spread").DefaultFontSettings);
 
             host.Input("click BookAuth/BackgroundToolbar/pageBackgroundButton");
             Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));

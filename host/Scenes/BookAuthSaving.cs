@@ -24,7 +24,7 @@ namespace Jalnolin.Host
                 var saving = new GameObject("Saving");
                 saving.AddComponent<BookSaver>();
                 saving.AddComponent<BookLoader>();
-                //TMP saving.AddComponent<AutoBookSaver>();
+                saving.AddComponent<AutoBookSaver>();
             }
 
             GameObject ui = canvas.transform.GetComponentsInChildren<UiManager>(true)[0].gameObject;

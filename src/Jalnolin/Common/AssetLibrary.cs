@@ -250,6 +250,8 @@ namespace Jalnolin.Common
             if (this.IsInitialized) { return; }
 
             this.AssetData.Clear();
+            // A book with no episode (a book file) has no assets to wait for.
+            if (AssetEpisodeMap.Count == 0) { this.DoInitialization(); }
             foreach (var item in AssetEpisodeMap)
             {
                 RestManager.GetAssets(item.Key, AssetType, (List<Asset> assets) =>

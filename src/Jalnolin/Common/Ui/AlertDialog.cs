@@ -67,7 +67,7 @@ namespace Jalnolin.Common.Ui
             Debug.Log((Events)messageType);
             // Labels are set from the event type, yes/no or ok/cancel, before the dialog is shown.
             okButton.GetComponentInChildren<Text>().text = messageType == (int)Events.ShowYesNoDialog ? "yes".T() : "ok".T();
-            cancelButton.GetComponentInChildren<Text>().text = messageType == (int)Events.ShowYesNoDialog ? "no".T() : "cancel".T();
+            cancelButton.GetComponentInChildren<Text>(true).text = messageType == (int)Events.ShowYesNoDialog ? "no".T() : "cancel".T();
 
             if (messageType == (int)Events.ShowOkCancelDialog || messageType == (int)Events.ShowYesNoDialog)
             {

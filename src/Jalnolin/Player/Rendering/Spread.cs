@@ -110,7 +110,7 @@ namespace Jalnolin.Player.Rendering {
         }
 
         private void applySettings(UnityEngine.UI.Image background, PageSettings settings) {
-            applyBackgroundSettings(background, settings.Background ?? DefaultSettings.Background ?? BackgroundSettings.Default);
+            applyBackgroundSettings(background, settings.Background ?? DefaultSettings.Background.Value);
         }
 
         private void applyBackgroundSettings(UnityEngine.UI.Image background, BackgroundSettings settings) {

@@ -57,7 +57,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
 		}
 		public override void Edit(Minigame data, Action<Minigame> onOkClicked, Action onRemoveClicked, Action onCancelClicked = null)
 		{
-			base.Edit(minigameData, onOkClicked, onRemoveClicked, onCancelClicked);
+			base.Edit(data, onOkClicked, onRemoveClicked, onCancelClicked);
 
 			storyMappingData = (StoryMapping)minigameData;
 			// Rebuilds one row per stored story, in stored order, so row indices match Stories

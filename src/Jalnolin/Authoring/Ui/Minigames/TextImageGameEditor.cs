@@ -63,7 +63,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
 		}
 		public override void Edit(Minigame data, Action<Minigame> onOkClicked, Action onRemoveClicked, Action onCancelClicked = null)
 		{
-			base.Edit(minigameData, onOkClicked, onRemoveClicked, onCancelClicked);
+			base.Edit(data, onOkClicked, onRemoveClicked, onCancelClicked);
 
 			textImageGameData = (TextImage)minigameData;
 			// Setting wordsField.text below runs parseWords, which resets Images to -1 entries;

@@ -59,7 +59,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
 		}
 		public override void Edit(Minigame data, Action<Minigame> onOkClicked, Action onRemoveClicked, Action onCancelClicked = null)
 		{
-			base.Edit(minigameData, onOkClicked, onRemoveClicked, onCancelClicked);
+			base.Edit(data, onOkClicked, onRemoveClicked, onCancelClicked);
 
 			wordGameData = (WordGame)minigameData;
 			phraseField.text = wordGameData.Phrase;
