@@ -34,8 +34,9 @@
 //                            WaitForEndOfFrame, Destroy, scene loads, OnApplicationQuit once Quit was asked for
 //   void RunFrames(int n)
 //   void RunFor(float seconds)                          frames for that much game time
-//   bool RunUntil(Func<bool> done, float realSeconds)   frames until done() (checked after each frame), at most
-//                                                       realSeconds of wall time (for web requests); false on timeout
+//   bool RunUntil(Func<bool> done, float realSeconds)   frames at the wall clock's pace until done() (checked after
+//                                                       each frame), at most realSeconds of wall time (for web
+//                                                       requests); false on timeout
 //   int FrameCount
 //   bool QuitRequested       set by Application.Quit
 //   void Reset()             destroys every object (OnDisable/OnDestroy sent), forgets scenes and builders, time,
@@ -100,12 +101,14 @@ namespace UnityEngine
         public static bool RunUntil(Func<bool> done, float realSeconds)
         {
             Stopwatch watch = Stopwatch.StartNew();
-            while (watch.Elapsed.TotalSeconds < realSeconds)
+            for (int frames = 1; watch.Elapsed.TotalSeconds < realSeconds; frames++)
             {
                 Engine.Frame();
                 if (done())
                     return true;
-                Thread.Sleep(1);
+                // Game time keeps to the wall clock, as in Unity: a web request lets as much game
+                // time pass as it takes.
+                Thread.Sleep(Math.Max(1, (int)(frames * FrameTime * 1000 - watch.Elapsed.TotalMilliseconds)));
             }
             return false;
         }
