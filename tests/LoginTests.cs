@@ -271,15 +271,6 @@ namespace Jalnolin.Tests
             Assert.True(EngineHost.QuitRequested);
         }
 
-        /// <summary>
-        /// The book files part of a book-auth opened through --create-new, built as the host's
-        /// book-auth builder holds it.
-        /// </summary>
-        private static void BookAuthWithFiles()
-        {
-            EngineHost.RegisterScene("book-auth", () => Scenes.BookAuthFiles(new GameObject("BookAuth")));
-        }
-
         private static string Saved(Book book)
         {
             return BookSerializer.Serialize(book);
@@ -289,7 +280,6 @@ namespace Jalnolin.Tests
         public void ABookSavedAsAFileOpensAgainFromTheEditorAndFromTheCreateMenu()
         {
             var host = Start(ApplicationMode.Authoring, createNew: true);
-            BookAuthWithFiles();
             host.Input("type AuthCreate/CreateBookMenu/bookNameField Moon diary");
             host.Input("click AuthCreate/CreateBookMenu/createBookButton");
             Wait(() => EngineHost.Find("BookAuth/BookFiles") != null);
@@ -306,13 +296,14 @@ namespace Jalnolin.Tests
             // Saving marks the book with the latest data version.
             string created = Saved(before);
 
-            // File > Load in the editor lists the saved files.
+            // File > Load in the editor lists the saved files and opens the chosen one.
             new GameObject("menu").PostMessage(Events.LoadBook);
             Assert.True(TestHost.Open("Persistent/LoadDialog"));
             Assert.Equal("diary.book", TestHost.Text("Persistent/LoadDialog/entryContainer/entryPrefab(Clone)/text"));
-            // (Opening it from here waits for asset libraries that no episode ever fills: see the report.)
-            host.Input("click Persistent/LoadDialog/cancelButton");
-            Assert.False(TestHost.Open("Persistent/LoadDialog"));
+            host.Input("click Persistent/LoadDialog/entryContainer/entryPrefab(Clone)");
+            host.Input("click Persistent/LoadDialog/okButton");
+            Wait(() => Cached<Book>("bookData") != before);
+            Assert.Equal(created, Saved(Cached<Book>("bookData")));
 
             // The create menu's Load button, in a new session.
             string file = File.ReadAllText(Path.Combine(Application.persistentDataPath, "diary.book"));

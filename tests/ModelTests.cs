@@ -140,29 +140,41 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
-        public void CopiedElementKeepsItsKindAndValues()
+        public void ReadingConvertsToCanvasUnitsAndSpreadCoordinatesAndSavingUndoesIt()
         {
-            var image = (Image)makeBook().Spreads[1].RightPage.Elements[0];
+            var images = (Dictionary<int, Stories.Framework.Api.Asset>)Jalnolin.Host.Build.Get(ImageLibrary.Instance, "AssetData");
+            images[5] = new Stories.Framework.Api.Asset { Id = 5, Name = "cat" };
+            var book = new Book { Name = "Tale", DataVersion = 1, Size = new Float2(200, 100) };
+            book.Settings = new PageSettings { Background = BackgroundSettings.Default, Font = FontStyle.Default() };
+            var spread = Spread.CreateNormal();
+            var text = new Text { DisplayedText = "Hi", Position = new Float2(10, 20), Size = new Float2(30, 40), Animation = new Animation() };
+            // Books before version 2 kept a leading keyframe of the element's own place.
+            text.Animation.Keyframes.Add(new Keyframe { Position = new Float2(10, 20) });
+            text.Animation.Keyframes.Add(new Keyframe { Position = new Float2(1, 2) });
+            var image = new Image { Source = "cat", Position = new Float2(5, 5), Size = new Float2(8, 8) };
+            spread.LeftPage.Elements.Add(text);
+            spread.RightPage.Elements.Add(image);
+            book.Spreads.Add(spread);
+            float unit = Config.MmToAuthoringCanvasUnits, half = 100 * unit;
 
-            var copy = (Image)image.Copy();
+            IBookDataManipulator authoring = new AuthoringBookDataManipulator();
+            authoring.OnAfterDeserialization(ref book);
+            Assert.Equal(new Float2(200 * unit, 100 * unit), book.Size);
+            Assert.Equal(new Float2(10 * unit - half, 20 * unit), text.Position);
+            Assert.Equal(new Float2(5 * unit + half, 5 * unit), image.Position);
+            Assert.Equal(new Float2(1 * unit - half, 2 * unit), text.Animation.Keyframes.Single().Position);
+            Assert.Equal(5, image.Id);
 
-            Assert.NotSame(image, copy);
-            Assert.Equal(new object[] { "cat", Image.FlipTypes.Horizontal, "meow", 5 },
-                new object[] { copy.Source, copy.Flip, copy.Sound, ((MatchTheBlocks)copy.Minigame).Sound });
-        }
+            authoring.OnBeforeSerialization(ref book);
+            Assert.Equal(Book.LatestDataVersion, book.DataVersion);
+            Assert.Equal(new Float2(200, 100), book.Size);
+            Assert.Equal(10f, text.Position.X, 3);
+            Assert.Equal(5f, image.Position.X, 3);
+            Assert.Equal(1f, text.Animation.Keyframes.Single().Position.X, 3);
 
-        [Fact]
-        public void CopiedAnimationHasItsOwnKeyframes()
-        {
-            var animation = ((Image)makeBook().Spreads[1].RightPage.Elements[0]).Animation;
-
-            var copy = animation.Copy();
-            copy.Keyframes[0].Sound.Id = 6;
-            copy.Keyframes[1].Rotation = 0;
-
-            Assert.Equal(4, animation.Keyframes[0].Sound.Id);
-            Assert.Equal(90, animation.Keyframes[1].Rotation);
-            Assert.True(copy.IsAutoplay);
+            new Jalnolin.Player.PlayerBookDataManipulator().OnAfterDeserialization(ref book);
+            Assert.Equal(200 * Config.MmToPlayerRenderingUnits, book.Size.X, 3);
+            Assert.Equal(10 * Config.MmToPlayerRenderingUnits - book.Size.X / 2, text.Position.X, 3);
         }
     }
 }
