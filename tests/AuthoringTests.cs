@@ -201,20 +201,10 @@ namespace Jalnolin.Tests
         [Fact]
         public void AnImageChosenInTheSelectorLandsSelectedOnTheShownSpreadAndFitsTheLeftPage()
         {
-            string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jalnolin-auth-" + System.IO.Path.GetRandomFileName());
-            string sample = System.IO.Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
-            foreach (string file in System.IO.Directory.GetFiles(sample, "*", System.IO.SearchOption.AllDirectories))
-            {
-                string copy = System.IO.Path.Combine(data, System.IO.Path.GetRelativePath(sample, file));
-                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
-                System.IO.File.Copy(file, copy);
-            }
-            // The forest episode opens first; its book gets its own background, as every book the
-            // editor makes has one (pages fall back to it).
+            string data = TestHost.SampleData("jalnolin-auth-");
+            // The forest episode opens first.
             System.IO.File.WriteAllText(System.IO.Path.Combine(data, "projects.json"),
                 "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [2, 1]}]");
-            string bookFile = System.IO.Path.Combine(data, "books", "2.json");
-            System.IO.File.WriteAllText(bookFile, System.IO.File.ReadAllText(bookFile).Replace("\"Background\":null", "\"Background\":{\"ImageId\":-1}"));
             var server = new StoriesApi.Server(data);
             try
             {

@@ -41,14 +41,7 @@ namespace Jalnolin.Tests
 
         public LoginTests()
         {
-            data = Path.Combine(Path.GetTempPath(), "jalnolin-login-" + Path.GetRandomFileName());
-            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
-            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            data = TestHost.SampleData("jalnolin-login-");
             // A second project, so that the chooser's filter has something to leave out.
             File.WriteAllText(Path.Combine(data, "projects.json"),
                 "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [1, 2]}," +

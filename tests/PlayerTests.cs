@@ -39,14 +39,7 @@ namespace Jalnolin.Tests
 
         public PlayerTests()
         {
-            data = Path.Combine(Path.GetTempPath(), "jalnolin-player-" + Path.GetRandomFileName());
-            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
-            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            data = TestHost.SampleData("jalnolin-player-");
             server = new StoriesApi.Server(data);
             url = server.Start(0);
         }

@@ -26,14 +26,7 @@ namespace Jalnolin.Tests
 
         public RestTests()
         {
-            data = Path.Combine(Path.GetTempPath(), "jalnolin-api-" + Path.GetRandomFileName());
-            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
-            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            data = TestHost.SampleData("jalnolin-api-");
             server = new StoriesApi.Server(data) { Log = TextWriter.Synchronized(requests) };
             url = server.Start(0);
         }

@@ -26,14 +26,7 @@ namespace Jalnolin.Tests
 
         public SaveTests()
         {
-            data = Path.Combine(Path.GetTempPath(), "jalnolin-save-" + Path.GetRandomFileName());
-            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
-            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            data = TestHost.SampleData("jalnolin-save-");
             // The project holds the forest only, so login opens it at once.
             File.WriteAllText(Path.Combine(data, "projects.json"), "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [2]}]");
             server = new StoriesApi.Server(data);

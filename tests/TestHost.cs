@@ -19,6 +19,22 @@ namespace Jalnolin.Tests
         }
 
         /// <summary>
+        /// A folder of the test's own with a copy of the stand-in server's sample data.
+        /// </summary>
+        public static string SampleData(string prefix)
+        {
+            string data = Path.Combine(Path.GetTempPath(), prefix + Path.GetRandomFileName());
+            string sample = Path.Combine(System.AppContext.BaseDirectory, "storiesapi-data");
+            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            return data;
+        }
+
+        /// <summary>
         /// One input line as the person gives it; the frames of its wait run at once.
         /// </summary>
         public static void Input(this Host.Host host, string line)

@@ -24,14 +24,7 @@ namespace Jalnolin.Tests
 
         public ToolsTests()
         {
-            data = Path.Combine(Path.GetTempPath(), "jalnolin-tools-" + Path.GetRandomFileName());
-            string sample = Path.Combine(AppContext.BaseDirectory, "storiesapi-data");
-            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(data, Path.GetRelativePath(sample, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            data = TestHost.SampleData("jalnolin-tools-");
             File.WriteAllText(Path.Combine(data, "episodes.json"), "[{\"Id\": 1, \"Title\": \"Cover\", \"State\": \"cover\", \"Assets\": [1, 2, 3, 4]}]");
             File.WriteAllText(Path.Combine(data, "projects.json"), "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [1]}]");
             server = new StoriesApi.Server(data);
@@ -295,8 +288,10 @@ namespace Jalnolin.Tests
             Assert.Equal("https://example.org/fox", image.Data.Link);
             Assert.True(Get<Jalnolin.Authoring.Ui.Image>("BookAuth/Toolbar/PageToolbar/linkIndicationImage").enabled);
 
+            // The page's copy-and-paste area fills the field.
+            File.WriteAllText(Path.Combine(host.Settings.DataDir, "page", "stories_copy_paste_text_area"), "https://example.org/moon");
             host.Input("click BookAuth/Toolbar/PageToolbar/linkDisplay");
-            host.Input("type BookAuth/UI/LinkEditor/linkInputField https://example.org/moon");
+            host.Input("click BookAuth/UI/LinkEditor/copyFromHtmlButton");
             host.Input("click BookAuth/UI/LinkEditor/okButton");
             Assert.Equal("https://example.org/moon", image.Data.Link);
             host.Input("click BookAuth/Toolbar/PageToolbar/linkDisplay");

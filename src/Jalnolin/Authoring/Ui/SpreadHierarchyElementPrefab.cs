@@ -92,7 +92,7 @@ namespace Jalnolin.Authoring.Ui {
         private void updateView() {
             string resourceAssetName = null;
             if (elementData is Framework.Elements.Image) {
-                if (((Framework.Elements.Image)elementData).IsGif) {
+                if (!((Framework.Elements.Image)elementData).IsGif) {
                     resourceAssetName = ImageLibrary.Instance.GetAssetName(((Framework.Elements.Image)elementData).Id);
                 }
                 else {
