@@ -73,23 +73,6 @@ namespace Jalnolin.Tests
             return Book().Spreads.IndexOf(Shown());
         }
 
-        /// <summary>
-        /// Opens the menu on the bar and clicks its item.
-        /// </summary>
-        private static void Menu(Host.Host host, string menu, string item)
-        {
-            if (!EngineHost.Find("BookAuth/UI/" + menu + "/contents").activeInHierarchy)
-                host.Input("click BookAuth/UI/" + menu);
-            host.Input("click BookAuth/UI/" + menu + "/contents/" + item + "Button");
-        }
-
-        private static string PathOf(Component component)
-        {
-            string path = component.name;
-            for (Transform t = component.transform.parent; t != null; t = t.parent)
-                path = t.name + "/" + path;
-            return path;
-        }
 
         private static UiElement[] Views()
         {
@@ -168,7 +151,7 @@ namespace Jalnolin.Tests
             Assert.Equal(moved.x, view.localPosition.x, 3);
             Assert.Equal(moved.y, view.localPosition.y, 3);
 
-            Menu(host, "View", "resetView");
+            host.Menu("View", "resetViewButton");
             Assert.Equal(Vector3.zero, view.localPosition);
             Assert.Equal(Config.InitialZoom, camera.orthographicSize);
 
@@ -184,7 +167,7 @@ namespace Jalnolin.Tests
         {
             var host = Start();
             host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
-            Menu(host, "Create", "createText");
+            host.Menu("Create", "createTextButton");
             var text = Assert.IsType<Framework.Elements.Text>(Assert.Single(Book().Spreads[1].RightPage.Elements));
             Assert.Same(text, selected.Data);
             Assert.Same(selected, Assert.Single(Views()));
@@ -194,7 +177,7 @@ namespace Jalnolin.Tests
             int max = Jalnolin.Player.Rendering.MediaPlayerManager.Instance.MaxPlayers;
             for (int i = 0; i < max; i++)
                 Book().Spreads[2].RightPage.Elements.Add(new Framework.Elements.Video());
-            Menu(host, "Create", "createVideo");
+            host.Menu("Create", "createVideoButton");
             Assert.True(TestHost.Open("Persistent/ErrorDialog"));
         }
 
@@ -208,24 +191,15 @@ namespace Jalnolin.Tests
             var server = new StoriesApi.Server(data);
             try
             {
-                LoginCredentials.Username = null;
-                LoginCredentials.Password = null;
-                LoginCredentials.ProjectID = -1;
                 var host = TestHost.Start(server.Start(0));
-                Wait(() => EngineHost.Find("Login/LoginScreen") != null);
-                EngineHost.RunFrames(2);
-                host.Input("type Login/LoginScreen/usernameField anna");
-                host.Input("type Login/LoginScreen/passwordField moonfox");
-                host.Input("click Login/LoginScreen/okButton");
-                Wait(() => EngineHost.Find("Login/ProjectChooser/entryContainer/entryPrefab(Clone)") != null);
-                host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
-                host.Input("click Login/ProjectChooser/okButton");
+                host.SignIn();
+                host.ChooseFirstProject();
                 Wait(() => EngineHost.Find("BookAuth") != null);
                 EngineHost.RunFrames(2);
 
                 host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
                 Assert.Equal(2, Shown().Pages.Count);
-                Menu(host, "Create", "createImage");
+                host.Menu("Create", "createImageButton");
                 Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
                 var thumbnail = EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)").GetComponent<Jalnolin.Authoring.Ui.ImageSelectorThumbnail>();
                 host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
@@ -257,16 +231,16 @@ namespace Jalnolin.Tests
         {
             var host = Start();
             host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
-            Menu(host, "Create", "createText");
+            host.Menu("Create", "createTextButton");
             var spread = Book().Spreads[1];
             UiElement element = selected;
             var data = element.Data;
             selected = null;
-            host.Input("click " + PathOf(element));
+            host.Input("click " + TestHost.PathOf(element));
             Assert.Same(element, selected);
 
             // Dragged left past the middle: the data moves to the left page.
-            host.Input("drag " + PathOf(element) + " -300 0");
+            host.Input("drag " + TestHost.PathOf(element) + " -300 0");
             Assert.Contains(data, spread.LeftPage.Elements);
             Assert.DoesNotContain(data, spread.RightPage.Elements);
             Assert.True(data.Position.X < 0);
@@ -285,7 +259,7 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/Toolbar/PageToolbar/lockElementButton");
             Assert.True(data.IsLocked);
             Framework.Float2 position = data.Position;
-            host.Input("drag " + PathOf(element) + " 300 0");
+            host.Input("drag " + TestHost.PathOf(element) + " 300 0");
             Assert.Equal(position.X, data.Position.X);
         }
 
@@ -295,7 +269,7 @@ namespace Jalnolin.Tests
             var host = Start();
             host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
             var page = Book().Spreads[1].RightPage;
-            Menu(host, "Create", "createText");
+            host.Menu("Create", "createTextButton");
 
             // The hierarchy row's delete asks first (Edit › Delete: see the undo test).
             host.Input("click BookAuth/PageManager/spreadHierarchyButton");
@@ -307,15 +281,15 @@ namespace Jalnolin.Tests
             Assert.Empty(Views());
 
             // Copy and paste gives a second element like the first; cut takes one away at once.
-            Menu(host, "Create", "createText");
-            Menu(host, "Edit", "copy");
-            Menu(host, "Edit", "paste");
+            host.Menu("Create", "createTextButton");
+            host.Menu("Edit", "copyButton");
+            host.Menu("Edit", "pasteButton");
             Assert.Equal(2, page.Elements.Count);
             Assert.NotSame(page.Elements[0], page.Elements[1]);
             Assert.Equal(((Framework.Elements.Text)page.Elements[0]).DisplayedText, ((Framework.Elements.Text)page.Elements[1]).DisplayedText);
-            Menu(host, "Edit", "cut");
+            host.Menu("Edit", "cutButton");
             Assert.Single(page.Elements);
-            Menu(host, "Edit", "paste");
+            host.Menu("Edit", "pasteButton");
             Assert.Equal(2, page.Elements.Count);
             Assert.Equal(2, Views().Length);
         }
@@ -326,13 +300,13 @@ namespace Jalnolin.Tests
             var host = Start();
             host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
             var page = Book().Spreads[1].RightPage;
-            Menu(host, "Create", "createText");
+            host.Menu("Create", "createTextButton");
             UiElement first = selected;
-            Menu(host, "Create", "createText");
+            host.Menu("Create", "createTextButton");
             UiElement second = selected;
             Assert.True(first.Data.ZIndex < second.Data.ZIndex);
 
-            host.Input("click " + PathOf(first));
+            host.Input("click " + TestHost.PathOf(first));
             host.Input("click BookAuth/Toolbar/PageToolbar/bringToFrontButton");
             Assert.True(first.Data.ZIndex > second.Data.ZIndex);
             host.Input("click BookAuth/Toolbar/PageToolbar/sendToBackButton");
@@ -371,7 +345,7 @@ namespace Jalnolin.Tests
             host.Input("key Z");
             host.Input("release LeftControl");
 
-            Menu(host, "Create", "createText");
+            host.Menu("Create", "createTextButton");
             var data = page.Elements[0];
             host.Input("hold LeftControl");
             host.Input("key Z");
@@ -385,41 +359,41 @@ namespace Jalnolin.Tests
 
             // A move, undone and redone from the Edit menu.
             Framework.Float2 start = data.Position;
-            host.Input("drag " + PathOf(element) + " 100 0");
+            host.Input("drag " + TestHost.PathOf(element) + " 100 0");
             Framework.Float2 moved = data.Position;
             Assert.NotEqual(start.X, moved.X);
-            Menu(host, "Edit", "undo");
+            host.Menu("Edit", "undoButton");
             Assert.Equal(start.X, data.Position.X, 3);
-            Menu(host, "Edit", "redo");
+            host.Menu("Edit", "redoButton");
             Assert.Equal(moved.X, data.Position.X, 3);
 
             // A resize.
-            host.Input("click " + PathOf(element));
+            host.Input("click " + TestHost.PathOf(element));
             Framework.Float2 size = data.Size;
             host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 40 40");
             Assert.NotEqual(size.X, data.Size.X);
-            Menu(host, "Edit", "undo");
+            host.Menu("Edit", "undoButton");
             Assert.Equal(size.X, data.Size.X, 3);
 
             // A deletion.
-            Menu(host, "Edit", "delete");
+            host.Menu("Edit", "deleteButton");
             host.Input("click Persistent/AlertDialog/okButton");
             Assert.Empty(page.Elements);
-            Menu(host, "Edit", "undo");
+            host.Menu("Edit", "undoButton");
             Assert.Same(data, Assert.Single(page.Elements));
 
             // A spread reorder, though the history clears when another spread is chosen.
             Framework.Spread first = book.Spreads[1], second = book.Spreads[2];
             host.Input("drag BookAuth/PageManager/spreadHolder/2 - 3 0 -80 BookAuth/PageManager/spreadHolder/DropArea(Clone)");
             Assert.Same(first, book.Spreads[2]);
-            Menu(host, "Edit", "undo");
+            host.Menu("Edit", "undoButton");
             Assert.Same(first, book.Spreads[1]);
             Assert.Equal("2 - 3", EngineHost.Find("BookAuth/PageManager/spreadHolder").transform.GetChild(1).name);
-            Menu(host, "Edit", "redo");
+            host.Menu("Edit", "redoButton");
             Assert.Same(second, book.Spreads[1]);
 
             host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
-            Menu(host, "Edit", "undo");
+            host.Menu("Edit", "undoButton");
             Assert.Same(second, book.Spreads[1]);
         }
     }

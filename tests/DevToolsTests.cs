@@ -31,9 +31,6 @@ namespace Jalnolin.Tests
             data = TestHost.SampleData("jalnolin-devtools-");
             server = new StoriesApi.Server(data);
             url = server.Start(0);
-            LoginCredentials.Username = null;
-            LoginCredentials.Password = null;
-            LoginCredentials.ProjectID = -1;
         }
 
         public void Dispose()
@@ -49,25 +46,12 @@ namespace Jalnolin.Tests
         }
 
         /// <summary>
-        /// Signs in through the login screen; the project chooser opens once the token is there.
-        /// </summary>
-        private Host.Host SignIn()
-        {
-            Host.Host host = TestHost.Start(url, ApplicationMode.Authoring);
-            Wait(() => TestHost.Open("Login/LoginScreen"));
-            host.Input("type Login/LoginScreen/usernameField anna");
-            host.Input("type Login/LoginScreen/passwordField moonfox");
-            host.Input("click Login/LoginScreen/okButton");
-            Wait(() => TestHost.Open("Login/ProjectChooser"));
-            return host;
-        }
-
-        /// <summary>
         /// Signs in and picks the project: its first episode (Cover) opens in book-auth.
         /// </summary>
         private Host.Host OpenCoverInEditor()
         {
-            Host.Host host = SignIn();
+            Host.Host host = TestHost.Start(url, ApplicationMode.Authoring);
+            host.SignIn();
             GameObject entry = EngineHost.Find("Login/ProjectChooser/entryContainer").transform
                 .GetComponentsInChildren<UnityEngine.UI.Text>(false).First(x => x.text == "The Fox and the Moon").transform.parent.gameObject;
             Assert.True(EventSystem.Click(entry));
@@ -151,13 +135,8 @@ namespace Jalnolin.Tests
         public void NextAndPreviousPageMoveTheRenderWindowOnly()
         {
             Host.Host host = TestHost.Start(url, ApplicationMode.Player);
-            Wait(() => TestHost.Open("Login/LoginScreen"));
-            host.Input("type Login/LoginScreen/usernameField anna");
-            host.Input("type Login/LoginScreen/passwordField moonfox");
-            host.Input("click Login/LoginScreen/okButton");
-            Wait(() => TestHost.Open("Login/ProjectChooser"));
-            host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
-            host.Input("click Login/ProjectChooser/okButton");
+            host.SignIn();
+            host.ChooseFirstProject();
             // The project's two episodes merge into three spreads; the first two are rendered.
             Wait(() => EngineHost.Find("BookRenderer/Spread 2") != null);
             var adapter = EngineHost.Find("RenderDisplayAdapter").GetComponent<Jalnolin.Player.RenderDisplayAdapter>();
@@ -176,7 +155,8 @@ namespace Jalnolin.Tests
         [Fact]
         public void CreateCsvWritesOneRowPerEpisodeAndANewFileEachRun()
         {
-            var host = SignIn();
+            var host = TestHost.Start(url, ApplicationMode.Authoring);
+            host.SignIn();
             // The developer drops the tool into the open scene; its folder is in the Assets folder.
             new GameObject("AnalyticsTool").AddComponent<EpisodeAnalyticsToCSV>();
             string folder = Directory.CreateDirectory(Path.Combine(Application.dataPath, "CSV Analytics")).FullName;

@@ -48,10 +48,6 @@ namespace Jalnolin.Tests
                 " {\"Id\": 2, \"Title\": \"Empty shelf\", \"Cover\": null, \"Episodes\": []}]");
             server = new StoriesApi.Server(data);
             url = server.Start(0);
-            // The session's credentials are process state: each test starts without them.
-            LoginCredentials.Username = null;
-            LoginCredentials.Password = null;
-            LoginCredentials.ProjectID = -1;
             MessageKitLite<string>.AddObserver((int)Events.ChangeScene, recorder);
             MessageKitLite<string>.AddObserver((int)Events.AddScene, recorder);
         }
@@ -61,9 +57,6 @@ namespace Jalnolin.Tests
             MessageKitLite<string>.RemoveObserver((int)Events.ChangeScene, recorder);
             MessageKitLite<string>.RemoveObserver((int)Events.AddScene, recorder);
             EngineHost.Reset();
-            LoginCredentials.Username = null;
-            LoginCredentials.Password = null;
-            LoginCredentials.ProjectID = -1;
             server.Stop();
             Directory.Delete(data, true);
         }
@@ -79,13 +72,6 @@ namespace Jalnolin.Tests
             Wait(() => EngineHost.Find(createNew ? "AuthCreate" : "Login/LoginScreen") != null);
             EngineHost.RunFrames(2);
             return host;
-        }
-
-        private static void SignIn(Host.Host host, string username, string password)
-        {
-            host.Input("type Login/LoginScreen/usernameField " + username);
-            host.Input("type Login/LoginScreen/passwordField " + password);
-            host.Input("click Login/LoginScreen/okButton");
         }
 
         /// <summary>
@@ -141,7 +127,7 @@ namespace Jalnolin.Tests
             Assert.True(TestHost.Open("Login/LoginScreen"));
             Assert.False(TestHost.Open("Login/ProjectChooser"));
 
-            SignIn(host, "anna", "moonfox");
+            host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
             Assert.Equal(new[] { "The Fox and the Moon", "Empty shelf" }, Entries("Login/ProjectChooser"));
         }
@@ -150,7 +136,7 @@ namespace Jalnolin.Tests
         public void ChoosingAProjectInThePlayerMergesItsEpisodesIntoOneBook()
         {
             var host = Start(ApplicationMode.Player);
-            SignIn(host, "anna", "moonfox");
+            host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
 
             host.Input("type Login/ProjectChooser/entryFilter MOON");
@@ -177,7 +163,7 @@ namespace Jalnolin.Tests
         {
             var host = Start(ApplicationMode.Authoring);
             Configuration().AutomaticalyLoadFirstEpisode = false;
-            SignIn(host, "anna", "moonfox");
+            host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
             Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
             Assert.True(TestHost.Open("Login/EpisodeChooser"));
@@ -198,7 +184,7 @@ namespace Jalnolin.Tests
         public void WithAutomaticLoadTheProjectsFirstEpisodeOpensWithoutAsking()
         {
             var host = Start(ApplicationMode.Authoring);
-            SignIn(host, "anna", "moonfox");
+            host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
             Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
             Wait(() => scenes.Contains("book-auth"));
@@ -232,7 +218,7 @@ namespace Jalnolin.Tests
         public void BackToTheMenuSignsInAgainWithTheRememberedCredentials()
         {
             var host = Start(ApplicationMode.Player);
-            SignIn(host, "anna", "moonfox");
+            host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
 
             // As the editor's and the player's close buttons do.
@@ -247,7 +233,7 @@ namespace Jalnolin.Tests
         public void LoggingOutReopensTheLoginScreenAndQuitEndsTheProgram()
         {
             var host = Start(ApplicationMode.Player);
-            SignIn(host, "anna", "moonfox");
+            host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
 
             host.Input("click Login/ProjectChooser/cancelButton");

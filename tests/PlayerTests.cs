@@ -48,8 +48,6 @@ namespace Jalnolin.Tests
         {
             EngineHost.Reset();
             OVRInput.Reset();
-            Scenes.BookFile = null;
-            LoginCredentials.ProjectID = -1;
             server.Stop();
             Directory.Delete(data, true);
         }

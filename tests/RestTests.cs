@@ -57,14 +57,11 @@ namespace Jalnolin.Tests
         }
 
         /// <summary>
-        /// Starts the program with no one signed in (LoginCredentials outlive a test, not the
-        /// program) and lets the boot scene's 2 s pass: its change to login re-posts the episode
+        /// Starts the program and lets the boot scene's 2 s pass: its change to login re-posts the episode
         /// StateManager holds, so the person acts after it, as in the program.
         /// </summary>
         private void Start(ApplicationMode mode = ApplicationMode.Authoring)
         {
-            LoginCredentials.Username = null;
-            LoginCredentials.Password = null;
             TestHost.Start(url, mode);
             EngineHost.RunFor(2.5f);
         }

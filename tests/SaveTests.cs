@@ -31,7 +31,6 @@ namespace Jalnolin.Tests
             File.WriteAllText(Path.Combine(data, "projects.json"), "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [2]}]");
             server = new StoriesApi.Server(data);
             url = server.Start(0);
-            LoginCredentials.ProjectID = -1;
         }
 
         public void Dispose()
@@ -49,14 +48,8 @@ namespace Jalnolin.Tests
         private Host.Host Start()
         {
             Host.Host host = TestHost.Start(url, ApplicationMode.Authoring);
-            Wait(() => EngineHost.Find("Login/LoginScreen") != null);
-            EngineHost.RunFrames(2);
-            host.Input("type Login/LoginScreen/usernameField anna");
-            host.Input("type Login/LoginScreen/passwordField moonfox");
-            host.Input("click Login/LoginScreen/okButton");
-            Wait(() => EngineHost.Find("Login/ProjectChooser/entryContainer/entryPrefab(Clone)") != null);
-            host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
-            host.Input("click Login/ProjectChooser/okButton");
+            host.SignIn();
+            host.ChooseFirstProject();
             Wait(() => EngineHost.Find("BookAuth") != null);
             EngineHost.RunFrames(2);
             return host;
@@ -87,17 +80,11 @@ namespace Jalnolin.Tests
             return (Book)Build.Get(EngineHost.Find("Managers").GetComponent<StateManager>(), "bookData");
         }
 
-        private static void Menu(Host.Host host, string menu, string button)
-        {
-            host.Input("click BookAuth/UI/" + menu);
-            host.Input("click BookAuth/UI/" + menu + "/contents/" + button);
-        }
-
         [Fact]
         public void SaveAsSaveAndAutosaveReachTheServerInStoredUnits()
         {
             var host = Start();
-            Menu(host, "Edit", "saveAsButton");
+            host.Menu("Edit", "saveAsButton");
             host.Input("type Persistent/InputDialog/inputField Moon draft");
             host.Input("click Persistent/InputDialog/okButton");
             Wait(() => TestHost.Open("Persistent/ErrorDialog"));
@@ -111,7 +98,7 @@ namespace Jalnolin.Tests
 
             // Save: no name asked, one plain save, which also becomes the episode's book.
             EngineHost.RunFor(3f);
-            Menu(host, "Edit", "saveButton");
+            host.Menu("Edit", "saveButton");
             Assert.False(TestHost.Open("Persistent/InputDialog"));
             Wait(() => TestHost.Open("Persistent/ErrorDialog"));
             Assert.Equal(new[] { "Moon draft", null }, Statuses().Select(x => (string)x["Name"]));
@@ -168,7 +155,7 @@ namespace Jalnolin.Tests
         {
             WriteStatuses();
             var host = Start();
-            Menu(host, "Edit", "loadButton");
+            host.Menu("Edit", "loadButton");
             Assert.Equal("Save the book first?", TestHost.Text("Persistent/AlertDialog/message"));
             host.Input("click Persistent/AlertDialog/cancelButton");
             Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
@@ -179,7 +166,7 @@ namespace Jalnolin.Tests
             Assert.Equal(2, Statuses().Count);
 
             // Yes: the book is saved first, and the chooser comes once the notice is dismissed.
-            Menu(host, "Edit", "loadButton");
+            host.Menu("Edit", "loadButton");
             host.Input("click Persistent/AlertDialog/okButton");
             Wait(() => TestHost.Open("Persistent/ErrorDialog"));
             Assert.Equal(3, Statuses().Count);
@@ -195,7 +182,7 @@ namespace Jalnolin.Tests
         public void AnalyticsShowsTheCountsAndAveragesOfTheLoadedBook()
         {
             var host = Start();
-            Menu(host, "View", "bookAnalyticsButton");
+            host.Menu("View", "bookAnalyticsButton");
             string dialog = "BookAuth/UI/BookAnalyticsDialog/";
             Assert.True(EngineHost.Find("BookAuth/UI/BookAnalyticsDialog").activeSelf);
             Assert.Equal(new[] { "1", "1", "1", "0", "0", "0", "0" }, new[] { "totalImages", "totalTexts", "totalVideos", "totalAnimations", "totalSounds", "totalLinks", "totalPlaylists" }
@@ -231,13 +218,13 @@ namespace Jalnolin.Tests
             var events = EngineHost.Find("Managers/googleAnalytics").GetComponent<GoogleAnalyticsV4>().LoggedEvents;
             var spread = EngineHost.Find("BookAuth/View/Workspace/Spread").transform;
             var existing = spread.GetComponentsInChildren<UiElement>().Select(x => x.Data).ToList();
-            Menu(host, "Create", "createTextButton");
+            host.Menu("Create", "createTextButton");
             UiElement created = spread.GetComponentsInChildren<UiElement>().Single(x => !existing.Contains(x.Data));
             string path = created.name;
             for (Transform t = created.transform.parent; t != null; t = t.parent)
                 path = t.name + "/" + path;
             host.Input("drag " + path + " 50 0");
-            Menu(host, "Edit", "deleteButton");
+            host.Menu("Edit", "deleteButton");
             host.Input("click Persistent/AlertDialog/okButton");
             Assert.DoesNotContain(created.Data, Cached().Spreads[0].RightPage.Elements);
             Assert.Equal(new[] { "CreateElement", "MoveElement", "DeleteElement" }, events.Select(x => x.EventAction));
@@ -261,7 +248,7 @@ namespace Jalnolin.Tests
         {
             var host = Start();
             List<float> before = Geometry(Cached());
-            Menu(host, "Edit", "previewButton");
+            host.Menu("Edit", "previewButton");
             Wait(() => EngineHost.Find("PlayerUi") != null);
             Assert.Equal(200 * Config.MmToPlayerRenderingUnits, Cached().Size.X, 3);
 
@@ -271,7 +258,7 @@ namespace Jalnolin.Tests
             Assert.Equal(before, Geometry(Cached()));
 
             // The player's Edit button shows in the preview and returns the same way.
-            Menu(host, "Edit", "previewButton");
+            host.Menu("Edit", "previewButton");
             Wait(() => EngineHost.Find("PlayerUi") != null);
             host.Input("click PlayerUi/ReturnToAuthoringButton");
             Wait(() => EngineHost.Find("BookAuth") != null);

@@ -13,6 +13,10 @@ namespace Jalnolin.Tests
         public static Host.Host Start(string apiUrl = "http://127.0.0.1:9/", ApplicationMode mode = ApplicationMode.Authoring, bool createNew = false, string bookFile = null)
         {
             string dataDir = Path.Combine(Path.GetTempPath(), "jalnolin-test-" + Path.GetRandomFileName());
+            // The session's credentials are process state: a new start has none.
+            LoginCredentials.Username = null;
+            LoginCredentials.Password = null;
+            LoginCredentials.ProjectID = -1;
             var host = new Host.Host(new HostSettings { ApiUrl = apiUrl, DataDir = dataDir, Mode = mode, CreateNew = createNew, BookFile = bookFile });
             host.Start();
             return host;
@@ -42,6 +46,43 @@ namespace Jalnolin.Tests
             float wait;
             host.Execute(line, System.Console.Out, out wait);
             EngineHost.RunFor(wait > 0 ? wait : EngineHost.FrameTime);
+        }
+
+        /// <summary>
+        /// Signs in on the login screen as the sample user, until the project chooser lists the
+        /// server's projects.
+        /// </summary>
+        public static void SignIn(this Host.Host host)
+        {
+            Xunit.Assert.True(EngineHost.RunUntil(() => Open("Login/LoginScreen"), 10), "timed out");
+            host.Input("type Login/LoginScreen/usernameField anna");
+            host.Input("type Login/LoginScreen/passwordField moonfox");
+            host.Input("click Login/LoginScreen/okButton");
+            Xunit.Assert.True(EngineHost.RunUntil(() => EngineHost.Find("Login/ProjectChooser/entryContainer/entryPrefab(Clone)") != null, 10), "timed out");
+        }
+
+        public static void ChooseFirstProject(this Host.Host host)
+        {
+            host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
+            host.Input("click Login/ProjectChooser/okButton");
+        }
+
+        /// <summary>
+        /// Opens a menu of book-auth's menu bar, if closed, and clicks its item's button.
+        /// </summary>
+        public static void Menu(this Host.Host host, string menu, string button)
+        {
+            if (!EngineHost.Find("BookAuth/UI/" + menu + "/contents").activeInHierarchy)
+                host.Input("click BookAuth/UI/" + menu);
+            host.Input("click BookAuth/UI/" + menu + "/contents/" + button);
+        }
+
+        public static string PathOf(Component component)
+        {
+            string path = component.name;
+            for (Transform t = component.transform.parent; t != null; t = t.parent)
+                path = t.name + "/" + path;
+            return path;
         }
 
         public static bool Open(string path)

@@ -30,21 +30,11 @@ namespace Jalnolin.Tests
             server = new StoriesApi.Server(data);
             string url = server.Start(0);
             MessageKitLite<UiElement>.AddObserver((int)Events.ElementSelected, this);
-            LoginCredentials.Username = null;
-            LoginCredentials.Password = null;
-            LoginCredentials.ProjectID = -1;
-
             host = TestHost.Start(url, ApplicationMode.Authoring);
-            Wait(() => EngineHost.Find("Login/LoginScreen") != null);
-            EngineHost.RunFrames(2);
             var configuration = (Configuration)Build.Get(EngineHost.Find("Managers").GetComponent<Config>(), "configuration");
             configuration.TextEditorCharactersLimit = 40;
-            host.Input("type Login/LoginScreen/usernameField anna");
-            host.Input("type Login/LoginScreen/passwordField moonfox");
-            host.Input("click Login/LoginScreen/okButton");
-            Wait(() => EngineHost.Find("Login/ProjectChooser/entryContainer/entryPrefab(Clone)") != null);
-            host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
-            host.Input("click Login/ProjectChooser/okButton");
+            host.SignIn();
+            host.ChooseFirstProject();
             Wait(() => EngineHost.Find("BookAuth") != null && AudioLibrary.Instance.Sounds.Count > 0);
             EngineHost.RunFrames(2);
         }
@@ -72,20 +62,6 @@ namespace Jalnolin.Tests
             return (Book)Build.Get(EngineHost.Find("Managers").GetComponent<StateManager>(), "bookData");
         }
 
-        private void Menu(string menu, string item)
-        {
-            if (!Shown("BookAuth/UI/" + menu + "/contents"))
-                host.Input("click BookAuth/UI/" + menu);
-            host.Input("click BookAuth/UI/" + menu + "/contents/" + item + "Button");
-        }
-
-        private static string PathOf(Component component)
-        {
-            string path = component.name;
-            for (Transform t = component.transform.parent; t != null; t = t.parent)
-                path = t.name + "/" + path;
-            return path;
-        }
 
         private static bool Shown(string path)
         {
@@ -105,23 +81,23 @@ namespace Jalnolin.Tests
         {
             var image = EngineHost.Find("BookAuth/View/Workspace/Spread").transform.GetComponentsInChildren<UiElement>()
                 .First(x => x.Data is Framework.Elements.Image);
-            host.Input("click " + PathOf(image));
+            host.Input("click " + TestHost.PathOf(image));
             Assert.Same(image, selected);
             return image;
         }
 
         private void Undo()
         {
-            Menu("Edit", "undo");
+            host.Menu("Edit", "undoButton");
         }
 
         [Fact]
         public void TextIsEditedWithinTheLimitStyledAndSpellChecked()
         {
-            Menu("Create", "createText");
+            host.Menu("Create", "createTextButton");
             UiElement element = selected;
-            host.Input("click " + PathOf(element));
-            host.Input("click " + PathOf(element));
+            host.Input("click " + TestHost.PathOf(element));
+            host.Input("click " + TestHost.PathOf(element));
             Assert.True(Shown("BookAuth/UI/TextEditor"));
 
             var field = Get<Jalnolin.Authoring.Ui.CustomInputField>("BookAuth/UI/TextEditor/inputField");
@@ -161,7 +137,7 @@ namespace Jalnolin.Tests
         [Fact]
         public void ToolbarsFormatTextImagesAndVideosUndoably()
         {
-            Menu("Create", "createText");
+            host.Menu("Create", "createTextButton");
             var text = (Framework.Elements.Text)selected.Data;
             float size = selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().FontSize;
             host.Input("click BookAuth/Toolbar/TextToolbar/increaseFontSizeButton");
@@ -180,7 +156,7 @@ namespace Jalnolin.Tests
             Undo();
             Assert.Equal((Framework.Elements.Image.FlipTypes)0, imageData.Flip & Framework.Elements.Image.FlipTypes.Horizontal);
 
-            Menu("Create", "createVideo");
+            host.Menu("Create", "createVideoButton");
             Wait(() => Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
             host.Input("click BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)");
             host.Input("click BookAuth/UI/VideoSelector/okButton");
@@ -198,7 +174,7 @@ namespace Jalnolin.Tests
         public void ASoundIsAttachedFromTheInsertMenuAndRemovedFromTheToolbar()
         {
             UiElement image = SelectImage();
-            Menu("Insert", "insertSound");
+            host.Menu("Insert", "insertSoundButton");
             Assert.True(Shown("BookAuth/UI/SoundSelector"));
             Wait(() => Shown("BookAuth/UI/SoundSelector/container/wind"));
             host.Input("click BookAuth/UI/SoundSelector/container/wind");
@@ -215,7 +191,7 @@ namespace Jalnolin.Tests
         public void AnAnimationOfTwoKeyframesIsPreviewedAndWritten()
         {
             UiElement image = SelectImage();
-            Menu("Insert", "insertAnimation");
+            host.Menu("Insert", "insertAnimationButton");
             Assert.True(Shown("BookAuth/UI/AnimationPanel"));
             host.Input("click BookAuth/UI/AnimationPanel/addKeyframeButton");
             EngineHost.RunFrames(2);
@@ -253,14 +229,14 @@ namespace Jalnolin.Tests
             UiElement image = SelectImage();
             foreach (Framework.Minigames.GameTypes type in Enum.GetValues(typeof(Framework.Minigames.GameTypes)))
             {
-                Menu("Insert", "insertMinigame");
+                host.Menu("Insert", "insertMinigameButton");
                 host.Input("click BookAuth/UI/MinigameSelector/buttonContainer/" + type);
                 Assert.True(Shown("BookAuth/UI/" + type + "Editor"));
                 host.Input("click BookAuth/UI/" + type + "Editor/cancelButton");
                 Assert.Null(image.Data.Minigame);
             }
 
-            Menu("Insert", "insertMinigame");
+            host.Menu("Insert", "insertMinigameButton");
             host.Input("click BookAuth/UI/MinigameSelector/buttonContainer/WordGame");
             string editor = "BookAuth/UI/WordGameEditor/";
             host.Input("type " + editor + "questionField Which animal runs?");
@@ -282,7 +258,7 @@ namespace Jalnolin.Tests
         public void ALinkIsTypedShownOnTheToolbarAndRemoved()
         {
             UiElement image = SelectImage();
-            Menu("Insert", "insertLink");
+            host.Menu("Insert", "insertLinkButton");
             host.Input("type BookAuth/UI/LinkEditor/linkInputField https://example.org/fox");
             host.Input("click BookAuth/UI/LinkEditor/okButton");
             Assert.Equal("https://example.org/fox", image.Data.Link);
@@ -303,7 +279,7 @@ namespace Jalnolin.Tests
         [Fact]
         public void BookAndPageLookAndThePlaylistChange()
         {
-            Menu("View", "backgroundToolbar");
+            host.Menu("View", "backgroundToolbarButton");
             Assert.True(Shown("BookAuth/BackgroundToolbar"));
 
             host.Input("click BookAuth/BackgroundToolbar/bookBackgroundButton");
