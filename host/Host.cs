@@ -105,7 +105,7 @@ namespace Jalnolin.Host
                     }
                     case "key":
                     {
-                        var key = (KeyCode)Enum.Parse(typeof(KeyCode), rest.Trim(), true);
+                        var key = Key(rest);
                         EngineHost.KeyDown(key);
                         EngineHost.Frame();
                         EngineHost.KeyUp(key);
@@ -139,10 +139,10 @@ namespace Jalnolin.Host
                         break;
                     }
                     case "hold":
-                        EngineHost.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), rest.Trim(), true));
+                        EngineHost.KeyDown(Key(rest));
                         break;
                     case "release":
-                        EngineHost.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), rest.Trim(), true));
+                        EngineHost.KeyUp(Key(rest));
                         break;
                     case "wait":
                         wait = Number(rest);
@@ -168,6 +168,11 @@ namespace Jalnolin.Host
                 output.WriteLine(line + ": " + e.Message);
             }
             return true;
+        }
+
+        private static KeyCode Key(string text)
+        {
+            return (KeyCode)Enum.Parse(typeof(KeyCode), text.Trim(), true);
         }
 
         private static float Number(string text)
