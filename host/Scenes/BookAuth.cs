@@ -196,8 +196,8 @@ namespace Jalnolin.Host
                 Build.Set(insertMenu, "insert" + name + "Button", Build.Button(insert, "insert" + name + "Button", name));
 
             var creator = handling.GetComponent<ElementCreator>();
-            Build.Set(creator, "imageSelector", ImageSelector(ui));
-            Build.Set(creator, "videoSelector", VideoSelector(ui));
+            Build.Set(creator, "imageSelector", Selector<ImageSelector, ImageSelectorThumbnail>(ui, "ok", "cancel", "refresh", "close", "noImage"));
+            Build.Set(creator, "videoSelector", Selector<VideoSelector, VideoSelectorThumbnail>(ui, "ok", "cancel", "refresh", "close"));
         }
 
         /// <summary>
@@ -217,27 +217,17 @@ namespace Jalnolin.Host
             return contents;
         }
 
-        private static ImageSelector ImageSelector(GameObject ui)
+        /// <summary>
+        /// An asset selector with its labelled buttons, its container and its thumbnail template.
+        /// </summary>
+        private static T Selector<T, TThumbnail>(GameObject ui, params string[] buttons) where T : Component where TThumbnail : Component
         {
-            var selector = Build.Add<ImageSelector>(ui, "ImageSelector");
-            foreach (string name in new[] { "ok", "cancel", "refresh", "close", "noImage" })
+            var selector = Build.Add<T>(ui, typeof(T).Name);
+            foreach (string name in buttons)
                 Build.Set(selector, name + "Button", Build.Button(selector.gameObject, name + "Button", char.ToUpper(name[0]) + name.Substring(1)));
             GameObject container = Build.Child(selector.gameObject, "container");
             GameObject thumb = Build.Child(selector.gameObject, "thumbnailPrefab");
-            thumb.AddComponent<ImageSelectorThumbnail>();
-            Build.Set(selector, "container", container.transform);
-            Build.Set(selector, "thumbnailPrefab", thumb);
-            return selector;
-        }
-
-        private static VideoSelector VideoSelector(GameObject ui)
-        {
-            var selector = Build.Add<VideoSelector>(ui, "VideoSelector");
-            foreach (string name in new[] { "ok", "cancel", "refresh", "close" })
-                Build.Set(selector, name + "Button", Build.Button(selector.gameObject, name + "Button", char.ToUpper(name[0]) + name.Substring(1)));
-            GameObject container = Build.Child(selector.gameObject, "container");
-            GameObject thumb = Build.Child(selector.gameObject, "thumbnailPrefab");
-            thumb.AddComponent<VideoSelectorThumbnail>();
+            thumb.AddComponent<TThumbnail>();
             Build.Set(selector, "container", container.transform);
             Build.Set(selector, "thumbnailPrefab", thumb);
             return selector;
