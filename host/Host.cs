@@ -34,7 +34,6 @@ namespace Jalnolin.Host
             Scenes.Register(Settings);
             SceneManager.LoadScene(Scenes.Boot, LoadSceneMode.Single);
             EngineHost.Frame();
-            Scenes.BookFile = Settings.BookFile;
             if (Settings.BookFile != null)
             {
                 // The standalone player's entry comes in beside the first scene StateManager loads.

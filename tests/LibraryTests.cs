@@ -15,8 +15,8 @@ using Xunit;
 namespace Jalnolin.Tests
 {
     /// <summary>
-    /// Issue 10's libraries with no caller in the program: UI theming, the colour picker demo, the
-    /// state machine, the caching and file utilities, and the WebGL page's functions.
+    /// Libraries with no caller in the program: UI theming, the colour picker demo, the state
+    /// machine, and the caching and file utilities.
     /// </summary>
     public class LibraryTests
     {
@@ -273,26 +273,6 @@ namespace Jalnolin.Tests
             Assert.Equal(Jalnolin.Common.Config.Version, File.ReadAllText(versionPath));
             DirectoriesAndFilesUtil.CreatePersistentFile("dictionaries", "words.txt", "newer");
             Assert.Equal("new", File.ReadAllText(path));
-        }
-
-        [Fact]
-        public void WebglPluginAnswersThePageTextAndUriParametersThroughTheStandIn()
-        {
-            Host.Host host = TestHost.Start();
-            string page = Path.Combine(host.Settings.DataDir, "page");
-            File.WriteAllText(Path.Combine(page, WebglPlugin.HTML_ELEMENT_NAME), "https://stories.example/ch2 « deux »");
-            File.WriteAllText(Path.Combine(page, "url"), "http://127.0.0.1:8080/play/?token=abc&project_id=7&lang=fr_FR#top\n");
-
-            Assert.Equal("https://stories.example/ch2 « deux »", WebglPlugin.GetTextFromParentDocumentElement(WebglPlugin.HTML_ELEMENT_NAME));
-            Assert.Equal("http://127.0.0.1:8080/play/?token=abc&project_id=7&lang=fr_FR#top", WebglPlugin.GetUrlFromPage());
-            Assert.Equal("abc", WebglPlugin.GetParameterFromUri(WebglPlugin.URI_ACCESS_TOKEN_PARAM_NAME));
-            Assert.Equal("7", WebglPlugin.GetParameterFromUri(WebglPlugin.URI_PROJECT_ID_PARAM_NAME));
-            Assert.Equal("fr_FR", WebglPlugin.GetParameterFromUri(WebglPlugin.URI_LANGUAGE_PARAM_NAME));
-            Assert.Null(WebglPlugin.GetParameterFromUri(WebglPlugin.URI_EPISODE_ID_PARAM_NAME));
-
-            // A new start reads the page of its own data folder, whose text area is still empty.
-            TestHost.Start();
-            Assert.Equal("", WebglPlugin.GetTextFromParentDocumentElement(WebglPlugin.HTML_ELEMENT_NAME));
         }
     }
 }

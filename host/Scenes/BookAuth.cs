@@ -17,8 +17,8 @@ namespace Jalnolin.Host
 {
     /// <summary>
     /// The authoring workspace (book-auth): the spread being edited, the element handling, the
-    /// menus, the toolbar and the spread list. Each part has its own method; the tools of the
-    /// later issues are added beside them.
+    /// menus, the toolbar and the spread list. Each part has its own method; the editing tools are
+    /// in BookAuthTools.cs.
     /// </summary>
     public static partial class Scenes
     {

@@ -13,7 +13,7 @@ using UiText = UnityEngine.UI.Text;
 namespace Jalnolin.Host
 {
     /// <summary>
-    /// The editing tools of book-auth (issue 7): the text editor, the element toolbars with their
+    /// The editing tools of book-auth: the text editor, the element toolbars with their
     /// popups, sounds, animations, links, mini-games, book and page look, and the playlist. The
     /// dialogs go under the UI object, whose UiManager hides them at start; the engine's wiring
     /// gives every field that has one object of its type in the scene. Set here: labels, prefabs,

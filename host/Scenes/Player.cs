@@ -37,11 +37,6 @@ namespace Jalnolin.Host
         public const float PageTurnSeconds = 1f;
 
         /// <summary>
-        /// The book file the standalone entry reads (AutoBookLoader's TextAsset); null: none.
-        /// </summary>
-        public static string BookFile;
-
-        /// <summary>
         /// book-player (preview: true, the authoring preview and merged projects) or player-main.
         /// </summary>
         private static void BuildPlayer(bool preview)
@@ -270,8 +265,8 @@ namespace Jalnolin.Host
         private static void BuildPlayerStandalone()
         {
             var loader = new GameObject("AutoBookLoader").AddComponent<AutoBookLoader>();
-            if (BookFile != null)
-                Build.Set(loader, "jsonData", new TextAsset(File.ReadAllText(BookFile)));
+            if (Settings.BookFile != null)
+                Build.Set(loader, "jsonData", new TextAsset(File.ReadAllText(Settings.BookFile)));
         }
     }
 }

@@ -24,10 +24,8 @@ namespace Jalnolin.Host
             EngineHost.RegisterScene(PlayerMain, () => BuildPlayer(false));
             EngineHost.RegisterScene(VrPlayerModule, BuildVrModule);
             EngineHost.RegisterScene(PlayerStandalone, BuildPlayerStandalone);
-            EngineHost.RegisterScene("forest-env", () => BuildEnvironment("forest"));
-            EngineHost.RegisterScene("sea-env", () => BuildEnvironment("sea"));
-            EngineHost.RegisterScene("castle-env", () => BuildEnvironment("castle"));
-            EngineHost.RegisterScene("cave-env", () => BuildEnvironment("cave"));
+            foreach (string environment in Environments)
+                EngineHost.RegisterScene(environment + "-env", () => BuildEnvironment(environment));
             EngineHost.RegisterScene(Login, BuildLogin);
             EngineHost.RegisterScene(AuthCreate, BuildAuthCreate);
             EngineHost.RegisterScene(BookAuth, BuildBookAuth);

@@ -141,12 +141,10 @@ namespace Jalnolin
         DestroyAllManagers = 0x0075,
         VrControllersReady = 0x0076,
         PushUndoableAction = 0x0077,
-        RepositionSpread = 0x0078,
         LanguageChanged = 0x0079,
         LanguageChangeCallback = 0x007a,
         LoadingUIComplete = 0x007b,
         LoadMemory = 0x007c,
-        UriFontDownloaded = 0x007d,
         TURNTHEPAGELEFT = 0x007e,
         TURNTHEPAGERIGHT = 0x007f,
         /// <summary>

@@ -6,11 +6,6 @@ using UnityEngine;
 
 public class ColorPicker : MonoBehaviour
 {
-    // The asset's event type is the global ColorChangedEvent, declared in src/Jalnolin/Common/Logic.cs, which is not
-    // compiled yet; this nested one stands in for it until then. Delete it once Logic.cs is in the build.
-    [System.Serializable]
-    public class ColorChangedEvent : UnityEngine.Events.UnityEvent<Color> { }
-
     [SerializeField] Color color = Color.white;
 
     public ColorChangedEvent onValueChanged = new ColorChangedEvent();

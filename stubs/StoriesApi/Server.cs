@@ -52,29 +52,17 @@ public class Server
     /// <summary>Listens on 127.0.0.1:port (0: a free port) and returns the base URL.</summary>
     public string Start(int port = 0)
     {
-        for (int attempt = 0; ; attempt++)
+        if (port == 0)
         {
-            int p = port;
-            if (p == 0)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                p = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{p}/");
-            try
-            {
-                listener.Start();
-                BaseUrl = $"http://127.0.0.1:{p}/";
-                break;
-            }
-            catch (HttpListenerException) when (port == 0 && attempt < 5)
-            {
-                listener.Close();
-            }
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
         }
+        listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        BaseUrl = $"http://127.0.0.1:{port}/";
         var l = listener;
         Task.Run(async () =>
         {
@@ -142,14 +130,10 @@ public class Server
             return Ok(Load<ProjectData>("projects.json").Select(ProjectJson));
         if (get && (a = Match(s, "api/v2/project/*")) != null)
             return FindProject(a[0]) is { } project ? Ok(ProjectJson(project)) : NotFound("Project " + a[0]);
-        if (get && (a = Match(s, "api/v2/project/*/thumbnail")) != null)
-            return FindProject(a[0]) is { Cover: not null } covered ? AssetFile("-1", covered.Cover.ToString(), true) : NotFound("Cover of project " + a[0]);
         if (get && (a = Match(s, "api/v2/episode/*")) != null)
             return FindEpisode(a[0]) is { } episode ? Ok(EpisodeJson(episode, true)) : NotFound("Episode " + a[0]);
         if (get && (a = Match(s, "api/v2/episode/*/statuses")) != null)
             return FindEpisode(a[0]) is { } withStatuses ? Ok(Statuses(withStatuses.Id)) : NotFound("Episode " + a[0]);
-        if (get && (a = Match(s, "api/v2/episode/*/assets")) != null)
-            return FindEpisode(a[0]) is { } withAssets ? Ok(AssetsOf(withAssets, null)) : NotFound("Episode " + a[0]);
         if (get && (a = Match(s, "api/v2/episode/*/assets/*")) != null)
             return FindEpisode(a[0]) is { } withTyped ? Ok(AssetsOf(withTyped, a[1])) : NotFound("Episode " + a[0]);
         if (get && (a = Match(s, "api/v2/episode/*/asset/*")) != null)
@@ -275,7 +259,7 @@ public class Server
             .Where(a => (e.Assets ?? new List<int>()).Contains(a.Id) && (type == null || a.Type == type || (type == "image" && a.Type == "gif")))
             .Select(a => new { a.Id, a.Name, Type = new { Name = a.Type } });
 
-    /// <summary>An asset's file or thumbnail. Episode -1 stands for any episode (project covers).</summary>
+    /// <summary>An asset's file or thumbnail. Episode -1 stands for any episode (the project chooser's covers).</summary>
     Reply AssetFile(string episodeId, string assetId, bool thumbnail)
     {
         var asset = Load<AssetData>("assets.json").FirstOrDefault(a => a.Id.ToString() == assetId);

@@ -37,7 +37,7 @@ char *GetTextFromParentDocumentElement(const char *elementId)
 }
 
 /* The first line of the url file, or "" when there is none. */
-char *GetUrlFromPage(void)
+static char *page_url(void)
 {
     char *url = read_file("url");
     if (!url)
@@ -49,7 +49,7 @@ char *GetUrlFromPage(void)
 /* The value of name=value in the address's query (as written, not decoded), or NULL when absent. */
 char *GetParameterFromUri(const char *paramName)
 {
-    char *url = GetUrlFromPage(), *value = NULL;
+    char *url = page_url(), *value = NULL;
     char *query = strchr(url, '?');
     size_t length = strlen(paramName);
     if (query)

@@ -11,8 +11,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
-
-        public virtual float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public abstract class CustomYieldInstruction : IEnumerator

@@ -1,30 +1,4 @@
-// Stand-in for Unity's EventSystem (with the part of its input module and ExecuteEvents that
-// delivers pointer events). It keeps the selected object and hands the person's pointer input,
-// which the host names by target object, to the handler components as Unity does.
-//
-// Host-facing input (static; an EventSystem component need not exist, but selection needs one):
-//   bool EventSystem.Click(GameObject target)
-//       The pointer moves onto target (exit/enter), then press and release: pointer down, up and
-//       click, each sent to the first object from target up its parents that handles it, as
-//       Unity's ExecuteEvents.ExecuteHierarchy does. A second click on the same object within
-//       0.3 s of unscaled time counts as clickCount 2. Button, Toggle and Dropdown act on their
-//       own click. False when target is inactive or a parent CanvasGroup blocks raycasts.
-//   bool EventSystem.Drag(GameObject target, Vector2 delta)
-//       Press on target, move by delta, release, on the first object from target up that handles
-//       drag: begin drag (and a drag step) where a steady move passes Unity's 10-pixel threshold,
-//       a drag step to the end, end drag; pointer up and click as Unity sends them around a drag.
-//       A move under 10 pixels is no drag, only a click. The pointer stays over target (nothing
-//       is hit-tested by position, so no other object is entered on the way).
-//   bool EventSystem.Drag(GameObject target, Vector2 delta, Func<GameObject> dropOn)
-//       The same, but once the drag has begun the pointer moves onto dropOn() (asked then, as the
-//       drag may make the place) before the release.
-//   void EventSystem.Hover(GameObject target)
-//       The pointer moves onto target (null: off every object): pointer exit and enter.
-//   bool EventSystem.Type(GameObject target, string text)
-//       Clicks target's InputField, which selects its text, types text one character at a time
-//       (onValueChanged each time, nothing past characterLimit), then ends the edit (onEndEdit).
-//       False when target has no active, interactable InputField.
-// The mouse wheel is Input.mouseScrollDelta (the code reads it there, no scroll handler exists).
+// Stand-in for Unity's EventSystem (with the part of its input module and ExecuteEvents that delivers the host's pointer events).
 using System;
 using System.Collections.Generic;
 

@@ -7,7 +7,6 @@
 //       has such a method (private ones too); null animationEvent: no event. A trigger with no transition stays
 //       set, as in Unity. Instantiate copies the transitions.
 //   string animator.CurrentState    the state last entered ("" before any)
-//   bool animator.IsSet(string trigger), animator.GetBool(string name)    what the code set
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -32,11 +31,6 @@ namespace UnityEngine
             bools.Remove(id);
             if (value)
                 bools.Add(id);
-        }
-
-        public bool GetBool(string name)
-        {
-            return bools.Contains(StringToHash(name));
         }
 
         public void SetTrigger(int id)
@@ -66,11 +60,6 @@ namespace UnityEngine
                 if (type.GetMethod(name, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)
                     return true;
             return false;
-        }
-
-        public bool IsSet(string trigger)
-        {
-            return triggers.Contains(StringToHash(trigger));
         }
 
         public void AddTransition(string trigger, string state, float seconds, string animationEvent)

@@ -69,11 +69,6 @@ namespace UnityEngine.UI
             set { m_OnEndEdit = value; }
         }
 
-        public bool isFocused
-        {
-            get { return m_AllowInput; }
-        }
-
         public int caretPosition
         {
             get { return m_CaretSelectPosition; }

@@ -1,18 +1,10 @@
-using Newtonsoft.Json;
-
 namespace Stories.Framework.Api
 {
     /// <summary>
-    /// The error body of the Stories API: {"error": code, "error_description": text, "message": text}.
+    /// The error body of the Stories API; the code reads its "message".
     /// </summary>
     public class ApiErrorResponse
     {
         public string Message { get; set; }
-
-        [JsonProperty("error")]
-        public string Error { get; set; }
-
-        [JsonProperty("error_description")]
-        public string Description { get; set; }
     }
 }
