@@ -12,10 +12,10 @@ using UiSpread = Jalnolin.Authoring.Ui.Spread;
 namespace Jalnolin.Tests
 {
     /// <summary>
-    /// The authoring workspace (book-auth, issue 6): spreads, view, elements, selection,
+    /// The authoring workspace (book-auth): spreads, view, elements, selection,
     /// transforms, arranging, undo and redo, on a book made in the auth-create scene.
     /// </summary>
-    public class AuthoringTests : IDisposable, IMessageReceiver<UiElement>
+    public class AuthoringTests : ServerFixture, IMessageReceiver<UiElement>
     {
         private UiElement selected;
 
@@ -24,20 +24,15 @@ namespace Jalnolin.Tests
             MessageKitLite<UiElement>.AddObserver((int)Events.ElementSelected, this);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             MessageKitLite<UiElement>.RemoveObserver((int)Events.ElementSelected, this);
-            EngineHost.Reset();
+            base.Dispose();
         }
 
         public void onMessageReceived(int messageType, UiElement payload)
         {
             selected = payload;
-        }
-
-        private static void Wait(Func<bool> done)
-        {
-            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
         }
 
         /// <summary>
@@ -184,46 +179,35 @@ namespace Jalnolin.Tests
         [Fact]
         public void AnImageChosenInTheSelectorLandsSelectedOnTheShownSpreadAndFitsTheLeftPage()
         {
-            string data = TestHost.SampleData("jalnolin-auth-");
             // The forest episode opens first.
             System.IO.File.WriteAllText(System.IO.Path.Combine(data, "projects.json"),
                 "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [2, 1]}]");
-            var server = new StoriesApi.Server(data);
-            try
-            {
-                var host = TestHost.Start(server.Start(0));
-                host.SignIn();
-                host.ChooseFirstProject();
-                Wait(() => EngineHost.Find("BookAuth") != null);
-                EngineHost.RunFrames(2);
+            var host = TestHost.Start(url);
+            host.SignIn();
+            host.ChooseFirstProject();
+            Wait(() => EngineHost.Find("BookAuth") != null);
+            EngineHost.RunFrames(2);
 
-                host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
-                Assert.Equal(2, Shown().Pages.Count);
-                host.Menu("Create", "createImageButton");
-                Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
-                var thumbnail = EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)").GetComponent<Jalnolin.Authoring.Ui.ImageSelectorThumbnail>();
-                host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
-                host.Input("click BookAuth/UI/ImageSelector/okButton");
-                var image = Assert.IsType<Framework.Elements.Image>(selected.Data);
-                Assert.Equal(thumbnail.ImageId, image.Id);
-                Assert.Contains(image, Shown().RightPage.Elements);
+            host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
+            Assert.Equal(2, Shown().Pages.Count);
+            host.Menu("Create", "createImageButton");
+            Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
+            var thumbnail = EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)").GetComponent<Jalnolin.Authoring.Ui.ImageSelectorThumbnail>();
+            host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            host.Input("click BookAuth/UI/ImageSelector/okButton");
+            var image = Assert.IsType<Framework.Elements.Image>(selected.Data);
+            Assert.Equal(thumbnail.ImageId, image.Id);
+            Assert.Contains(image, Shown().RightPage.Elements);
 
-                // Fit to the left page: the data moves there, fills it and is locked; the view follows.
-                UiElement view = selected;
-                host.Input("click BookAuth/Toolbar/ImageToolbar/fitToLeftButton");
-                Assert.Contains(image, Shown().LeftPage.Elements);
-                Assert.DoesNotContain(image, Shown().RightPage.Elements);
-                Assert.Equal(Book().Size.X, image.Size.X, 3);
-                Assert.True(image.IsLocked);
-                Assert.Equal(image.Position.X, view.RectTransform.anchoredPosition.x, 3);
-                Assert.Equal("LeftPage", view.transform.parent.parent.name);
-            }
-            finally
-            {
-                EngineHost.Reset();
-                server.Stop();
-                System.IO.Directory.Delete(data, true);
-            }
+            // Fit to the left page: the data moves there, fills it and is locked; the view follows.
+            UiElement view = selected;
+            host.Input("click BookAuth/Toolbar/ImageToolbar/fitToLeftButton");
+            Assert.Contains(image, Shown().LeftPage.Elements);
+            Assert.DoesNotContain(image, Shown().RightPage.Elements);
+            Assert.Equal(Book().Size.X, image.Size.X, 3);
+            Assert.True(image.IsLocked);
+            Assert.Equal(image.Position.X, view.RectTransform.anchoredPosition.x, 3);
+            Assert.Equal("LeftPage", view.transform.parent.parent.name);
         }
 
         [Fact]

@@ -16,35 +16,12 @@ using Xunit;
 namespace Jalnolin.Tests
 {
     /// <summary>
-    /// The developer tools (issue 10, part 1 and 2): [ContextMenu] items run through the host's
+    /// The developer tools: [ContextMenu] items run through the host's
     /// "menu PATH ITEM" line, against the stand-in server on a copy of its sample data (user anna /
     /// moonfox, project 1 with the episodes Cover and In the forest).
     /// </summary>
-    public class DevToolsTests : IDisposable
+    public class DevToolsTests : ServerFixture
     {
-        private readonly string data;
-        private readonly StoriesApi.Server server;
-        private readonly string url;
-
-        public DevToolsTests()
-        {
-            data = TestHost.SampleData("jalnolin-devtools-");
-            server = new StoriesApi.Server(data);
-            url = server.Start(0);
-        }
-
-        public void Dispose()
-        {
-            EngineHost.Reset();
-            server.Stop();
-            Directory.Delete(data, true);
-        }
-
-        private static void Wait(Func<bool> done)
-        {
-            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
-        }
-
         /// <summary>
         /// Signs in and picks the project: its first episode (Cover) opens in book-auth.
         /// </summary>

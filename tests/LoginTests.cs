@@ -15,14 +15,11 @@ using Xunit;
 namespace Jalnolin.Tests
 {
     /// <summary>
-    /// The login and auth-create scenes (issue 5) against the stand-in server, on a copy of its
+    /// The login and auth-create scenes against the stand-in server, on a copy of its
     /// sample data (user anna / moonfox, project 1 with the episodes Cover and In the forest).
     /// </summary>
-    public class LoginTests : IDisposable
+    public class LoginTests : ServerFixture
     {
-        private readonly string data;
-        private readonly StoriesApi.Server server;
-        private readonly string url;
         private readonly Recorder recorder = new Recorder();
         private List<string> scenes { get { return recorder.Scenes; } }
 
@@ -41,29 +38,19 @@ namespace Jalnolin.Tests
 
         public LoginTests()
         {
-            data = TestHost.SampleData("jalnolin-login-");
             // A second project, so that the chooser's filter has something to leave out.
             File.WriteAllText(Path.Combine(data, "projects.json"),
                 "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [1, 2]}," +
                 " {\"Id\": 2, \"Title\": \"Empty shelf\", \"Cover\": null, \"Episodes\": []}]");
-            server = new StoriesApi.Server(data);
-            url = server.Start(0);
             MessageKitLite<string>.AddObserver((int)Events.ChangeScene, recorder);
             MessageKitLite<string>.AddObserver((int)Events.AddScene, recorder);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             MessageKitLite<string>.RemoveObserver((int)Events.ChangeScene, recorder);
             MessageKitLite<string>.RemoveObserver((int)Events.AddScene, recorder);
-            EngineHost.Reset();
-            server.Stop();
-            Directory.Delete(data, true);
-        }
-
-        private static void Wait(Func<bool> done)
-        {
-            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
+            base.Dispose();
         }
 
         private Host.Host Start(ApplicationMode mode, bool createNew = false)
@@ -151,7 +138,7 @@ namespace Jalnolin.Tests
             Assert.Equal("The Fox and the Moon", book.Name);
             // A front cover, then the cover's second spread's left page beside the next book's first
             // right page, then the rest. (Which book counts as first follows the order the episodes
-            // answer in: see the report.)
+            // answer in.)
             Assert.Equal(3, book.Spreads.Count);
             Assert.Equal(Spread.Types.FrontCover, book.Spreads[0].Type);
             Assert.Equal(Spread.Types.Normal, book.Spreads[1].Type);

@@ -25,32 +25,14 @@ using Text = Jalnolin.Framework.Elements.Text;
 namespace Jalnolin.Tests
 {
     /// <summary>
-    /// Issue 9's reader: a book of five spreads (200 mm pages, sample assets of the stand-in
+    /// The reader: a book of five spreads (200 mm pages, sample assets of the stand-in
     /// server) read in book-player as a merged project reaches it, in VR, standalone, and back to
     /// the menu.
     /// </summary>
-    public class PlayerTests : IDisposable
+    public class PlayerTests : ServerFixture
     {
         private const string Link = "https://example.org/fox";
-        private readonly string data;
-        private readonly StoriesApi.Server server;
-        private readonly string url;
         private Host.Host host;
-
-        public PlayerTests()
-        {
-            data = TestHost.SampleData("jalnolin-player-");
-            server = new StoriesApi.Server(data);
-            url = server.Start(0);
-        }
-
-        public void Dispose()
-        {
-            EngineHost.Reset();
-            OVRInput.Reset();
-            server.Stop();
-            Directory.Delete(data, true);
-        }
 
         private static T Element<T>(float x, float y, T element) where T : Jalnolin.Framework.Elements.Element
         {
@@ -94,16 +76,6 @@ namespace Jalnolin.Tests
             for (int i = 0; i < 5; i++)
                 book.Spreads[0].RightPage.Elements[i].ZIndex = i;
             return book;
-        }
-
-        private static T Call<T>(Action<Action<T>, Action<RestCallError>> call) where T : class
-        {
-            T result = null;
-            RestCallError error = null;
-            call(x => result = x, x => error = x);
-            Assert.True(EngineHost.RunUntil(() => result != null || error != null, 10), "no answer");
-            Assert.Null(error);
-            return result;
         }
 
         /// <summary>

@@ -17,43 +17,13 @@ namespace Jalnolin.Tests
     /// The REST client and the asset libraries against the stand-in server, on a copy of its
     /// sample data (user anna / moonfox).
     /// </summary>
-    public class RestTests : IDisposable
+    public class RestTests : ServerFixture
     {
-        private readonly string data;
-        private readonly StoriesApi.Server server;
         private readonly StringWriter requests = new StringWriter();
-        private readonly string url;
 
         public RestTests()
         {
-            data = TestHost.SampleData("jalnolin-api-");
-            server = new StoriesApi.Server(data) { Log = TextWriter.Synchronized(requests) };
-            url = server.Start(0);
-        }
-
-        public void Dispose()
-        {
-            EngineHost.Reset();
-            server.Stop();
-            Directory.Delete(data, true);
-        }
-
-        /// <summary>
-        /// Makes the call, runs frames until it answers, and returns the result (fails on an error).
-        /// </summary>
-        private static T Call<T>(Action<Action<T>, Action<RestCallError>> call) where T : class
-        {
-            T result = null;
-            RestCallError error = null;
-            call(x => result = x, x => error = x);
-            Assert.True(EngineHost.RunUntil(() => result != null || error != null, 10), "no answer");
-            Assert.True(error == null, error == null ? null : error.Code + " " + error.Description);
-            return result;
-        }
-
-        private static void Wait(Func<bool> done)
-        {
-            Assert.True(EngineHost.RunUntil(done, 10));
+            server.Log = TextWriter.Synchronized(requests);
         }
 
         /// <summary>

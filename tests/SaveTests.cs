@@ -15,34 +15,15 @@ namespace Jalnolin.Tests
 {
     /// <summary>
     /// Saving, loading, autosave, statistics, preview and back, tooltips and usage events in
-    /// book-auth (issue 8), on episode 2 "In the forest" of the stand-in server's sample data, opened
+    /// book-auth, on episode 2 "In the forest" of the stand-in server's sample data, opened
     /// through login as user anna.
     /// </summary>
-    public class SaveTests : IDisposable
+    public class SaveTests : ServerFixture
     {
-        private readonly string data;
-        private readonly StoriesApi.Server server;
-        private readonly string url;
-
         public SaveTests()
         {
-            data = TestHost.SampleData("jalnolin-save-");
             // The project holds the forest only, so login opens it at once.
             File.WriteAllText(Path.Combine(data, "projects.json"), "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [2]}]");
-            server = new StoriesApi.Server(data);
-            url = server.Start(0);
-        }
-
-        public void Dispose()
-        {
-            EngineHost.Reset();
-            server.Stop();
-            Directory.Delete(data, true);
-        }
-
-        private static void Wait(Func<bool> done)
-        {
-            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
         }
 
         private Host.Host Start()

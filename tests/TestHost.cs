@@ -1,7 +1,10 @@
+using System;
 using System.IO;
 using Jalnolin.Common;
 using Jalnolin.Host;
+using LanneTra.Utils.RestUtil;
 using UnityEngine;
+using Xunit;
 
 namespace Jalnolin.Tests
 {
@@ -94,6 +97,51 @@ namespace Jalnolin.Tests
         public static string Text(string path)
         {
             return EngineHost.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+        }
+    }
+
+    /// <summary>
+    /// The shared setup of the test classes that run against the stand-in server: each test gets
+    /// a copy of its sample data (data) served on a free loopback port (server, at url); at the
+    /// end the engine and the controllers are reset, the server stopped and the copy deleted.
+    /// </summary>
+    public abstract class ServerFixture : IDisposable
+    {
+        protected readonly string data;
+        protected readonly StoriesApi.Server server;
+        protected readonly string url;
+
+        protected ServerFixture()
+        {
+            data = TestHost.SampleData("jalnolin-" + GetType().Name + "-");
+            server = new StoriesApi.Server(data);
+            url = server.Start(0);
+        }
+
+        public virtual void Dispose()
+        {
+            EngineHost.Reset();
+            OVRInput.Reset();
+            server.Stop();
+            Directory.Delete(data, true);
+        }
+
+        protected static void Wait(Func<bool> done)
+        {
+            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
+        }
+
+        /// <summary>
+        /// Makes the call, runs frames until it answers, and returns the result (fails on an error).
+        /// </summary>
+        protected static T Call<T>(Action<Action<T>, Action<RestCallError>> call) where T : class
+        {
+            T result = null;
+            RestCallError error = null;
+            call(x => result = x, x => error = x);
+            Assert.True(EngineHost.RunUntil(() => result != null || error != null, 10), "no answer");
+            Assert.True(error == null, error == null ? null : error.Code + " " + error.Description);
+            return result;
         }
     }
 }

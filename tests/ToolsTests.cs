@@ -12,23 +12,18 @@ using UiElement = Jalnolin.Authoring.Ui.Element;
 namespace Jalnolin.Tests
 {
     /// <summary>
-    /// The editing tools of book-auth (issue 7), on the stand-in server's sample book "Cover"
+    /// The editing tools of book-auth, on the stand-in server's sample book "Cover"
     /// (a front cover holding the image moon), with every sample asset in its episode.
     /// </summary>
-    public class ToolsTests : IDisposable, IMessageReceiver<UiElement>
+    public class ToolsTests : ServerFixture, IMessageReceiver<UiElement>
     {
-        private readonly string data;
-        private readonly StoriesApi.Server server;
         private readonly Host.Host host;
         private UiElement selected;
 
         public ToolsTests()
         {
-            data = TestHost.SampleData("jalnolin-tools-");
             File.WriteAllText(Path.Combine(data, "episodes.json"), "[{\"Id\": 1, \"Title\": \"Cover\", \"State\": \"cover\", \"Assets\": [1, 2, 3, 4]}]");
             File.WriteAllText(Path.Combine(data, "projects.json"), "[{\"Id\": 1, \"Title\": \"The Fox and the Moon\", \"Cover\": 1, \"Episodes\": [1]}]");
-            server = new StoriesApi.Server(data);
-            string url = server.Start(0);
             MessageKitLite<UiElement>.AddObserver((int)Events.ElementSelected, this);
             host = TestHost.Start(url, ApplicationMode.Authoring);
             var configuration = (Configuration)Build.Get(EngineHost.Find("Managers").GetComponent<Config>(), "configuration");
@@ -39,22 +34,15 @@ namespace Jalnolin.Tests
             EngineHost.RunFrames(2);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             MessageKitLite<UiElement>.RemoveObserver((int)Events.ElementSelected, this);
-            EngineHost.Reset();
-            server.Stop();
-            Directory.Delete(data, true);
+            base.Dispose();
         }
 
         public void onMessageReceived(int messageType, UiElement payload)
         {
             selected = payload;
-        }
-
-        private static void Wait(Func<bool> done)
-        {
-            Assert.True(EngineHost.RunUntil(done, 10), "timed out");
         }
 
         private static Book Book()
