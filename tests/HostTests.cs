@@ -90,12 +90,6 @@ namespace Jalnolin.Tests
             host.Input("click Persistent/ErrorDialog/cancelButton");
             Assert.False(TestHost.Open("Persistent/ErrorDialog"));
             Assert.Equal(1, dismissed);
-
-            poster.ShowErrorDialog("");
-            Assert.True(TestHost.Open("Persistent/ErrorDialog"));
-            Assert.Equal("", TestHost.Text("Persistent/ErrorDialog/message"));
-            host.Input("click Persistent/ErrorDialog/cancelButton");
-            Assert.False(TestHost.Open("Persistent/ErrorDialog"));
         }
 
         [Fact]

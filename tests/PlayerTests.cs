@@ -282,13 +282,15 @@ namespace Jalnolin.Tests
             string scene = null;
             var watcher = new SceneWatcher(s => scene = s);
 
+            // The question gives no No action, so the dialog offers Yes only.
             host.Input("click PlayerUi/ReturnToMenuButton");
             Assert.True(TestHost.Open("Persistent/AlertDialog"));
-            host.Input("click Persistent/AlertDialog/cancelButton");
+            Assert.Equal("Return to the menu?", TestHost.Text("Persistent/AlertDialog/message"));
+            Assert.True(EngineHost.Find("Persistent/AlertDialog/okButton").activeInHierarchy);
+            Assert.False(EngineHost.Find("Persistent/AlertDialog/cancelButton").activeInHierarchy);
             Assert.Equal(1, LoginCredentials.ProjectID);
             Assert.Null(scene);
 
-            host.Input("click PlayerUi/ReturnToMenuButton");
             host.Input("click Persistent/AlertDialog/okButton");
             Assert.Equal(-1, LoginCredentials.ProjectID);
             Assert.Equal("login", scene);

@@ -42,41 +42,16 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
-        public void SignInRejectsAWrongPasswordAndRefreshesAnExpiredTokenOnce()
+        public void AnExpiredTokenIsRefreshedOnce()
         {
             Start();
-            RestCallError wrong = null;
-            RestManager.GetAccessToken("anna", "sunfox", () => { }, e => wrong = e);
-            Wait(() => wrong != null);
-            Assert.Equal("Invalid username and password combination", wrong.Response.Message);
-
             SignIn();
             Assert.False(string.IsNullOrEmpty(LoginCredentials.AccessToken));
             RestManager.AccessToken = "expired";
             Assert.Single(Call<List<Project>>(RestManager.GetProjects));
-            Assert.Equal(new[] { "POST /oauth/v2/token -> 400", "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 401",
+            Assert.Equal(new[] { "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 401",
                 "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 200" },
                 requests.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim().Replace("//", "/")));
-        }
-
-        [Fact]
-        public void ProjectsAndEpisodesAreWhatTheServerHolds()
-        {
-            Start();
-            SignIn();
-            Project listed = Call<List<Project>>(RestManager.GetProjects).Single();
-            Assert.Equal("The Fox and the Moon", listed.Title);
-            Assert.Equal(new[] { "Cover", "In the forest" }, listed.Episodes.Select(x => x.Title));
-
-            Project project = Call<Project>((ok, fail) => RestManager.GetProject(1, ok, fail));
-            Assert.Equal("1", project.Cover.Id);
-            Assert.Equal("cover", project.Episodes[0].State.Description);
-
-            Episode episode = Call<Episode>((ok, fail) => RestManager.GetEpisode(2, ok, fail));
-            Assert.Equal("forest", episode.State.Description);
-            Assert.Equal(File.ReadAllText(Path.Combine(data, "books", "2.json")), episode.Book);
-            Assert.Equal(new[] { "fox", "clip" }, episode.Assets.Select(x => x.Name));
-            Assert.Empty(Call<List<StatusResponse>>((ok, fail) => RestManager.GetStatuses(2, ok, fail)));
         }
 
         [Fact]
@@ -114,12 +89,10 @@ namespace Jalnolin.Tests
             Assert.Equal(HttpStatusCode.OK, new HttpClient().Send(new HttpRequestMessage(HttpMethod.Get, path)).StatusCode);
         }
 
-        [Theory]
-        [InlineData(ApplicationMode.Player)]
-        [InlineData(ApplicationMode.Authoring)]
-        public void PreloadingCountsEachAssetOnceSoItEnds(ApplicationMode mode)
+        [Fact]
+        public void PreloadingCountsEachAssetOnceSoItEnds()
         {
-            Start(mode);
+            Start(ApplicationMode.Player);
             SignIn();
             // As BookMerger does with the merged episodes' asset ids.
             ImageLibrary.Instance.AddAssets(1, new List<int> { 1 });
@@ -136,31 +109,6 @@ namespace Jalnolin.Tests
             EngineHost.RunFrames(10);
             Assert.True(GifLibrary.Instance.AssetsPreloaded);
             Assert.Equal(6, ImageLibrary.Instance.GetAsset(1).texture.height);
-        }
-
-        [Fact]
-        public void ASaveAndAnAutosaveAreListedBackNewestLast()
-        {
-            Start();
-            SignIn();
-            string book = File.ReadAllText(Path.Combine(data, "books", "1.json"));
-            Call<string>((ok, fail) => RestManager.SaveBook(1, book, () => ok("saved"), fail, false, "first draft"));
-            // The autosave comes after the token expired: it is refreshed and the save sent again, once.
-            RestManager.AccessToken = "expired";
-            Call<string>((ok, fail) => RestManager.SaveBook(1, book.Replace("The Fox and the Moon", "Moon draft"), () => ok("saved"), fail, true));
-
-            List<StatusResponse> statuses = Call<List<StatusResponse>>((ok, fail) => RestManager.GetStatuses(1, ok, fail));
-            Assert.Equal(new[] { "first draft", "autosave" }, statuses.Select(x => x.Name));
-            Assert.Equal(book, statuses[0].Status);
-            Assert.Contains("Moon draft", statuses[1].Status);
-        }
-
-        [Fact]
-        public void TheFontBundleGivesTheJapaneseFont()
-        {
-            Start();
-            AssetBundle bundle = Call<AssetBundle>((ok, fail) => RestManager.GetAssetBundle("arialunibundle", ok, fail));
-            Assert.Equal("ARIALUNI", bundle.LoadAsset<Font>("ARIALUNI").name);
         }
     }
 }

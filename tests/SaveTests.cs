@@ -201,10 +201,7 @@ namespace Jalnolin.Tests
             var existing = spread.GetComponentsInChildren<UiElement>().Select(x => x.Data).ToList();
             host.Menu("Create", "createTextButton");
             UiElement created = spread.GetComponentsInChildren<UiElement>().Single(x => !existing.Contains(x.Data));
-            string path = created.name;
-            for (Transform t = created.transform.parent; t != null; t = t.parent)
-                path = t.name + "/" + path;
-            host.Input("drag " + path + " 50 0");
+            host.Input("drag " + TestHost.PathOf(created) + " 50 0");
             host.Menu("Edit", "deleteButton");
             host.Input("click Persistent/AlertDialog/okButton");
             Assert.DoesNotContain(created.Data, Cached().Spreads[0].RightPage.Elements);
