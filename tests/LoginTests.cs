@@ -314,5 +314,30 @@ namespace Jalnolin.Tests
             Wait(() => label.font != null);
             Assert.Equal("ARIALUNI", label.font.name);
         }
+
+        [Fact]
+        public void ThePageAddressesTokensProjectAndLanguageOpenTheMergedProjectInJapaneseWithoutSignIn()
+        {
+            // Tokens the server issued, as the page's link carries them.
+            var form = new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "password" }, { "username", "anna" }, { "password", "moonfox" } });
+            var issued = System.Text.Json.JsonDocument.Parse(new System.Net.Http.HttpClient().Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, url + "oauth/v2/token") { Content = form }).Content.ReadAsStream()).RootElement;
+            Host.Host host = TestHost.Start(url, ApplicationMode.Player);
+            // The page has its address before the program starts: a second start on the same data folder reads it.
+            string address = Path.Combine(host.Settings.DataDir, "page", "url");
+            File.WriteAllText(address, "http://127.0.0.1/play/?token=" + issued.GetProperty("access_token").GetString() +
+                "&refresh_token=" + issued.GetProperty("refresh_token").GetString() + "&project_id=1&lang=ja_JP");
+            host.Start();
+            Wait(() => EngineHost.Find("PlayerUi/ReturnToMenuButton") != null);
+            Assert.Equal(new[] { "+vr-player-module", "book-player" }, scenes);
+            Assert.Equal("The Fox and the Moon", Cached<Book>("bookData").Name);
+            host.Input("click PlayerUi/ReturnToMenuButton");
+            Assert.Equal("メニューに戻りますか？", TestHost.Text("Persistent/AlertDialog/message"));
+
+            // A token the server doesn't know: the refresh is refused too and the merge's request fails.
+            File.WriteAllText(address, "?token=unknown&refresh_token=unknown&project_id=1&lang=ja_JP");
+            host.Start();
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal("リクエストに失敗しました。", TestHost.Text("Persistent/ErrorDialog/message"));
+        }
     }
 }

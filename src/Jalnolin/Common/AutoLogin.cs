@@ -58,6 +58,9 @@ namespace Jalnolin.Common
         /// ProjectID of -1 means no project was chosen.
         /// </summary>
         private void Awake() {
+            accessToken = WebglPlugin.GetParameterFromUri(WebglPlugin.URI_ACCESS_TOKEN_PARAM_NAME);
+            refreshToken = WebglPlugin.GetParameterFromUri(WebglPlugin.URI_REFRESH_TOKEN_PARAM_NAME);
+            projectId = WebglPlugin.GetParameterFromUri(WebglPlugin.URI_PROJECT_ID_PARAM_NAME);
             if (!String.IsNullOrEmpty(LoginCredentials.Username) && !String.IsNullOrEmpty(LoginCredentials.Password)) {
                 Debug.LogFormat("{0}", credentials.Username);
                 username = LoginCredentials.Username;

@@ -62,6 +62,7 @@ namespace Jalnolin.Common
     // Use this for initialization
     void Start()
     {
+      locale = WebglPlugin.GetParameterFromUri(WebglPlugin.URI_LANGUAGE_PARAM_NAME);
       if (string.IsNullOrEmpty(locale))
       {
         locale = Config.DefaultLocale;
