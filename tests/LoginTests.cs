@@ -332,6 +332,10 @@ namespace Jalnolin.Tests
             Assert.Equal("The Fox and the Moon", Cached<Book>("bookData").Name);
             host.Input("click PlayerUi/ReturnToMenuButton");
             Assert.Equal("メニューに戻りますか？", TestHost.Text("Persistent/AlertDialog/message"));
+            // Back in the login scene the address opens the project again, with the libraries cleared.
+            host.Input("click Persistent/AlertDialog/okButton");
+            Wait(() => scenes.Count == 5 && EngineHost.Find("PlayerUi/ReturnToMenuButton") != null);
+            Assert.False(TestHost.Open("Persistent/ErrorDialog"));
 
             // A token the server doesn't know: the refresh is refused too and the merge's request fails.
             File.WriteAllText(address, "?token=unknown&refresh_token=unknown&project_id=1&lang=ja_JP");

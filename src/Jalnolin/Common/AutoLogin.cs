@@ -96,6 +96,7 @@ namespace Jalnolin.Common
                 } else {
                     RestManager.AccessToken = accessToken;
                     RestManager.RefreshToken = refreshToken;     
+                    resetLibraries();
                     // projectId must parse as an int here; a non-numeric value throws.
                     BookMerger.Instance.MergeEpisodes(int.Parse(projectId));
                 } 
