@@ -171,6 +171,68 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void AVideosTypedWidthAndHeightAreKeptShownAndUndone()
+        {
+            host.Menu("Create", "createVideoButton");
+            Wait(() => Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
+            host.Input("click BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)");
+            host.Input("click BookAuth/UI/VideoSelector/okButton");
+            UiElement element = selected;
+            var video = (Framework.Elements.Video)element.Data;
+            var width = Get<UnityEngine.UI.InputField>("BookAuth/Toolbar/VideoToolbar/widthField");
+            var height = Get<UnityEngine.UI.InputField>("BookAuth/Toolbar/VideoToolbar/heightField");
+            Assert.Equal(Config.DefaultVideoResolution.x.ToString(), width.text);
+
+            host.Input("type BookAuth/Toolbar/VideoToolbar/widthField 640");
+            host.Input("type BookAuth/Toolbar/VideoToolbar/heightField 360");
+            Assert.Equal(new Vector2(640, 360), video.VideoSize);
+            Undo();
+            Assert.Equal(new Vector2(640, Config.DefaultVideoResolution.y), video.VideoSize);
+
+            // Chosen again, the toolbar shows the element's size.
+            host.Input("click BookAuth/View/Workspace");
+            host.Input("click " + TestHost.PathOf(element));
+            Assert.Equal("640", width.text);
+            Assert.Equal(Config.DefaultVideoResolution.y.ToString(), height.text);
+        }
+
+        [Fact]
+        public void CancelKeepsTheBooksFontStyleAndTheBookBackgroundIsKeptAfterThePagesOverrideWasOff()
+        {
+            host.Menu("View", "backgroundToolbarButton");
+            var font = Book().Settings.Font;
+            float size = font.FontSize;
+            host.Input("click BookAuth/BackgroundToolbar/bookFontStyleButton");
+            host.Input("type BookAuth/UI/FontStyleDialog/sizeChooser/inputField 30");
+            host.Input("click BookAuth/UI/FontStyleDialog/italicsToggle");
+            host.Input("click BookAuth/UI/FontStyleDialog/cancelButton");
+            Assert.Same(font, Book().Settings.Font);
+            Assert.Equal(size, font.FontSize);
+            Assert.Equal((TMPro.FontStyles)0, font.Style & TMPro.FontStyles.Italic);
+            // Opened again, the edits are there only for OK.
+            host.Input("click BookAuth/BackgroundToolbar/bookFontStyleButton");
+            Assert.Equal(size.ToString(), Get<UnityEngine.UI.InputField>("BookAuth/UI/FontStyleDialog/sizeChooser/inputField").text);
+            host.Input("type BookAuth/UI/FontStyleDialog/sizeChooser/inputField 30");
+            host.Input("click BookAuth/UI/FontStyleDialog/okButton");
+            Assert.Equal(30, Book().Settings.Font.FontSize);
+
+            // The page's override switched off: the page takes the book's background.
+            host.Input("click BookAuth/BackgroundToolbar/pageBackgroundButton");
+            host.Input("click BookAuth/UI/ImageSelector/overrideDefaultsToggle");
+            host.Input("click BookAuth/UI/ImageSelector/okButton");
+            Assert.Null(Book().Spreads[0].RightPage.Settings.Value.Background);
+            // The book's own dialog hides the toggle, which then does not decide.
+            host.Input("click BookAuth/BackgroundToolbar/bookBackgroundButton");
+            Assert.False(Shown("BookAuth/UI/ImageSelector/overrideDefaultsToggle"));
+            Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));
+            host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            host.Input("click BookAuth/UI/ImageSelector/okButton");
+            Assert.Equal(1, Book().Settings.Background.Value.ImageId);
+            EngineHost.RunFrames(3);
+            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception:"));
+        }
+
+        [Fact]
         public void ASoundIsAttachedFromTheInsertMenuAndRemovedFromTheToolbar()
         {
             UiElement image = SelectImage();

@@ -126,7 +126,7 @@ namespace Jalnolin.Authoring.Ui
         /// </summary>
         public void Open(FontStyle currentStyle, Action<FontStyle> onOkClicked, Action onDefaultClicked, Action onCancelClicked = null)
         {
-            this.currentStyle = currentStyle;
+            this.currentStyle = currentStyle.Copy();
             if (string.IsNullOrEmpty(this.currentStyle.FontName))
                 this.currentStyle = FontStyle.Default();
             // Controls are filled before the callbacks are stored; change handlers fired by that

@@ -140,6 +140,7 @@ namespace Jalnolin.Authoring.Ui
         public void OpenWithTint(int selectedImageId, Color? selectedColor, Action<BackgroundSettings?> onOkClicked, Action onCancelClicked = null)
         {
 			overrideDefaultsToggle.SetActive(false);
+			overrideDefaultsToggle.isOn = true;
             backgroundOptions.SetActive(true);
 
             imageList = Common.ImageLibrary.Instance.Thumbnails;

@@ -87,10 +87,11 @@ namespace Jalnolin.Authoring.Ui
 			set { data.StartTime = value; }
 		}
 
-		/// <summary>
-		/// Always reports one by one and ignores assignments.
-		/// </summary>
-		public Vector2 VideoSize { get { return Vector2.one; } set { } }
+		public Vector2 VideoSize
+		{
+			get { return data.VideoSize; }
+			set { data.VideoSize = value; }
+		}
 
 		public bool IsPlaying => forcedPlayer != null && forcedPlayer.IsPlaying;
 
