@@ -124,6 +124,51 @@ namespace Jalnolin.Tests
             Assert.Equal("2 - 3", EngineHost.Find("BookAuth/PageManager/spreadHolder").transform.GetChild(1).name);
         }
 
+        /// <summary>
+        /// The spread index whose thumbnail is marked in the page manager.
+        /// </summary>
+        private static int MarkedIndex()
+        {
+            return EngineHost.Find("BookAuth/PageManager/spreadHolder").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.PageManagerThumbnail>()
+                .Single(x => x.IsSelected).transform.GetSiblingIndex();
+        }
+
+        [Fact]
+        public void AfterAReorderItsUndoAndRedoTheShownSpreadIsTheSelectedOneEverywhere()
+        {
+            var host = Start(6);
+            var book = Book();
+            host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
+            Framework.Spread first = book.Spreads[1], second = book.Spreads[2];
+
+            // The shown spread dragged one place on stays shown and marked.
+            host.Input("drag BookAuth/PageManager/spreadHolder/2 - 3 0 -80 BookAuth/PageManager/spreadHolder/DropArea(Clone)");
+            Assert.Same(first, book.Spreads[2]);
+            Assert.Same(first, Shown());
+            Assert.Equal(2, MarkedIndex());
+            host.Menu("Edit", "undoButton");
+            Assert.Same(first, book.Spreads[1]);
+            Assert.Same(first, Shown());
+            Assert.Equal(1, MarkedIndex());
+            host.Menu("Edit", "redoButton");
+            Assert.Same(first, book.Spreads[2]);
+            Assert.Same(first, Shown());
+            Assert.Equal(2, MarkedIndex());
+
+            // The creator, the navigator and the deleter work on it.
+            host.Menu("Create", "createTextButton");
+            Assert.Single(first.RightPage.Elements);
+            Assert.Empty(second.RightPage.Elements);
+            host.Input("click BookAuth/SpreadNavigator/previousSpreadButton");
+            Assert.Same(second, Shown());
+            host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
+            Assert.Same(first, Shown());
+            host.Input("click BookAuth/PageManager/removeSpreadButton");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.DoesNotContain(first, book.Spreads);
+            Assert.Contains(second, book.Spreads);
+        }
+
         [Fact]
         public void TheWheelZoomsAltDragPansAndResetRestoresTheViewWhileTheZoomOutlivesTheScene()
         {
@@ -160,6 +205,22 @@ namespace Jalnolin.Tests
             EngineHost.RunFrames(3);
             camera = EngineHost.Find("BookAuth/View/camera").GetComponent<Camera>();
             Assert.Equal(zoomed, camera.orthographicSize, 3);
+        }
+
+        [Fact]
+        public void AZoomLeavesTheGrabPointsAroundTheSelectedElement()
+        {
+            var host = Start();
+            host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
+            host.Menu("Create", "createTextButton");
+            var points = EngineHost.Find("BookAuth/View/Workspace/Spread/GrabPointContainer").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.GrabPoint>();
+            Assert.Equal(8, points.Length);
+            Vector3[] before = points.Select(x => x.transform.localPosition).ToArray();
+            Assert.Equal(8, before.Distinct().Count());
+
+            host.Input("scroll 1 BookAuth/View/Workspace");
+            host.Input("scroll 1 BookAuth/View/Workspace");
+            Assert.Equal(before, points.Select(x => x.transform.localPosition));
         }
 
         [Fact]

@@ -48,11 +48,13 @@ namespace Jalnolin.Authoring.Actions
 			if (undoableActions.Count == 0)
 				return;
 
-			// The newest action is undone first, then moved onto the redo list.
-			undoableActions.Last.Value.Undo ();
-
-			redoableActions.AddLast (undoableActions.Last.Value);
+			// The newest action is taken off before it is undone, then moved onto the redo list:
+			// undoing a spread reorder selects a spread, which clears both lists.
+			var action = undoableActions.Last.Value;
 			undoableActions.RemoveLast ();
+			action.Undo ();
+
+			redoableActions.AddLast (action);
 
 			this.PostMessage (Events.RefreshToolbar);
 		}
@@ -62,10 +64,11 @@ namespace Jalnolin.Authoring.Actions
 			if (redoableActions.Count == 0)
 				return;
 
-			redoableActions.Last.Value.Redo ();
-
-			undoableActions.AddLast (redoableActions.Last.Value);
+			var action = redoableActions.Last.Value;
 			redoableActions.RemoveLast ();
+			action.Redo ();
+
+			undoableActions.AddLast (action);
 
 			this.PostMessage (Events.RefreshToolbar);
 		}

@@ -124,8 +124,7 @@ namespace Jalnolin.Authoring.Ui {
             }
         }
         public void onMessageReceived(int messageType, float payload) {
-            changeZoom(payload);
-            currentZoom = payload;
+            // Not used
         }
         /// <summary>
         /// Only the deletion of the element that is currently selected clears the handles.

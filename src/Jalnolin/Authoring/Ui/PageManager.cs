@@ -159,14 +159,24 @@ namespace Jalnolin.Authoring.Ui {
         }
 
         private void reorderBookPage(int oldIndex, int newIndex) {
-            // The model is swapped first, then the action is posted with the same indices, and
-            // only then are the thumbnails rebuilt from the reordered list.
+            // The model is swapped first and the thumbnails are rebuilt from the reordered list.
+            // The action is posted last, because the selection that follows clears the history.
             bookData.Spreads.Swap(oldIndex, newIndex);
 
-            this.PostAction(new RepositionSpreadAction(bookData.Spreads, oldIndex, newIndex));
-
             updatePageNumbers();
-            populateSpreadList();
+            selectShownSpread();
+
+            this.PostAction(new RepositionSpreadAction(bookData.Spreads, oldIndex, newIndex));
+        }
+
+        /// <summary>
+        /// After a swap the spread on screen, the one the selected thumbnail still holds, is
+        /// selected again at its new index, so every listener edits the spread it shows.
+        /// </summary>
+        private void selectShownSpread() {
+            int shownSpread = bookData.Spreads.IndexOf(thumbnails[selectedSpread].SpreadData);
+            populateSpreadList(shownSpread);
+            this.Post(Events.SpreadSelected, shownSpread);
         }
 
         public void onMessageReceived(int messageType, Book payload) {
@@ -190,7 +200,7 @@ namespace Jalnolin.Authoring.Ui {
             switch ((Events)messageType) {
                 case Events.BookPageReordered:
                     updatePageNumbers();
-                    populateSpreadList();
+                    selectShownSpread();
                     break;
             }
         }

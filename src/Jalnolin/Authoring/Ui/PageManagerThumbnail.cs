@@ -23,6 +23,7 @@ namespace Jalnolin.Authoring.Ui {
 
         Framework.Spread spreadData;
         public Framework.Spread SpreadData {
+            get { return spreadData; }
             set {
                 spreadData = value;
                 updateView();
