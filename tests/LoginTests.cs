@@ -159,6 +159,16 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void TheProjectChosenInThePlayerReachesTheUsageEvents()
+        {
+            var host = Start(ApplicationMode.Player);
+            host.SignIn();
+            Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
+            Wait(() => scenes.Contains("book-player"));
+            Assert.Equal(1, Build.Get(EngineHost.Find("Managers").GetComponent<Jalnolin.Authoring.Analytics>(), "projectId"));
+        }
+
+        [Fact]
         public void ChoosingAProjectAndAnEpisodeInAuthoringOpensTheEpisodesBook()
         {
             var host = Start(ApplicationMode.Authoring);
@@ -294,6 +304,27 @@ namespace Jalnolin.Tests
             host.Input("click Persistent/LoadDialog/okButton");
             Assert.Equal(new[] { "book-auth" }, scenes);
             Assert.Equal(created, Saved(Cached<Book>("bookData")));
+        }
+
+        [Fact]
+        public void ABookFileWithAGifOpensFromTheCreateMenuWithoutSigningIn()
+        {
+            var host = Start(ApplicationMode.Authoring, createNew: true);
+            // The forest's spread 1 holds the GIF fox, which no library knows without a sign-in.
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "forest.book"), File.ReadAllText(Path.Combine(data, "books", "2.json")));
+            host.Input("click AuthCreate/CreateBookMenu/loadBookButton");
+            host.Input("click Persistent/LoadDialog/entryContainer/entryPrefab(Clone)");
+            host.Input("click Persistent/LoadDialog/okButton");
+            Wait(() => EngineHost.Find("BookAuth/SpreadNavigator") != null);
+            EngineHost.RunFrames(2);
+            host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
+            EngineHost.RunFrames(10);
+
+            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception:"));
+            var views = EngineHost.Find("BookAuth/View/Workspace/Spread").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.Element>();
+            Assert.Equal(2, views.Length);
+            var gif = views.Single(x => x.Data is Jalnolin.Framework.Elements.Image).Graphic.GetComponent<UnityEngine.UI.Image>();
+            Assert.Null(gif.sprite);
         }
 
         [Fact]

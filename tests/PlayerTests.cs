@@ -303,6 +303,41 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void TheStandaloneReaderTurnsToASpreadWithAVideoNoEpisodeLists()
+        {
+            host = TestHost.Start(url, ApplicationMode.Player, bookFile: Path.Combine(data, "books", "2.json"));
+            Assert.True(EngineHost.RunUntil(() => EngineHost.Find("RenderDisplayAdapter/Book: In the forest") != null, 10));
+            var adapter = EngineHost.Find("RenderDisplayAdapter").GetComponent<RenderDisplayAdapter>();
+            int turned = 0;
+            var counter = new PageTurnCounter(() => turned++);
+
+            // Spread 1 holds an autoplay video.
+            host.Input("click PlayerUi/NextPageButton");
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
+            Assert.Equal(1, adapter.CurrentSpreadIndex);
+            Assert.Equal(1, turned);
+            host.Input("click PlayerUi/PreviousPageButton");
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
+            Assert.Equal(0, adapter.CurrentSpreadIndex);
+            Assert.Equal(2, turned);
+            counter.Dispose();
+        }
+
+        [Fact]
+        public void EscInTheReaderOfPlayerModeDoesNothing()
+        {
+            Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"));
+            string scene = null;
+            var watcher = new SceneWatcher(s => scene = s);
+            host.Input("key Escape");
+            EngineHost.RunFrames(3);
+            watcher.Dispose();
+            Assert.Null(scene);
+            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception:"));
+            Assert.NotNull(EngineHost.Find("PlayerUi"));
+        }
+
+        [Fact]
         public void ReturnToMenuAsksAndYesOpensLoginWithTheProjectCleared()
         {
             Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"));

@@ -112,9 +112,9 @@ namespace Jalnolin.Tests
             Wait(() => Statuses().Count == 3);
             Assert.Equal("autosave", (string)Statuses()[2]["Name"]);
             Assert.Equal(200f, (float)JObject.Parse((string)Statuses()[2]["Status"])["Size"]["X"]);
-            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
-            Assert.Equal("The book was saved automatically.", TestHost.Text("Persistent/ErrorDialog/message"));
-            host.Input("click Persistent/ErrorDialog/cancelButton");
+            // It saves silently.
+            EngineHost.RunFor(0.5f);
+            Assert.False(TestHost.Open("Persistent/ErrorDialog"));
 
             // The episode is gone from the server: the next autosave shows the server's message.
             File.WriteAllText(Path.Combine(data, "episodes.json"), "[]");
@@ -179,6 +179,24 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void AnAutosaveWhileTheSavedNoticeIsOpenLeavesLoadToOpenTheChooser()
+        {
+            WriteStatuses();
+            var host = Start();
+            host.Menu("Edit", "loadButton");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal(3, Statuses().Count);
+            // The person reads the notice while an autosave comes.
+            EngineHost.RunFor(Config.AutosaveFrequency + 0.1f);
+            Wait(() => Statuses().Count == 4);
+            EngineHost.RunFor(0.5f);
+            Assert.Equal("The book was saved.", TestHost.Text("Persistent/ErrorDialog/message"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
+        }
+
+        [Fact]
         public void AnalyticsShowsTheCountsAndAveragesOfTheLoadedBook()
         {
             var host = Start();
@@ -228,8 +246,8 @@ namespace Jalnolin.Tests
             host.Input("click Persistent/AlertDialog/okButton");
             Assert.DoesNotContain(created.Data, Cached().Spreads[0].RightPage.Elements);
             Assert.Equal(new[] { "CreateElement", "MoveElement", "DeleteElement" }, events.Select(x => x.EventAction));
-            // The episode's id, which login posts before book-auth opens.
-            Assert.All(events, x => Assert.EndsWith(" - Episode 2", x.EventCategory));
+            // The project's and the episode's ids, which login posts before book-auth opens.
+            Assert.All(events, x => Assert.Equal("Project 1 - Episode 2", x.EventCategory));
         }
 
         /// <summary>

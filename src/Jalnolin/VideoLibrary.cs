@@ -4,6 +4,7 @@ using Prime31.MessageKitLite;
 using Stories.Framework.Api;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Jalnolin
@@ -22,6 +23,8 @@ namespace Jalnolin
 
         public string GetPath(int id)
         {
+            if (!AssetEpisodeMap.Any(x => x.Value.Contains(id)))
+                return null;
             return RestManager.GetAssetPath(GetEpisodeIdForAsset(id), id);
         }
 

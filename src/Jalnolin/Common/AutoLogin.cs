@@ -159,6 +159,7 @@ namespace Jalnolin.Common
             // Choosing a project stores its id for the next session before merging.
             projectChooser.Open(projects, project => {
                 LoginCredentials.ProjectID = project.Id;
+                this.Post(Events.ProjectLoaded, project.Id);
                 if (Config.ApplicationMode == ApplicationMode.Authoring) {
                     showEpisodeChooser(project.Episodes);
                     return;

@@ -90,7 +90,7 @@ namespace Jalnolin.Authoring.Services
 
         private void notifySuccess()
         {
-            this.ShowNotificationDialog("book_saved_automatically".T());
+            this.Post(Events.ShowNotification, "book_saved_automatically".T());
         }
         #endregion
 

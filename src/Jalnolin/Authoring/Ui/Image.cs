@@ -124,12 +124,14 @@ namespace Jalnolin.Authoring.Ui
             {
                 // For a GIF only the first frame is shown, both from the immediate result and from
                 // the callback.
-                image.sprite = GifLibrary.Instance.GetAsset(data.Id, (gifData) => {
+                // An id no library knows, or a failed fetch, gives no GIF and so no sprite.
+                var gif = GifLibrary.Instance.GetAsset(data.Id, (gifData) => {
                     if (image != null)
                     {
-                        image.sprite = gifData.Textures[0].m_texture2d.ToSprite();
+                        image.sprite = gifData != null ? gifData.Textures[0].m_texture2d.ToSprite() : null;
                     }
-                }).Textures[0].m_texture2d.ToSprite();
+                });
+                image.sprite = gif != null ? gif.Textures[0].m_texture2d.ToSprite() : null;
             }
             // The flips are applied last, after the data reference has been replaced, so that
             // toggleFlip edits the new data's flags.

@@ -1,4 +1,5 @@
 using Prime31.MessageKitLite;
+using Jalnolin.Common;
 using Jalnolin.Framework.Input;
 using UnityEngine;
 
@@ -20,7 +21,8 @@ namespace Jalnolin.Authoring.Ui
 
         public void Awake()
         {
-            // Escape in the preview scene returns to the book authoring scene.
+            // Escape in the preview scene returns to the book authoring scene; the Player mode's
+            // reader, the same scene, has no editor to return to.
             inputManager.ObserveKey(KeyCode.Escape, escapeHit);
         }
 
@@ -30,6 +32,7 @@ namespace Jalnolin.Authoring.Ui
 
         private void escapeHit(KeyCode key)
         {
+            if (Config.ApplicationMode != ApplicationMode.Authoring) return;
             this.Post<string, System.Action<Jalnolin.Framework.Book>>(Events.ChangeScene, "book-auth", bookData =>
             {
                 new Jalnolin.Player.PlayerBookDataManipulator().OnBeforeSerialization(ref bookData);
