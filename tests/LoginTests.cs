@@ -327,6 +327,40 @@ namespace Jalnolin.Tests
             Assert.Null(gif.sprite);
         }
 
+        /// <summary>
+        /// Chooses the first project and watches the loading screen until it has shown each prompt.
+        /// </summary>
+        private static void SeePrompts(Host.Host host, params string[] prompts)
+        {
+            var prompt = EngineHost.Find("Persistent/LoadingScreen/textPrompt").GetComponent<UnityEngine.UI.Text>();
+            var seen = new HashSet<string>();
+            host.ChooseFirstProject();
+            Wait(() => { seen.Add(prompt.text); return prompts.All(seen.Contains); });
+            Assert.DoesNotContain(seen, x => x.Contains("_"));
+        }
+
+        [Fact]
+        public void TheLoadingScreenAndParseErrorsShowTextsNotKeysInEnglishAndJapanese()
+        {
+            // The player's preload, in English.
+            var host = Start(ApplicationMode.Player);
+            host.SignIn();
+            SeePrompts(host, "Loading sounds 1 of 1", "Loading GIFs 1 of 1");
+
+            // The editor's thumbnails and a parse error, in Japanese.
+            host = Start(ApplicationMode.Authoring);
+            var japanese = (UnityEngine.UI.Button)Build.Get(EngineHost.Find("Login/LanguageChooser/m_Container").transform.GetChild(1).GetComponent<LanguageEntry>(), "m_languageButton");
+            Assert.True(EventSystem.Click(japanese.gameObject));
+            host.SignIn();
+            SeePrompts(host, "音を準備しています 1 / 1", "サムネイルを読み込んでいます 1 / 1");
+            Wait(() => EngineHost.Find("BookAuth") != null);
+            EngineHost.RunFrames(2);
+            host.Menu("View", "backgroundToolbarButton");
+            host.Input("click BookAuth/BackgroundToolbar/bookFontStyleButton");
+            host.Input("type BookAuth/UI/FontStyleDialog/lineSpacingPopup/floatSlider/textInput x");
+            Assert.Equal("行間を読み取れませんでした。", TestHost.Text("Persistent/ErrorDialog/message"));
+        }
+
         [Fact]
         public void ChoosingJapaneseTranslatesTheTextsAndGivesTheLabelsTheServersFont()
         {

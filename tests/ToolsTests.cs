@@ -182,6 +182,9 @@ namespace Jalnolin.Tests
             var width = Get<UnityEngine.UI.InputField>("BookAuth/Toolbar/VideoToolbar/widthField");
             var height = Get<UnityEngine.UI.InputField>("BookAuth/Toolbar/VideoToolbar/heightField");
             Assert.Equal(Config.DefaultVideoResolution.x.ToString(), width.text);
+            host.Input("type BookAuth/Toolbar/VideoToolbar/widthField x");
+            Assert.Equal("The video width could not be read.", TestHost.Text("Persistent/ErrorDialog/message"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
 
             host.Input("type BookAuth/Toolbar/VideoToolbar/widthField 640");
             host.Input("type BookAuth/Toolbar/VideoToolbar/heightField 360");
