@@ -146,6 +146,16 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void TheProjectChosenInThePlayerReachesTheUsageEvents()
+        {
+            var host = Start(ApplicationMode.Player);
+            host.SignIn();
+            Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
+            Wait(() => scenes.Contains("book-player"));
+            Assert.Equal(1, Build.Get(EngineHost.Find("Managers").GetComponent<Jalnolin.Authoring.Analytics>(), "projectId"));
+        }
+
+        [Fact]
         public void ChoosingAProjectAndAnEpisodeInAuthoringOpensTheEpisodesBook()
         {
             var host = Start(ApplicationMode.Authoring);
@@ -281,6 +291,61 @@ namespace Jalnolin.Tests
             host.Input("click Persistent/LoadDialog/okButton");
             Assert.Equal(new[] { "book-auth" }, scenes);
             Assert.Equal(created, Saved(Cached<Book>("bookData")));
+        }
+
+        [Fact]
+        public void ABookFileWithAGifOpensFromTheCreateMenuWithoutSigningIn()
+        {
+            var host = Start(ApplicationMode.Authoring, createNew: true);
+            // The forest's spread 1 holds the GIF fox, which no library knows without a sign-in.
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "forest.book"), File.ReadAllText(Path.Combine(data, "books", "2.json")));
+            host.Input("click AuthCreate/CreateBookMenu/loadBookButton");
+            host.Input("click Persistent/LoadDialog/entryContainer/entryPrefab(Clone)");
+            host.Input("click Persistent/LoadDialog/okButton");
+            Wait(() => EngineHost.Find("BookAuth/SpreadNavigator") != null);
+            EngineHost.RunFrames(2);
+            host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
+            EngineHost.RunFrames(10);
+
+            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception:"));
+            var views = EngineHost.Find("BookAuth/View/Workspace/Spread").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.Element>();
+            Assert.Equal(2, views.Length);
+            var gif = views.Single(x => x.Data is Jalnolin.Framework.Elements.Image).Graphic.GetComponent<UnityEngine.UI.Image>();
+            Assert.Null(gif.sprite);
+        }
+
+        /// <summary>
+        /// Chooses the first project and watches the loading screen until it has shown each prompt.
+        /// </summary>
+        private static void SeePrompts(Host.Host host, params string[] prompts)
+        {
+            var prompt = EngineHost.Find("Persistent/LoadingScreen/textPrompt").GetComponent<UnityEngine.UI.Text>();
+            var seen = new HashSet<string>();
+            host.ChooseFirstProject();
+            Wait(() => { seen.Add(prompt.text); return prompts.All(seen.Contains); });
+            Assert.DoesNotContain(seen, x => x.Contains("_"));
+        }
+
+        [Fact]
+        public void TheLoadingScreenAndParseErrorsShowTextsNotKeysInEnglishAndJapanese()
+        {
+            // The player's preload, in English.
+            var host = Start(ApplicationMode.Player);
+            host.SignIn();
+            SeePrompts(host, "Loading sounds 1 of 1", "Loading GIFs 1 of 1");
+
+            // The editor's thumbnails and a parse error, in Japanese.
+            host = Start(ApplicationMode.Authoring);
+            var japanese = (UnityEngine.UI.Button)Build.Get(EngineHost.Find("Login/LanguageChooser/m_Container").transform.GetChild(1).GetComponent<LanguageEntry>(), "m_languageButton");
+            Assert.True(EventSystem.Click(japanese.gameObject));
+            host.SignIn();
+            SeePrompts(host, "音を準備しています 1 / 1", "サムネイルを読み込んでいます 1 / 1");
+            Wait(() => EngineHost.Find("BookAuth") != null);
+            EngineHost.RunFrames(2);
+            host.Menu("View", "backgroundToolbarButton");
+            host.Input("click BookAuth/BackgroundToolbar/bookFontStyleButton");
+            host.Input("type BookAuth/UI/FontStyleDialog/lineSpacingPopup/floatSlider/textInput x");
+            Assert.Equal("行間を読み取れませんでした。", TestHost.Text("Persistent/ErrorDialog/message"));
         }
 
         [Fact]
