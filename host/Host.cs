@@ -29,6 +29,8 @@ namespace Jalnolin.Host
             EngineHost.Reset();
             EngineHost.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Settings.DataDir, "persistent")).FullName;
             EngineHost.DataPath = Directory.CreateDirectory(Path.Combine(Settings.DataDir, "data")).FullName;
+            // The project's Assets folder holds the analytics tool's output folder.
+            Directory.CreateDirectory(Path.Combine(EngineHost.DataPath, "CSV Analytics"));
             EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
             WebglPage.Open(Settings.DataDir);
             Scenes.Register(Settings);

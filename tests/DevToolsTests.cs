@@ -6,7 +6,6 @@ using Jalnolin.Authoring.Dbg;
 using Jalnolin.Common;
 using Jalnolin.Framework;
 using Jalnolin.Host;
-using Jalnolin.Tools;
 using LanneTra.Utils.RestUtil;
 using Stories.Framework.Api;
 using UnityEngine;
@@ -157,16 +156,15 @@ namespace Jalnolin.Tests
         {
             var host = TestHost.Start(url, ApplicationMode.Authoring);
             host.SignIn();
-            // The developer drops the tool into the open scene; its folder is in the Assets folder.
-            new GameObject("AnalyticsTool").AddComponent<EpisodeAnalyticsToCSV>();
-            string folder = Directory.CreateDirectory(Path.Combine(Application.dataPath, "CSV Analytics")).FullName;
+            // The login scene holds the tool; its folder is in the Assets folder.
+            string folder = Path.Combine(Application.dataPath, "CSV Analytics");
             var rows = new[] { "1,1,1,0,0,0,0,1,4,5,2.5,8,3.2", "2,1,1,1,0,0,0,0,3,3,1,3.6666667,3.6666667" };
 
-            host.Input("menu AnalyticsTool Create CSV");
+            host.Input("menu EpisodeAnalyticsToCSV Create CSV");
             Wait(() => File.Exists(Path.Combine(folder, "EpisodeAnalytics_0.csv")));
             Assert.Equal(rows, File.ReadAllLines(Path.Combine(folder, "EpisodeAnalytics_0.csv")));
 
-            host.Input("menu AnalyticsTool Create CSV");
+            host.Input("menu EpisodeAnalyticsToCSV Create CSV");
             Wait(() => File.Exists(Path.Combine(folder, "EpisodeAnalytics_1.csv")));
             Assert.Equal(rows, File.ReadAllLines(Path.Combine(folder, "EpisodeAnalytics_1.csv")));
         }

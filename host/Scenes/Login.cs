@@ -46,6 +46,8 @@ namespace Jalnolin.Host
             Build.Set(navigation, "m_username", username);
             Build.Set(navigation, "m_password", password);
             root.AddComponent<BookMerger>();
+            // The developers' analytics tool: once signed in, "menu EpisodeAnalyticsToCSV Create CSV".
+            new GameObject("EpisodeAnalyticsToCSV").AddComponent<Jalnolin.Tools.EpisodeAnalyticsToCSV>();
         }
 
         /// <summary>
