@@ -45,7 +45,7 @@ namespace Jalnolin.Tests
         }
 
         /// <summary>
-        /// Signs in and picks the project: its first episode (Cover) opens in book-auth.
+        /// Signs in, picks the project and its first episode (Cover), which opens in book-auth.
         /// </summary>
         private Host.Host OpenCoverInEditor()
         {
@@ -55,6 +55,9 @@ namespace Jalnolin.Tests
                 .GetComponentsInChildren<UnityEngine.UI.Text>(false).First(x => x.text == "The Fox and the Moon").transform.parent.gameObject;
             Assert.True(EventSystem.Click(entry));
             host.Input("click Login/ProjectChooser/okButton");
+            Wait(() => TestHost.Open("Login/EpisodeChooser"));
+            host.Input("click Login/EpisodeChooser/entryContainer/entryPrefab(Clone)");
+            host.Input("click Login/EpisodeChooser/okButton");
             Wait(() => EngineHost.Find("Saving") != null && Build.Get(EngineHost.Find("Saving").GetComponent<Jalnolin.Authoring.Ui.BookSaver>(), "bookData") != null);
             return host;
         }

@@ -162,7 +162,6 @@ namespace Jalnolin.Tests
         public void ChoosingAProjectAndAnEpisodeInAuthoringOpensTheEpisodesBook()
         {
             var host = Start(ApplicationMode.Authoring);
-            Configuration().AutomaticalyLoadFirstEpisode = false;
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
             Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
@@ -184,6 +183,7 @@ namespace Jalnolin.Tests
         public void WithAutomaticLoadTheProjectsFirstEpisodeOpensWithoutAsking()
         {
             var host = Start(ApplicationMode.Authoring);
+            Configuration().AutomaticalyLoadFirstEpisode = true;
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
             Choose(host, "Login/ProjectChooser", "The Fox and the Moon");

@@ -65,6 +65,12 @@ namespace Jalnolin.Tests
         {
             host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
             host.Input("click Login/ProjectChooser/okButton");
+            if (host.Settings.Mode != ApplicationMode.Authoring)
+                return;
+            // The editor then asks for the episode: the first, the cover.
+            Xunit.Assert.True(EngineHost.RunUntil(() => Open("Login/EpisodeChooser") && EngineHost.Find("Login/EpisodeChooser/entryContainer/entryPrefab(Clone)") != null, 10), "timed out");
+            host.Input("click Login/EpisodeChooser/entryContainer/entryPrefab(Clone)");
+            host.Input("click Login/EpisodeChooser/okButton");
         }
 
         /// <summary>

@@ -22,6 +22,8 @@ namespace Jalnolin.Host
             configuration.DefaultLocale = "en_US";
             configuration.DropdownFontSizes = new float[] { 20, 30, 40, 50, 60, 80, 100 };
             configuration.Languages = new[] { new LanguagePack { LanguageCode = "en_US" }, new LanguagePack { LanguageCode = "ja_JP" } };
+            // The editor asks which episode to open.
+            configuration.AutomaticalyLoadFirstEpisode = false;
 
             var managers = new GameObject("Managers");
             Build.Set(managers.AddComponent<Config>(), "configuration", configuration);
