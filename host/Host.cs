@@ -228,11 +228,14 @@ namespace Jalnolin.Host
         }
 
         /// <summary>
-        /// The screen as text: the active objects, their visible texts and states.
+        /// The screen as text: whether it fills the display, the active objects, their visible texts
+        /// and states; a closed menu or dialog is marked, its contents left out.
         /// </summary>
         public static string Tree(string path = "")
         {
             var text = new StringBuilder();
+            if (path.Length == 0)
+                text.AppendLine(Screen.fullScreen ? "(screen: full screen)" : "(screen: window)");
             if (path.Length > 0)
             {
                 GameObject root = EngineHost.Find(path);
@@ -252,6 +255,12 @@ namespace Jalnolin.Host
             if (!go.activeInHierarchy)
                 return;
             text.Append(' ', depth * 2).Append(go.name);
+            var menu = go.GetComponent<Jalnolin.Common.Ui.MenuBehaviour>();
+            if (menu != null && !menu.IsOpen)
+            {
+                text.AppendLine(" [closed]");
+                return;
+            }
             foreach (Component component in new Component[] { go.GetComponent<UnityEngine.UI.Text>(),
                 go.GetComponent<TMPro.TMP_Text>(), go.GetComponent<UnityEngine.UI.InputField>(), go.GetComponent<UnityEngine.UI.Toggle>(),
                 go.GetComponent<UnityEngine.UI.Dropdown>(), go.GetComponent<UnityEngine.UI.Slider>(), go.GetComponent<UnityEngine.UI.Button>() })

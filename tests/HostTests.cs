@@ -65,11 +65,15 @@ namespace Jalnolin.Tests
         [Fact]
         public void FullscreenTogglesWithoutPayloadAndFollowsABool()
         {
-            TestHost.Start();
-            Screen.fullScreen = false;
-            MessageKitLite.Post((int)Events.ToggleFullscreen);
-            Assert.True(Screen.fullScreen);
-            MessageKitLite.Post((int)Events.ToggleFullscreen);
+            var host = TestHost.Start(createNew: true);
+            Assert.True(EngineHost.RunUntil(() => EngineHost.Find("AuthCreate/CreateBookMenu") != null, 10), "timed out");
+            EngineHost.RunFrames(2);
+            host.Input("click AuthCreate/CreateBookMenu/createBookButton");
+            Assert.True(EngineHost.RunUntil(() => EngineHost.Find("BookAuth") != null, 10), "timed out");
+            Assert.StartsWith("(screen: window)\n", Host.Host.Tree().Replace("\r", ""));
+            host.Input("click BookAuth/UI/MenuBar/fullscreenButton");
+            Assert.StartsWith("(screen: full screen)\n", Host.Host.Tree().Replace("\r", ""));
+            host.Input("click BookAuth/UI/MenuBar/fullscreenButton");
             Assert.False(Screen.fullScreen);
             MessageKitLite<bool>.Post((int)Events.ToggleFullscreen, true);
             MessageKitLite<bool>.Post((int)Events.ToggleFullscreen, true);
