@@ -245,10 +245,21 @@ namespace Jalnolin.Tests
             Assert.DoesNotContain(data, spread.RightPage.Elements);
             Assert.True(data.Position.X < 0);
 
-            // A corner grab point resizes; with Ctrl it rotates.
+            // A corner grab point resizes by the drag, an edge one along its axis; with Ctrl a
+            // corner rotates.
             Framework.Float2 size = data.Size;
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 40 40");
-            Assert.NotEqual(size.X, data.Size.X);
+            Framework.Float2 position = data.Position;
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 20 10");
+            Assert.Equal(size.X + 20, data.Size.X, 3);
+            Assert.Equal(size.Y + 10, data.Size.Y, 3);
+            Assert.Equal(position.X - size.X / 2, data.Position.X - data.Size.X / 2, 3);
+            Assert.Equal(position.Y - size.Y / 2, data.Position.Y - data.Size.Y / 2, 3);
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/Right 20 10");
+            Assert.Equal(size.X + 40, data.Size.X, 3);
+            Assert.Equal(size.Y + 10, data.Size.Y, 3);
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/Bottom 20 -10");
+            Assert.Equal(size.X + 40, data.Size.X, 3);
+            Assert.Equal(size.Y + 20, data.Size.Y, 3);
             float rotation = data.Rotation;
             host.Input("hold LeftControl");
             host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 0 -80");
@@ -258,7 +269,7 @@ namespace Jalnolin.Tests
             // A locked element stays put.
             host.Input("click BookAuth/Toolbar/PageToolbar/lockElementButton");
             Assert.True(data.IsLocked);
-            Framework.Float2 position = data.Position;
+            position = data.Position;
             host.Input("drag " + TestHost.PathOf(element) + " 300 0");
             Assert.Equal(position.X, data.Position.X);
         }

@@ -136,20 +136,26 @@ namespace Jalnolin.Host
             handling.AddComponent<FitToPageHandler>();
 
             // The grab handles: four corners (free, they turn into rotation handles with Ctrl)
-            // and four edges (one axis each), each with its opposite handle.
+            // and four edges, each with its opposite handle. Anchored to the container's corners and
+            // edge midpoints, they follow its size, which follows the selected element's; the
+            // container starts empty, so Awake's scaling by GrabPointSize leaves them on their anchors.
+            // Top and Bottom keep the width (XAxis), Left and Right the height (YAxis).
             var container = Build.Add<GrabPointContainer>(spread, "GrabPointContainer");
+            ((RectTransform)container.transform).sizeDelta = Vector2.zero;
             var points = new List<GrabPoint>();
             var cursor = new Texture2D(16, 16);
             var names = new[] { "TopLeft", "TopRight", "BottomRight", "BottomLeft", "Top", "Right", "Bottom", "Left" };
-            var positions = new[] { new Vector2(-1, 1), new Vector2(1, 1), new Vector2(1, -1), new Vector2(-1, -1), new Vector2(0, 1), new Vector2(1, 0), new Vector2(0, -1), new Vector2(-1, 0) };
+            var anchors = new[] { new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 0), new Vector2(0.5f, 1), new Vector2(1, 0.5f), new Vector2(0.5f, 0), new Vector2(0, 0.5f) };
             for (int i = 0; i < names.Length; i++)
             {
                 var point = Build.Add<GrabPoint>(container.gameObject, names[i]);
-                ((RectTransform)point.transform).sizeDelta = Vector2.one * 10;
-                point.transform.localPosition = positions[i] * 50;
+                var rect = (RectTransform)point.transform;
+                rect.anchorMin = rect.anchorMax = anchors[i];
+                rect.anchoredPosition = Vector2.zero;
+                rect.sizeDelta = Vector2.one;
                 Build.Set(point, "hoverCursor", cursor);
                 Build.Set(point, "defaultCursor", cursor);
-                Build.Set(point, "constraint", i < 4 ? GrabPoint.ConstraintTypes.None : (i % 2 == 0 ? GrabPoint.ConstraintTypes.YAxis : GrabPoint.ConstraintTypes.XAxis));
+                Build.Set(point, "constraint", i < 4 ? GrabPoint.ConstraintTypes.None : (i % 2 == 0 ? GrabPoint.ConstraintTypes.XAxis : GrabPoint.ConstraintTypes.YAxis));
                 points.Add(point);
             }
             for (int i = 0; i < points.Count; i++)

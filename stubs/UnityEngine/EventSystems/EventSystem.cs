@@ -143,7 +143,7 @@ namespace UnityEngine.EventSystems
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
 
             // A steady move: the drag begins where the pointer passes the threshold, then one more
-            // drag step to the end.
+            // drag step to the end, a frame later (Unity takes one pointer move a frame).
             bool eligibleForClick = true;
             Vector2 start = data.position;
             float length = delta.magnitude;
@@ -162,6 +162,7 @@ namespace UnityEngine.EventSystems
                 ExecuteEvents.Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
                 if (length > DragThreshold)
                 {
+                    EngineHost.Frame();
                     data.delta = start + delta - data.position;
                     data.position = start + delta;
                     ExecuteEvents.Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
