@@ -146,6 +146,8 @@ namespace Jalnolin.Tests
             Wait(() => scenes.Contains("book-player"));
 
             Assert.Equal(new[] { "+vr-player-module", "book-player" }, scenes);
+            // The VR module starts beside the login scene, under its camera.
+            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception: "));
             Assert.Equal(1, LoginCredentials.ProjectID);
             var book = Cached<Book>("bookData");
             Assert.Equal("The Fox and the Moon", book.Name);

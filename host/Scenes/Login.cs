@@ -16,6 +16,8 @@ namespace Jalnolin.Host
 
         private static void BuildLogin()
         {
+            // The camera every Unity scene has.
+            new GameObject("Main Camera").AddComponent<Camera>();
             GameObject canvas = Build.Add<Canvas>(null, "Login").gameObject;
 
             // Before AutoLogin, so that its Start opens the screen after the screen's own Start.
