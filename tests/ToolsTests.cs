@@ -148,6 +148,9 @@ namespace Jalnolin.Tests
             Assert.False(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().IsBold);
             Undo();
             Assert.Equal(size, selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().FontSize);
+            host.Input("click BookAuth/Toolbar/TextToolbar/fontChooser");
+            host.Input("click BookAuth/Toolbar/TextToolbar/fontChooser/Dropdown List/Item 1: LiberationSans SDF");
+            Assert.Equal("LiberationSans SDF", selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().FontName);
 
             UiElement image = SelectImage();
             var imageData = (Framework.Elements.Image)image.Data;
@@ -292,8 +295,11 @@ namespace Jalnolin.Tests
 
             host.Input("click BookAuth/BackgroundToolbar/bookFontStyleButton");
             host.Input("click BookAuth/UI/FontStyleDialog/boldToggle");
+            host.Input("click BookAuth/UI/FontStyleDialog/fontChooser");
+            host.Input("click BookAuth/UI/FontStyleDialog/fontChooser/Dropdown List/Item 1: LiberationSans SDF");
             host.Input("click BookAuth/UI/FontStyleDialog/okButton");
             Assert.Equal(TMPro.FontStyles.Bold, Book().Settings.Font.Style & TMPro.FontStyles.Bold);
+            Assert.Equal("LiberationSans SDF", Book().Settings.Font.FontName);
             // The workspace's spread takes it as the default of its pages.
             Assert.Same(Book().Settings.Font, Get<Jalnolin.Authoring.Ui.Spread>("BookAuth/View/Workspace/Spread").DefaultFontSettings);
 

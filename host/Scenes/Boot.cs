@@ -42,7 +42,10 @@ namespace Jalnolin.Host
             managers.AddComponent<VideoLibrary>();
             var font = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>();
             font.name = configuration.DefaultFontName;
-            Build.Set(managers.AddComponent<FontLibrary>(), "fonts", new System.Collections.Generic.List<TMPro.TMP_FontAsset> { font });
+            // The font asset TextMesh Pro brings into every project.
+            var liberation = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>();
+            liberation.name = "LiberationSans SDF";
+            Build.Set(managers.AddComponent<FontLibrary>(), "fonts", new System.Collections.Generic.List<TMPro.TMP_FontAsset> { font, liberation });
             managers.AddComponent<EventSystem>();
             managers.AddComponent<WebglUriSettings>();
             new GameObject("DialoguesTest").AddComponent<Jalnolin.Tests.DialoguesTest>();
