@@ -215,7 +215,6 @@ namespace Jalnolin.Tests
             Assert.Equal("[forest]", TestHost.Text("BookAuth/ProjectInfo/episodeType"));
             Assert.Equal("v1.0", TestHost.Text("BookAuth/ProjectInfo/projectVersion"));
 
-            var events = EngineHost.Find("Managers/googleAnalytics").GetComponent<GoogleAnalyticsV4>().LoggedEvents;
             var spread = EngineHost.Find("BookAuth/View/Workspace/Spread").transform;
             var existing = spread.GetComponentsInChildren<UiElement>().Select(x => x.Data).ToList();
             host.Menu("Create", "createTextButton");
@@ -227,9 +226,10 @@ namespace Jalnolin.Tests
             host.Menu("Edit", "deleteButton");
             host.Input("click Persistent/AlertDialog/okButton");
             Assert.DoesNotContain(created.Data, Cached().Spreads[0].RightPage.Elements);
-            Assert.Equal(new[] { "CreateElement", "MoveElement", "DeleteElement" }, events.Select(x => x.EventAction));
-            // The episode's id, which login posts before book-auth opens.
-            Assert.All(events, x => Assert.EndsWith(" - Episode 2", x.EventCategory));
+            var events = EngineHost.Log.Where(x => x.StartsWith("Analytics event: ")).ToList();
+            Assert.Equal(new[] { "CreateElement", "MoveElement", "DeleteElement" }, events.Select(x => x.Substring(x.LastIndexOf(" / ") + 3)));
+            // The category names the episode's id, which login posts before book-auth opens.
+            Assert.All(events, x => Assert.Contains(" - Episode 2 / ", x));
         }
 
         /// <summary>

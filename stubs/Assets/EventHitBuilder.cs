@@ -1,6 +1,6 @@
 // Stand-in for the Google Analytics Plugin for Unity's EventHitBuilder: the fluent builder of an event hit
 // (category, action, label, value), the setters the project calls; what was set is read back through the
-// properties (label null and value null when not set). GoogleAnalyticsV4.LogEvent keeps a copy of it.
+// properties (label null and value null when not set) by GoogleAnalyticsV4.LogEvent.
 public class EventHitBuilder
 {
     public string EventCategory { get; private set; }
@@ -30,10 +30,5 @@ public class EventHitBuilder
     {
         EventValue = eventValue;
         return this;
-    }
-
-    internal EventHitBuilder Copy()
-    {
-        return (EventHitBuilder)MemberwiseClone();
     }
 }
