@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # The start: the Stories API stand-in server on 127.0.0.1 and the host pointed at it.
-# usage: ./start.sh [--mode Authoring|Player] [--create-new] [--data DIR]   (input lines on standard input)
+# usage: ./start.sh [--mode Authoring|Player] [--create-new] [--book FILE] [--data DIR] [--scene NAME]   (input lines on standard input)
 set -euo pipefail
 cd "$(dirname "$0")"
 port=${PORT:-5080}

@@ -43,6 +43,13 @@ namespace Jalnolin.Host
                 EngineHost.RunUntil(() => EngineHost.Find("Login") != null, 10f);
                 SceneManager.LoadScene(Scenes.PlayerStandalone, LoadSceneMode.Additive);
             }
+            if (Settings.Scene != null)
+            {
+                // Opened once boot has handed over to login, in its place.
+                EngineHost.RunUntil(() => EngineHost.Find("Login") != null, 10f);
+                SceneManager.LoadScene(Settings.Scene, LoadSceneMode.Single);
+                EngineHost.Frame();
+            }
         }
 
         /// <summary>

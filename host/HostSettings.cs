@@ -6,7 +6,7 @@ namespace Jalnolin.Host
 {
     /// <summary>
     /// The start's settings, from its command line:
-    /// [--api URL] [--data DIR] [--mode Authoring|Player] [--create-new] [--book FILE]
+    /// [--api URL] [--data DIR] [--mode Authoring|Player] [--create-new] [--book FILE] [--scene NAME]
     /// </summary>
     public class HostSettings
     {
@@ -21,6 +21,10 @@ namespace Jalnolin.Host
         /// A book file for the standalone player's entry (AutoBookLoader); null: none.
         /// </summary>
         public string BookFile;
+        /// <summary>
+        /// A registered scene opened after boot in place of login; null: none.
+        /// </summary>
+        public string Scene;
 
         public static HostSettings Parse(string[] args)
         {
@@ -34,6 +38,7 @@ namespace Jalnolin.Host
                     case "--mode": settings.Mode = (ApplicationMode)Enum.Parse(typeof(ApplicationMode), args[++i], true); break;
                     case "--create-new": settings.CreateNew = true; break;
                     case "--book": settings.BookFile = args[++i]; break;
+                    case "--scene": settings.Scene = args[++i]; break;
                     default: throw new ArgumentException("unknown argument " + args[i]);
                 }
             }

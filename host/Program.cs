@@ -18,7 +18,7 @@ namespace Jalnolin.Host
             catch (Exception e)
             {
                 Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine("usage: host [--api URL] [--data DIR] [--mode Authoring|Player] [--create-new] [--book FILE]");
+                Console.Error.WriteLine("usage: host [--api URL] [--data DIR] [--mode Authoring|Player] [--create-new] [--book FILE] [--scene NAME]");
                 return 2;
             }
             var host = new Host(settings);

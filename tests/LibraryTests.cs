@@ -8,7 +8,6 @@ using Omega.UI.Coloring;
 using Omega.UI.Style;
 using synenex.StateMachine;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -129,17 +128,9 @@ namespace Jalnolin.Tests
         [Fact]
         public void ColourPickerDemoFollowsThePickerAndTiltsTowardTheMouse()
         {
-            EngineHost.Reset();
-            EngineHost.RegisterScene("colour-picker-demo", () =>
-            {
-                var canvas = new GameObject("Canvas");
-                Build.Set(Build.Add<ColorPicker>(canvas, "Picker"), "color", Red);
-                Build.Add<ColorImage>(canvas, "Swatch");
-                Build.Add<ColorPickerTester>(canvas, "Tester");
-                Build.Add<TiltWindow>(canvas, "Window");
-            });
-            SceneManager.LoadScene("colour-picker-demo", LoadSceneMode.Single);
-            EngineHost.Frame();
+            string data = Path.Combine(Path.GetTempPath(), "jalnolin-demo-" + Path.GetRandomFileName());
+            new Host.Host(HostSettings.Parse(new[] { "--api", "http://127.0.0.1:9/", "--data", data, "--scene", "color-picker-demo" })).Start();
+            Assert.Null(EngineHost.Find("Login"));
             var picker = EngineHost.Find("Canvas/Picker").GetComponent<ColorPicker>();
             Image swatch = EngineHost.Find("Canvas/Swatch").GetComponent<Image>();
             Renderer renderer = EngineHost.Find("Canvas/Tester").GetComponent<ColorPickerTester>().renderer;

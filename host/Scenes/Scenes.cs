@@ -31,6 +31,7 @@ namespace Jalnolin.Host
             EngineHost.RegisterScene(Login, BuildLogin);
             EngineHost.RegisterScene(AuthCreate, BuildAuthCreate);
             EngineHost.RegisterScene(BookAuth, BuildBookAuth);
+            EngineHost.RegisterScene(ColorPickerDemo, BuildColorPickerDemo);
         }
     }
 }
