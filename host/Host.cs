@@ -29,6 +29,8 @@ namespace Jalnolin.Host
             EngineHost.Reset();
             EngineHost.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Settings.DataDir, "persistent")).FullName;
             EngineHost.DataPath = Directory.CreateDirectory(Path.Combine(Settings.DataDir, "data")).FullName;
+            // The project's Assets folder holds the analytics tool's output folder.
+            Directory.CreateDirectory(Path.Combine(EngineHost.DataPath, "CSV Analytics"));
             EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
             WebglPage.Open(Settings.DataDir);
             Scenes.Register(Settings);
@@ -39,6 +41,13 @@ namespace Jalnolin.Host
                 // The standalone player's entry comes in beside the first scene StateManager loads.
                 EngineHost.RunUntil(() => EngineHost.Find("Login") != null, 10f);
                 SceneManager.LoadScene(Scenes.PlayerStandalone, LoadSceneMode.Additive);
+            }
+            if (Settings.Scene != null)
+            {
+                // Opened once boot has handed over to login, in its place.
+                EngineHost.RunUntil(() => EngineHost.Find("Login") != null, 10f);
+                SceneManager.LoadScene(Settings.Scene, LoadSceneMode.Single);
+                EngineHost.Frame();
             }
         }
 
@@ -225,11 +234,14 @@ namespace Jalnolin.Host
         }
 
         /// <summary>
-        /// The screen as text: the active objects, their visible texts and states.
+        /// The screen as text: whether it fills the display, the active objects, their visible texts
+        /// and states; a closed menu or dialog is marked, its contents left out.
         /// </summary>
         public static string Tree(string path = "")
         {
             var text = new StringBuilder();
+            if (path.Length == 0)
+                text.AppendLine(Screen.fullScreen ? "(screen: full screen)" : "(screen: window)");
             if (path.Length > 0)
             {
                 GameObject root = EngineHost.Find(path);
@@ -249,6 +261,12 @@ namespace Jalnolin.Host
             if (!go.activeInHierarchy)
                 return;
             text.Append(' ', depth * 2).Append(go.name);
+            var menu = go.GetComponent<Jalnolin.Common.Ui.MenuBehaviour>();
+            if (menu != null && !menu.IsOpen)
+            {
+                text.AppendLine(" [closed]");
+                return;
+            }
             foreach (Component component in new Component[] { go.GetComponent<UnityEngine.UI.Text>(),
                 go.GetComponent<TMPro.TMP_Text>(), go.GetComponent<UnityEngine.UI.InputField>(), go.GetComponent<UnityEngine.UI.Toggle>(),
                 go.GetComponent<UnityEngine.UI.Dropdown>(), go.GetComponent<UnityEngine.UI.Slider>(), go.GetComponent<UnityEngine.UI.Button>() })

@@ -6,7 +6,6 @@ using Jalnolin.Authoring.Dbg;
 using Jalnolin.Common;
 using Jalnolin.Framework;
 using Jalnolin.Host;
-using Jalnolin.Tools;
 using LanneTra.Utils.RestUtil;
 using Stories.Framework.Api;
 using UnityEngine;
@@ -23,7 +22,7 @@ namespace Jalnolin.Tests
     public class DevToolsTests : ServerFixture
     {
         /// <summary>
-        /// Signs in and picks the project: its first episode (Cover) opens in book-auth.
+        /// Signs in, picks the project and its first episode (Cover), which opens in book-auth.
         /// </summary>
         private Host.Host OpenCoverInEditor()
         {
@@ -33,6 +32,9 @@ namespace Jalnolin.Tests
                 .GetComponentsInChildren<UnityEngine.UI.Text>(false).First(x => x.text == "The Fox and the Moon").transform.parent.gameObject;
             Assert.True(EventSystem.Click(entry));
             host.Input("click Login/ProjectChooser/okButton");
+            Wait(() => TestHost.Open("Login/EpisodeChooser"));
+            host.Input("click Login/EpisodeChooser/entryContainer/entryPrefab(Clone)");
+            host.Input("click Login/EpisodeChooser/okButton");
             Wait(() => EngineHost.Find("Saving") != null && Build.Get(EngineHost.Find("Saving").GetComponent<Jalnolin.Authoring.Ui.BookSaver>(), "bookData") != null);
             return host;
         }
@@ -134,16 +136,15 @@ namespace Jalnolin.Tests
         {
             var host = TestHost.Start(url, ApplicationMode.Authoring);
             host.SignIn();
-            // The developer drops the tool into the open scene; its folder is in the Assets folder.
-            new GameObject("AnalyticsTool").AddComponent<EpisodeAnalyticsToCSV>();
-            string folder = Directory.CreateDirectory(Path.Combine(Application.dataPath, "CSV Analytics")).FullName;
+            // The login scene holds the tool; its folder is in the Assets folder.
+            string folder = Path.Combine(Application.dataPath, "CSV Analytics");
             var rows = new[] { "1,1,1,0,0,0,0,1,4,5,2.5,8,3.2", "2,1,1,1,0,0,0,0,3,3,1,3.6666667,3.6666667" };
 
-            host.Input("menu AnalyticsTool Create CSV");
+            host.Input("menu EpisodeAnalyticsToCSV Create CSV");
             Wait(() => File.Exists(Path.Combine(folder, "EpisodeAnalytics_0.csv")));
             Assert.Equal(rows, File.ReadAllLines(Path.Combine(folder, "EpisodeAnalytics_0.csv")));
 
-            host.Input("menu AnalyticsTool Create CSV");
+            host.Input("menu EpisodeAnalyticsToCSV Create CSV");
             Wait(() => File.Exists(Path.Combine(folder, "EpisodeAnalytics_1.csv")));
             Assert.Equal(rows, File.ReadAllLines(Path.Combine(folder, "EpisodeAnalytics_1.csv")));
         }

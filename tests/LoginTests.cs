@@ -133,6 +133,8 @@ namespace Jalnolin.Tests
             Wait(() => scenes.Contains("book-player"));
 
             Assert.Equal(new[] { "+vr-player-module", "book-player" }, scenes);
+            // The VR module starts beside the login scene, under its camera.
+            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception: "));
             Assert.Equal(1, LoginCredentials.ProjectID);
             var book = Cached<Book>("bookData");
             Assert.Equal("The Fox and the Moon", book.Name);
@@ -159,7 +161,6 @@ namespace Jalnolin.Tests
         public void ChoosingAProjectAndAnEpisodeInAuthoringOpensTheEpisodesBook()
         {
             var host = Start(ApplicationMode.Authoring);
-            Configuration().AutomaticalyLoadFirstEpisode = false;
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
             Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
@@ -181,6 +182,7 @@ namespace Jalnolin.Tests
         public void WithAutomaticLoadTheProjectsFirstEpisodeOpensWithoutAsking()
         {
             var host = Start(ApplicationMode.Authoring);
+            Configuration().AutomaticalyLoadFirstEpisode = true;
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
             Choose(host, "Login/ProjectChooser", "The Fox and the Moon");

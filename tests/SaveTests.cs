@@ -214,7 +214,6 @@ namespace Jalnolin.Tests
             Assert.Equal("[forest]", TestHost.Text("BookAuth/ProjectInfo/episodeType"));
             Assert.Equal("v1.0", TestHost.Text("BookAuth/ProjectInfo/projectVersion"));
 
-            var events = EngineHost.Find("Managers/googleAnalytics").GetComponent<GoogleAnalyticsV4>().LoggedEvents;
             var spread = EngineHost.Find("BookAuth/View/Workspace/Spread").transform;
             var existing = spread.GetComponentsInChildren<UiElement>().Select(x => x.Data).ToList();
             host.Menu("Create", "createTextButton");
@@ -223,9 +222,10 @@ namespace Jalnolin.Tests
             host.Menu("Edit", "deleteButton");
             host.Input("click Persistent/AlertDialog/okButton");
             Assert.DoesNotContain(created.Data, Cached().Spreads[0].RightPage.Elements);
-            Assert.Equal(new[] { "CreateElement", "MoveElement", "DeleteElement" }, events.Select(x => x.EventAction));
+            var events = EngineHost.Log.Where(x => x.StartsWith("Analytics event: ")).ToList();
+            Assert.Equal(new[] { "CreateElement", "MoveElement", "DeleteElement" }, events.Select(x => x.Substring(x.LastIndexOf(" / ") + 3)));
             // The project's and the episode's ids, which login posts before book-auth opens.
-            Assert.All(events, x => Assert.Equal("Project 1 - Episode 2", x.EventCategory));
+            Assert.All(events, x => Assert.StartsWith("Analytics event: Project 1 - Episode 2 / ", x));
         }
 
         /// <summary>

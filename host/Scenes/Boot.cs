@@ -22,6 +22,8 @@ namespace Jalnolin.Host
             configuration.DefaultLocale = "en_US";
             configuration.DropdownFontSizes = new float[] { 20, 30, 40, 50, 60, 80, 100 };
             configuration.Languages = new[] { new LanguagePack { LanguageCode = "en_US" }, new LanguagePack { LanguageCode = "ja_JP" } };
+            // The editor asks which episode to open.
+            configuration.AutomaticalyLoadFirstEpisode = false;
 
             var managers = new GameObject("Managers");
             Build.Set(managers.AddComponent<Config>(), "configuration", configuration);
@@ -40,7 +42,10 @@ namespace Jalnolin.Host
             managers.AddComponent<VideoLibrary>();
             var font = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>();
             font.name = configuration.DefaultFontName;
-            Build.Set(managers.AddComponent<FontLibrary>(), "fonts", new System.Collections.Generic.List<TMPro.TMP_FontAsset> { font });
+            // The font asset TextMesh Pro brings into every project.
+            var liberation = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>();
+            liberation.name = "LiberationSans SDF";
+            Build.Set(managers.AddComponent<FontLibrary>(), "fonts", new System.Collections.Generic.List<TMPro.TMP_FontAsset> { font, liberation });
             managers.AddComponent<EventSystem>();
             managers.AddComponent<WebglUriSettings>();
             new GameObject("DialoguesTest").AddComponent<Jalnolin.Tests.DialoguesTest>();

@@ -29,6 +29,7 @@ namespace Jalnolin.Host
             EngineHost.RegisterScene(Login, BuildLogin);
             EngineHost.RegisterScene(AuthCreate, BuildAuthCreate);
             EngineHost.RegisterScene(BookAuth, BuildBookAuth);
+            EngineHost.RegisterScene(ColorPickerDemo, BuildColorPickerDemo);
         }
     }
 }
