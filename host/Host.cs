@@ -249,7 +249,7 @@ namespace Jalnolin.Host
         {
             if (!go.activeInHierarchy)
                 return;
-            text.Append(' ', depth * 2).Append(go.name);
+            text.Append(' ', depth * 2).Append(Step(go));
             foreach (Component component in new Component[] { go.GetComponent<UnityEngine.UI.Text>(),
                 go.GetComponent<TMPro.TMP_Text>(), go.GetComponent<UnityEngine.UI.InputField>(), go.GetComponent<UnityEngine.UI.Toggle>(),
                 go.GetComponent<UnityEngine.UI.Dropdown>(), go.GetComponent<UnityEngine.UI.Slider>(), go.GetComponent<UnityEngine.UI.Button>() })
@@ -260,6 +260,16 @@ namespace Jalnolin.Host
             text.AppendLine();
             foreach (Transform child in go.transform)
                 Print(child.gameObject, depth + 1, text);
+        }
+
+        /// <summary>
+        /// The object's step in a path: its name, and "[k]" (from 1) where siblings share the name.
+        /// </summary>
+        private static string Step(GameObject go)
+        {
+            var siblings = go.transform.parent != null ? go.transform.parent.Cast<Transform>().Select(x => x.gameObject).ToList() : EngineHost.Roots();
+            var named = siblings.Where(x => x.name == go.name).ToList();
+            return named.Count > 1 ? go.name + "[" + (named.IndexOf(go) + 1) + "]" : go.name;
         }
 
         private static string State(Component component)

@@ -52,10 +52,7 @@ namespace Jalnolin.Tests
         {
             Host.Host host = TestHost.Start(url, ApplicationMode.Authoring);
             host.SignIn();
-            GameObject entry = EngineHost.Find("Login/ProjectChooser/entryContainer").transform
-                .GetComponentsInChildren<UnityEngine.UI.Text>(false).First(x => x.text == "The Fox and the Moon").transform.parent.gameObject;
-            Assert.True(EventSystem.Click(entry));
-            host.Input("click Login/ProjectChooser/okButton");
+            host.ChooseFirstProject();
             Wait(() => EngineHost.Find("Saving") != null && Build.Get(EngineHost.Find("Saving").GetComponent<Jalnolin.Authoring.Ui.BookSaver>(), "bookData") != null);
             return host;
         }

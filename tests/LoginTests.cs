@@ -84,13 +84,11 @@ namespace Jalnolin.Tests
         }
 
         /// <summary>
-        /// Clicks the entry showing the text, then OK, as the person picks from the list.
+        /// Clicks the k-th entry (from 1), then OK, as the person picks from the list.
         /// </summary>
-        private static void Choose(Host.Host host, string chooser, string text)
+        private static void Choose(Host.Host host, string chooser, int k)
         {
-            GameObject entry = EngineHost.Find(chooser + "/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false)
-                .First(x => x.text == text).transform.parent.gameObject;
-            Assert.True(EventSystem.Click(entry));
+            host.Input("click " + chooser + "/entryContainer/entryPrefab(Clone)[" + k + "]");
             host.Input("click " + chooser + "/okButton");
         }
 
@@ -165,11 +163,11 @@ namespace Jalnolin.Tests
             Configuration().AutomaticalyLoadFirstEpisode = false;
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
-            Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
+            Choose(host, "Login/ProjectChooser", 1);
             Assert.True(TestHost.Open("Login/EpisodeChooser"));
             Assert.Equal(new[] { "Cover", "In the forest" }, Entries("Login/EpisodeChooser"));
 
-            Choose(host, "Login/EpisodeChooser", "In the forest");
+            Choose(host, "Login/EpisodeChooser", 2);
             Wait(() => scenes.Contains("book-auth"));
 
             Assert.DoesNotContain("+vr-player-module", scenes);
@@ -186,7 +184,7 @@ namespace Jalnolin.Tests
             var host = Start(ApplicationMode.Authoring);
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
-            Choose(host, "Login/ProjectChooser", "The Fox and the Moon");
+            Choose(host, "Login/ProjectChooser", 1);
             Wait(() => scenes.Contains("book-auth"));
 
             Assert.False(TestHost.Open("Login/EpisodeChooser"));
@@ -304,8 +302,7 @@ namespace Jalnolin.Tests
             Transform entries = EngineHost.Find("Login/LanguageChooser/m_Container").transform;
             Assert.Equal(2, entries.childCount);
 
-            var japanese = (UnityEngine.UI.Button)Build.Get(entries.GetChild(1).GetComponent<LanguageEntry>(), "m_languageButton");
-            Assert.True(EventSystem.Click(japanese.gameObject));
+            host.Input("click Login/LanguageChooser/m_Container/m_languageEntryTemplate(Clone)[2]/m_languageButton");
             host.Input("click Login/QuitButton");
             Assert.Equal("アプリを終了しますか？", TestHost.Text("Persistent/AlertDialog/message"));
             host.Input("click Persistent/AlertDialog/cancelButton");

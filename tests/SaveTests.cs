@@ -143,10 +143,9 @@ namespace Jalnolin.Tests
                 .Select(x => x.text).ToList();
         }
 
-        private static void Choose(Host.Host host, int index)
+        private static void Choose(Host.Host host, int k)
         {
-            var entries = EngineHost.Find("BookAuth/UI/StatusChooserDialog/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false);
-            Assert.True(EventSystem.Click(entries[index].transform.parent.gameObject));
+            host.Input("click BookAuth/UI/StatusChooserDialog/entryContainer/entryPrefab(Clone)[" + k + "]");
             host.Input("click BookAuth/UI/StatusChooserDialog/okButton");
         }
 
@@ -160,7 +159,7 @@ namespace Jalnolin.Tests
             host.Input("click Persistent/AlertDialog/cancelButton");
             Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
             Assert.Equal(new[] { "Save 2 new: 14/03/2026 10:01:00", "Save 1 old: 14/03/2026 10:00:00" }, Entries());
-            Choose(host, 1);
+            Choose(host, 2);
             Wait(() => Cached().Name == "Forest old");
             Assert.Equal(200 * Config.MmToAuthoringCanvasUnits, Cached().Size.X, 3);
             Assert.Equal(2, Statuses().Count);
@@ -174,7 +173,7 @@ namespace Jalnolin.Tests
             host.Input("click Persistent/ErrorDialog/cancelButton");
             Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
             Assert.Equal(3, Entries().Count);
-            Choose(host, 1);
+            Choose(host, 2);
             Wait(() => Cached().Name == "Forest new");
         }
 

@@ -197,10 +197,9 @@ namespace Jalnolin.Tests
             EngineHost.RunFrames(2);
             var ghosts = EngineHost.Find("BookAuth/View/Workspace/Spread/dummyElementContainer").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.AnimationDummyElement>();
             Assert.Equal(2, ghosts.Length);
-            // The second ghost (both have the same name, so it is dragged by reference).
+            // The second ghost: both have the same name.
             float x = ghosts[1].transform.localPosition.x;
-            Assert.True(UnityEngine.EventSystems.EventSystem.Drag(ghosts[1].gameObject, new Vector2(40, 0)));
-            EngineHost.RunFrames(1);
+            host.Input("drag BookAuth/View/Workspace/Spread/dummyElementContainer/DummyElement(Clone)[2] 40 0");
             host.Input("type BookAuth/UI/AnimationPanel/keyframePanel/durationInput/inputField 2");
             // The preview plays the second step on its ghost, from the first keyframe to the second.
             var steps = image.Data.Animation.Keyframes;

@@ -46,7 +46,8 @@
 //   Vector3 MousePosition; Vector2 MouseScrollDelta; void SetAxis(string name, float value)
 // Looking at the objects
 //   List<GameObject> Roots()          root objects of the loaded scenes, DontDestroyOnLoad ones last
-//   GameObject Find(string path)      "Root/Child/Grandchild" by names from a root; active matches first; or null
+//   GameObject Find(string path)      "Root/Child/Grandchild" by names from a root; active matches first; or null.
+//                                     A step "name[k]" is the k-th (from 1) of the siblings named name.
 //   List<string> Log                  last 1000 Debug messages ("text", "Warning: text", "Error: text",
 //                                     "Exception: text")
 //   List<string> OpenedUrls           addresses given to Application.OpenURL
@@ -169,25 +170,33 @@ namespace UnityEngine
         {
             string[] names = path.Trim('/').Split('/');
             List<GameObject> matches = new List<GameObject>();
-            foreach (GameObject root in Engine.Roots())
-                Match(root, names, 0, matches);
+            Match(Engine.Roots(), names, 0, matches);
             foreach (GameObject go in matches)
                 if (go.activeInHierarchy)
                     return go;
             return matches.Count > 0 ? matches[0] : null;
         }
 
-        static void Match(GameObject go, string[] names, int index, List<GameObject> matches)
+        static void Match(List<GameObject> siblings, string[] names, int index, List<GameObject> matches)
         {
-            if (go.name != names[index])
-                return;
-            if (index == names.Length - 1)
+            string name = names[index];
+            int k = 0;
+            int open = name.LastIndexOf('[');
+            if (open > 0 && name.EndsWith("]") && !siblings.Exists(go => go.name == name)
+                && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out k) && k > 0)
+                name = name.Substring(0, open);
+            else
+                k = 0;
+            int seen = 0;
+            foreach (GameObject go in siblings)
             {
-                matches.Add(go);
-                return;
+                if (go.name != name || (k > 0 && ++seen != k))
+                    continue;
+                if (index == names.Length - 1)
+                    matches.Add(go);
+                else
+                    Match(go.transform.m_Children.ConvertAll(child => child.m_GameObject), names, index + 1, matches);
             }
-            foreach (Transform child in go.transform.m_Children)
-                Match(child.m_GameObject, names, index + 1, matches);
         }
 
         public static List<string> Log
