@@ -95,8 +95,13 @@ namespace Jalnolin.Host
                 switch (words[0])
                 {
                     case "click":
-                        Report(output, line, EventSystem.Click(Target(rest)));
+                    {
+                        // A UI element gets the pointer's events; an object of the 3D scene the mouse
+                        // button, at the point where it shows.
+                        GameObject target = Target(rest);
+                        Report(output, line, Mouse.InWorld(target) ? Mouse.Click(target) : EventSystem.Click(target));
                         break;
+                    }
                     case "type":
                     {
                         string[] parts = rest.Split(new[] { ' ' }, 2);
@@ -222,7 +227,7 @@ namespace Jalnolin.Host
         private static void Report(TextWriter output, string line, bool taken)
         {
             if (!taken)
-                output.WriteLine(line + ": not taken (inactive or not interactable)");
+                output.WriteLine(line + ": not taken (inactive, not shown or not interactable)");
         }
 
         /// <summary>

@@ -134,33 +134,6 @@ namespace Jalnolin.Tests
             return go != null && go.activeInHierarchy;
         }
 
-        /// <summary>
-        /// The reader's click on the screen point where the world point shows (the main camera's
-        /// perspective).
-        /// </summary>
-        private static void ClickAt(Vector3 world)
-        {
-            Camera camera = Camera.main;
-            Vector3 local = camera.transform.InverseTransformPoint(world);
-            float tan = (float)Math.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float aspect = (float)Screen.width / Screen.height;
-            EngineHost.MousePosition = new Vector3(Screen.width * (0.5f + local.x / local.z / (tan * aspect) * 0.5f),
-                Screen.height * (0.5f + local.y / local.z / tan * 0.5f), 0);
-            EventSystem.Hover(null);
-            EngineHost.MouseDown(0);
-            EngineHost.Frame();
-            EngineHost.MouseUp(0);
-            EngineHost.Frame();
-        }
-
-        /// <summary>
-        /// The world point of a right page at page coordinates in mm (page centre 0, 200 mm page).
-        /// </summary>
-        private static Vector3 RightPage(float x, float y)
-        {
-            return Object.FindObjectsOfType<Jalnolin.Player.Display.Book>()[0].StaticRightPage.transform.position + new Vector3(x / 200f, y / 200f, 0);
-        }
-
         private static UniversalMediaPlayer[] Players()
         {
             return EngineHost.Find("MediaPlayerManager").transform.GetComponentsInChildren<UniversalMediaPlayer>();
@@ -223,25 +196,25 @@ namespace Jalnolin.Tests
             Assert.True(EngineHost.RunUntil(() => sound.clip != null, 10));
             UniversalMediaPlayer autoplay = Players().Single(p => p.IsPlaying);
 
-            ClickAt(RightPage(-50, 50));
+            host.Input("click " + TestHost.PathOf(elements[0]));
             Assert.True(sound.isPlaying);
 
             var text = (RectTransform)elements[1].transform;
             float start = text.anchoredPosition.x;
-            ClickAt(RightPage(50, 50));
+            host.Input("click " + TestHost.PathOf(elements[1]));
             EngineHost.RunFor(0.25f);
             Assert.InRange(text.anchoredPosition.x, start + 1, start + 199);
             EngineHost.RunFor(0.5f);
             Assert.Equal(start + 200, text.anchoredPosition.x, 1);
 
-            ClickAt(RightPage(-50, -50));
+            host.Input("click " + TestHost.PathOf(elements[2]));
             Assert.Contains(Link, EngineHost.OpenedUrls);
 
-            ClickAt(RightPage(50, -50));
+            host.Input("click " + TestHost.PathOf(elements[3]));
             UniversalMediaPlayer video = Players().Single(p => p.IsPlaying && p != autoplay);
             Assert.Equal(VideoLibrary.Instance.GetPath(4) + "/stream", video.Path);
 
-            ClickAt(RightPage(0, 0));
+            host.Input("click " + TestHost.PathOf(elements[4]));
             Assert.True(autoplay.IsPlaying);
             Assert.Single(EngineHost.OpenedUrls);
         }

@@ -19,7 +19,8 @@ namespace Jalnolin.Host
     /// <summary>
     /// The reader: book-player (preview and merged projects) and player-main (standalone), the four
     /// environment scenes, the VR module, and the standalone entry that loads a book file.
-    /// Geometry: the camera rig at the origin looks along +z at the book one unit ahead: pages are
+    /// Geometry: the camera rig at the origin looks along +z at the book 1.5 units ahead, where the
+    /// configured field of view (about 44 degrees at 16:9) takes in both pages: pages are
     /// unit quads (a box collider on a child of each page, as the page mesh's), left at x -0.5 and
     /// right at x 0.5. The rendering canvas with its two page cameras is far off to the side.
     /// </summary>
@@ -72,16 +73,18 @@ namespace Jalnolin.Host
                 var camera = Build.Add<Camera>(cameras.gameObject, "RenderCamera" + i);
                 camera.orthographic = true;
                 camera.targetTexture = new RenderTexture(2, 1, 16);
+                camera.cullingMask = 1 << LayerMask.NameToLayer("BookRender");
                 renderCameras.Add(camera);
             }
             Build.Set(cameras, "cameras", renderCameras);
+            // Each page material shows its half of a spread's texture: left pages the left half.
             var materials = new List<Material>();
             for (int i = 0; i < 4; i++)
-                materials.Add(new Material(Shader.Find("Unlit/Texture")) { name = "Page" + i });
+                materials.Add(new Material(Shader.Find("Unlit/Texture")) { name = "Page" + i, mainTextureScale = new Vector2(0.5f, 1f), mainTextureOffset = new Vector2(i % 2 * 0.5f, 0f) });
             Build.Set(cameras, "materials", materials);
 
             var adapter = new GameObject("RenderDisplayAdapter").AddComponent<RenderDisplayAdapter>();
-            adapter.transform.position = new Vector3(0, 0, 1);
+            adapter.transform.position = new Vector3(0, 0, 1.5f);
             Build.Set(adapter, "bookPrefab", BookPrefab());
 
             var media = new GameObject("MediaPlayerManager").AddComponent<MediaPlayerManager>();
@@ -211,13 +214,15 @@ namespace Jalnolin.Host
         /// </summary>
         private static GameObject SpreadPrefab()
         {
-            GameObject image = EngineHost.Prefab("Image", p => p.AddComponent<Jalnolin.Player.Rendering.Image>().gameObject.AddComponent<GifAnimator>());
-            GameObject text = EngineHost.Prefab("Text", p => p.AddComponent<Jalnolin.Player.Rendering.Text>());
-            GameObject video = EngineHost.Prefab("Video", p => p.AddComponent<Jalnolin.Player.Rendering.Video>());
+            // All on the layer the page cameras draw.
+            int layer = LayerMask.NameToLayer("BookRender");
+            GameObject image = EngineHost.Prefab("Image", p => { p.layer = layer; p.AddComponent<Jalnolin.Player.Rendering.Image>().gameObject.AddComponent<GifAnimator>(); });
+            GameObject text = EngineHost.Prefab("Text", p => { p.layer = layer; p.AddComponent<Jalnolin.Player.Rendering.Text>(); });
+            GameObject video = EngineHost.Prefab("Video", p => { p.layer = layer; p.AddComponent<Jalnolin.Player.Rendering.Video>(); });
             GameObject element = EngineHost.Prefab("Element", p =>
             {
                 p.AddComponent<RectTransform>();
-                p.layer = LayerMask.NameToLayer("BookRender");
+                p.layer = layer;
                 var component = p.AddComponent<Element>();
                 Build.Set(component, "imagePrefab", image);
                 Build.Set(component, "textPrefab", text);

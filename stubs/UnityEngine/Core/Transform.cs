@@ -144,7 +144,7 @@ namespace UnityEngine
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        internal Vector3 TransformPoint(Vector3 position)
+        public Vector3 TransformPoint(Vector3 position)
         {
             Vector3 p = m_LocalRotation * Vector3.Scale(m_LocalScale, position) + localPosition;
             return m_Parent == null ? p : m_Parent.TransformPoint(p);

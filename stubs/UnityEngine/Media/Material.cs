@@ -21,6 +21,11 @@ namespace UnityEngine
 
         public Texture mainTexture { get; set; }
 
+        // The part of the texture shown: its tiling (scale) and offset, in texture coordinates.
+        public Vector2 mainTextureOffset { get; set; }
+
+        public Vector2 mainTextureScale { get; set; } = new Vector2(1f, 1f);
+
         public float GetFloat(int nameID)
         {
             float value;
