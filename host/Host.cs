@@ -13,7 +13,7 @@ namespace Jalnolin.Host
 {
     /// <summary>
     /// Does Unity's part: the engine settings, the scene builders, the boot scene, the frame loop,
-    /// and the person's input lines (click, type, key, hold, release, drag, scroll, wait, menu, tree, quit).
+    /// and the person's input lines (click, type, key, hold, release, drag, scroll, wait, menu, set, tree, quit).
     /// </summary>
     public class Host
     {
@@ -158,6 +158,22 @@ namespace Jalnolin.Host
                         Menu(Target(parts[0]), parts.Length > 1 ? parts[1].Trim() : "");
                         break;
                     }
+                    case "set":
+                    {
+                        // PATH FIELD VALUE. Names may hold spaces: PATH is the first words that name an
+                        // object with a component whose serialized field the next word names; VALUE is
+                        // the rest (empty: an empty text).
+                        string[] parts = rest.Trim().Split(' ');
+                        for (int i = 1; ; i++)
+                        {
+                            if (i >= parts.Length)
+                                throw new ArgumentException("no object with a field at " + rest.Trim());
+                            GameObject target = EngineHost.Find(string.Join(" ", parts, 0, i));
+                            if (target != null && Set(target, parts[i], string.Join(" ", parts, i + 1, parts.Length - i - 1)))
+                                break;
+                        }
+                        break;
+                    }
                     case "tree":
                         output.Write(Tree(rest.Trim()));
                         break;
@@ -222,6 +238,31 @@ namespace Jalnolin.Host
                 }
             }
             throw new ArgumentException("no menu item " + item + " on " + target.name);
+        }
+
+        /// <summary>
+        /// Sets the serialized field (public or [SerializeField]) of that name on a component of the
+        /// object, as the inspector does, from the typed value: text, number, true/false or an enum
+        /// member. False when no component has such a field.
+        /// </summary>
+        private static bool Set(GameObject target, string field, string value)
+        {
+            foreach (Component component in target.transform.GetComponentsInChildren<Component>(true).Where(x => x.gameObject == target))
+            {
+                for (Type type = component.GetType(); type != null; type = type.BaseType)
+                {
+                    var info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
+                        System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                    if (info == null || !(info.IsPublic || info.IsDefined(typeof(SerializeField), true)) || info.IsNotSerialized)
+                        continue;
+                    Type kind = info.FieldType;
+                    info.SetValue(component, kind == typeof(string) ? value
+                        : kind.IsEnum ? Enum.Parse(kind, value.Trim(), true)
+                        : Convert.ChangeType(value.Trim(), kind, CultureInfo.InvariantCulture));
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static void Report(TextWriter output, string line, bool taken)

@@ -113,14 +113,13 @@ namespace Jalnolin.Tests
         public void OverwriteStateSavesTheTextThenStateTxtAsStatusesOfTheEpisode()
         {
             var host = OpenCoverInEditor();
-            var manipulator = EngineHost.Find("StateManipulator").GetComponent<StateManipulator>();
             // The inspector's fields, as the developer fills them.
-            Build.Set(manipulator, "episodeId", "2");
-            manipulator.state = "{\"Name\": \"typed\"}";
+            host.Input("set StateManipulator episodeId 2");
+            host.Input("set StateManipulator state {\"Name\": \"typed\"}");
             host.Input("menu StateManipulator OverwriteState");
             Wait(() => EngineHost.Log.Contains("State overwritten"));
 
-            manipulator.state = "";
+            host.Input("set StateManipulator state");
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "state.txt"), "{\"Name\": \"from file\"}");
             host.Input("menu StateManipulator OverwriteState");
             Wait(() => EngineHost.Log.Count(x => x == "State overwritten") == 2);
