@@ -13,7 +13,7 @@ namespace Jalnolin.Host
 {
     /// <summary>
     /// Does Unity's part: the engine settings, the scene builders, the boot scene, the frame loop,
-    /// and the person's input lines (click, type, key, hold, release, drag, scroll, wait, menu, set, tree, quit).
+    /// and the person's input lines (click, type, select, key, hold, release, drag, scroll, wait, menu, set, tree, quit).
     /// </summary>
     public class Host
     {
@@ -132,6 +132,15 @@ namespace Jalnolin.Host
                         string drop = string.Join(" ", parts, i + 2, parts.Length - i - 2);
                         GameObject target = Target(string.Join(" ", parts, 0, i));
                         Report(output, line, drop.Length > 0 ? EventSystem.Drag(target, delta, () => Target(drop)) : EventSystem.Drag(target, delta));
+                        break;
+                    }
+                    case "select":
+                    {
+                        // PATH START END: the characters START to END of an input field.
+                        string[] parts = rest.Trim().Split(' ');
+                        int n = parts.Length;
+                        Report(output, line, EventSystem.SelectText(Target(string.Join(" ", parts, 0, n - 2)),
+                            int.Parse(parts[n - 2], CultureInfo.InvariantCulture), int.Parse(parts[n - 1], CultureInfo.InvariantCulture)));
                         break;
                     }
                     case "scroll":

@@ -109,10 +109,10 @@ namespace Jalnolin.Tests
             Assert.DoesNotContain("<mark=#ff000033>fox</mark>", preview);
 
             // The person selects "fox", makes it bold, selects it again and colours it red.
-            Select(field, 4, 7);
+            host.Input("select BookAuth/UI/TextEditor/inputField 4 7");
             host.Input("click BookAuth/UI/TextEditor/FontStyler/boldButton");
             Assert.StartsWith("The <b>fox</b> sees", field.text);
-            Select(field, 7, 10);
+            host.Input("select BookAuth/UI/TextEditor/inputField 7 10");
             host.Input("click BookAuth/UI/TextEditor/FontStyler/colorButton");
             Get<ColorPicker>("BookAuth/UI/ColorPickerWindow/colorPicker").CurrentColor = Color.red;
             host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
@@ -122,16 +122,6 @@ namespace Jalnolin.Tests
 
             Assert.False(Shown("BookAuth/UI/TextEditor"));
             Assert.Equal(field.text, ((Framework.Elements.Text)element.Data).DisplayedText);
-        }
-
-        /// <summary>
-        /// A selection made with the mouse in the field.
-        /// </summary>
-        private static void Select(UnityEngine.UI.InputField field, int from, int to)
-        {
-            Build.Set(field, "m_CaretPosition", from);
-            Build.Set(field, "m_CaretSelectPosition", to);
-            EngineHost.RunFrames(1);
         }
 
         [Fact]

@@ -24,6 +24,10 @@
 //       Clicks target's InputField, which selects its text, types text one character at a time
 //       (onValueChanged each time, nothing past characterLimit), then ends the edit (onEndEdit).
 //       False when target has no active, interactable InputField.
+//   bool EventSystem.SelectText(GameObject target, int start, int end)
+//       Clicks target's InputField unless it has the focus, then selects its characters from start
+//       to end (anchor and focus ends, as a drag across them leaves them); the field keeps the
+//       focus. False as for Type.
 // The mouse wheel is Input.mouseScrollDelta (the code reads it there, no scroll handler exists).
 using System;
 using System.Collections.Generic;
@@ -117,6 +121,16 @@ namespace UnityEngine.EventSystems
             foreach (char c in text)
                 field.Append(c);
             field.DeactivateInputField();
+            return true;
+        }
+
+        public static bool SelectText(GameObject target, int start, int end)
+        {
+            UI.InputField field = target != null ? target.GetComponent<UI.InputField>() : null;
+            if (field == null || !field.IsActive() || !field.IsInteractable() || (!field.isFocused && !Click(target)))
+                return false;
+            field.ActivateInputField();
+            field.SetSelection(start, end);
             return true;
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.UI.InputField: its text with onValueChanged, the caret and
 // selection, characterLimit, and focus. Selecting the field (a click) focuses it and selects all
-// its text; losing focus ends the edit and fires onEndEdit. EventSystem.Type types into it.
+// its text; losing focus ends the edit and fires onEndEdit. EventSystem.Type types into it,
+// EventSystem.SelectText selects part of its text.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -110,6 +111,16 @@ namespace UnityEngine.UI
             m_AllowInput = false;
             m_CaretPosition = m_CaretSelectPosition = 0;
             m_OnEndEdit.Invoke(m_Text);
+        }
+
+        // A selection made with the mouse or the arrow keys while focused: anchor and focus ends,
+        // held within the text.
+        internal void SetSelection(int anchor, int focus)
+        {
+            if (!m_AllowInput)
+                return;
+            m_CaretPosition = Math.Max(0, Math.Min(anchor, m_Text.Length));
+            m_CaretSelectPosition = Math.Max(0, Math.Min(focus, m_Text.Length));
         }
 
         // One typed character: it replaces the selection, or is dropped at the character limit.
