@@ -114,7 +114,7 @@ namespace Jalnolin.Tests
             Assert.StartsWith("The <b>fox</b> sees", field.text);
             host.Input("select BookAuth/UI/TextEditor/inputField 7 10");
             host.Input("click BookAuth/UI/TextEditor/FontStyler/colorButton");
-            Get<ColorPicker>("BookAuth/UI/ColorPickerWindow/colorPicker").CurrentColor = Color.red;
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #FF0000");
             host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
             // The tags count against the limit too, so the end of the text is cut.
             Assert.Equal("The <b><color=#FF0000FF>fox</color></b> ", field.text);
@@ -138,6 +138,11 @@ namespace Jalnolin.Tests
             Assert.False(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().IsBold);
             Undo();
             Assert.Equal(size, selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().FontSize);
+            host.Input("click BookAuth/Toolbar/TextToolbar/outlineOptionsToggle");
+            host.Input("click BookAuth/Toolbar/TextToolbar/outlineOptionsPopup/colorButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #00FF00");
+            host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
+            Assert.Equal(new Color(0f, 1f, 0f, 1f), selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().OutlineColor);
 
             UiElement image = SelectImage();
             var imageData = (Framework.Elements.Image)image.Data;
@@ -274,8 +279,12 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/BackgroundToolbar/bookBackgroundButton");
             Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));
             host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            host.Input("click BookAuth/UI/ImageSelector/tintButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #3366CC");
+            host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
             host.Input("click BookAuth/UI/ImageSelector/okButton");
             Assert.Equal(1, Book().Settings.Background.Value.ImageId);
+            Assert.Equal(new Color(0.2f, 0.4f, 0.8f, 1f), Book().Settings.Background.Value.Tint);
             host.Input("click BookAuth/BackgroundToolbar/resetThemeButton");
             Assert.Equal(BackgroundSettings.Default.ImageId, Book().Settings.Background.Value.ImageId);
 
