@@ -13,7 +13,8 @@ namespace Jalnolin.Host
 {
     /// <summary>
     /// Does Unity's part: the engine settings, the scene builders, the boot scene, the frame loop,
-    /// and the person's input lines (click, type, select, key, hold, release, drag, scroll, wait, menu, set, tree, quit).
+    /// and the person's input lines (click, type, select, key, hold, release, drag, scroll, button, pose, axis, wait, menu,
+    /// set, tree, quit).
     /// </summary>
     public class Host
     {
@@ -158,6 +159,33 @@ namespace Jalnolin.Host
                     case "release":
                         EngineHost.KeyUp(Key(rest));
                         break;
+                    case "button":
+                    {
+                        // NAME down|up: a button of the Touch controllers (OVRInput.RawButton).
+                        string[] parts = rest.Trim().Split(' ');
+                        if (parts.Length != 2 || (parts[1] != "down" && parts[1] != "up"))
+                            throw new ArgumentException("button NAME down|up");
+                        OVRInput.SetButton((OVRInput.RawButton)Enum.Parse(typeof(OVRInput.RawButton), parts[0], true), parts[1] == "down");
+                        break;
+                    }
+                    case "pose":
+                    {
+                        // LTouch|RTouch X Y Z [PITCH YAW ROLL]: a Touch controller's place in the camera
+                        // rig, and its turn in degrees.
+                        string[] parts = rest.Trim().Split(' ');
+                        var position = new Vector3(Number(parts[1]), Number(parts[2]), Number(parts[3]));
+                        OVRInput.SetPose((OVRInput.Controller)Enum.Parse(typeof(OVRInput.Controller), parts[0], true), position,
+                            parts.Length > 4 ? Quaternion.Euler(Number(parts[4]), Number(parts[5]), Number(parts[6])) : Quaternion.Euler(0f, 0f, 0f));
+                        break;
+                    }
+                    case "axis":
+                    {
+                        // NAME VALUE: an input axis for the next frame (a stick pushed, a mouse moved);
+                        // NAME may hold a space, as "Mouse X".
+                        int last = rest.Trim().LastIndexOf(' ');
+                        EngineHost.SetAxis(rest.Trim().Substring(0, last), Number(rest.Trim().Substring(last + 1)));
+                        break;
+                    }
                     case "wait":
                         wait = Number(rest);
                         break;

@@ -224,38 +224,31 @@ namespace Jalnolin.Tests
         {
             var adapter = Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"), vr: true);
             Transform rig = Camera.main.transform.parent;
-            OVRInput.SetPose(OVRInput.Controller.LTouch, new Vector3(0, 0, 1), Quaternion.Euler(0, 0, 0));
-            EngineHost.Frame();
+            host.Input("pose LTouch 0 0 1");
             Assert.Same(VRController.instance.LeftHand, Object.FindObjectsOfType<Jalnolin.Player.Display.Book>()[0].transform.parent);
             Assert.Same(rig, VRController.instance.LeftHand.parent);
 
-            EngineHost.SetAxis("LHandJoystickX", 1);
-            EngineHost.Frame();
-            EngineHost.RunFor(Scenes.PageTurnSeconds + 0.1f);
+            host.Input("axis LHandJoystickX 1");
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
             Assert.Equal(1, adapter.CurrentSpreadIndex);
 
             // The right hand points at the middle of the right page, where spread 1's text links.
-            OVRInput.SetPose(OVRInput.Controller.RTouch, new Vector3(0.5f, 0, 0), Quaternion.Euler(0, 0, 0));
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.A, true);
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.A, false);
+            host.Input("pose RTouch 0.5 0 0");
+            host.Input("button A down");
+            host.Input("button A up");
             Assert.Contains(Link + 1, EngineHost.OpenedUrls);
 
-            Vector3 next = EngineHost.Find("PlayerUi/NextPageButton").transform.position;
-            OVRInput.SetPose(OVRInput.Controller.RTouch, rig.InverseTransformPoint(next) - new Vector3(0, 0, 5), Quaternion.Euler(0, 0, 0));
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.A, true);
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.A, false);
-            EngineHost.RunFor(Scenes.PageTurnSeconds + 0.1f);
+            Vector3 next = rig.InverseTransformPoint(EngineHost.Find("PlayerUi/NextPageButton").transform.position) - new Vector3(0, 0, 5);
+            host.Input(FormattableString.Invariant($"pose RTouch {next.x} {next.y} {next.z}"));
+            host.Input("button A down");
+            host.Input("button A up");
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
             Assert.Equal(2, adapter.CurrentSpreadIndex);
 
-            OVRInput.SetPose(OVRInput.Controller.RTouch, new Vector3(3, 0, 3), Quaternion.Euler(90, 0, 0));
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.B, true);
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.B, false);
+            // Pointing down at the ground, B moves the rig there.
+            host.Input("pose RTouch 3 0 3 90 0 0");
+            host.Input("button B down");
+            host.Input("button B up");
             Assert.Equal(3f, rig.position.x, 2);
             Assert.Equal(-0.4f, rig.position.y, 2);
             Assert.Equal(3f, rig.position.z, 2);
