@@ -188,6 +188,31 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void AfterTheIntroARightDragTurnsTheCameraWhichEasesBackOnRelease()
+        {
+            Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"));
+            Transform camera = Camera.main.transform;
+            // During the intro the mouse does not move the camera.
+            host.Input("hold Mouse1");
+            host.Input("axis Mouse X 30");
+            Assert.Equal(0f, camera.forward.x, 3);
+            host.Input("release Mouse1");
+
+            host.Input("wait " + Scenes.CameraIntroSeconds);
+            host.Input("hold Mouse1");
+            host.Input("axis Mouse X 30");
+            host.Input("axis Mouse Y 10");
+            // From the middle of the box 0.3 of its width right and 0.1 of its height up, 1.5 ahead.
+            Vector3 look = new Vector3(0.6f, 0.1f, 1.5f).normalized;
+            Assert.Equal(look.x, camera.forward.x, 3);
+            Assert.Equal(look.y, camera.forward.y, 3);
+            host.Input("release Mouse1");
+            host.Input("wait 2");
+            Assert.Equal(0f, camera.forward.x, 3);
+            Assert.Equal(0f, camera.forward.y, 3);
+        }
+
+        [Fact]
         public void ClickedElementsPlayTheirSoundAnimationLinkAndVideo()
         {
             Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"));

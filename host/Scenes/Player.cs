@@ -38,6 +38,11 @@ namespace Jalnolin.Host
         public const float PageTurnSeconds = 1f;
 
         /// <summary>
+        /// Seconds the camera's intro clip runs before the mouse may turn the camera.
+        /// </summary>
+        public const float CameraIntroSeconds = 2f;
+
+        /// <summary>
         /// The book file the standalone entry reads (AutoBookLoader's TextAsset); null: none.
         /// </summary>
         public static string BookFile;
@@ -51,7 +56,17 @@ namespace Jalnolin.Host
             var mainCamera = Build.Add<Camera>(rig, "Main Camera");
             mainCamera.gameObject.AddComponent<CameraFOV>();
             var mouseLook = mainCamera.gameObject.AddComponent<MouseLook>();
-            Build.Set(mouseLook, "cameraAnimator", mainCamera.gameObject.AddComponent<Animator>());
+            // The camera's intro clip ends in the event that hands the camera to the mouse. A right
+            // drag turns it toward a point in a box around the book; it eases back to the rig's view.
+            var cameraAnimator = mainCamera.gameObject.AddComponent<Animator>();
+            cameraAnimator.AddEntryState("CameraIntro", CameraIntroSeconds, "StartController");
+            Build.Set(mouseLook, "cameraAnimator", cameraAnimator);
+            Build.Set(mouseLook, "bookCameraTransform", rig.transform);
+            Build.Set(mouseLook, "z", 1.5f);
+            Build.Set(mouseLook, "minXRotation", -1f);
+            Build.Set(mouseLook, "maxXRotation", 1f);
+            Build.Set(mouseLook, "minYRotation", -0.5f);
+            Build.Set(mouseLook, "maxYRotation", 0.5f);
 
             new GameObject("InputManager").AddComponent<InputManager>();
             new GameObject("PlaylistPlayer").AddComponent<PlaylistPlayer>();

@@ -43,6 +43,7 @@
 //                            input, log, opened URLs, quit flag; settings and prefabs stay
 // Input for the next frame (down/up flags, scroll and axes last one frame; held keys/buttons until released)
 //   void KeyDown(KeyCode key), KeyUp(KeyCode key), MouseDown(int button), MouseUp(int button)
+//                            (KeyCode.Mouse0..Mouse2 are the mouse buttons, as in Unity)
 //   Vector3 MousePosition; Vector2 MouseScrollDelta; void SetAxis(string name, float value)
 // Looking at the objects
 //   List<GameObject> Roots()          root objects of the loaded scenes, DontDestroyOnLoad ones last
@@ -136,12 +137,16 @@ namespace UnityEngine
         {
             Input.s_Held.Add(key);
             Input.s_Down.Add(key);
+            if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2)
+                MouseDown(key - KeyCode.Mouse0);
         }
 
         public static void KeyUp(KeyCode key)
         {
             Input.s_Held.Remove(key);
             Input.s_Up.Add(key);
+            if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2)
+                MouseUp(key - KeyCode.Mouse0);
         }
 
         public static void MouseDown(int button)

@@ -100,6 +100,9 @@ namespace UnityEngine
         LeftControl = 306,
         RightAlt = 307,
         LeftAlt = 308,
-        LeftCommand = 310
+        LeftCommand = 310,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325
     }
 }

@@ -6,6 +6,9 @@
 //       animationEvent is sent, as the state's clip would send it, to every script on the animator's object that
 //       has such a method (private ones too); null animationEvent: no event. A trigger with no transition stays
 //       set, as in Unity. Instantiate copies the transitions.
+//   animator.AddEntryState(string state, float seconds, string animationEvent)
+//       the controller's default state, for an animator built with its scene: entered at once, and its clip's
+//       animationEvent is sent after seconds, as for a transition
 //   string animator.CurrentState    the state last entered ("" before any)
 //   bool animator.IsSet(string trigger), animator.GetBool(string name)    what the code set
 using System.Collections.Generic;
@@ -49,6 +52,11 @@ namespace UnityEngine
                 return;
             }
             triggers.Remove(id);
+            Enter(transition);
+        }
+
+        private void Enter(AnimatorTransition transition)
+        {
             CurrentState = transition.state;
             if (transition.animationEvent == null)
                 return;
@@ -71,6 +79,11 @@ namespace UnityEngine
         public bool IsSet(string trigger)
         {
             return triggers.Contains(StringToHash(trigger));
+        }
+
+        public void AddEntryState(string state, float seconds, string animationEvent)
+        {
+            Enter(new AnimatorTransition { state = state, seconds = seconds, animationEvent = animationEvent });
         }
 
         public void AddTransition(string trigger, string state, float seconds, string animationEvent)
