@@ -13,13 +13,21 @@ namespace Jalnolin.Host
     public static class Mouse
     {
         /// <summary>
-        /// True for an object of the 3D scene: one without a RectTransform, or one on a layer a
-        /// camera draws into a texture (a page element of the reader).
+        /// True for an object of the 3D scene: one without a RectTransform or pointer handlers
+        /// (on it or its parents), or one on a layer a camera draws into a texture (a page element
+        /// of the reader).
         /// </summary>
         public static bool InWorld(GameObject target)
         {
             if (!(target.transform is RectTransform))
+            {
+                for (Transform t = target.transform; t != null; t = t.parent)
+                {
+                    if (t.GetComponent<IEventSystemHandler>() != null)
+                        return false;
+                }
                 return true;
+            }
             foreach (Camera camera in Object.FindObjectsOfType<Camera>())
             {
                 if (camera.targetTexture != null && (camera.cullingMask & (1 << target.layer)) != 0)
