@@ -13,7 +13,8 @@ namespace Jalnolin.Host
 {
     /// <summary>
     /// Does Unity's part: the engine settings, the scene builders, the boot scene, the frame loop,
-    /// and the person's input lines (click, type, key, hold, release, drag, scroll, wait, menu, tree, quit).
+    /// and the person's input lines (click, type, select, key, hold, release, drag, scroll, button, pose, axis, wait, menu,
+    /// set, tree, quit).
     /// </summary>
     public class Host
     {
@@ -103,8 +104,13 @@ namespace Jalnolin.Host
                 switch (words[0])
                 {
                     case "click":
-                        Report(output, line, EventSystem.Click(Target(rest)));
+                    {
+                        // A UI element gets the pointer's events; an object of the 3D scene the mouse
+                        // button, at the point where it shows.
+                        GameObject target = Target(rest);
+                        Report(output, line, Mouse.InWorld(target) ? Mouse.Click(target) : EventSystem.Click(target));
                         break;
+                    }
                     case "type":
                     {
                         string[] parts = rest.Split(new[] { ' ' }, 2);
@@ -137,6 +143,15 @@ namespace Jalnolin.Host
                         Report(output, line, drop.Length > 0 ? EventSystem.Drag(target, delta, () => Target(drop)) : EventSystem.Drag(target, delta));
                         break;
                     }
+                    case "select":
+                    {
+                        // PATH START END: the characters START to END of an input field.
+                        string[] parts = rest.Trim().Split(' ');
+                        int n = parts.Length;
+                        Report(output, line, EventSystem.SelectText(Target(string.Join(" ", parts, 0, n - 2)),
+                            int.Parse(parts[n - 2], CultureInfo.InvariantCulture), int.Parse(parts[n - 1], CultureInfo.InvariantCulture)));
+                        break;
+                    }
                     case "scroll":
                     {
                         // An optional PATH: the pointer is over it while the wheel turns.
@@ -152,6 +167,33 @@ namespace Jalnolin.Host
                     case "release":
                         EngineHost.KeyUp(Key(rest));
                         break;
+                    case "button":
+                    {
+                        // NAME down|up: a button of the Touch controllers (OVRInput.RawButton).
+                        string[] parts = rest.Trim().Split(' ');
+                        if (parts.Length != 2 || (parts[1] != "down" && parts[1] != "up"))
+                            throw new ArgumentException("button NAME down|up");
+                        OVRInput.SetButton((OVRInput.RawButton)Enum.Parse(typeof(OVRInput.RawButton), parts[0], true), parts[1] == "down");
+                        break;
+                    }
+                    case "pose":
+                    {
+                        // LTouch|RTouch X Y Z [PITCH YAW ROLL]: a Touch controller's place in the camera
+                        // rig, and its turn in degrees.
+                        string[] parts = rest.Trim().Split(' ');
+                        var position = new Vector3(Number(parts[1]), Number(parts[2]), Number(parts[3]));
+                        OVRInput.SetPose((OVRInput.Controller)Enum.Parse(typeof(OVRInput.Controller), parts[0], true), position,
+                            parts.Length > 4 ? Quaternion.Euler(Number(parts[4]), Number(parts[5]), Number(parts[6])) : Quaternion.Euler(0f, 0f, 0f));
+                        break;
+                    }
+                    case "axis":
+                    {
+                        // NAME VALUE: an input axis for the next frame (a stick pushed, a mouse moved);
+                        // NAME may hold a space, as "Mouse X".
+                        int last = rest.Trim().LastIndexOf(' ');
+                        EngineHost.SetAxis(rest.Trim().Substring(0, last), Number(rest.Trim().Substring(last + 1)));
+                        break;
+                    }
                     case "wait":
                         wait = Number(rest);
                         break;
@@ -159,6 +201,22 @@ namespace Jalnolin.Host
                     {
                         string[] parts = rest.Split(new[] { ' ' }, 2);
                         Menu(Target(parts[0]), parts.Length > 1 ? parts[1].Trim() : "");
+                        break;
+                    }
+                    case "set":
+                    {
+                        // PATH FIELD VALUE. Names may hold spaces: PATH is the first words that name an
+                        // object with a component whose serialized field the next word names; VALUE is
+                        // the rest (empty: an empty text).
+                        string[] parts = rest.Trim().Split(' ');
+                        for (int i = 1; ; i++)
+                        {
+                            if (i >= parts.Length)
+                                throw new ArgumentException("no object with a field at " + rest.Trim());
+                            GameObject target = EngineHost.Find(string.Join(" ", parts, 0, i));
+                            if (target != null && Set(target, parts[i], string.Join(" ", parts, i + 1, parts.Length - i - 1)))
+                                break;
+                        }
                         break;
                     }
                     case "tree":
@@ -227,10 +285,35 @@ namespace Jalnolin.Host
             throw new ArgumentException("no menu item " + item + " on " + target.name);
         }
 
+        /// <summary>
+        /// Sets the serialized field (public or [SerializeField]) of that name on a component of the
+        /// object, as the inspector does, from the typed value: text, number, true/false or an enum
+        /// member. False when no component has such a field.
+        /// </summary>
+        private static bool Set(GameObject target, string field, string value)
+        {
+            foreach (Component component in target.transform.GetComponentsInChildren<Component>(true).Where(x => x.gameObject == target))
+            {
+                for (Type type = component.GetType(); type != null; type = type.BaseType)
+                {
+                    var info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
+                        System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                    if (info == null || !(info.IsPublic || info.IsDefined(typeof(SerializeField), true)) || info.IsNotSerialized)
+                        continue;
+                    Type kind = info.FieldType;
+                    info.SetValue(component, kind == typeof(string) ? value
+                        : kind.IsEnum ? Enum.Parse(kind, value.Trim(), true)
+                        : Convert.ChangeType(value.Trim(), kind, CultureInfo.InvariantCulture));
+                    return true;
+                }
+            }
+            return false;
+        }
+
         private static void Report(TextWriter output, string line, bool taken)
         {
             if (!taken)
-                output.WriteLine(line + ": not taken (inactive or not interactable)");
+                output.WriteLine(line + ": not taken (inactive, not shown or not interactable)");
         }
 
         /// <summary>
@@ -260,7 +343,7 @@ namespace Jalnolin.Host
         {
             if (!go.activeInHierarchy)
                 return;
-            text.Append(' ', depth * 2).Append(go.name);
+            text.Append(' ', depth * 2).Append(Step(go));
             var menu = go.GetComponent<Jalnolin.Common.Ui.MenuBehaviour>();
             if (menu != null && !menu.IsOpen)
             {
@@ -277,6 +360,16 @@ namespace Jalnolin.Host
             text.AppendLine();
             foreach (Transform child in go.transform)
                 Print(child.gameObject, depth + 1, text);
+        }
+
+        /// <summary>
+        /// The object's step in a path: its name, and "[k]" (from 1) where siblings share the name.
+        /// </summary>
+        private static string Step(GameObject go)
+        {
+            var siblings = go.transform.parent != null ? go.transform.parent.Cast<Transform>().Select(x => x.gameObject).ToList() : EngineHost.Roots();
+            var named = siblings.Where(x => x.name == go.name).ToList();
+            return named.Count > 1 ? go.name + "[" + (named.IndexOf(go) + 1) + "]" : go.name;
         }
 
         private static string State(Component component)

@@ -28,13 +28,7 @@ namespace Jalnolin.Tests
         {
             Host.Host host = TestHost.Start(url, ApplicationMode.Authoring);
             host.SignIn();
-            GameObject entry = EngineHost.Find("Login/ProjectChooser/entryContainer").transform
-                .GetComponentsInChildren<UnityEngine.UI.Text>(false).First(x => x.text == "The Fox and the Moon").transform.parent.gameObject;
-            Assert.True(EventSystem.Click(entry));
-            host.Input("click Login/ProjectChooser/okButton");
-            Wait(() => TestHost.Open("Login/EpisodeChooser"));
-            host.Input("click Login/EpisodeChooser/entryContainer/entryPrefab(Clone)");
-            host.Input("click Login/EpisodeChooser/okButton");
+            host.ChooseFirstProject();
             Wait(() => EngineHost.Find("Saving") != null && Build.Get(EngineHost.Find("Saving").GetComponent<Jalnolin.Authoring.Ui.BookSaver>(), "bookData") != null);
             return host;
         }
@@ -95,14 +89,13 @@ namespace Jalnolin.Tests
         public void OverwriteStateSavesTheTextThenStateTxtAsStatusesOfTheEpisode()
         {
             var host = OpenCoverInEditor();
-            var manipulator = EngineHost.Find("StateManipulator").GetComponent<StateManipulator>();
             // The inspector's fields, as the developer fills them.
-            Build.Set(manipulator, "episodeId", "2");
-            manipulator.state = "{\"Name\": \"typed\"}";
+            host.Input("set StateManipulator episodeId 2");
+            host.Input("set StateManipulator state {\"Name\": \"typed\"}");
             host.Input("menu StateManipulator OverwriteState");
             Wait(() => EngineHost.Log.Contains("State overwritten"));
 
-            manipulator.state = "";
+            host.Input("set StateManipulator state");
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "state.txt"), "{\"Name\": \"from file\"}");
             host.Input("menu StateManipulator OverwriteState");
             Wait(() => EngineHost.Log.Count(x => x == "State overwritten") == 2);

@@ -106,33 +106,6 @@ namespace Jalnolin.Tests
             return go != null && go.activeInHierarchy;
         }
 
-        /// <summary>
-        /// The reader's click on the screen point where the world point shows (the main camera's
-        /// perspective).
-        /// </summary>
-        private static void ClickAt(Vector3 world)
-        {
-            Camera camera = Camera.main;
-            Vector3 local = camera.transform.InverseTransformPoint(world);
-            float tan = (float)Math.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float aspect = (float)Screen.width / Screen.height;
-            EngineHost.MousePosition = new Vector3(Screen.width * (0.5f + local.x / local.z / (tan * aspect) * 0.5f),
-                Screen.height * (0.5f + local.y / local.z / tan * 0.5f), 0);
-            EventSystem.Hover(null);
-            EngineHost.MouseDown(0);
-            EngineHost.Frame();
-            EngineHost.MouseUp(0);
-            EngineHost.Frame();
-        }
-
-        /// <summary>
-        /// The world point of a right page at page coordinates in mm (page centre 0, 200 mm page).
-        /// </summary>
-        private static Vector3 RightPage(float x, float y)
-        {
-            return Object.FindObjectsOfType<Jalnolin.Player.Display.Book>()[0].StaticRightPage.transform.position + new Vector3(x / 200f, y / 200f, 0);
-        }
-
         private static UniversalMediaPlayer[] Players()
         {
             return EngineHost.Find("MediaPlayerManager").transform.GetComponentsInChildren<UniversalMediaPlayer>();
@@ -187,6 +160,31 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void AfterTheIntroARightDragTurnsTheCameraWhichEasesBackOnRelease()
+        {
+            Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"));
+            Transform camera = Camera.main.transform;
+            // During the intro the mouse does not move the camera.
+            host.Input("hold Mouse1");
+            host.Input("axis Mouse X 30");
+            Assert.Equal(0f, camera.forward.x, 3);
+            host.Input("release Mouse1");
+
+            host.Input("wait " + Scenes.CameraIntroSeconds);
+            host.Input("hold Mouse1");
+            host.Input("axis Mouse X 30");
+            host.Input("axis Mouse Y 10");
+            // From the middle of the box 0.3 of its width right and 0.1 of its height up, 1.5 ahead.
+            Vector3 look = new Vector3(0.6f, 0.1f, 1.5f).normalized;
+            Assert.Equal(look.x, camera.forward.x, 3);
+            Assert.Equal(look.y, camera.forward.y, 3);
+            host.Input("release Mouse1");
+            host.Input("wait 2");
+            Assert.Equal(0f, camera.forward.x, 3);
+            Assert.Equal(0f, camera.forward.y, 3);
+        }
+
+        [Fact]
         public void ClickedElementsPlayTheirSoundAnimationLinkAndVideo()
         {
             Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"));
@@ -195,25 +193,25 @@ namespace Jalnolin.Tests
             Assert.True(EngineHost.RunUntil(() => sound.clip != null, 10));
             UniversalMediaPlayer autoplay = Players().Single(p => p.IsPlaying);
 
-            ClickAt(RightPage(-50, 50));
+            host.Input("click " + TestHost.PathOf(elements[0]));
             Assert.True(sound.isPlaying);
 
             var text = (RectTransform)elements[1].transform;
             float start = text.anchoredPosition.x;
-            ClickAt(RightPage(50, 50));
+            host.Input("click " + TestHost.PathOf(elements[1]));
             EngineHost.RunFor(0.25f);
             Assert.InRange(text.anchoredPosition.x, start + 1, start + 199);
             EngineHost.RunFor(0.5f);
             Assert.Equal(start + 200, text.anchoredPosition.x, 1);
 
-            ClickAt(RightPage(-50, -50));
+            host.Input("click " + TestHost.PathOf(elements[2]));
             Assert.Contains(Link, EngineHost.OpenedUrls);
 
-            ClickAt(RightPage(50, -50));
+            host.Input("click " + TestHost.PathOf(elements[3]));
             UniversalMediaPlayer video = Players().Single(p => p.IsPlaying && p != autoplay);
             Assert.Equal(VideoLibrary.Instance.GetPath(4) + "/stream", video.Path);
 
-            ClickAt(RightPage(0, 0));
+            host.Input("click " + TestHost.PathOf(elements[4]));
             Assert.True(autoplay.IsPlaying);
             Assert.Single(EngineHost.OpenedUrls);
         }
@@ -223,38 +221,31 @@ namespace Jalnolin.Tests
         {
             var adapter = Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"), vr: true);
             Transform rig = Camera.main.transform.parent;
-            OVRInput.SetPose(OVRInput.Controller.LTouch, new Vector3(0, 0, 1), Quaternion.Euler(0, 0, 0));
-            EngineHost.Frame();
+            host.Input("pose LTouch 0 0 1");
             Assert.Same(VRController.instance.LeftHand, Object.FindObjectsOfType<Jalnolin.Player.Display.Book>()[0].transform.parent);
             Assert.Same(rig, VRController.instance.LeftHand.parent);
 
-            EngineHost.SetAxis("LHandJoystickX", 1);
-            EngineHost.Frame();
-            EngineHost.RunFor(Scenes.PageTurnSeconds + 0.1f);
+            host.Input("axis LHandJoystickX 1");
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
             Assert.Equal(1, adapter.CurrentSpreadIndex);
 
             // The right hand points at the middle of the right page, where spread 1's text links.
-            OVRInput.SetPose(OVRInput.Controller.RTouch, new Vector3(0.5f, 0, 0), Quaternion.Euler(0, 0, 0));
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.A, true);
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.A, false);
+            host.Input("pose RTouch 0.5 0 0");
+            host.Input("button A down");
+            host.Input("button A up");
             Assert.Contains(Link + 1, EngineHost.OpenedUrls);
 
-            Vector3 next = EngineHost.Find("PlayerUi/NextPageButton").transform.position;
-            OVRInput.SetPose(OVRInput.Controller.RTouch, rig.InverseTransformPoint(next) - new Vector3(0, 0, 5), Quaternion.Euler(0, 0, 0));
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.A, true);
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.A, false);
-            EngineHost.RunFor(Scenes.PageTurnSeconds + 0.1f);
+            Vector3 next = rig.InverseTransformPoint(EngineHost.Find("PlayerUi/NextPageButton").transform.position) - new Vector3(0, 0, 5);
+            host.Input(FormattableString.Invariant($"pose RTouch {next.x} {next.y} {next.z}"));
+            host.Input("button A down");
+            host.Input("button A up");
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
             Assert.Equal(2, adapter.CurrentSpreadIndex);
 
-            OVRInput.SetPose(OVRInput.Controller.RTouch, new Vector3(3, 0, 3), Quaternion.Euler(90, 0, 0));
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.B, true);
-            EngineHost.Frame();
-            OVRInput.SetButton(OVRInput.RawButton.B, false);
+            // Pointing down at the ground, B moves the rig there.
+            host.Input("pose RTouch 3 0 3 90 0 0");
+            host.Input("button B down");
+            host.Input("button B up");
             Assert.Equal(3f, rig.position.x, 2);
             Assert.Equal(-0.4f, rig.position.y, 2);
             Assert.Equal(3f, rig.position.z, 2);

@@ -97,12 +97,12 @@ namespace Jalnolin.Tests
             Assert.DoesNotContain("<mark=#ff000033>fox</mark>", preview);
 
             // The person selects "fox", makes it bold, selects it again and colours it red.
-            Select(field, 4, 7);
+            host.Input("select BookAuth/UI/TextEditor/inputField 4 7");
             host.Input("click BookAuth/UI/TextEditor/FontStyler/boldButton");
             Assert.StartsWith("The <b>fox</b> sees", field.text);
-            Select(field, 7, 10);
+            host.Input("select BookAuth/UI/TextEditor/inputField 7 10");
             host.Input("click BookAuth/UI/TextEditor/FontStyler/colorButton");
-            Get<ColorPicker>("BookAuth/UI/ColorPickerWindow/colorPicker").CurrentColor = Color.red;
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #FF0000");
             host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
             // The tags count against the limit too, so the end of the text is cut.
             Assert.Equal("The <b><color=#FF0000FF>fox</color></b> ", field.text);
@@ -110,16 +110,6 @@ namespace Jalnolin.Tests
 
             Assert.False(Shown("BookAuth/UI/TextEditor"));
             Assert.Equal(field.text, ((Framework.Elements.Text)element.Data).DisplayedText);
-        }
-
-        /// <summary>
-        /// A selection made with the mouse in the field.
-        /// </summary>
-        private static void Select(UnityEngine.UI.InputField field, int from, int to)
-        {
-            Build.Set(field, "m_CaretPosition", from);
-            Build.Set(field, "m_CaretSelectPosition", to);
-            EngineHost.RunFrames(1);
         }
 
         [Fact]
@@ -139,6 +129,11 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/Toolbar/TextToolbar/fontChooser");
             host.Input("click BookAuth/Toolbar/TextToolbar/fontChooser/Dropdown List/Item 1: LiberationSans SDF");
             Assert.Equal("LiberationSans SDF", selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().FontName);
+            host.Input("click BookAuth/Toolbar/TextToolbar/outlineOptionsToggle");
+            host.Input("click BookAuth/Toolbar/TextToolbar/outlineOptionsPopup/colorButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #00FF00");
+            host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
+            Assert.Equal(new Color(0f, 1f, 0f, 1f), selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().OutlineColor);
 
             UiElement image = SelectImage();
             var imageData = (Framework.Elements.Image)image.Data;
@@ -253,10 +248,9 @@ namespace Jalnolin.Tests
             EngineHost.RunFrames(2);
             var ghosts = EngineHost.Find("BookAuth/View/Workspace/Spread/dummyElementContainer").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.AnimationDummyElement>();
             Assert.Equal(2, ghosts.Length);
-            // The second ghost (both have the same name, so it is dragged by reference).
+            // The second ghost: both have the same name.
             float x = ghosts[1].transform.localPosition.x;
-            Assert.True(UnityEngine.EventSystems.EventSystem.Drag(ghosts[1].gameObject, new Vector2(40, 0)));
-            EngineHost.RunFrames(1);
+            host.Input("drag BookAuth/View/Workspace/Spread/dummyElementContainer/DummyElement(Clone)[2] 40 0");
             host.Input("type BookAuth/UI/AnimationPanel/keyframePanel/durationInput/inputField 2");
             // The preview plays the second step on its ghost, from the first keyframe to the second.
             var steps = image.Data.Animation.Keyframes;
@@ -341,8 +335,12 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/BackgroundToolbar/bookBackgroundButton");
             Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));
             host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            host.Input("click BookAuth/UI/ImageSelector/tintButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #3366CC");
+            host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
             host.Input("click BookAuth/UI/ImageSelector/okButton");
             Assert.Equal(1, Book().Settings.Background.Value.ImageId);
+            Assert.Equal(new Color(0.2f, 0.4f, 0.8f, 1f), Book().Settings.Background.Value.Tint);
             host.Input("click BookAuth/BackgroundToolbar/resetThemeButton");
             Assert.Equal(BackgroundSettings.Default.ImageId, Book().Settings.Background.Value.ImageId);
 

@@ -84,12 +84,16 @@ namespace UnityEngine
         {
             Input.s_Held.Add(key);
             Input.s_Down.Add(key);
+            if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2)
+                MouseDown(key - KeyCode.Mouse0);
         }
 
         public static void KeyUp(KeyCode key)
         {
             Input.s_Held.Remove(key);
             Input.s_Up.Add(key);
+            if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2)
+                MouseUp(key - KeyCode.Mouse0);
         }
 
         public static void MouseDown(int button)
@@ -118,25 +122,33 @@ namespace UnityEngine
         {
             string[] names = path.Trim('/').Split('/');
             List<GameObject> matches = new List<GameObject>();
-            foreach (GameObject root in Engine.Roots())
-                Match(root, names, 0, matches);
+            Match(Engine.Roots(), names, 0, matches);
             foreach (GameObject go in matches)
                 if (go.activeInHierarchy)
                     return go;
             return matches.Count > 0 ? matches[0] : null;
         }
 
-        static void Match(GameObject go, string[] names, int index, List<GameObject> matches)
+        static void Match(List<GameObject> siblings, string[] names, int index, List<GameObject> matches)
         {
-            if (go.name != names[index])
-                return;
-            if (index == names.Length - 1)
+            string name = names[index];
+            int k = 0;
+            int open = name.LastIndexOf('[');
+            if (open > 0 && name.EndsWith("]") && !siblings.Exists(go => go.name == name)
+                && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out k) && k > 0)
+                name = name.Substring(0, open);
+            else
+                k = 0;
+            int seen = 0;
+            foreach (GameObject go in siblings)
             {
-                matches.Add(go);
-                return;
+                if (go.name != name || (k > 0 && ++seen != k))
+                    continue;
+                if (index == names.Length - 1)
+                    matches.Add(go);
+                else
+                    Match(go.transform.m_Children.ConvertAll(child => child.m_GameObject), names, index + 1, matches);
             }
-            foreach (Transform child in go.transform.m_Children)
-                Match(child.m_GameObject, names, index + 1, matches);
         }
 
         public static List<string> Log

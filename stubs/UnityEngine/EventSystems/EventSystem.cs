@@ -94,6 +94,16 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
+        public static bool SelectText(GameObject target, int start, int end)
+        {
+            UI.InputField field = target != null ? target.GetComponent<UI.InputField>() : null;
+            if (field == null || !field.IsActive() || !field.IsInteractable() || (!field.isFocused && !Click(target)))
+                return false;
+            field.ActivateInputField();
+            field.SetSelection(start, end);
+            return true;
+        }
+
         // Press on target, move by delta, release, as Unity's StandaloneInputModule handles a mouse
         // button.
         private static bool Gesture(GameObject target, Vector2 delta, Func<GameObject> dropOn = null)

@@ -6,6 +6,9 @@
 //       animationEvent is sent, as the state's clip would send it, to every script on the animator's object that
 //       has such a method (private ones too); null animationEvent: no event. A trigger with no transition stays
 //       set, as in Unity. Instantiate copies the transitions.
+//   animator.AddEntryState(string state, float seconds, string animationEvent)
+//       the controller's default state, for an animator built with its scene: entered at once, and its clip's
+//       animationEvent is sent after seconds, as for a transition
 //   string animator.CurrentState    the state last entered ("" before any)
 using System.Collections.Generic;
 using System.Reflection;
@@ -43,6 +46,11 @@ namespace UnityEngine
                 return;
             }
             triggers.Remove(id);
+            Enter(transition);
+        }
+
+        private void Enter(AnimatorTransition transition)
+        {
             CurrentState = transition.state;
             if (transition.animationEvent == null)
                 return;
@@ -60,6 +68,11 @@ namespace UnityEngine
                 if (type.GetMethod(name, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)
                     return true;
             return false;
+        }
+
+        public void AddEntryState(string state, float seconds, string animationEvent)
+        {
+            Enter(new AnimatorTransition { state = state, seconds = seconds, animationEvent = animationEvent });
         }
 
         public void AddTransition(string trigger, string state, float seconds, string animationEvent)
