@@ -42,6 +42,7 @@ namespace Jalnolin.Host
         /// </summary>
         public const float CameraIntroSeconds = 2f;
 
+        /// <summary>
         /// book-player (preview: true, the authoring preview and merged projects) or player-main.
         /// </summary>
         private static void BuildPlayer(bool preview)
