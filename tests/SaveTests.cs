@@ -159,6 +159,22 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void ALoadedStatusIsEditedOnTheSpreadItShows()
+        {
+            WriteStatuses();
+            var host = Start();
+            host.Input("click BookAuth/SpreadNavigator/nextSpreadButton");
+            host.Menu("Edit", "loadButton");
+            host.Input("click Persistent/AlertDialog/cancelButton");
+            Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
+            Choose(host, 1);
+            Wait(() => Cached().Name == "Forest new");
+            int before = Cached().Spreads[0].Pages.Sum(x => x.Elements.Count);
+            host.Menu("Create", "createTextButton");
+            Assert.Equal(before + 1, Cached().Spreads[0].Pages.Sum(x => x.Elements.Count));
+        }
+
+        [Fact]
         public void AnAutosaveWhileTheSavedNoticeIsOpenLeavesLoadToOpenTheChooser()
         {
             WriteStatuses();

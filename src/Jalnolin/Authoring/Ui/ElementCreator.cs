@@ -162,6 +162,7 @@ namespace Jalnolin.Authoring.Ui
 			{
 				case Events.BookLoaded:
 					bookData = payload;
+					currentSpread = 0;
 					break;
 			}
 		}

@@ -112,6 +112,7 @@ namespace Jalnolin.Authoring.Ui
             {
                 case (int) Events.BookLoaded:
                     this.bookData = payload;
+                    this.currentSpread = 0;
                     break;
             }
         }

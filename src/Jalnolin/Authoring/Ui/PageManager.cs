@@ -183,6 +183,8 @@ namespace Jalnolin.Authoring.Ui {
             switch ((Events)messageType) {
                 case Events.BookLoaded:
                     bookData = payload;
+                    // A loaded book opens on its front cover, as the workspace and navigator show it.
+                    selectedSpread = 0;
                     populateSpreadList();
                     break;
             }
