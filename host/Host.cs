@@ -294,18 +294,14 @@ namespace Jalnolin.Host
         {
             foreach (Component component in target.transform.GetComponentsInChildren<Component>(true).Where(x => x.gameObject == target))
             {
-                for (Type type = component.GetType(); type != null; type = type.BaseType)
-                {
-                    var info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
-                        System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                    if (info == null || !(info.IsPublic || info.IsDefined(typeof(SerializeField), true)) || info.IsNotSerialized)
-                        continue;
-                    Type kind = info.FieldType;
-                    info.SetValue(component, kind == typeof(string) ? value
-                        : kind.IsEnum ? Enum.Parse(kind, value.Trim(), true)
-                        : Convert.ChangeType(value.Trim(), kind, CultureInfo.InvariantCulture));
-                    return true;
-                }
+                var info = Build.Find(component, field);
+                if (info == null || !EngineHost.IsSerialized(info))
+                    continue;
+                Type kind = info.FieldType;
+                info.SetValue(component, kind == typeof(string) ? value
+                    : kind.IsEnum ? Enum.Parse(kind, value.Trim(), true)
+                    : Convert.ChangeType(value.Trim(), kind, CultureInfo.InvariantCulture));
+                return true;
             }
             return false;
         }

@@ -689,7 +689,7 @@ namespace UnityEngine
         // ---------------------------------------------------------------- serialized references
 
         // Unity serializes public or [SerializeField] instance fields that are not [NonSerialized], const or readonly.
-        static bool IsSerialized(FieldInfo f)
+        internal static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
                 return false;

@@ -118,6 +118,12 @@ namespace UnityEngine
             return Engine.Roots();
         }
 
+        // Whether Unity serializes the field (what the inspector shows).
+        public static bool IsSerialized(System.Reflection.FieldInfo field)
+        {
+            return Engine.IsSerialized(field);
+        }
+
         public static GameObject Find(string path)
         {
             string[] names = path.Trim('/').Split('/');
