@@ -307,9 +307,22 @@ namespace Jalnolin.Tests
             Assert.Equal(size.Y + 20, data.Size.Y, 3);
             float rotation = data.Rotation;
             host.Input("hold LeftControl");
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 0 -80");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 0 -1200");
             host.Input("release LeftControl");
             Assert.NotEqual(rotation, data.Rotation);
+
+            // Turned, a corner grab point resizes with the corner across from it in place.
+            (double, double) Across()
+            {
+                double a = data.Rotation * Math.PI / 180, w = -data.Size.X / 2, h = -data.Size.Y / 2;
+                return (data.Position.X + w * Math.Cos(a) - h * Math.Sin(a), data.Position.Y + w * Math.Sin(a) + h * Math.Cos(a));
+            }
+            var corner = Across();
+            float width = data.Size.X;
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 40 -20");
+            Assert.InRange(data.Size.X - width, 30, 50);
+            Assert.Equal(corner.Item1, Across().Item1, 3);
+            Assert.Equal(corner.Item2, Across().Item2, 3);
 
             // A locked element stays put.
             host.Input("click BookAuth/Toolbar/PageToolbar/lockElementButton");

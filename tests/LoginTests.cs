@@ -36,6 +36,25 @@ namespace Jalnolin.Tests
             }
         }
 
+        /// <summary>
+        /// The server's log: holds back the answer to the requests that its line begins with.
+        /// </summary>
+        private class HoldBack : StringWriter
+        {
+            private readonly string request;
+
+            public HoldBack(string request)
+            {
+                this.request = request;
+            }
+
+            public override void WriteLine(string line)
+            {
+                if (line.StartsWith(request))
+                    System.Threading.Thread.Sleep(500);
+            }
+        }
+
         public LoginTests()
         {
             // A second project, so that the chooser's filter has something to leave out.
@@ -123,6 +142,8 @@ namespace Jalnolin.Tests
             var host = Start(ApplicationMode.Player);
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
+            // The cover episode answers last.
+            server.Log = new HoldBack("GET /api/v2/episode/1 ");
 
             host.Input("type Login/ProjectChooser/entryFilter MOON");
             Assert.Equal(new[] { "The Fox and the Moon" }, Entries("Login/ProjectChooser"));
@@ -137,12 +158,14 @@ namespace Jalnolin.Tests
             var book = Cached<Book>("bookData");
             Assert.Equal("The Fox and the Moon", book.Name);
             // A front cover, then the cover's second spread's left page beside the next book's first
-            // right page, then the rest. (Which book counts as first follows the order the episodes
-            // answer in.)
+            // right page, then the rest, in the project's episode order.
             Assert.Equal(3, book.Spreads.Count);
             Assert.Equal(Spread.Types.FrontCover, book.Spreads[0].Type);
             Assert.Equal(Spread.Types.Normal, book.Spreads[1].Type);
             Assert.Equal(2, book.Spreads[1].Pages.Count);
+            // The cover's picture opens it, the forest episode's video ends it.
+            Assert.Contains(book.Spreads[0].Pages.SelectMany(x => x.Elements), x => x is Jalnolin.Framework.Elements.Image);
+            Assert.Contains(book.Spreads[2].Pages.SelectMany(x => x.Elements), x => x is Jalnolin.Framework.Elements.Video);
         }
 
         [Fact]

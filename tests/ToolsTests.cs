@@ -274,6 +274,26 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
+        public void DeletingTheSelectedKeyframeLeavesNoneSelectedAndTheNextIsAddedAndPreviewed()
+        {
+            UiElement image = SelectImage();
+            host.Menu("Insert", "insertAnimationButton");
+            host.Input("click BookAuth/UI/AnimationPanel/addKeyframeButton");
+            host.Input("click BookAuth/UI/AnimationPanel/container/KeyframeView(Clone)[2]/deleteKeyframeButton");
+            EngineHost.RunFrames(2);
+            Assert.False(Shown("BookAuth/UI/AnimationPanel/keyframePanel"));
+
+            host.Input("click BookAuth/UI/AnimationPanel/addKeyframeButton");
+            EngineHost.RunFrames(2);
+            Assert.Equal("Keyframe 1", TestHost.Text("BookAuth/UI/AnimationPanel/keyframePanel/header"));
+            host.Input("click BookAuth/UI/AnimationPanel/keyframePanel/previewAnimationButton");
+            EngineHost.RunFor(1);
+            host.Input("click BookAuth/UI/AnimationPanel/closeButton");
+            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception: "));
+            Assert.Equal(2, image.Data.Animation.Keyframes.Count);
+        }
+
+        [Fact]
         public void EachMinigameKindOpensItsEditorAndAWordGameIsAttachedEditedAndRemoved()
         {
             UiElement image = SelectImage();
@@ -292,14 +312,19 @@ namespace Jalnolin.Tests
             host.Input("type " + editor + "questionField Which animal runs?");
             host.Input("type " + editor + "correctFeedbackField Yes");
             host.Input("type " + editor + "wrongFeedbackField No");
-            host.Input("type " + editor + "phraseField The fox runs");
+            host.Input("type " + editor + "phraseField The fox  runs home");
+            host.Input("click " + editor + "wordContainer/Word(Clone)[4]");
             host.Input("click " + editor + "okButton");
             var game = Assert.IsType<Framework.Minigames.WordGame>(image.Data.Minigame);
-            Assert.Equal("The fox runs", game.Phrase);
+            Assert.Equal("The fox  runs home", game.Phrase);
+            // A position in the split, the empty part between the spaces counted.
+            Assert.Equal(new[] { 4 }, game.CorrectIndices);
 
-            // Edit, then remove, from the page toolbar.
+            // Edit, with the marked word marked again, then remove, from the page toolbar.
             host.Input("click BookAuth/Toolbar/PageToolbar/minigameDisplay");
-            Assert.Equal("The fox runs", Get<UnityEngine.UI.InputField>(editor + "phraseField").text);
+            Assert.Equal("The fox  runs home", Get<UnityEngine.UI.InputField>(editor + "phraseField").text);
+            Assert.Equal(new[] { false, false, false, true }, EngineHost.Find(editor + "wordContainer").transform
+                .GetComponentsInChildren<Jalnolin.Authoring.Ui.Minigames.WordGameEntry>().Select(x => (bool)Build.Get(x, "isSelected")));
             host.Input("click " + editor + "removeButton");
             Assert.Null(image.Data.Minigame);
         }

@@ -149,10 +149,10 @@ namespace Jalnolin
 			}
 			// Moves the pivot without moving the rect on screen. For example, size 100x50 with the
 			// pivot going from (0.5,0.5) to (0,0) gives a delta of (0.5,0.5), so localPosition
-			// drops by (50,25).
+			// drops by (50,25), turned by the rect's rotation.
 			Vector2 size = rectTransform.rect.size;
 			Vector2 deltaPivot = rectTransform.pivot - pivot;
-			Vector3 deltaPosition = new Vector3(deltaPivot.x * size.x, deltaPivot.y * size.y);
+			Vector3 deltaPosition = rectTransform.localRotation * new Vector3(deltaPivot.x * size.x, deltaPivot.y * size.y);
 			rectTransform.pivot = pivot;
 			rectTransform.localPosition -= deltaPosition;
 		}

@@ -37,9 +37,9 @@ namespace Jalnolin.Common
             this.Post(Events.AddScene, "vr-player-module");
             RestManager.GetProject(projectId, delegate (Project projectData)
             {
-                List<Jalnolin.Framework.Book> books = new List<Jalnolin.Framework.Book>();
-                // One request per episode; responses can arrive in any order, so books are
-                // collected in arrival order, not episode order.
+                List<Jalnolin.Framework.Book> books = new List<Jalnolin.Framework.Book>(new Jalnolin.Framework.Book[projectData.Episodes.Count]);
+                // One request per episode; responses can arrive in any order, so each book is
+                // stored at its episode's place.
                 foreach (Episode item in projectData.Episodes)
                 {
                     getEpisodeData(projectData, books, item);
@@ -73,8 +73,8 @@ namespace Jalnolin.Common
 
         private void getEpisodeData(Project projectData, List<Jalnolin.Framework.Book> books, Episode item)
         {
-            // On success the book is added to the shared list; on a failed or invalid book nothing
-            // is added, so the count never reaches the episode count.
+            // On success the book is stored in the shared list; on a failed or invalid book nothing
+            // is stored, so its place stays empty.
             RestManager.GetEpisode(item.Id, delegate (Episode episode)
             {
                 Jalnolin.Framework.Book book = BookSerializer.Deserialize(episode.Book);
@@ -92,7 +92,7 @@ namespace Jalnolin.Common
                 GifLibrary.Instance.AddAssets(episode.Id, array[1]);
                 AudioLibrary.Instance.AddAssets(episode.Id, array[2]);
                 VideoLibrary.Instance.AddAssets(episode.Id, array[3]);
-                books.Add(book);
+                books[projectData.Episodes.IndexOf(item)] = book;
             }, delegate (RestCallError error)
             {
                 this.PostMessage(Events.HideLoadingScreen);
@@ -104,7 +104,7 @@ namespace Jalnolin.Common
         {
             // Waits until every episode has answered; if any request fails or yields an invalid
             // book, this coroutine waits forever.
-            yield return new WaitUntil(() => books.Count == projectData.Episodes.Count);
+            yield return new WaitUntil(() => !books.Contains(null));
             PlayerBookDataManipulator manipulator = new PlayerBookDataManipulator();
             Episode mergedEpisode = new Episode();
             // The episode posted here is a new empty instance, not one of the fetched episodes.
@@ -293,8 +293,7 @@ namespace Jalnolin.Common
         }
 
         /// <summary>
-        /// Books are matched to episodes by list position, so this assumes books arrive in episode
-        /// order.
+        /// Books are matched to episodes by list position, the episode order they are stored in.
         /// </summary>
         private void persistSettings(Project projectData, List<Jalnolin.Framework.Book> books)
         {

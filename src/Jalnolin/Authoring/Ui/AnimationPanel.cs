@@ -350,9 +350,12 @@ namespace Jalnolin.Authoring.Ui
             Destroy(keyframes[index].gameObject);
             keyframes.Remove(entry);
             animationData.Keyframes.RemoveAt(index);
-            // selectedKeyframeIndex is not adjusted here and may now point past the shortened
-            // list.
             rearrangeFrames();
+            // A deleted selection leaves none selected; a later one moves up with its keyframe.
+            if (selectedKeyframeIndex >= index)
+            {
+                onKeyframeClicked(selectedKeyframeIndex == index ? index : selectedKeyframeIndex - 1);
+            }
 
             if (onAnimationChanged != null)
             {

@@ -64,11 +64,11 @@ namespace Jalnolin.Authoring.Ui.Minigames
 			wordGameData = (WordGame)minigameData;
 			phraseField.text = wordGameData.Phrase;
 
-			// Setting the phrase above rebuilt the word rows; each stored index is used as a
-			// position in that list.
+			// Setting the phrase above rebuilt the word rows; each stored index marks the row
+			// with that index, a position in the split.
 			foreach (int index in wordGameData.CorrectIndices)
 			{
-				words[index].IsSelected = true;
+				words.First(x => x.Index == index).IsSelected = true;
 			}
 		}
 		public override void Hide()

@@ -24,7 +24,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
 
 		public EntryToggledDelegate OnToggle;
 
-		public int Index { private get; set; }
+		public int Index { get; set; }
 		public string Name { set { displayText.text = value; } }
 
 		public bool IsSelected
