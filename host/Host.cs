@@ -13,8 +13,8 @@ namespace Jalnolin.Host
 {
     /// <summary>
     /// Does Unity's part: the engine settings, the scene builders, the boot scene, the frame loop,
-    /// and the person's input lines (click, type, select, key, hold, release, drag, scroll, button, pose, axis, wait, menu,
-    /// set, tree, quit).
+    /// and the person's input lines (click, type, select, key, hold, release, drag, scroll, point, button, pose, axis, wait,
+    /// menu, set, tree, show, quit).
     /// </summary>
     public class Host
     {
@@ -113,6 +113,7 @@ namespace Jalnolin.Host
                     }
                     case "type":
                     {
+                        // PATH TEXT; PATH alone empties the field.
                         string[] parts = rest.Split(new[] { ' ' }, 2);
                         Report(output, line, EventSystem.Type(Target(parts[0]), parts.Length > 1 ? parts[1] : ""));
                         break;
@@ -159,6 +160,13 @@ namespace Jalnolin.Host
                         if (parts.Length > 1)
                             EventSystem.Hover(Target(parts[1]));
                         EngineHost.MouseScrollDelta = new Vector2(0f, Number(parts[0]));
+                        break;
+                    }
+                    case "point":
+                    {
+                        // X Y: the mouse moves to that screen point.
+                        string[] parts = rest.Trim().Split(' ');
+                        EngineHost.MousePosition = new Vector3(Number(parts[0]), Number(parts[1]), 0f);
                         break;
                     }
                     case "hold":
@@ -221,6 +229,9 @@ namespace Jalnolin.Host
                     }
                     case "tree":
                         output.Write(Tree(rest.Trim()));
+                        break;
+                    case "show":
+                        output.Write(Show(Target(rest), 0, new StringBuilder()));
                         break;
                     case "quit":
                         return false;
@@ -366,6 +377,52 @@ namespace Jalnolin.Host
             var siblings = go.transform.parent != null ? go.transform.parent.Cast<Transform>().Select(x => x.gameObject).ToList() : EngineHost.Roots();
             var named = siblings.Where(x => x.name == go.name).ToList();
             return named.Count > 1 ? go.name + "[" + (named.IndexOf(go) + 1) + "]" : go.name;
+        }
+
+        /// <summary>
+        /// What a screen and speakers give of the object and its active children, one line each: place,
+        /// turn (degrees) and scale in the world, the colour of a UI graphic or a drawn renderer, a sound
+        /// and a video playing or not.
+        /// </summary>
+        private static StringBuilder Show(GameObject go, int depth, StringBuilder text)
+        {
+            if (!go.activeInHierarchy)
+                return text;
+            Transform t = go.transform;
+            text.Append(' ', depth * 2).Append(Step(go)).Append(" [position ").Append(Vector(t.position))
+                .Append("] [rotation ").Append(Vector(Angles(t.rotation.eulerAngles))).Append("] [scale ").Append(Vector(t.localScale)).Append(']');
+            var graphic = go.GetComponent<UnityEngine.UI.Graphic>();
+            var renderer = go.GetComponent<Renderer>();
+            if (graphic != null || (renderer != null && renderer.enabled))
+                text.Append(" [colour ").Append(Hex(graphic != null ? graphic.color : renderer.material.color)).Append(']');
+            var audio = go.GetComponent<AudioSource>();
+            if (audio != null)
+                text.Append(audio.isPlaying ? " [sound playing " : " [sound stopped ")
+                    .Append(audio.clip != null ? audio.clip.name + " " + audio.clip.length.ToString("F1", CultureInfo.InvariantCulture) + " s" : "no clip").Append(']');
+            var video = go.GetComponent<UniversalMediaPlayer>();
+            if (video != null)
+                text.Append(video.IsPlaying ? " [video playing " : " [video stopped ").Append(video.Path).Append(']');
+            text.AppendLine();
+            foreach (Transform child in t)
+                Show(child.gameObject, depth + 1, text);
+            return text;
+        }
+
+        private static string Vector(Vector3 v)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", v.x, v.y, v.z);
+        }
+
+        // Degrees as printed, 359.97 as 0.0 rather than 360.0.
+        private static Vector3 Angles(Vector3 e)
+        {
+            return new Vector3((float)Math.Round(e.x, 1) % 360f, (float)Math.Round(e.y, 1) % 360f, (float)Math.Round(e.z, 1) % 360f);
+        }
+
+        private static string Hex(Color colour)
+        {
+            Color32 c = colour;
+            return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
         }
 
         private static string State(Component component)

@@ -111,12 +111,19 @@ namespace Jalnolin.Tests
             host.Input("click Persistent/ErrorDialog/cancelButton");
             Assert.Equal(4, book.Spreads.Count);
 
-            // Dragging the first normal spread onto the place after the next one swaps them.
+            // Dragging the first normal spread onto the place after the next one swaps them; the
+            // shown spread, the next one, stays shown and selected at its new place.
             Framework.Spread first = book.Spreads[1];
+            host.Input("click BookAuth/PageManager/spreadHolder/4 - 5");
             host.Input("drag BookAuth/PageManager/spreadHolder/2 - 3 0 -80 BookAuth/PageManager/spreadHolder/DropArea(Clone)");
             Assert.Same(second, book.Spreads[1]);
             Assert.Same(first, book.Spreads[2]);
             Assert.Equal("2 - 3", EngineHost.Find("BookAuth/PageManager/spreadHolder").transform.GetChild(1).name);
+            Assert.Same(second, Shown());
+            Assert.Equal(1, MarkedIndex());
+            host.Menu("Create", "createTextButton");
+            Assert.Single(second.RightPage.Elements);
+            Assert.Empty(first.RightPage.Elements);
         }
 
         /// <summary>

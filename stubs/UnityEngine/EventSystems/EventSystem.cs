@@ -88,6 +88,8 @@ namespace UnityEngine.EventSystems
             if (field == null || !field.IsActive() || !field.IsInteractable() || !Click(target))
                 return false;
             field.ActivateInputField();
+            if (text.Length == 0)
+                field.DeleteAll();
             foreach (char c in text)
                 field.Append(c);
             field.DeactivateInputField();
@@ -157,7 +159,8 @@ namespace UnityEngine.EventSystems
             data.position = start + delta;
             data.delta = Vector2.zero;
             ExecuteEvents.Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
-            if (eligibleForClick && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
+            // A click only when the pointer is released over the pressed object (not after a drop elsewhere).
+            if (eligibleForClick && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(pointerOver))
                 ExecuteEvents.Execute<IPointerClickHandler>(data.pointerPress, h => h.OnPointerClick(data));
             if (data.dragging)
                 ExecuteEvents.Execute<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));

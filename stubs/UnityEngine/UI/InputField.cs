@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.UI.InputField: its text with onValueChanged, the caret and
 // selection, characterLimit, and focus. Selecting the field (a click) focuses it and selects all
-// its text; losing focus ends the edit and fires onEndEdit. EventSystem.Type types into it,
-// EventSystem.SelectText selects part of its text.
+// its text; losing focus ends the edit and fires onEndEdit. EventSystem.Type types into it (or empties
+// it), EventSystem.SelectText selects part of its text.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -135,6 +135,16 @@ namespace UnityEngine.UI
                 return;
             m_Text = m_Text.Insert(start, c.ToString());
             m_CaretPosition = m_CaretSelectPosition = start + 1;
+            m_OnValueChanged.Invoke(m_Text);
+        }
+
+        // All the text selected and deleted (Ctrl+A, Delete).
+        internal void DeleteAll()
+        {
+            if (!m_AllowInput || m_Text.Length == 0)
+                return;
+            m_Text = string.Empty;
+            m_CaretPosition = m_CaretSelectPosition = 0;
             m_OnValueChanged.Invoke(m_Text);
         }
 
