@@ -136,7 +136,7 @@ namespace Jalnolin.Tests
             WriteStatuses();
             var host = Start();
             host.Menu("Edit", "loadButton");
-            Assert.Equal("Save the book first?", TestHost.Text("Persistent/AlertDialog/message"));
+            Assert.Equal("Save the book under a name?", TestHost.Text("Persistent/AlertDialog/message"));
             host.Input("click Persistent/AlertDialog/cancelButton");
             Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
             Assert.Equal(new[] { "Save 2 new: 14/03/2026 10:01:00", "Save 1 old: 14/03/2026 10:00:00" }, Entries());
@@ -156,6 +156,50 @@ namespace Jalnolin.Tests
             Assert.Equal(3, Entries().Count);
             Choose(host, 2);
             Wait(() => Cached().Name == "Forest new");
+        }
+
+        private static void PickFile(Host.Host host, string name)
+        {
+            var names = EngineHost.Find("Persistent/LoadDialog/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false).Select(x => x.text).ToList();
+            host.Input("click Persistent/LoadDialog/entryContainer/entryPrefab(Clone)[" + (names.IndexOf(name) + 1) + "]");
+            host.Input("click Persistent/LoadDialog/okButton");
+        }
+
+        [Fact]
+        public void TheNewBookEditorSavesUnderANameBeforeLoadAndRefusesAnInvalidFile()
+        {
+            var host = TestHost.Start(url, ApplicationMode.Authoring, createNew: true);
+            Wait(() => EngineHost.Find("AuthCreate") != null);
+            string folder = Application.persistentDataPath;
+            File.WriteAllText(Path.Combine(folder, "half.book"), "{\"Name\": \"half a book\"}");
+            host.Input("type AuthCreate/CreateBookMenu/bookNameField Moon diary");
+            host.Input("click AuthCreate/CreateBookMenu/createBookButton");
+            Wait(() => EngineHost.Find("BookAuth/BookFiles") != null);
+            EngineHost.RunFrames(2);
+
+            // Yes: the new book has no file, so a name is asked; the file list opens once it is saved.
+            host.Menu("Edit", "loadButton");
+            Assert.Equal("Save the book under a name?", TestHost.Text("Persistent/AlertDialog/message"));
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.Equal("Save the book under a name?", TestHost.Text("Persistent/InputDialog/message"));
+            host.Input("type Persistent/InputDialog/inputField diary");
+            host.Input("click Persistent/InputDialog/okButton");
+            Assert.True(File.Exists(Path.Combine(folder, "diary.book")));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            Assert.True(TestHost.Open("Persistent/LoadDialog"));
+            PickFile(host, "diary.book");
+            Wait(() => !TestHost.Open("Persistent/LoadingScreen"));
+
+            // No, then the invalid file: the dialog says so, and Save keeps the open file whole.
+            host.Menu("Edit", "loadButton");
+            host.Input("click Persistent/AlertDialog/cancelButton");
+            PickFile(host, "half.book");
+            Assert.Equal("The loaded book is not valid.", TestHost.Text("Persistent/ErrorDialog/message"));
+            Assert.False(TestHost.Open("Persistent/LoadingScreen"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            host.Menu("Edit", "saveButton");
+            Assert.Equal("The book was saved.", TestHost.Text("Persistent/ErrorDialog/message"));
+            Assert.Equal("Moon diary", BookSerializer.Deserialize(File.ReadAllText(Path.Combine(folder, "diary.book"))).Name);
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace Jalnolin.Common.Ui
     /// <summary>
     /// Keeps the current book and saves and loads it as ".book" files in persistentDataPath.
     /// </summary>
-    public class BookCacher : MonoBehaviour, IMessageReceiver<Book>, IMessageReceiver
+    public class BookCacher : MonoBehaviour, IMessageReceiver<Book>, IMessageReceiver, IMessageReceiver<System.Action>
     {
         private Book bookData;
         /// <summary>
@@ -26,6 +26,7 @@ namespace Jalnolin.Common.Ui
             this.Observe(Events.LoadBook);
 
             this.AddObserver<Book>(Events.BookLoaded);
+            this.AddObserver<System.Action>(Events.SaveBook);
         }
 
         public void OnDestroy()
@@ -35,21 +36,22 @@ namespace Jalnolin.Common.Ui
             this.StopObserving(Events.LoadBook);
 
             this.RemoveObserver<Book>(Events.BookLoaded);
+            this.RemoveObserver<System.Action>(Events.SaveBook);
         }
 
-        private void saveBookAs()
+        private void saveBookAs(System.Action onSaved = null)
         {
-            this.ShowSaveDialog("save_book_prompt".T(), SaveBook);
+            this.ShowSaveDialog("save_book_prompt".T(), x => SaveBook(x, onSaved));
         }
 
-        protected virtual void SaveBook(string name = null)
+        protected virtual void SaveBook(string name = null, System.Action onSaved = null)
         {
             // With no name and no earlier file, Save behaves like Save As and prompts for a name.
             string saveFile = name ?? currentSaveFileName;
 
             if (string.IsNullOrEmpty(saveFile))
             {
-                saveBookAs();
+                saveBookAs(onSaved);
             }
             else
             {
@@ -68,7 +70,7 @@ namespace Jalnolin.Common.Ui
                 File.WriteAllText(Path.Combine(Application.persistentDataPath, saveFile),
                     BookSerializer.Serialize(bookData));
 
-                this.ShowNotificationDialog("book_saved".T());
+                this.ShowNotificationDialog("book_saved".T(), onSaved);
 
                 if (Manipulator != null)
                 {
@@ -84,23 +86,20 @@ namespace Jalnolin.Common.Ui
 
         protected virtual void LoadBook(string file)
         {
-            this.PostMessage(Events.ShowLoadingScreen);
+            Book book = BookSerializer.Deserialize(File.ReadAllText(file));
+            if (book == null || !book.IsValid)
+            {
+                this.ShowErrorDialog("loaded_book_invalid".T());
+                return;
+            }
 
-            this.bookData = BookSerializer.Deserialize(File.ReadAllText(file));
+            this.PostMessage(Events.ShowLoadingScreen);
+            this.bookData = book;
             if (Manipulator != null)
             {
                 Manipulator.OnAfterDeserialization(ref bookData);
             }
-            // Set before validation, so even an invalid file becomes the target of the next plain
-            // Save.
             currentSaveFileName = Path.GetFileNameWithoutExtension(file);
-
-            if (bookData == null || !bookData.IsValid)
-            {
-                // The loading screen shown above is not hidden on this path.
-                this.ShowErrorDialog("loaded_book_invalid".T());
-                return;
-            }
 
             this.PostMessage(Events.FetchImages);
             this.PostMessage(Events.FetchSounds);
@@ -121,6 +120,14 @@ namespace Jalnolin.Common.Ui
             if (messageType == (int)Events.BookLoaded)
             {
                 this.bookData = payload;
+            }
+        }
+
+        public void onMessageReceived(int messageType, System.Action payload)
+        {
+            if (messageType == (int)Events.SaveBook)
+            {
+                SaveBook(null, payload);
             }
         }
 
