@@ -136,7 +136,7 @@ namespace Jalnolin.Tests
             WriteStatuses();
             var host = Start();
             host.Menu("Edit", "loadButton");
-            Assert.Equal("Save the book under a name?", TestHost.Text("Persistent/AlertDialog/message"));
+            Assert.Equal("Save the book?", TestHost.Text("Persistent/AlertDialog/message"));
             host.Input("click Persistent/AlertDialog/cancelButton");
             Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
             Assert.Equal(new[] { "Save 2 new: 14/03/2026 10:01:00", "Save 1 old: 14/03/2026 10:00:00" }, Entries());
@@ -179,9 +179,9 @@ namespace Jalnolin.Tests
 
             // Yes: the new book has no file, so a name is asked; the file list opens once it is saved.
             host.Menu("Edit", "loadButton");
-            Assert.Equal("Save the book under a name?", TestHost.Text("Persistent/AlertDialog/message"));
+            Assert.Equal("Save the book?", TestHost.Text("Persistent/AlertDialog/message"));
             host.Input("click Persistent/AlertDialog/okButton");
-            Assert.Equal("Save the book under a name?", TestHost.Text("Persistent/InputDialog/message"));
+            Assert.Equal("Save the book?", TestHost.Text("Persistent/InputDialog/message"));
             host.Input("type Persistent/InputDialog/inputField diary");
             host.Input("click Persistent/InputDialog/okButton");
             Assert.True(File.Exists(Path.Combine(folder, "diary.book")));
