@@ -80,24 +80,6 @@ namespace Jalnolin.Tests
             return host;
         }
 
-        /// <summary>
-        /// The texts of the chooser's entries on screen.
-        /// </summary>
-        private static List<string> Entries(string chooser)
-        {
-            return EngineHost.Find(chooser + "/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false)
-                .Select(x => x.text).ToList();
-        }
-
-        /// <summary>
-        /// Clicks the k-th entry (from 1), then OK, as the person picks from the list.
-        /// </summary>
-        private static void Choose(Host.Host host, string chooser, int k)
-        {
-            host.Input("click " + chooser + "/entryContainer/entryPrefab(Clone)[" + k + "]");
-            host.Input("click " + chooser + "/okButton");
-        }
-
         private static T Cached<T>(string field) where T : class
         {
             return (T)Build.Get(EngineHost.Find("Managers").GetComponent<StateManager>(), field);
@@ -133,7 +115,7 @@ namespace Jalnolin.Tests
 
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
-            Assert.Equal(new[] { "The Fox and the Moon", "Empty shelf" }, Entries("Login/ProjectChooser"));
+            Assert.Equal(new[] { "The Fox and the Moon", "Empty shelf" }, TestHost.Entries("Login/ProjectChooser"));
         }
 
         [Fact]
@@ -146,7 +128,7 @@ namespace Jalnolin.Tests
             server.Log = new HoldBack("GET /api/v2/episode/1 ");
 
             host.Input("type Login/ProjectChooser/entryFilter MOON");
-            Assert.Equal(new[] { "The Fox and the Moon" }, Entries("Login/ProjectChooser"));
+            Assert.Equal(new[] { "The Fox and the Moon" }, TestHost.Entries("Login/ProjectChooser"));
             host.Input("click Login/ProjectChooser/entryContainer/entryPrefab(Clone)");
             host.Input("click Login/ProjectChooser/okButton");
             Wait(() => scenes.Contains("book-player"));
@@ -173,7 +155,7 @@ namespace Jalnolin.Tests
         {
             var host = Start(ApplicationMode.Player);
             host.SignIn();
-            Choose(host, "Login/ProjectChooser", 1);
+            host.Choose("Login/ProjectChooser", 1);
             Wait(() => scenes.Contains("book-player"));
             Assert.Equal(1, Build.Get(EngineHost.Find("Managers").GetComponent<Jalnolin.Authoring.Analytics>(), "projectId"));
         }
@@ -184,11 +166,11 @@ namespace Jalnolin.Tests
             var host = Start(ApplicationMode.Authoring);
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
-            Choose(host, "Login/ProjectChooser", 1);
+            host.Choose("Login/ProjectChooser", 1);
             Assert.True(TestHost.Open("Login/EpisodeChooser"));
-            Assert.Equal(new[] { "Cover", "In the forest" }, Entries("Login/EpisodeChooser"));
+            Assert.Equal(new[] { "Cover", "In the forest" }, TestHost.Entries("Login/EpisodeChooser"));
 
-            Choose(host, "Login/EpisodeChooser", 2);
+            host.Choose("Login/EpisodeChooser", 2);
             Wait(() => scenes.Contains("book-auth"));
 
             Assert.DoesNotContain("+vr-player-module", scenes);
@@ -206,7 +188,7 @@ namespace Jalnolin.Tests
             Configuration().AutomaticalyLoadFirstEpisode = true;
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
-            Choose(host, "Login/ProjectChooser", 1);
+            host.Choose("Login/ProjectChooser", 1);
             Wait(() => scenes.Contains("book-auth"));
 
             Assert.False(TestHost.Open("Login/EpisodeChooser"));

@@ -20,6 +20,9 @@ namespace Jalnolin.Tests
     /// </summary>
     public class SaveTests : ServerFixture
     {
+        private const string StatusChooser = "BookAuth/UI/StatusChooserDialog";
+        private const string Files = "Persistent/LoadDialog";
+
         public SaveTests()
         {
             // The project holds the forest only, so login opens it at once.
@@ -118,18 +121,6 @@ namespace Jalnolin.Tests
             File.WriteAllText(Path.Combine(data, "statuses", "2.json"), statuses.ToString());
         }
 
-        private static List<string> Entries()
-        {
-            return EngineHost.Find("BookAuth/UI/StatusChooserDialog/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false)
-                .Select(x => x.text).ToList();
-        }
-
-        private static void Choose(Host.Host host, int k)
-        {
-            host.Input("click BookAuth/UI/StatusChooserDialog/entryContainer/entryPrefab(Clone)[" + k + "]");
-            host.Input("click BookAuth/UI/StatusChooserDialog/okButton");
-        }
-
         [Fact]
         public void LoadAsksToSaveFirstThenOpensTheChosenStatusNewestFirst()
         {
@@ -139,8 +130,8 @@ namespace Jalnolin.Tests
             Assert.Equal("Save the book?", TestHost.Text("Persistent/AlertDialog/message"));
             host.Input("click Persistent/AlertDialog/cancelButton");
             Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
-            Assert.Equal(new[] { "Save 2 new: 14/03/2026 10:01:00", "Save 1 old: 14/03/2026 10:00:00" }, Entries());
-            Choose(host, 2);
+            Assert.Equal(new[] { "Save 2 new: 14/03/2026 10:01:00", "Save 1 old: 14/03/2026 10:00:00" }, TestHost.Entries(StatusChooser));
+            host.Choose(StatusChooser, 2);
             Wait(() => Cached().Name == "Forest old");
             Assert.Equal(200 * Config.MmToAuthoringCanvasUnits, Cached().Size.X, 3);
             Assert.Equal(2, Statuses().Count);
@@ -153,16 +144,9 @@ namespace Jalnolin.Tests
             Assert.Contains("Forest old", (string)Statuses()[2]["Status"]);
             host.Input("click Persistent/ErrorDialog/cancelButton");
             Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
-            Assert.Equal(3, Entries().Count);
-            Choose(host, 2);
+            Assert.Equal(3, TestHost.Entries(StatusChooser).Count);
+            host.Choose(StatusChooser, 2);
             Wait(() => Cached().Name == "Forest new");
-        }
-
-        private static void PickFile(Host.Host host, string name)
-        {
-            var names = EngineHost.Find("Persistent/LoadDialog/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false).Select(x => x.text).ToList();
-            host.Input("click Persistent/LoadDialog/entryContainer/entryPrefab(Clone)[" + (names.IndexOf(name) + 1) + "]");
-            host.Input("click Persistent/LoadDialog/okButton");
         }
 
         [Fact]
@@ -187,13 +171,13 @@ namespace Jalnolin.Tests
             Assert.True(File.Exists(Path.Combine(folder, "diary.book")));
             host.Input("click Persistent/ErrorDialog/cancelButton");
             Assert.True(TestHost.Open("Persistent/LoadDialog"));
-            PickFile(host, "diary.book");
+            host.Choose(Files, TestHost.Entries(Files).IndexOf("diary.book") + 1);
             Wait(() => !TestHost.Open("Persistent/LoadingScreen"));
 
             // No, then the invalid file: the dialog says so, and Save keeps the open file whole.
             host.Menu("Edit", "loadButton");
             host.Input("click Persistent/AlertDialog/cancelButton");
-            PickFile(host, "half.book");
+            host.Choose(Files, TestHost.Entries(Files).IndexOf("half.book") + 1);
             Assert.Equal("The loaded book is not valid.", TestHost.Text("Persistent/ErrorDialog/message"));
             Assert.False(TestHost.Open("Persistent/LoadingScreen"));
             host.Input("click Persistent/ErrorDialog/cancelButton");
@@ -211,7 +195,7 @@ namespace Jalnolin.Tests
             host.Menu("Edit", "loadButton");
             host.Input("click Persistent/AlertDialog/cancelButton");
             Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
-            Choose(host, 1);
+            host.Choose(StatusChooser, 1);
             Wait(() => Cached().Name == "Forest new");
             int before = Cached().Spreads[0].Pages.Sum(x => x.Elements.Count);
             host.Menu("Create", "createTextButton");

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Jalnolin.Common;
 using Jalnolin.Host;
 using LanneTra.Utils.RestUtil;
@@ -84,6 +86,24 @@ namespace Jalnolin.Tests
             if (!EngineHost.Find("BookAuth/UI/" + menu + "/contents").activeInHierarchy)
                 host.Input("click BookAuth/UI/" + menu);
             host.Input("click BookAuth/UI/" + menu + "/contents/" + button);
+        }
+
+        /// <summary>
+        /// The texts of a chooser's (a list dialog's) entries on screen.
+        /// </summary>
+        public static List<string> Entries(string chooser)
+        {
+            return EngineHost.Find(chooser + "/entryContainer").transform.GetComponentsInChildren<UnityEngine.UI.Text>(false)
+                .Select(x => x.text).ToList();
+        }
+
+        /// <summary>
+        /// Clicks the k-th entry (from 1), then OK, as the person picks from the list.
+        /// </summary>
+        public static void Choose(this Host.Host host, string chooser, int k)
+        {
+            host.Input("click " + chooser + "/entryContainer/entryPrefab(Clone)[" + k + "]");
+            host.Input("click " + chooser + "/okButton");
         }
 
         public static string PathOf(Component component)
