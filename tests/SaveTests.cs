@@ -124,8 +124,15 @@ namespace Jalnolin.Tests
         [Fact]
         public void LoadAsksToSaveFirstThenOpensTheChosenStatusNewestFirst()
         {
-            WriteStatuses();
             var host = Start();
+            // With no saved status, the chooser shows no row, not even a blank one.
+            host.Menu("Edit", "loadButton");
+            host.Input("click Persistent/AlertDialog/cancelButton");
+            Wait(() => EngineHost.Find("BookAuth/UI/StatusChooserDialog") != null && EngineHost.Find("BookAuth/UI/StatusChooserDialog").activeSelf);
+            Assert.Empty(TestHost.Entries(StatusChooser));
+            host.Input("click " + StatusChooser + "/cancelButton");
+
+            WriteStatuses();
             host.Menu("Edit", "loadButton");
             Assert.Equal("Save the book?", TestHost.Text("Persistent/AlertDialog/message"));
             host.Input("click Persistent/AlertDialog/cancelButton");

@@ -325,6 +325,15 @@ namespace Jalnolin.Tests
             Assert.Equal("The fox  runs home", Get<UnityEngine.UI.InputField>(editor + "phraseField").text);
             Assert.Equal(new[] { false, false, false, true }, EngineHost.Find(editor + "wordContainer").transform
                 .GetComponentsInChildren<Jalnolin.Authoring.Ui.Minigames.WordGameEntry>().Select(x => (bool)Build.Get(x, "isSelected")));
+
+            // An edited phrase drops the old marks; what is marked at OK is what is stored and marked again.
+            host.Input("type " + editor + "phraseField The fox runs home");
+            host.Input("click " + editor + "wordContainer/Word(Clone)[4]");
+            host.Input("click " + editor + "okButton");
+            Assert.Equal(new[] { 3 }, game.CorrectIndices);
+            host.Input("click BookAuth/Toolbar/PageToolbar/minigameDisplay");
+            Assert.Equal(new[] { false, false, false, true }, EngineHost.Find(editor + "wordContainer").transform
+                .GetComponentsInChildren<Jalnolin.Authoring.Ui.Minigames.WordGameEntry>().Select(x => (bool)Build.Get(x, "isSelected")));
             host.Input("click " + editor + "removeButton");
             Assert.Null(image.Data.Minigame);
         }

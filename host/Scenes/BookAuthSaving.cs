@@ -33,6 +33,7 @@ namespace Jalnolin.Host
             Build.Set(chooser, "cancelButton", Build.Button(chooser.gameObject, "cancelButton", "Cancel"));
             GameObject container = Build.Child(chooser.gameObject, "entryContainer");
             GameObject entry = Build.Child(container, "entryPrefab");
+            entry.SetActive(false);
             Build.Set(entry.AddComponent<StatusChooserEntry>(), "selectedColor", new Color(1f, 0.8f, 0.2f, 1f));
             Build.Set(chooser, "entryContainer", container.transform);
             Build.Set(chooser, "entryPrefab", entry);

@@ -62,14 +62,18 @@ namespace Jalnolin.Authoring.Ui.Minigames
 			base.Edit(data, onOkClicked, onRemoveClicked, onCancelClicked);
 
 			wordGameData = (WordGame)minigameData;
+			// Setting the phrase fires parsePhrase, which clears CorrectIndices and rebuilds the
+			// word rows. The copy keeps the saved selection across that.
+			var oldCorrectIndices = new List<int>(wordGameData.CorrectIndices);
 			phraseField.text = wordGameData.Phrase;
 
-			// Setting the phrase above rebuilt the word rows; each stored index marks the row
-			// with that index, a position in the split.
-			foreach (int index in wordGameData.CorrectIndices)
+			// Each stored index marks the row with that index, a position in the split.
+			foreach (int index in oldCorrectIndices)
 			{
 				words.First(x => x.Index == index).IsSelected = true;
 			}
+
+			wordGameData.CorrectIndices = oldCorrectIndices;
 		}
 		public override void Hide()
 		{
@@ -81,9 +85,9 @@ namespace Jalnolin.Authoring.Ui.Minigames
 		private void parsePhrase(string phrase)
 		{
 			wordGameData.Phrase = phrase;
+			wordGameData.CorrectIndices.Clear();
 
-			// Every edit rebuilds all word rows and clears their selection marks; CorrectIndices
-			// is left as it is.
+			// Every edit rebuilds all word rows and clears their selection marks and CorrectIndices.
 			words.ForEach(x => Destroy(x.gameObject));
 			words.Clear();
 
