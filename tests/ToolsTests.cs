@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Jalnolin.Common;
@@ -309,6 +310,9 @@ namespace Jalnolin.Tests
             host.Menu("Insert", "insertMinigameButton");
             host.Input("click BookAuth/UI/MinigameSelector/buttonContainer/WordGame");
             string editor = "BookAuth/UI/WordGameEditor/";
+            // The words' marks on screen, in order.
+            IEnumerable<bool> Marks() => EngineHost.Find(editor + "wordContainer").transform
+                .GetComponentsInChildren<Jalnolin.Authoring.Ui.Minigames.WordGameEntry>().Select(x => (bool)Build.Get(x, "isSelected"));
             host.Input("type " + editor + "questionField Which animal runs?");
             host.Input("type " + editor + "correctFeedbackField Yes");
             host.Input("type " + editor + "wrongFeedbackField No");
@@ -323,8 +327,7 @@ namespace Jalnolin.Tests
             // Edit, with the marked word marked again, then remove, from the page toolbar.
             host.Input("click BookAuth/Toolbar/PageToolbar/minigameDisplay");
             Assert.Equal("The fox  runs home", Get<UnityEngine.UI.InputField>(editor + "phraseField").text);
-            Assert.Equal(new[] { false, false, false, true }, EngineHost.Find(editor + "wordContainer").transform
-                .GetComponentsInChildren<Jalnolin.Authoring.Ui.Minigames.WordGameEntry>().Select(x => (bool)Build.Get(x, "isSelected")));
+            Assert.Equal(new[] { false, false, false, true }, Marks());
 
             // An edited phrase drops the old marks; what is marked at OK is what is stored and marked again.
             host.Input("type " + editor + "phraseField The fox runs home");
@@ -332,8 +335,7 @@ namespace Jalnolin.Tests
             host.Input("click " + editor + "okButton");
             Assert.Equal(new[] { 3 }, game.CorrectIndices);
             host.Input("click BookAuth/Toolbar/PageToolbar/minigameDisplay");
-            Assert.Equal(new[] { false, false, false, true }, EngineHost.Find(editor + "wordContainer").transform
-                .GetComponentsInChildren<Jalnolin.Authoring.Ui.Minigames.WordGameEntry>().Select(x => (bool)Build.Get(x, "isSelected")));
+            Assert.Equal(new[] { false, false, false, true }, Marks());
             host.Input("click " + editor + "removeButton");
             Assert.Null(image.Data.Minigame);
         }
