@@ -333,11 +333,82 @@ namespace Jalnolin.Tests
             host.Input("type " + editor + "phraseField The fox runs home");
             host.Input("click " + editor + "wordContainer/Word(Clone)[4]");
             host.Input("click " + editor + "okButton");
+            game = Assert.IsType<Framework.Minigames.WordGame>(image.Data.Minigame);
             Assert.Equal(new[] { 3 }, game.CorrectIndices);
             host.Input("click BookAuth/Toolbar/PageToolbar/minigameDisplay");
             Assert.Equal(new[] { false, false, false, true }, Marks());
+
+            // Cancel keeps the game as it was.
+            host.Input("type " + editor + "questionField Which one?");
+            host.Input("type " + editor + "phraseField The moon");
+            host.Input("click " + editor + "cancelButton");
+            Assert.Same(game, image.Data.Minigame);
+            Assert.Equal("Which animal runs?", game.QuestionText);
+            Assert.Equal("The fox runs home", game.Phrase);
+            Assert.Equal(new[] { 3 }, game.CorrectIndices);
+            host.Input("click BookAuth/Toolbar/PageToolbar/minigameDisplay");
             host.Input("click " + editor + "removeButton");
             Assert.Null(image.Data.Minigame);
+        }
+
+        [Fact]
+        public void RhymingWordsTextImageAndStoryMappingGamesReopenAsStoredAndTakeEdits()
+        {
+            UiElement image = SelectImage();
+            string rhymes = "BookAuth/UI/RhymingWordsEditor/", words = "BookAuth/UI/TextImageEditor/", stories = "BookAuth/UI/StoryMappingEditor/";
+            // A new game of the kind with its texts typed, then reopened from the page toolbar.
+            void Insert(string type)
+            {
+                host.Menu("Insert", "insertMinigameButton");
+                host.Input("click BookAuth/UI/MinigameSelector/buttonContainer/" + type);
+                foreach (string field in new[] { "questionField", "correctFeedbackField", "wrongFeedbackField" })
+                    host.Input("type BookAuth/UI/" + type + "Editor/" + field + " " + field);
+            }
+            void Reopen() => host.Input("click BookAuth/Toolbar/PageToolbar/minigameDisplay");
+
+            // A pair of rhymes, each with the sound wind; a stored word edited is kept.
+            Insert("RhymingWords");
+            host.Input("click " + rhymes + "addWordsButton");
+            foreach (string column in new[] { "leftColumnContainer", "rightColumnContainer" })
+            {
+                host.Input("type " + rhymes + column + "/WordEntry(Clone) " + (column[0] == 'l' ? "cat" : "hat"));
+                host.Input("click " + rhymes + column + "/WordEntry(Clone)/soundButton");
+                Wait(() => Shown("BookAuth/UI/SoundSelector/container/wind"));
+                host.Input("click BookAuth/UI/SoundSelector/container/wind");
+                host.Input("click BookAuth/UI/SoundSelector/okButton");
+            }
+            host.Input("click " + rhymes + "okButton");
+            Reopen();
+            host.Input("type " + rhymes + "leftColumnContainer/WordEntry(Clone) bat");
+            host.Input("click " + rhymes + "okButton");
+            Assert.False(Shown(rhymes));
+            var rhyming = Assert.IsType<Framework.Minigames.RhymingWords>(image.Data.Minigame);
+            Assert.Equal(new[] { "bat" }, rhyming.LeftColumn.Select(x => x.Key));
+            Assert.Equal(new[] { "hat" }, rhyming.RightColumn.Select(x => x.Key));
+            Reopen();
+            host.Input("click " + rhymes + "removeButton");
+
+            // A word with a picture: reopened, its button shows the picture.
+            Insert("TextImage");
+            host.Input("type " + words + "wordsField moon");
+            host.Input("click " + words + "imageButtonContainer/ImageButton(Clone)");
+            Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));
+            host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            host.Input("click BookAuth/UI/ImageSelector/okButton");
+            host.Input("click " + words + "okButton");
+            Reopen();
+            var picture = (UnityEngine.UI.Image)Build.Get(Get<Jalnolin.Authoring.Ui.Minigames.TextImageGameImageButton>(words + "imageButtonContainer/ImageButton(Clone)"), "image");
+            Assert.NotNull(picture.sprite);
+            Assert.Same(ImageLibrary.Instance.GetAsset(((Framework.Minigames.TextImage)image.Data.Minigame).Images[0]), picture.sprite);
+            host.Input("click " + words + "removeButton");
+
+            // A story: reopened, its row shows it.
+            Insert("StoryMapping");
+            host.Input("click " + stories + "addStoryButton");
+            host.Input("type " + stories + "container/StoryEntry(Clone) The fox wakes");
+            host.Input("click " + stories + "okButton");
+            Reopen();
+            Assert.Equal("The fox wakes", Get<UnityEngine.UI.InputField>(stories + "container/StoryEntry(Clone)").text);
         }
 
         [Fact]

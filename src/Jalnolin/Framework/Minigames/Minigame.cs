@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 
 namespace Jalnolin.Framework.Minigames {
 	/// <summary>
@@ -10,5 +11,13 @@ namespace Jalnolin.Framework.Minigames {
 		public string QuestionText;
 		public string CorrectText;
 		public string WrongText;
+
+		/// <summary>
+		/// A new game of the same kind with the same values and its own lists, so editing the copy
+		/// leaves this one unchanged.
+		/// </summary>
+		public Minigame Copy() {
+			return (Minigame)JsonConvert.DeserializeObject(JsonConvert.SerializeObject(this), GetType());
+		}
 	}
 }

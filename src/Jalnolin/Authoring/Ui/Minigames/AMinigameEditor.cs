@@ -83,7 +83,8 @@ namespace Jalnolin.Authoring.Ui.Minigames
 
             Open(onOkClicked, onCancelClicked);
 
-            minigameData = data;
+            // Edits go to a copy that only OK hands back, so cancel and close keep the game.
+            minigameData = data.Copy();
 
             removeButton.gameObject.SetActive(true);
 

@@ -86,7 +86,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
         {
             base.Edit(data, onOkClicked, onRemoveClicked, onCancelClicked);
 
-            matchTheBlocksData = (MatchTheBlocks) data;
+            matchTheBlocksData = (MatchTheBlocks) minigameData;
 
             // Rows are added with the existing text. addEntryClicked then skips appending to
             // Blocks, so the list isn't doubled.
@@ -96,6 +96,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
             }
             
             addImageButton.ImageId = matchTheBlocksData.HintImageId;
+            addImageButton.Image = ImageLibrary.Instance.GetAsset(matchTheBlocksData.HintImageId);
 
             changeSound(matchTheBlocksData.Sound);
         }

@@ -65,7 +65,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
         {
             base.Edit(data, onOkClicked, onRemoveClicked, onCancelClicked);
 
-            prefixSuffixData = (PrefixSuffix) data;
+            prefixSuffixData = (PrefixSuffix) minigameData;
             
             // Setting wordField.text fires parseWord, which clears CorrectIndices and rebuilds the
             // row. The copy keeps the saved selection across that.

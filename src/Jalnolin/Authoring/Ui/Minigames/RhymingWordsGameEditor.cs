@@ -30,7 +30,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
         private readonly Dictionary<Transform, List<RhymingWordsGameEntry>> entryMap = new Dictionary<Transform, List<RhymingWordsGameEntry>>();
         /// <summary>
         /// Maps each column container to the matching list in rhymingWordsData. The lists are
-        /// filled in Open and emptied in Hide.
+        /// mapped in Open (again in Edit, to the edited game's) and unmapped in Hide.
         /// </summary>
         private readonly Dictionary<Transform, List<KeyValuePair<string, int?>>> dataMap = new Dictionary<Transform, List<KeyValuePair<string, int?>>>();
         private RhymingWords rhymingWordsData;
@@ -81,6 +81,8 @@ namespace Jalnolin.Authoring.Ui.Minigames
             base.Edit(data, onOkClicked, onRemoveClicked, onCancelClicked);
 
             rhymingWordsData = (RhymingWords) minigameData;
+            dataMap[leftColumnContainer] = rhymingWordsData.LeftColumn;
+            dataMap[rightColumnContainer] = rhymingWordsData.RightColumn;
 
             rhymingWordsData.LeftColumn.ForEach(x => addEntry(leftColumnContainer, x.Key, x.Value));
             rhymingWordsData.RightColumn.ForEach(x => addEntry(rightColumnContainer, x.Key, x.Value));
@@ -118,7 +120,11 @@ namespace Jalnolin.Authoring.Ui.Minigames
             entry.OnDataChanged += dataChanged;
             
             entryMap[container].Add(entry);
-            dataMap[container].Add(new KeyValuePair<string, int?>());
+            // Only a new empty row appends a pair. Rows built from stored words already have one.
+            if (text == null)
+            {
+                dataMap[container].Add(new KeyValuePair<string, int?>());
+            }
         }
 
         /// <summary>

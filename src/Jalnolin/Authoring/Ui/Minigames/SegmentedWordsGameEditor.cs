@@ -65,7 +65,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
         {
             base.Edit(data, onOkClicked, onRemoveClicked, onCancelClicked);
 
-            segmentedWordsData = (SegmentedWords) data;
+            segmentedWordsData = (SegmentedWords) minigameData;
 
             // Existing words are passed with their text, so addEntryClicked doesn't append them to
             // Words a second time.

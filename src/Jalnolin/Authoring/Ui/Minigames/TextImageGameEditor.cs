@@ -74,6 +74,7 @@ namespace Jalnolin.Authoring.Ui.Minigames
 			for (int i = 0; i < images.Count; ++i)
 			{
 				imageButtons[i].ImageId = images[i];
+				imageButtons[i].Image = ImageLibrary.Instance.GetAsset(images[i]);
 			}
 			textImageGameData.Images = images;
 		}
