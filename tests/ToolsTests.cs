@@ -283,6 +283,10 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/AnimationPanel/container/KeyframeView(Clone)[2]/deleteKeyframeButton");
             EngineHost.RunFrames(2);
             Assert.False(Shown("BookAuth/UI/AnimationPanel/keyframePanel"));
+            // The ghost left is dragged and dropped, which selects it; its thumbnail clears that.
+            host.Input("drag BookAuth/View/Workspace/Spread/dummyElementContainer/DummyElement(Clone) 40 0");
+            Assert.True(Shown("BookAuth/UI/AnimationPanel/keyframePanel"));
+            host.Input("click BookAuth/UI/AnimationPanel/container/KeyframeView(Clone)");
 
             host.Input("click BookAuth/UI/AnimationPanel/addKeyframeButton");
             EngineHost.RunFrames(2);
@@ -290,8 +294,20 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/AnimationPanel/keyframePanel/previewAnimationButton");
             EngineHost.RunFor(1);
             host.Input("click BookAuth/UI/AnimationPanel/closeButton");
-            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception: "));
             Assert.Equal(2, image.Data.Animation.Keyframes.Count);
+
+            // After the title's animation is left with no keyframe and reopened, the image's are listed.
+            host.Input("click BookAuth/View/Workspace/Spread/RightPage/elementContainer/Text 1");
+            host.Menu("Insert", "insertAnimationButton");
+            host.Input("click BookAuth/UI/AnimationPanel/container/KeyframeView(Clone)/deleteKeyframeButton");
+            host.Input("click BookAuth/UI/AnimationPanel/closeButton");
+            host.Menu("Insert", "insertAnimationButton");
+            host.Input("click BookAuth/UI/AnimationPanel/closeButton");
+            SelectImage();
+            host.Input("click BookAuth/Toolbar/PageToolbar/animationDisplay");
+            EngineHost.RunFrames(2);
+            Assert.Equal(2, EngineHost.Find("BookAuth/UI/AnimationPanel/container").transform.childCount);
+            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception: "));
         }
 
         [Fact]

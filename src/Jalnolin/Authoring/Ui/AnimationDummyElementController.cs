@@ -177,7 +177,7 @@ namespace Jalnolin.Authoring.Ui
 		{
 			KeyframeData[element.KeyframeIndex].Rotation = element.Rotation;
 
-			updateKeyframeData();
+			updateKeyframeData(element);
 		}
 		void onDummyElementResize(AnimationDummyElement element, Vector2 previousSize, Vector2 previousPosition)
 		{
@@ -187,7 +187,7 @@ namespace Jalnolin.Authoring.Ui
 			// Only the lines are cleared so the ghost under the pointer keeps receiving drag and
 			// resize events; Update redraws the lines from the new positions.
 			cleanupConnections();
-			updateKeyframeData();
+			updateKeyframeData(element);
 		}
 		void onDummyElementResizeEnded(AnimationDummyElement element, Vector2 oldSize, Vector2 oldPosition)
 		{
@@ -195,14 +195,14 @@ namespace Jalnolin.Authoring.Ui
 			KeyframeData[element.KeyframeIndex].Size = element.Size;
 
 			cleanupConnections();
-			updateKeyframeData();
+			updateKeyframeData(element);
 		}
 		void onDummyElementDragged(AnimationDummyElement element, Vector2 oldPosition)
 		{
 			KeyframeData[element.KeyframeIndex].Position = element.Position;
 
 			cleanupConnections();
-			updateKeyframeData();
+			updateKeyframeData(element);
 		}
 		void onDummyElementClicked(AnimationDummyElement element) => OnDummyElementSelected?.Invoke(dummyElements.IndexOf(element));
 
@@ -219,7 +219,7 @@ namespace Jalnolin.Authoring.Ui
 			elementConnections.Clear();
 			displayedLineHash = -1;
 		}
-		void updateKeyframeData() => OnKeyframeDataChanged?.Invoke(selectedDummyIndex, KeyframeData[selectedDummyIndex]);
+		void updateKeyframeData(AnimationDummyElement element) => OnKeyframeDataChanged?.Invoke(element.KeyframeIndex, KeyframeData[element.KeyframeIndex]);
 
 		string animationName;
 

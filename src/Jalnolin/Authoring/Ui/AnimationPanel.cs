@@ -118,9 +118,9 @@ namespace Jalnolin.Authoring.Ui
             // Edits go to a copy, so the element's stored animation stays unchanged until
             // closeClicked writes this copy back.
             animationData = newAnimation ? element.Data.Animation.Copy() : new Jalnolin.Framework.Animation();
-            // This compares a hash of the view list with displayedHash, which holds a hash of
-            // keyframe data. Thumbnails and dummies are rebuilt whenever the two differ.
-            if (displayedHash != keyframes.GetContentHashCode())
+            // Thumbnails and dummies are rebuilt whenever the copy's keyframes differ from the
+            // ones the thumbnails were built from.
+            if (displayedHash != animationData.Keyframes.GetContentHashCode())
             {
                 displayedHash = recreateThumbs(animationData.Keyframes);
                 elementController.Cleanup();
