@@ -276,6 +276,28 @@ namespace Jalnolin.Tests
             Assert.True(image.IsLocked);
             Assert.Equal(image.Position.X, view.RectTransform.anchoredPosition.x, 3);
             Assert.Equal("LeftPage", view.transform.parent.parent.name);
+
+            // The hierarchy names each row by its asset: the two GIFs and the video.
+            host.Input("click BookAuth/PageManager/spreadHierarchyButton");
+            EngineHost.RunFrames(2);
+            string[] Rows(string page) => EngineHost.Find("BookAuth/SpreadHierarchyPanel/" + page + "PageElementsContainer").transform
+                .GetComponentsInChildren<Jalnolin.Authoring.Ui.SpreadHierarchyElementPrefab>().Select(x => ((UnityEngine.UI.Text)Build.Get(x, "text")).text).ToArray();
+            Assert.Equal(new[] { "fox", "fox" }, Rows("left"));
+            Assert.Equal(new[] { "clip" }, Rows("right"));
+        }
+
+        [Fact]
+        public void ACoverBookTakesNoNewSpreadWhicheverSpreadIsSelected()
+        {
+            var host = TestHost.Start(url);
+            host.SignIn();
+            host.ChooseFirstProject();
+            Wait(() => EngineHost.Find("BookAuth") != null);
+            EngineHost.RunFrames(2);
+            host.Input("click BookAuth/PageManager/spreadHolder/thumbnailPrefab(Clone)[2]");
+            host.Input("click BookAuth/PageManager/spreadHolder/thumbnailPrefab(Clone)[1]");
+            host.Input("click BookAuth/PageManager/addSpreadButton");
+            Assert.Equal(2, Book().Spreads.Count);
         }
 
         [Fact]

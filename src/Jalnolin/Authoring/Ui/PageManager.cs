@@ -26,11 +26,12 @@ namespace Jalnolin.Authoring.Ui {
         Book bookData;
         int selectedSpread;
         ToggleGroup toggleGroup;
+        bool coverBook;
 
         /// <summary>
-        /// Write-only. For a cover book the add button is disabled, so no spreads can be inserted.
+        /// For a cover book the add button is disabled, so no spreads can be inserted.
         /// </summary>
-        bool isCoverBook { set { addSpreadButton.interactable = !value; } }
+        bool isCoverBook { get { return coverBook; } set { coverBook = value; addSpreadButton.interactable = !value; } }
 
         void Awake() {
             toggleGroup = GetComponent<ToggleGroup>();
@@ -217,8 +218,8 @@ namespace Jalnolin.Authoring.Ui {
                         thumbnails[selectedSpread].IsSelected = true;
 
                         // Inserting after the back cover would put a spread beyond it, so adding
-                        // is disabled while the back cover is selected.
-                        addSpreadButton.interactable = selectedSpread < thumbnails.Count - 1;
+                        // is disabled while the back cover is selected, and always in a cover book.
+                        addSpreadButton.interactable = !isCoverBook && selectedSpread < thumbnails.Count - 1;
                     }
                     break;
             }

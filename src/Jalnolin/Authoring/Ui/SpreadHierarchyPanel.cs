@@ -93,7 +93,8 @@ Events.ElementSelected
             });
             this.AddObserver<int>(new Events[]
             {
-Events.SpreadSelected
+Events.SpreadSelected,
+Events.CloseAllDialogRequested
             });
             this.AddObserver<Jalnolin.Framework.Page, Jalnolin.Framework.Elements.Element>(new Events[]
             {
@@ -125,7 +126,8 @@ Events.ElementSelected
             });
             this.RemoveObserver<int>(new Events[]
             {
-Events.SpreadSelected
+Events.SpreadSelected,
+Events.CloseAllDialogRequested
             });
             this.RemoveObserver<Jalnolin.Framework.Page, Jalnolin.Framework.Elements.Element>(new Events[]
             {

@@ -107,6 +107,11 @@ namespace Jalnolin.Authoring.Ui
             // layout children do.
             empty.transform.SetParent(transform.parent, false);
             empty.transform.SetSiblingIndex(draggingSiblingIndex);
+
+            if(OnDragStarted != null)
+            {
+                OnDragStarted();
+            }
         }
 
         /// <summary>
@@ -125,6 +130,11 @@ namespace Jalnolin.Authoring.Ui
 
                 // The placeholder follows the hovered slot, so the gap previews the drop position.
                 empty.transform.SetSiblingIndex(coordinator.HoveredIndex);
+
+                if(OnDragged != null)
+                {
+                    OnDragged();
+                }
             }
         }
 
@@ -136,15 +146,20 @@ namespace Jalnolin.Authoring.Ui
         {
             if(draggingSiblingIndex != -1)
             {
+                // The element lands in the placeholder's slot, the one last hovered.
+                newPosition = empty.transform.GetSiblingIndex();
                 // The placeholder is destroyed before reordering so it does not count toward
                 // sibling indices.
                 Destroy(empty);
-                // newPosition is never assigned in the code shown, so it keeps its default of
-                // zero.
                 transform.SetSiblingIndex(newPosition);
                 draggingSiblingIndex = -1;
                 // Returning to layout last lets the group place the element at its new index.
                 layoutElement.ignoreLayout = false;
+
+                if(OnDragEnded != null)
+                {
+                    OnDragEnded();
+                }
             }
         }
         #endregion
