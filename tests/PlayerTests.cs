@@ -81,18 +81,19 @@ namespace Jalnolin.Tests
         /// <summary>
         /// As a merged project reaches the reader (BookMerger): the login scene is up, the reader
         /// signs in, the cover episode's assets and the video reach the libraries, the book is converted for the
-        /// player, then BookLoaded and book-player.
+        /// player, then BookLoaded and book-player, at the session's stored spread.
         /// </summary>
-        private RenderDisplayAdapter Open(Book book, bool vr = false)
+        private RenderDisplayAdapter Open(Book book, bool vr = false, int spread = 0)
         {
             host = TestHost.Start(url, ApplicationMode.Player);
+            LoginCredentials.Spread = spread;
             EngineHost.RunFor(2.1f);
             if (vr)
                 MessageKitLite<string>.Post((int)Events.AddScene, Scenes.VrPlayerModule);
             Call<string>((ok, fail) => RestManager.GetAccessToken("anna", "moonfox", () => ok("in"), fail));
             MessageKitLite<Episode>.Post((int)Events.EpisodeLoaded, Call<Episode>((ok, fail) => RestManager.GetEpisode(1, ok, fail)));
             VideoLibrary.Instance.AddAssets(2, new List<int> { 4 });
-            Assert.True(EngineHost.RunUntil(() => AudioLibrary.Instance.IsInitialized && ImageLibrary.Instance.IsInitialized, 10));
+            Assert.True(EngineHost.RunUntil(() => AudioLibrary.Instance.IsInitialized && ImageLibrary.Instance.IsInitialized && GifLibrary.Instance.IsInitialized, 10));
             new PlayerBookDataManipulator().OnAfterDeserialization(ref book);
             MessageKitLite<Book>.Post((int)Events.BookLoaded, book);
             MessageKitLite<string>.Post((int)Events.ChangeScene, Scenes.BookPlayer);
@@ -114,26 +115,51 @@ namespace Jalnolin.Tests
         [Fact]
         public void ReadABookTurnsItsPagesAndFollowsTheRooms()
         {
-            var adapter = Open(FiveSpreads("forest", "sea", "sea", "cave", "cave"));
+            // The cover episode holds the GIF fox too, shown on spread 1; the cover's playlist
+            // plays the wind five times, the next spread's twice.
+            File.WriteAllText(Path.Combine(data, "episodes.json"), "[{\"Id\": 1, \"Title\": \"Cover\", \"State\": \"cover\", \"Assets\": [1, 2, 3]}]");
+            Book book = FiveSpreads("forest", "sea", null, "sea", "cave");
+            book.Spreads[1].LeftPage.Elements.Add(Element(0, 0, new Image { Id = 2, IsGif = true }));
+            book.Spreads[0].Playlist.AddRange(new[] { "wind", "wind", "wind", "wind" });
+            book.Spreads[1].Playlist.AddRange(new[] { "wind", "wind" });
+            var adapter = Open(book);
             int turned = 0;
             var counter = new PageTurnCounter(() => turned++);
+            var rooms = new List<string>();
+            var roomWatcher = new SceneWatcher(rooms.Add, Events.Change3DRoom);
 
             Assert.NotNull(EngineHost.Find("BookRenderer/Spread 1"));
             Assert.NotNull(EngineHost.Find("BookRenderer/Spread 2"));
             Assert.Null(EngineHost.Find("BookRenderer/Spread 3"));
             Assert.Equal(5, EngineHost.Find("BookRenderer/Spread 1").transform.GetComponentsInChildren<Jalnolin.Player.Rendering.Element>().Length);
             Assert.False(EngineHost.Find("RenderDisplayAdapter/Book: Five/StaticLeftPage/Mesh").GetComponent<Renderer>().enabled);
-            Assert.True(EngineHost.RunUntil(() => EngineHost.Log.Any(l => l.StartsWith("playing sound: 1 out of 1")), 10));
+            // One wind at a time, one after the other.
+            Assert.True(EngineHost.RunUntil(() => EngineHost.Log.Any(l => l.StartsWith("playing sound: 2 out of 5")), 10));
+            Assert.Single(EngineHost.Log, l => l.StartsWith("playing sound: 1 out of 5"));
             Assert.True(Active("Environments/forest") && !Active("Environments/sea"));
             Assert.Equal("forest-sky", RenderSettings.skybox.name);
             Assert.False(Active("PlayerUi/PreviousPageButton"));
 
+            // The turn ends between the cover's fourth and last wind: the next spread's two winds
+            // then play, one after the other.
+            host.Input("wait 0.25");
             host.Input("click PlayerUi/NextPageButton");
             host.Input("click PlayerUi/NextPageButton");
             Assert.Equal(0, adapter.CurrentSpreadIndex);
             host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
             Assert.Equal(1, adapter.CurrentSpreadIndex);
             Assert.Equal(1, turned);
+            Assert.Contains(EngineHost.Log, l => l.StartsWith("playing sound: 1 out of 2"));
+            Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("playing sound: 2 out of 2"));
+            // Once loaded, the GIF's two frames take turns.
+            var gif = EngineHost.Find("BookRenderer/Spread 2").transform.GetComponentInChildren<Jalnolin.Player.Rendering.GifAnimator>().GetComponent<UnityEngine.UI.Image>();
+            Sprite placeholder = gif.sprite;
+            Assert.True(EngineHost.RunUntil(() => gif.sprite != placeholder, 10));
+            var frames = new HashSet<Sprite>();
+            for (int i = 0; i < 60; i++, EngineHost.Frame())
+                frames.Add(gif.sprite);
+            Assert.Equal(2, frames.Count);
+            Assert.Single(EngineHost.Log, l => l.StartsWith("playing sound: 2 out of 2"));
             Assert.NotNull(EngineHost.Find("BookRenderer/Spread 3"));
             Assert.True(Active("Environments/sea") && !Active("Environments/forest"));
             Assert.True(RenderSettings.fog);
@@ -156,7 +182,10 @@ namespace Jalnolin.Tests
             Assert.Equal(3, adapter.CurrentSpreadIndex);
             Assert.Equal(5, turned);
             Assert.True(Active("PlayerUi/NextPageButton"));
+            // A spread without a room gets the fallback room, and the room after it is posted again.
+            Assert.Equal(new[] { "sea", "enviroment", "sea", "cave", "sea" }, rooms);
             counter.Dispose();
+            roomWatcher.Dispose();
         }
 
         [Fact]
@@ -187,7 +216,10 @@ namespace Jalnolin.Tests
         [Fact]
         public void ClickedElementsPlayTheirSoundAnimationLinkAndVideo()
         {
-            Open(FiveSpreads("forest", "forest", "forest", "forest", "forest"));
+            // The text's keyframe loops the wind while it moves.
+            Book book = FiveSpreads("forest", "forest", "forest", "forest", "forest");
+            book.Spreads[0].RightPage.Elements[1].Animation.Keyframes[0].Sound = new Keyframe.SoundSettings { Id = 3, Loop = true };
+            Open(book);
             var elements = EngineHost.Find("BookRenderer/Spread 1").transform.GetComponentsInChildren<Jalnolin.Player.Rendering.Element>();
             AudioSource sound = elements[0].GetComponent<AudioSource>();
             Assert.True(EngineHost.RunUntil(() => sound.clip != null, 10));
@@ -214,6 +246,34 @@ namespace Jalnolin.Tests
             host.Input("click " + TestHost.PathOf(elements[4]));
             Assert.True(autoplay.IsPlaying);
             Assert.Single(EngineHost.OpenedUrls);
+
+            // Turning the page stops the looping wind.
+            AudioSource loop = EngineHost.Find(TestHost.PathOf(elements[1]) + "/AnimationAudioSource").GetComponent<AudioSource>();
+            Assert.True(loop.isPlaying);
+            host.Input("click PlayerUi/NextPageButton");
+            Assert.False(loop.isPlaying);
+        }
+
+        [Fact]
+        public void ABookOpensAtTheStoredSpreadWithItsPlaylistAndBackground()
+        {
+            // The back cover's page holds no element, only a picture for background, and the
+            // spread a playlist.
+            Book book = FiveSpreads("forest", "forest", "forest", "forest", "forest");
+            book.Spreads[0].Playlist.Clear();
+            book.Spreads[4].Playlist.Add("wind");
+            book.Spreads[4].LeftPage.Elements.Clear();
+            book.Spreads[4].LeftPage.Settings = new PageSettings { Background = new BackgroundSettings { Image = "moon", ImageId = -1 } };
+            var adapter = Open(book, spread: 4);
+
+            Assert.Equal(4, adapter.CurrentSpreadIndex);
+            Assert.True(EngineHost.RunUntil(() => EngineHost.Log.Any(l => l.StartsWith("playing sound: 1 out of 1")), 10));
+            Assert.NotNull(EngineHost.Find("BookRenderer/Spread 5/leftPageBackground").GetComponent<UnityEngine.UI.Image>().sprite);
+            Assert.False(Active("PlayerUi/NextPageButton"));
+            host.Input("click PlayerUi/PreviousPageButton");
+            host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
+            Assert.Equal(3, adapter.CurrentSpreadIndex);
+            Assert.DoesNotContain(EngineHost.Log, x => x.StartsWith("Exception:"));
         }
 
         [Fact]
@@ -242,6 +302,12 @@ namespace Jalnolin.Tests
             host.Input("wait " + (Scenes.PageTurnSeconds + 0.1f));
             Assert.Equal(2, adapter.CurrentSpreadIndex);
 
+            // Pointing at the ground, then back at the book, B does not move the rig.
+            host.Input("pose RTouch 3 0 3 90 0 0");
+            host.Input("pose RTouch 0.5 0 0");
+            host.Input("button B down");
+            host.Input("button B up");
+            Assert.Equal(Vector3.zero, rig.position);
             // Pointing down at the ground, B moves the rig there.
             host.Input("pose RTouch 3 0 3 90 0 0");
             host.Input("button B down");
@@ -347,11 +413,13 @@ namespace Jalnolin.Tests
         private class SceneWatcher : IMessageReceiver<string>, IDisposable
         {
             private readonly Action<string> changed;
+            private readonly Events message;
 
-            public SceneWatcher(Action<string> changed)
+            public SceneWatcher(Action<string> changed, Events message = Events.ChangeScene)
             {
                 this.changed = changed;
-                MessageKitLite<string>.AddObserver((int)Events.ChangeScene, this);
+                this.message = message;
+                MessageKitLite<string>.AddObserver((int)message, this);
             }
 
             public void onMessageReceived(int messageType, string payload)
@@ -361,7 +429,7 @@ namespace Jalnolin.Tests
 
             public void Dispose()
             {
-                MessageKitLite<string>.RemoveObserver((int)Events.ChangeScene, this);
+                MessageKitLite<string>.RemoveObserver((int)message, this);
             }
         }
     }

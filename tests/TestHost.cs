@@ -22,6 +22,7 @@ namespace Jalnolin.Tests
             LoginCredentials.Username = null;
             LoginCredentials.Password = null;
             LoginCredentials.ProjectID = -1;
+            LoginCredentials.Spread = 0;
             var host = new Host.Host(new HostSettings { ApiUrl = apiUrl, DataDir = dataDir, Mode = mode, CreateNew = createNew, BookFile = bookFile });
             host.Start();
             return host;

@@ -84,7 +84,7 @@ namespace Jalnolin.Player
             Ray cameraRay = Camera.main.ScreenPointToRay(screenPosition);
             Debug.DrawRay(cameraRay.origin, cameraRay.direction * 100, Color.yellow, 5);
             RaycastHit displayHit;
-            if (Physics.Raycast(cameraRay, out displayHit, MAX_RAYCAST_DISTANCE, ~LayerMask.NameToLayer("BookDisplay")))
+            if (Physics.Raycast(cameraRay, out displayHit, MAX_RAYCAST_DISTANCE, 1 << LayerMask.NameToLayer("BookDisplay")))
             {
                 // The hit point is in the page's local space, assumed to span -0.5..0.5 on each
                 // axis.
@@ -130,7 +130,7 @@ namespace Jalnolin.Player
             Vector3 renderingShotOrigin = renderingCamera.transform.position + rayOrigin;
             Debug.DrawLine(renderingShotOrigin, renderingShotOrigin + (new Vector3(0, 0, 1) * 100), Color.red, 5);
             RaycastHit interactableHit;
-            if (Physics.Raycast(renderingShotOrigin, Vector3.forward, out interactableHit, MAX_RAYCAST_DISTANCE, ~LayerMask.NameToLayer("BookRender")))
+            if (Physics.Raycast(renderingShotOrigin, Vector3.forward, out interactableHit, MAX_RAYCAST_DISTANCE, 1 << LayerMask.NameToLayer("BookRender")))
             {
                 collider = interactableHit.collider;
             }

@@ -28,20 +28,33 @@ namespace Jalnolin.Player
 
             int version = bookData.DataVersion;
 
-            // Runs once per element, so the per-page and per-spread steps below repeat for every
-            // element on them.
+            // Every spread and page, with or without elements.
+            bookData.Spreads.ForEach(spreadData =>
+            {
+                if (spreadData.Playlist != null && spreadData.Playlist.Count > 0)
+                {
+                    spreadData.PlaylistIds = new List<int>(spreadData.Playlist.Count);
+                    spreadData.Playlist.ForEach(x => spreadData.PlaylistIds.Add(AudioLibrary.Instance.GetIdFromName(x)));
+                    spreadData.Playlist = null;
+                }
+
+                spreadData.Pages.ForEach(pageData =>
+                {
+                    if (pageData.Settings != null)
+                    {
+                        if (pageData.Settings.Value.Background != null)
+                        {
+                            Deserialization.ResolvePageBackgroundSettingsImages(ref pageData);
+                        }
+                    }
+                });
+            });
+
+            // Runs once per element.
             loopPageElements(bookData, (spreadData, pageData, elementData, keyframes) =>
             {
                 elementData.Position *= Config.MmToPlayerRenderingUnits;
                 elementData.Size *= Config.MmToPlayerRenderingUnits;
-
-                if (pageData.Settings != null)
-                {
-                    if (pageData.Settings.Value.Background != null)
-                    {
-                        Deserialization.ResolvePageBackgroundSettingsImages(ref pageData);
-                    }
-                }
 
                 if (keyframes != null)
                 {
@@ -62,16 +75,6 @@ namespace Jalnolin.Player
                 {
                     ((Text) elementData).Style.FontSize *= Config.MmToPlayerRenderingUnits;
                 }
-
-                // Playlist is nulled after use, so only the first element of a spread converts it;
-                // a spread with no elements never converts.
-                if (spreadData.Playlist != null && spreadData.Playlist.Count > 0)
-                {
-                    spreadData.PlaylistIds = new List<int>(spreadData.Playlist.Count);
-                    spreadData.Playlist.ForEach(x => spreadData.PlaylistIds.Add(AudioLibrary.Instance.GetIdFromName(x)));
-                    spreadData.Playlist = null;
-                }
-
 
                 // Names become library ids and are cleared, so this direction is not undone in
                 // OnBeforeSerialization.

@@ -64,11 +64,12 @@ namespace Jalnolin.Player
             {
                 if (!currentPlaylist.InRange(currentSound)) { yield break; }
                 
-                // A clip not yet loaded returns null and the callback starts this coroutine again;
-                // the null case plays nothing.
+                // A clip not yet loaded returns null and the callback starts this coroutine again,
+                // for the same playlist only; the null case ends this one.
+                var playlist = currentPlaylist;
                 currentClip = AudioLibrary.Instance.GetAsset(currentPlaylist[currentSound], (AudioClip clip) =>
                 {
-                    if(!forcedStop){ StartCoroutine(playSounds()); }
+                    if(!forcedStop && playlist == currentPlaylist){ StartCoroutine(playSounds()); }
                 }, (RestCallError restError) => {
                     Debug.Log(restError.Code);
                 });
@@ -84,15 +85,15 @@ namespace Jalnolin.Player
                     currentClip = null;
                     currentSound++;
                 }
+                else { yield break; }
             }
         }
 
         public void StopPlaylist()
         {
-            // Returns early between clips, while the wait runs, so the playlist keeps going.
-            if (!audioSource.isPlaying) { return; }
+            // Between clips, while the wait runs, only the coroutine is left to stop.
+            if (audioSource.isPlaying) { audioSource.Stop(); }
             
-            audioSource.Stop();
             forcedStop = true;
             StopAllCoroutines();
         }

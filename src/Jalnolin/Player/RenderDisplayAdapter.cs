@@ -119,6 +119,7 @@ namespace Jalnolin.Player {
                 if (currentSpreadIndex == bookData.Spreads.Count - 1) {
                     bookDisplay.StaticRightPage.Hide();
                     changeRenderedPage(bookDisplay.StaticLeftPage, 0);
+                    changeRenderedPage(bookDisplay.StaticRightPage, 1);
                 }
                 else {
                     changeRenderedPage(bookDisplay.StaticLeftPage, 0);
@@ -133,7 +134,7 @@ namespace Jalnolin.Player {
             this.Post(Events.BookLoaded, bookDisplay);
             this.Post(Events.BookLoaded, interactionManager);
             Debug.Log("SENT INTERACTION MANAGER");
-            playlistPlayer.StartPlaylist(0);
+            playlistPlayer.StartPlaylist(currentSpreadIndex);
             this.PostMessage(Events.HideLoadingScreen);
         }
 
@@ -229,12 +230,13 @@ namespace Jalnolin.Player {
         }
 
         /// <summary>
-        /// An empty room name posts the fallback room every time, without updating
-        /// currentThreeDRoom. A named room is posted only when it differs from the last one posted.
+        /// An empty room name posts the fallback room every time and clears currentThreeDRoom. A
+        /// named room is posted only when it differs from the last one posted.
         /// </summary>
         private void postChangeRoom() {
             string threeDRoomName = bookData.Spreads[currentSpreadIndex].ThreeDRoom; 
             if (string.IsNullOrEmpty(threeDRoomName)) {
+                currentThreeDRoom = null;
                 this.Post(Events.Change3DRoom, "enviroment");
                 return;
             }

@@ -41,7 +41,7 @@ namespace Jalnolin.Player.Rendering {
         }
         
         private Vector3 calculateSpreadCenter(int spreadIndex) {
-            return spreads.InRange(spreadIndex) ? spreads[spreadIndex].transform.position : Vector3.zero;
+            return spreads.InRange(spreadIndex) && spreads[spreadIndex] != null ? spreads[spreadIndex].transform.position : Vector3.zero;
         }
 
         /// <summary>

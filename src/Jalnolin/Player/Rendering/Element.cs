@@ -41,7 +41,8 @@ namespace Jalnolin.Player.Rendering {
 
         /// <summary>
         /// Controllers are created once, the first time the data calls for them, and are never
-        /// removed. A later assignment without sound or a link still keeps the old controller.
+        /// removed. A later assignment without sound or a link still keeps the old controller, left
+        /// with no clip or link.
         /// </summary>
         public Jalnolin.Framework.Elements.Element Data {
             get { return data; } 
@@ -129,7 +130,7 @@ namespace Jalnolin.Player.Rendering {
                 interactionController.UpdateSize((Vector2) data.Size);
             }
             if (soundController != null) {
-                soundController.UpdateClip(data.SoundId.Value);
+                soundController.UpdateClip(data.SoundId.GetValueOrDefault());
                 // CanInteract is only ever ORed in and never reset, so once it is true it stays
                 // true across data updates.
                 CanInteract |= soundController.CanInteract;

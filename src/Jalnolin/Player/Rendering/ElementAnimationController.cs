@@ -131,6 +131,7 @@ namespace Jalnolin.Player.Rendering {
 
         public void Stop() {
             AnimationManager.Instance.StopAnimation(animationName);
+            audioSource.Stop();
         }
     }
 }

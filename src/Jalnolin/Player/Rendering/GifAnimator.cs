@@ -31,10 +31,12 @@ namespace Jalnolin.Player.Rendering {
         }
 
         /// <summary>
-        /// Animate appends to the frame lists and never clears them, so calling it twice doubles
-        /// the frames.
+        /// Animate replaces the frame lists, so the library's one-frame placeholder is dropped when
+        /// the loaded GIF arrives.
         /// </summary>
         public void Animate(GifData data) {
+            sprites.Clear();
+            delays.Clear();
             foreach (GifTexture gifTexture in data.Textures) {
                 sprites.Add(gifTexture.m_texture2d.ToSprite());
                 delays.Add(gifTexture.m_delaySec);
@@ -52,8 +54,8 @@ namespace Jalnolin.Player.Rendering {
             if (nextFrameTime > Time.time) {
                 return;
             }
-            // Animations with fewer than three frames stay on their first frame.
-            if (sprites.Count < 3) {
+            // A single frame stays on screen.
+            if (sprites.Count < 2) {
                 return;
             }
 

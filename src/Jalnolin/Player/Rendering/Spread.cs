@@ -115,10 +115,11 @@ namespace Jalnolin.Player.Rendering {
 
         private void applyBackgroundSettings(UnityEngine.UI.Image background, BackgroundSettings settings) {
             // The callback may arrive after the image was replaced or destroyed, so it checks the
-            // target is still alive. The returned sprite is applied immediately and may be
-            // replaced when the callback fires.
+            // target is still alive and still shows the data it was asked for. The returned sprite
+            // is applied immediately and may be replaced when the callback fires.
+            var requestedData = data;
             var imageData = ImageLibrary.Instance.GetAsset(settings.ImageId, delegate(Sprite sprite) {
-                if (background != null) {
+                if (background != null && requestedData == data) {
                     // fix for editing rapidly where any outdated callbacks can get thru
                     background.sprite = sprite;
                 }

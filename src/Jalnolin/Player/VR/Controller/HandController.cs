@@ -208,6 +208,7 @@ namespace Jalnolin.Player.VR.Controller
 					{
 						selectedinteractable = coll.gameObject;
 					}
+					pointtomove = Vector3.zero;
 					if (ControlMethod == Control_Method.Raycast)
 					{
 						raycastHitPoint.transform.localScale = originalRaycastPointScale;
@@ -237,6 +238,7 @@ namespace Jalnolin.Player.VR.Controller
 					{
 						selectedinteractable = coll.gameObject;
 					}
+					pointtomove = Vector3.zero;
 					if (ControlMethod == Control_Method.Raycast)
 					{
 						raycastHitPoint.transform.localScale = originalRaycastPointScale;
@@ -259,7 +261,8 @@ namespace Jalnolin.Player.VR.Controller
 			if (touchController == OVRInput.Controller.RTouch)
 			{
 				// Only the right hand selects, activates and teleports. It uses
-				// raycastHitPointRenderer, which is set only in Raycast mode.
+				// raycastHitPointRenderer, which is set only in Raycast mode, the only mode that
+				// selects.
 				if (selectedinteractable != null)
 				{
 					if (selectedinteractable.GetComponent<Element>())
@@ -287,7 +290,7 @@ namespace Jalnolin.Player.VR.Controller
 						raycastHitPointRenderer.material.color = nonInteractableColor;
 					}
 				}
-				else
+				else if (ControlMethod == Control_Method.Raycast)
 				{
 					raycastHitPointRenderer.material.color = nonInteractableColor;
 				}
