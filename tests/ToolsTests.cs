@@ -494,6 +494,28 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/PlaylistDialog/container/wind/removeButton");
             host.Input("click BookAuth/UI/PlaylistDialog/okButton");
             Assert.Equal(new[] { 3, 3 }, Book().Spreads[0].PlaylistIds);
+
+            // A second sound on the server, taken in by refresh, dragged onto the first row goes first.
+            File.WriteAllText(Path.Combine(data, "assets.json"), File.ReadAllText(Path.Combine(data, "assets.json")).TrimEnd().TrimEnd(']')
+                + ", { \"Id\": 5, \"Name\": \"breeze\", \"Type\": \"audio\", \"File\": \"wind.mp3\" }]");
+            File.WriteAllText(Path.Combine(data, "episodes.json"), "[{\"Id\": 1, \"Title\": \"Cover\", \"State\": \"cover\", \"Assets\": [1, 2, 3, 4, 5]}]");
+            host.Input("click BookAuth/BackgroundToolbar/playlistButton");
+            host.Input("click BookAuth/UI/PlaylistDialog/container/wind/removeButton");
+            host.Input("click BookAuth/UI/PlaylistDialog/addNewButton");
+            host.Input("click BookAuth/UI/SoundSelector/refreshButton");
+            Wait(() => Shown("BookAuth/UI/SoundSelector/container/breeze"));
+            host.Input("click BookAuth/UI/SoundSelector/container/breeze");
+            host.Input("click BookAuth/UI/SoundSelector/okButton");
+            host.Input("drag BookAuth/UI/PlaylistDialog/container/breeze 0 80 BookAuth/UI/PlaylistDialog/container/wind");
+            host.Input("click BookAuth/UI/PlaylistDialog/okButton");
+            Assert.Equal(new[] { 5, 3 }, Book().Spreads[0].PlaylistIds);
+            // A drag that is cancelled leaves the stored order, also on screen when reopened.
+            host.Input("click BookAuth/BackgroundToolbar/playlistButton");
+            host.Input("drag BookAuth/UI/PlaylistDialog/container/wind 0 -80 BookAuth/UI/PlaylistDialog/container/breeze");
+            host.Input("click BookAuth/UI/PlaylistDialog/cancelButton");
+            host.Input("click BookAuth/BackgroundToolbar/playlistButton");
+            Assert.Equal(new[] { "breeze", "wind" }, EngineHost.Find("BookAuth/UI/PlaylistDialog/container").transform
+                .GetComponentsInChildren<Jalnolin.Authoring.Ui.PlaylistEntryButton>().Select(x => x.name));
         }
     }
 }

@@ -129,7 +129,8 @@ namespace UnityEngine.EventSystems
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
 
             // A steady move: the drag begins where the pointer passes the threshold, then one more
-            // drag step to the end, a frame later (Unity takes one pointer move a frame).
+            // drag step to the end, a frame later (Unity takes one pointer move a frame). The pointer
+            // comes over the drop in that last move, so enter and exit go before its drag step.
             bool eligibleForClick = true;
             Vector2 start = data.position;
             float length = delta.magnitude;
@@ -151,6 +152,8 @@ namespace UnityEngine.EventSystems
                     EngineHost.Frame();
                     data.delta = start + delta - data.position;
                     data.position = start + delta;
+                    if (dropOn != null)
+                        MovePointer(dropOn(), data);
                     ExecuteEvents.Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
                 }
             }

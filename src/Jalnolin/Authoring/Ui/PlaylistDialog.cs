@@ -6,6 +6,7 @@ namespace Jalnolin.Authoring.Ui
     using UnityEngine;
     using UnityEngine.UI;
     using System.Collections.Generic;
+    using System.Linq;
 
     [RequireComponent(typeof(AudioSource))]
     public class PlaylistDialog : MonoBehaviour, IPopupDialog, IDragHandlerCoordinator, ICenteredDialog
@@ -85,6 +86,15 @@ namespace Jalnolin.Authoring.Ui
                 // The sound id must be a key in the audio library, or the indexer throws.
                 instance.SoundData = AudioLibrary.Instance.Sounds[soundId];
                 instance.OnRemoveClicked += this.removeEntry;
+                // A dragged row lands on the hovered row's slot; the playlist then takes the rows' order.
+                var dragHandler = instance.GetComponent<PlaylistEntryDragHandler>();
+                dragHandler.Coordinator = this;
+                dragHandler.OnPointerEntered += index => this.HoveredIndex = index;
+                dragHandler.OnDragEnded += () =>
+                {
+                    this.currentPlaylist = this.container.GetComponentsInChildren<PlaylistEntryButton>().Select(x => x.SoundData.Id).ToList();
+                    this.displayedHash = this.currentPlaylist.GetContentHashCode();
+                };
                 this.playlistEntries.Add(instance);
                 this.thumbnailPrefab.SetActive(false);
             }
