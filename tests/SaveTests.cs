@@ -207,6 +207,9 @@ namespace Jalnolin.Tests
             int before = Cached().Spreads[0].Pages.Sum(x => x.Elements.Count);
             host.Menu("Create", "createTextButton");
             Assert.Equal(before + 1, Cached().Spreads[0].Pages.Sum(x => x.Elements.Count));
+            // Add was disabled on the back cover; on the loaded front cover it inserts a spread.
+            host.Input("click BookAuth/PageManager/addSpreadButton");
+            Assert.Equal(3, Cached().Spreads.Count);
         }
 
         [Fact]

@@ -186,6 +186,7 @@ namespace Jalnolin.Authoring.Ui {
                     bookData = payload;
                     // A loaded book opens on its front cover, as the workspace and navigator show it.
                     selectedSpread = 0;
+                    addSpreadButton.interactable = !isCoverBook;
                     populateSpreadList();
                     break;
             }
