@@ -347,9 +347,17 @@ namespace Jalnolin.Tests
             var page = Book().Spreads[1].RightPage;
             host.Menu("Create", "createTextButton");
 
-            // The hierarchy row's delete asks first (Edit › Delete: see the undo test).
+            // The hierarchy row's delete asks first (Edit › Delete: see the undo test); No keeps
+            // the element, and Edit › Delete then takes the selection.
+            var first = page.Elements[0];
             host.Input("click BookAuth/PageManager/spreadHierarchyButton");
             EngineHost.RunFrames(2);
+            host.Input("click BookAuth/SpreadHierarchyPanel/rightPageElementsContainer/elementPrefab(Clone)/deleteElementButton");
+            host.Input("click Persistent/AlertDialog/cancelButton");
+            host.Menu("Create", "createTextButton");
+            host.Menu("Edit", "deleteButton");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.Same(first, Assert.Single(page.Elements));
             host.Input("click BookAuth/SpreadHierarchyPanel/rightPageElementsContainer/elementPrefab(Clone)/deleteElementButton");
             Assert.Single(page.Elements);
             host.Input("click Persistent/AlertDialog/okButton");

@@ -51,7 +51,8 @@ namespace Jalnolin.Authoring.Ui
                 return;
             }
 
-            this.ShowYesNoDialog(Extensions.T("prompt_delete_element"), () => { this.deleteElement(); });
+            // "No" forgets the element of a request, so a later prompt deletes the selection.
+            this.ShowYesNoDialog(Extensions.T("prompt_delete_element"), () => { this.deleteElement(); }, () => { this.elementData = null; });
         }
 
         /// <summary>
