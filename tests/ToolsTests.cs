@@ -142,6 +142,10 @@ namespace Jalnolin.Tests
             Assert.Equal(Framework.Elements.Image.FlipTypes.Horizontal, imageData.Flip & Framework.Elements.Image.FlipTypes.Horizontal);
             Undo();
             Assert.Equal((Framework.Elements.Image.FlipTypes)0, imageData.Flip & Framework.Elements.Image.FlipTypes.Horizontal);
+            host.Input("click BookAuth/Toolbar/ImageToolbar/mirrorVerticallyToggle");
+            Assert.Equal(Framework.Elements.Image.FlipTypes.Vertical, imageData.Flip);
+            Undo();
+            Assert.Equal((Framework.Elements.Image.FlipTypes)0, imageData.Flip);
 
             host.Menu("Create", "createVideoButton");
             Wait(() => Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
@@ -153,6 +157,11 @@ namespace Jalnolin.Tests
             Assert.True(TestHost.Open("Persistent/ErrorDialog"));
             host.Input("click Persistent/ErrorDialog/cancelButton");
             Assert.True(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Video>().IsLoop);
+            host.Input("click BookAuth/Toolbar/VideoToolbar/autoplayToggle");
+            Assert.True(video.Autoplay);
+            Undo();
+            Assert.False(video.Autoplay);
+            Assert.True(video.Loop);
             Undo();
             Assert.False(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Video>().IsLoop);
         }

@@ -14,11 +14,11 @@ namespace Jalnolin.Authoring.Actions
         }
 
         public override void Redo() {
-            image.IsMirroredHorizontaly = newValue;
+            image.IsMirroredVertically = newValue;
         }
 
         public override void Undo() {
-            image.IsMirroredHorizontaly = !newValue;
+            image.IsMirroredVertically = !newValue;
         }
     }
 }

@@ -13,10 +13,10 @@ namespace Jalnolin.Authoring.Actions
             this.newValue = newValue;
         }
         public override void Redo() {
-            video.IsLoop = newValue;
+            video.IsAutoPlay = newValue;
         }
         public override void Undo() {
-            video.IsLoop = !newValue;
+            video.IsAutoPlay = !newValue;
         }
     }
 }
