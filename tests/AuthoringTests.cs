@@ -210,7 +210,7 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
-        public void AZoomLeavesTheGrabPointsAroundTheSelectedElement()
+        public void AZoomOrAPanLeavesTheGrabPointsAroundTheSelectedElement()
         {
             var host = Start();
             host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
@@ -223,6 +223,14 @@ namespace Jalnolin.Tests
             host.Input("scroll 1 BookAuth/View/Workspace");
             host.Input("scroll 1 BookAuth/View/Workspace");
             Assert.Equal(before, points.Select(x => x.transform.localPosition));
+
+            // Panned, they stay on the element.
+            host.Input("hold LeftAlt");
+            host.Input("drag BookAuth/View/Workspace 100 50");
+            host.Input("release LeftAlt");
+            Vector3 container = points[0].transform.parent.position;
+            Assert.Equal(selected.transform.position.x, container.x, 3);
+            Assert.Equal(selected.transform.position.y, container.y, 3);
         }
 
         [Fact]

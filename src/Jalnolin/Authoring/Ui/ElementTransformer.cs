@@ -69,7 +69,7 @@ namespace Jalnolin.Authoring.Ui
 
                 // Each frame the handle container is matched to the selected element's position,
                 // size and pivot.
-                this.containerInstance.transform.localPosition = this.selectedElement.transform.position;
+                this.containerInstance.transform.position = this.selectedElement.transform.position;
                 this.containerInstance.RectTransform.sizeDelta = size;
                 ((RectTransform) this.containerInstance.transform).pivot = this.selectedElement.RectTransform.pivot;
             }
