@@ -215,7 +215,7 @@ namespace Jalnolin.Tests
             var host = Start();
             host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
             host.Menu("Create", "createTextButton");
-            var points = EngineHost.Find("BookAuth/View/Workspace/Spread/GrabPointContainer").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.GrabPoint>();
+            var points = EngineHost.Find("BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.GrabPoint>();
             Assert.Equal(8, points.Length);
             Vector3[] before = points.Select(x => x.transform.localPosition).ToArray();
             Assert.Equal(8, before.Distinct().Count());
@@ -309,20 +309,20 @@ namespace Jalnolin.Tests
             // corner rotates.
             Framework.Float2 size = data.Size;
             Framework.Float2 position = data.Position;
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 20 10");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/TopRight 20 10");
             Assert.Equal(size.X + 20, data.Size.X, 3);
             Assert.Equal(size.Y + 10, data.Size.Y, 3);
             Assert.Equal(position.X - size.X / 2, data.Position.X - data.Size.X / 2, 3);
             Assert.Equal(position.Y - size.Y / 2, data.Position.Y - data.Size.Y / 2, 3);
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/Right 20 10");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/Right 20 10");
             Assert.Equal(size.X + 40, data.Size.X, 3);
             Assert.Equal(size.Y + 10, data.Size.Y, 3);
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/Bottom 20 -10");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/Bottom 20 -10");
             Assert.Equal(size.X + 40, data.Size.X, 3);
             Assert.Equal(size.Y + 20, data.Size.Y, 3);
             float rotation = data.Rotation;
             host.Input("hold LeftControl");
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 0 -1200");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/TopRight 0 -1200");
             host.Input("release LeftControl");
             Assert.NotEqual(rotation, data.Rotation);
 
@@ -334,7 +334,7 @@ namespace Jalnolin.Tests
             }
             var corner = Across();
             float width = data.Size.X;
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 40 -20");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/TopRight 40 -20");
             Assert.InRange(data.Size.X - width, 30, 50);
             Assert.Equal(corner.Item1, Across().Item1, 3);
             Assert.Equal(corner.Item2, Across().Item2, 3);
@@ -462,7 +462,7 @@ namespace Jalnolin.Tests
             // A resize.
             host.Input("click " + TestHost.PathOf(element));
             Framework.Float2 size = data.Size;
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 40 40");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/TopRight 40 40");
             Assert.NotEqual(size.X, data.Size.X);
             host.Menu("Edit", "undoButton");
             Assert.Equal(size.X, data.Size.X, 3);

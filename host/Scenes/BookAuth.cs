@@ -135,35 +135,39 @@ namespace Jalnolin.Host
             handling.AddComponent<ElementSelector>();
             handling.AddComponent<FitToPageHandler>();
 
-            // The grab handles: four corners (free, they turn into rotation handles with Ctrl)
-            // and four edges, each with its opposite handle. Anchored to the container's corners and
-            // edge midpoints, they follow its size, which follows the selected element's; the
-            // container starts empty, so Awake's scaling by GrabPointSize leaves them on their anchors.
+            // The grab handles, a prefab the transformer makes under the spread: four corners (free,
+            // they turn into rotation handles with Ctrl) and four edges, each with its opposite
+            // handle. Anchored to the container's corners and edge midpoints, they follow its size,
+            // which follows the selected element's; the container starts empty, so Awake's scaling
+            // by GrabPointSize leaves them on their anchors.
             // Top and Bottom keep the width (XAxis), Left and Right the height (YAxis).
-            var container = Build.Add<GrabPointContainer>(spread, "GrabPointContainer");
-            ((RectTransform)container.transform).sizeDelta = Vector2.zero;
-            var points = new List<GrabPoint>();
-            var cursor = new Texture2D(16, 16);
-            var names = new[] { "TopLeft", "TopRight", "BottomRight", "BottomLeft", "Top", "Right", "Bottom", "Left" };
-            var anchors = new[] { new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 0), new Vector2(0.5f, 1), new Vector2(1, 0.5f), new Vector2(0.5f, 0), new Vector2(0, 0.5f) };
-            for (int i = 0; i < names.Length; i++)
+            GameObject prefab = EngineHost.Prefab("GrabPointContainer", g =>
             {
-                var point = Build.Add<GrabPoint>(container.gameObject, names[i]);
-                var rect = (RectTransform)point.transform;
-                rect.anchorMin = rect.anchorMax = anchors[i];
-                rect.anchoredPosition = Vector2.zero;
-                rect.sizeDelta = Vector2.one;
-                Build.Set(point, "hoverCursor", cursor);
-                Build.Set(point, "defaultCursor", cursor);
-                Build.Set(point, "constraint", i < 4 ? GrabPoint.ConstraintTypes.None : (i % 2 == 0 ? GrabPoint.ConstraintTypes.XAxis : GrabPoint.ConstraintTypes.YAxis));
-                points.Add(point);
-            }
-            for (int i = 0; i < points.Count; i++)
-                Build.Set(points[i], "oppositePoint", points[i < 4 ? (i + 2) % 4 : 4 + (i - 2) % 4].transform);
-            Build.Set(container, "grabPoints", points);
+                g.AddComponent<RectTransform>().sizeDelta = Vector2.zero;
+                var container = g.AddComponent<GrabPointContainer>();
+                var points = new List<GrabPoint>();
+                var cursor = new Texture2D(16, 16);
+                var names = new[] { "TopLeft", "TopRight", "BottomRight", "BottomLeft", "Top", "Right", "Bottom", "Left" };
+                var anchors = new[] { new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 0), new Vector2(0.5f, 1), new Vector2(1, 0.5f), new Vector2(0.5f, 0), new Vector2(0, 0.5f) };
+                for (int i = 0; i < names.Length; i++)
+                {
+                    var point = Build.Add<GrabPoint>(g, names[i]);
+                    var rect = (RectTransform)point.transform;
+                    rect.anchorMin = rect.anchorMax = anchors[i];
+                    rect.anchoredPosition = Vector2.zero;
+                    rect.sizeDelta = Vector2.one;
+                    Build.Set(point, "hoverCursor", cursor);
+                    Build.Set(point, "defaultCursor", cursor);
+                    Build.Set(point, "constraint", i < 4 ? GrabPoint.ConstraintTypes.None : (i % 2 == 0 ? GrabPoint.ConstraintTypes.XAxis : GrabPoint.ConstraintTypes.YAxis));
+                    points.Add(point);
+                }
+                for (int i = 0; i < points.Count; i++)
+                    Build.Set(points[i], "oppositePoint", points[i < 4 ? (i + 2) % 4 : 4 + (i - 2) % 4].transform);
+                Build.Set(container, "grabPoints", points);
+            });
             var transformer = handling.AddComponent<ElementTransformer>();
-            Build.Set(transformer, "grabPointContainerPrefab", container.gameObject);
-            Build.Set(transformer, "grabPointContainer", container.transform.parent);
+            Build.Set(transformer, "grabPointContainerPrefab", prefab);
+            Build.Set(transformer, "grabPointContainer", spread.transform);
             return handling;
         }
 

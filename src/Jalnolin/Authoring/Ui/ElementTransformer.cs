@@ -35,9 +35,9 @@ namespace Jalnolin.Authoring.Ui
 
         public void Start()
         {
-            // Wires the handles on the referenced object itself, with no new instance created; it
+            // Wires the handles on an instance of the prefab under the container transform; it
             // stays hidden until something is selected.
-            var container = this.grabPointContainerPrefab.GetComponent<GrabPointContainer>();
+            var container = Instantiate(this.grabPointContainerPrefab, this.grabPointContainer).GetComponent<GrabPointContainer>();
             container.transform.SetAsLastSibling();
             container.gameObject.SetActive(false);
 
