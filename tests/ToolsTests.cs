@@ -107,6 +107,13 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
             // The tags count against the limit too, so the end of the text is cut.
             Assert.Equal("The <b><color=#FF0000FF>fox</color></b> ", field.text);
+            // The colour clears the selection, so bold has nothing to wrap.
+            host.Input("click BookAuth/UI/TextEditor/FontStyler/boldButton");
+            Assert.Equal("The <b><color=#FF0000FF>fox</color></b> ", field.text);
+            // A selection from the first character is styled too.
+            host.Input("select BookAuth/UI/TextEditor/inputField 0 3");
+            host.Input("click BookAuth/UI/TextEditor/FontStyler/italicsButton");
+            Assert.StartsWith("<i>The</i> <b>", field.text);
             host.Input("click BookAuth/UI/TextEditor/okButton");
 
             Assert.False(Shown("BookAuth/UI/TextEditor"));

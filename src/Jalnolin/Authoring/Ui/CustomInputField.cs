@@ -40,9 +40,9 @@ namespace Jalnolin.Authoring.Ui
     
         void Update()
         {
-            // Updated only when both ends are non-zero, so a selection beginning at index 0 is not
-            // recorded.
-            if (selectionAnchorPosition != 0 && selectionFocusPosition != 0)
+            // Not updated while both ends are zero, as they are once focus has moved elsewhere, so
+            // the last range is kept.
+            if (selectionAnchorPosition != 0 || selectionFocusPosition != 0)
             {
                 SelectionStart = selectionAnchorPosition;
                 SelectionEnd = selectionFocusPosition;

@@ -51,8 +51,8 @@ namespace Jalnolin.Authoring.Ui
 
         private void colorChanged(Color color)
         {
-            // Unlike the tag buttons, the selection is not cleared after a colour is applied.
             inputField.text = insertColorTags(Extensions.ToHex(color));
+            inputField.ClearSelection();
         }
 
         private void strikethroughClicked()
