@@ -270,6 +270,8 @@ namespace Jalnolin.Tests
             Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
             var thumbnail = EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)").GetComponent<Jalnolin.Authoring.Ui.ImageSelectorThumbnail>();
             host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            // Redrawn, the list keeps the chosen image for OK.
+            host.Input("click BookAuth/UI/ImageSelector/refreshButton");
             host.Input("click BookAuth/UI/ImageSelector/okButton");
             var image = Assert.IsType<Framework.Elements.Image>(selected.Data);
             Assert.Equal(thumbnail.ImageId, image.Id);

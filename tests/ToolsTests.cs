@@ -178,7 +178,11 @@ namespace Jalnolin.Tests
         {
             host.Menu("Create", "createVideoButton");
             Wait(() => Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
+            var thumbnail = EngineHost.Find("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)");
             host.Input("click BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)");
+            // Redrawn, the list keeps the chosen video for OK.
+            host.Input("click BookAuth/UI/VideoSelector/refreshButton");
+            Wait(() => thumbnail == null && Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
             host.Input("click BookAuth/UI/VideoSelector/okButton");
             UiElement element = selected;
             var video = (Framework.Elements.Video)element.Data;

@@ -206,6 +206,11 @@ namespace Jalnolin.Authoring.Ui
                 thumbnail.OnDoubleClick += onThumbAccepted;
 
                 thumbnail.IsSelected = selectedImageId.HasValue && selectedImageId.Value == kvp.Key;
+                // The highlighted copy replaces the destroyed one as the selection.
+                if (selectedImageId.HasValue && selectedImageId.Value == kvp.Key)
+                {
+                    selectedThumbnail = thumbnail;
+                }
 
                 thumbList.Add(thumbnail);
 

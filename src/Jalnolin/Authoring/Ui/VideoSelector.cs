@@ -123,6 +123,11 @@ namespace Jalnolin.Authoring.Ui
                 thumbnail.OnClick += onThumbSelected;
                 thumbnail.OnDoubleClick += onThumbAccepted;
                 thumbnail.IsSelected = thumbnail.Id == selectedVideo;
+                // The highlighted copy replaces the destroyed one as the selection.
+                if (thumbnail.Id == selectedVideo)
+                {
+                    selectedThumbnail = thumbnail;
+                }
 
                 thumbnailEntries.Add(thumbnail);
                 thumbnailPrefab.SetActive(false);
