@@ -409,6 +409,11 @@ namespace Jalnolin.Tests
             Assert.Equal("LiberationSans SDF", Book().Settings.Font.FontName);
             // The workspace's spread takes it as the default of its pages.
             Assert.Same(Book().Settings.Font, Get<Jalnolin.Authoring.Ui.Spread>("BookAuth/View/Workspace/Spread").DefaultFontSettings);
+            // So does the default style.
+            host.Input("click BookAuth/BackgroundToolbar/bookFontStyleButton");
+            host.Input("click BookAuth/UI/FontStyleDialog/defaultButton");
+            Assert.Equal(FontStyle.Default().FontName, Book().Settings.Font.FontName);
+            Assert.Same(Book().Settings.Font, Get<Jalnolin.Authoring.Ui.Spread>("BookAuth/View/Workspace/Spread").DefaultFontSettings);
 
             host.Input("click BookAuth/BackgroundToolbar/pageBackgroundButton");
             Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));

@@ -62,9 +62,7 @@ namespace Jalnolin.Authoring.Ui
 
 		private void useDefaultFontStyle()
 		{
-			// Unlike applyFontStyleChanges, this posts no BookFontStyleChanged, so open pages keep
-			// the font they already show.
-			bookData.Settings.Font = FontStyle.Default();
+			applyFontStyleChanges(FontStyle.Default());
 		}
 
 		private void applyFontStyleChanges(FontStyle newStyle)
