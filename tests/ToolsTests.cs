@@ -143,7 +143,24 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
             Assert.Equal(new Color(0f, 1f, 0f, 1f), selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().OutlineColor);
 
+            // The text colour: OK is undone; opened again, the picker starts on the confirmed
+            // colour, and closing it or choosing another element rolls the preview back.
+            var shown = selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>();
+            Color before = shown.Color;
+            host.Input("click BookAuth/Toolbar/TextToolbar/colorButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #FF0000");
+            host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
+            host.Input("click BookAuth/Toolbar/TextToolbar/colorButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #00FF00");
+            host.Input("click BookAuth/UI/ColorPickerWindow/closeButton");
+            Assert.Equal(Color.red, shown.Color);
+            Undo();
+            Assert.Equal(before, shown.Color);
+            host.Input("click BookAuth/Toolbar/TextToolbar/colorButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #00FF00");
+
             UiElement image = SelectImage();
+            Assert.Equal(before, shown.Color);
             var imageData = (Framework.Elements.Image)image.Data;
             host.Input("click BookAuth/Toolbar/ImageToolbar/mirrorHorizontallyToggle");
             Assert.Equal(Framework.Elements.Image.FlipTypes.Horizontal, imageData.Flip & Framework.Elements.Image.FlipTypes.Horizontal);
@@ -418,8 +435,13 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/BackgroundToolbar/pageBackgroundButton");
             Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));
             host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            // A tint cancelled in the picker is not kept.
+            host.Input("click BookAuth/UI/ImageSelector/tintButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #3366CC");
+            host.Input("click BookAuth/UI/ColorPickerWindow/cancelButton");
             host.Input("click BookAuth/UI/ImageSelector/okButton");
             Assert.Equal(1, Book().Spreads[0].RightPage.Settings.Value.Background.Value.ImageId);
+            Assert.Equal(Color.white, Book().Spreads[0].RightPage.Settings.Value.Background.Value.Tint);
 
             host.Input("click BookAuth/BackgroundToolbar/playlistButton");
             for (int i = 0; i < 2; i++)

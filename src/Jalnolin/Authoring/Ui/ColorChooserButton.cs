@@ -76,12 +76,12 @@ namespace Jalnolin.Authoring.Ui
         }
         
         /// <summary>
-        /// The confirmed colour becomes the new baseline for the next time the picker closes.
+        /// The confirmed colour becomes the new baseline, and the picker opens on it next time.
         /// </summary>
         void onOkClicked(Color color)
         {
             oldColor = color;
-            selectedColorImage.color = color;
+            CurrentColor = color;
             if (OnOkClicked != null)
             {
                 OnOkClicked(color);

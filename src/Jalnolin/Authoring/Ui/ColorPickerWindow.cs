@@ -87,10 +87,11 @@ namespace Jalnolin.Authoring.Ui
         
         void onElementSelected(Element newElement) 
         {
-            // Selecting the same element again keeps the window open.
+            // Selecting the same element again keeps the window open; another one closes it and
+            // rolls the preview back.
             if (isOpen && newElement != elementOpenedFor) 
             {
-                resetWindow();
+                Hide();
             }
             selectedElement = newElement;
         }

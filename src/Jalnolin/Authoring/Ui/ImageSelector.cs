@@ -83,6 +83,7 @@ namespace Jalnolin.Authoring.Ui
             tintButton.PickerWindow = colorPicker;
             tintButton.OnColorChanged += changeColor;
             tintButton.OnOkClicked += changeColor;
+            tintButton.OnPickerClosed += changeColor;
 
             noImageButton.onClick.AddListener(noImageClicked);
 

@@ -42,6 +42,7 @@ namespace Jalnolin.Authoring.Ui
 
         [NonSerialized] private Element selectedElement;
         private Text selectedText;
+        private Color colorBeforePicker;
 
         protected override void Awake()
         {
@@ -60,9 +61,9 @@ namespace Jalnolin.Authoring.Ui
             this.outlineOptionsToggle.onValueChanged.AddListener(toggleOutlineOptionsPopup);
             this.shadowOptionsToggle.onValueChanged.AddListener(toggleShadowOptionsPopup);
             this.editTextButton.onClick.AddListener(() => showEditText());
-            // Registered once here, separate from the per-selection listeners, so the colour
-            // action is posted when the picker closes.
-            this.colorButton.OnPickerClosed += colorPickerClosed;
+            // Registered once here, before the per-selection listeners, so the colour action is
+            // posted when the picker closes with OK, while the text still shows the preview.
+            this.colorButton.OnOkClicked += colorPickerClosed;
             this.AddObserver(Events.ElementDeleted);
         }
 
@@ -128,7 +129,7 @@ namespace Jalnolin.Authoring.Ui
             italicsToggle.isOn = selectedText.IsItalics;
             underlineToggle.isOn = selectedText.IsUnderline;
             alignmentChooser.Value = selectedText.Alignment;
-            colorButton.CurrentColor = selectedText.Color;
+            colorButton.CurrentColor = colorBeforePicker = selectedText.Color;
             addListeners();
 
             // Dummy elements show their values but the main controls are locked; the size buttons
@@ -302,7 +303,8 @@ namespace Jalnolin.Authoring.Ui
 
         private void colorPickerClosed(Color color)
         {
-            this.PostAction(new TextColorAction(this.selectedElement, color));
+            this.PostAction(new TextColorAction(this.selectedElement, colorBeforePicker));
+            colorBeforePicker = color;
         }
 
         private void toggleFaceSoftnessPopup(bool isOn)
