@@ -290,6 +290,9 @@ namespace Jalnolin.Tests
             float x = ghosts[1].transform.localPosition.x;
             host.Input("drag BookAuth/View/Workspace/Spread/dummyElementContainer/DummyElement(Clone)[2] 40 0");
             host.Input("type BookAuth/UI/AnimationPanel/keyframePanel/durationInput/inputField 2");
+            // A number below the least is taken as the least.
+            host.Input("type BookAuth/UI/AnimationPanel/keyframePanel/delayInput/inputField -1");
+            Assert.Equal(0, image.Data.Animation.Keyframes[1].Delay);
             // The preview plays the second step on its ghost, from the first keyframe to the second.
             var steps = image.Data.Animation.Keyframes;
             host.Input("click BookAuth/UI/AnimationPanel/keyframePanel/previewAnimationButton");

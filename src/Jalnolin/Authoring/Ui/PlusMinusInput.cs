@@ -120,17 +120,19 @@ namespace Jalnolin.Authoring.Ui
         {
             float result;
 
-            // Typed text is not clamped, so an entry outside minValue and maxValue is accepted as
-            // it is.
             if (!float.TryParse(text, out result))
             {
                 this.ShowErrorDialog(ParseErrorMessage);
                 return;
             }
+            // Typed text is clamped like the buttons' steps, so an entry outside minValue and
+            // maxValue is shown and stored as the nearest of them.
+            result = Mathf.Clamp(result, minValue, maxValue);
 
-            // Skips the callback when the parsed number equals the stored value.
+            // Skips the callback when the clamped number equals the stored value.
             if (result == value)
             {
+                Value = result;
                 return;
             }
 
