@@ -400,7 +400,11 @@ namespace Jalnolin.Authoring.Ui
                     refreshElementOrder();
                     break;
                 case Events.PageBackgroundChanged:
-                    applyBackgroundSettings(data.Settings.HasValue ? data.Settings.Value.Background : null);
+                    // A page with no data is hidden and has no background to show.
+                    if (data != null)
+                    {
+                        applyBackgroundSettings(data.Settings.HasValue ? data.Settings.Value.Background : null);
+                    }
                     break;
             }
         }

@@ -217,14 +217,15 @@ namespace Jalnolin.Authoring.Ui
 
         /// <summary>
         /// Hide runs first so the cancel callback can open the dialog again without its new
-        /// callbacks being cleared.
+        /// callbacks being cleared; the callback is taken before Hide clears it.
         /// </summary>
         private void cancelClicked()
         {
+            var onCancelClicked = this.onCancelClicked;
             Hide();
-            if (this.onCancelClicked != null)
+            if (onCancelClicked != null)
             {
-                this.onCancelClicked();
+                onCancelClicked();
             }
         }
 

@@ -135,15 +135,16 @@ namespace Jalnolin.Authoring.Ui
 
 		public void Interact()
 		{
-			// A second interaction stops a playing preview, and while a player is held the call
-			// does nothing else.
+			// A second interaction stops a playing preview; a preview that ended on its own is
+			// released and played again.
 			if(forcedPlayer != null)
 			{
 				if(forcedPlayer.IsPlaying)
 				{
 					Stop();
+					return;
 				}
-				return;
+				Stop();
 			}
 
 			// Resets the tint so the video frames are not tinted by the placeholder colour.
