@@ -210,12 +210,12 @@ namespace Jalnolin.Tests
         }
 
         [Fact]
-        public void AZoomLeavesTheGrabPointsAroundTheSelectedElement()
+        public void AZoomOrAPanLeavesTheGrabPointsAroundTheSelectedElement()
         {
             var host = Start();
             host.Input("click BookAuth/PageManager/spreadHolder/2 - 3");
             host.Menu("Create", "createTextButton");
-            var points = EngineHost.Find("BookAuth/View/Workspace/Spread/GrabPointContainer").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.GrabPoint>();
+            var points = EngineHost.Find("BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)").transform.GetComponentsInChildren<Jalnolin.Authoring.Ui.GrabPoint>();
             Assert.Equal(8, points.Length);
             Vector3[] before = points.Select(x => x.transform.localPosition).ToArray();
             Assert.Equal(8, before.Distinct().Count());
@@ -223,6 +223,14 @@ namespace Jalnolin.Tests
             host.Input("scroll 1 BookAuth/View/Workspace");
             host.Input("scroll 1 BookAuth/View/Workspace");
             Assert.Equal(before, points.Select(x => x.transform.localPosition));
+
+            // Panned, they stay on the element.
+            host.Input("hold LeftAlt");
+            host.Input("drag BookAuth/View/Workspace 100 50");
+            host.Input("release LeftAlt");
+            Vector3 container = points[0].transform.parent.position;
+            Assert.Equal(selected.transform.position.x, container.x, 3);
+            Assert.Equal(selected.transform.position.y, container.y, 3);
         }
 
         [Fact]
@@ -262,6 +270,8 @@ namespace Jalnolin.Tests
             Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
             var thumbnail = EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)").GetComponent<Jalnolin.Authoring.Ui.ImageSelectorThumbnail>();
             host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            // Redrawn, the list keeps the chosen image for OK.
+            host.Input("click BookAuth/UI/ImageSelector/refreshButton");
             host.Input("click BookAuth/UI/ImageSelector/okButton");
             var image = Assert.IsType<Framework.Elements.Image>(selected.Data);
             Assert.Equal(thumbnail.ImageId, image.Id);
@@ -323,20 +333,20 @@ namespace Jalnolin.Tests
             // corner rotates.
             Framework.Float2 size = data.Size;
             Framework.Float2 position = data.Position;
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 20 10");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/TopRight 20 10");
             Assert.Equal(size.X + 20, data.Size.X, 3);
             Assert.Equal(size.Y + 10, data.Size.Y, 3);
             Assert.Equal(position.X - size.X / 2, data.Position.X - data.Size.X / 2, 3);
             Assert.Equal(position.Y - size.Y / 2, data.Position.Y - data.Size.Y / 2, 3);
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/Right 20 10");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/Right 20 10");
             Assert.Equal(size.X + 40, data.Size.X, 3);
             Assert.Equal(size.Y + 10, data.Size.Y, 3);
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/Bottom 20 -10");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/Bottom 20 -10");
             Assert.Equal(size.X + 40, data.Size.X, 3);
             Assert.Equal(size.Y + 20, data.Size.Y, 3);
             float rotation = data.Rotation;
             host.Input("hold LeftControl");
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 0 -1200");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/TopRight 0 -1200");
             host.Input("release LeftControl");
             Assert.NotEqual(rotation, data.Rotation);
 
@@ -348,7 +358,7 @@ namespace Jalnolin.Tests
             }
             var corner = Across();
             float width = data.Size.X;
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 40 -20");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/TopRight 40 -20");
             Assert.InRange(data.Size.X - width, 30, 50);
             Assert.Equal(corner.Item1, Across().Item1, 3);
             Assert.Equal(corner.Item2, Across().Item2, 3);
@@ -369,9 +379,17 @@ namespace Jalnolin.Tests
             var page = Book().Spreads[1].RightPage;
             host.Menu("Create", "createTextButton");
 
-            // The hierarchy row's delete asks first (Edit › Delete: see the undo test).
+            // The hierarchy row's delete asks first (Edit › Delete: see the undo test); No keeps
+            // the element, and Edit › Delete then takes the selection.
+            var first = page.Elements[0];
             host.Input("click BookAuth/PageManager/spreadHierarchyButton");
             EngineHost.RunFrames(2);
+            host.Input("click BookAuth/SpreadHierarchyPanel/rightPageElementsContainer/elementPrefab(Clone)/deleteElementButton");
+            host.Input("click Persistent/AlertDialog/cancelButton");
+            host.Menu("Create", "createTextButton");
+            host.Menu("Edit", "deleteButton");
+            host.Input("click Persistent/AlertDialog/okButton");
+            Assert.Same(first, Assert.Single(page.Elements));
             host.Input("click BookAuth/SpreadHierarchyPanel/rightPageElementsContainer/elementPrefab(Clone)/deleteElementButton");
             Assert.Single(page.Elements);
             host.Input("click Persistent/AlertDialog/okButton");
@@ -468,7 +486,7 @@ namespace Jalnolin.Tests
             // A resize.
             host.Input("click " + TestHost.PathOf(element));
             Framework.Float2 size = data.Size;
-            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer/TopRight 40 40");
+            host.Input("drag BookAuth/View/Workspace/Spread/GrabPointContainer(Clone)/TopRight 40 40");
             Assert.NotEqual(size.X, data.Size.X);
             host.Menu("Edit", "undoButton");
             Assert.Equal(size.X, data.Size.X, 3);

@@ -107,6 +107,13 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
             // The tags count against the limit too, so the end of the text is cut.
             Assert.Equal("The <b><color=#FF0000FF>fox</color></b> ", field.text);
+            // The colour clears the selection, so bold has nothing to wrap.
+            host.Input("click BookAuth/UI/TextEditor/FontStyler/boldButton");
+            Assert.Equal("The <b><color=#FF0000FF>fox</color></b> ", field.text);
+            // A selection from the first character is styled too.
+            host.Input("select BookAuth/UI/TextEditor/inputField 0 3");
+            host.Input("click BookAuth/UI/TextEditor/FontStyler/italicsButton");
+            Assert.StartsWith("<i>The</i> <b>", field.text);
             host.Input("click BookAuth/UI/TextEditor/okButton");
 
             Assert.False(Shown("BookAuth/UI/TextEditor"));
@@ -136,12 +143,33 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
             Assert.Equal(new Color(0f, 1f, 0f, 1f), selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().OutlineColor);
 
+            // The text colour: OK is undone; opened again, the picker starts on the confirmed
+            // colour, and closing it or choosing another element rolls the preview back.
+            var shown = selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>();
+            Color before = shown.Color;
+            host.Input("click BookAuth/Toolbar/TextToolbar/colorButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #FF0000");
+            host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
+            host.Input("click BookAuth/Toolbar/TextToolbar/colorButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #00FF00");
+            host.Input("click BookAuth/UI/ColorPickerWindow/closeButton");
+            Assert.Equal(Color.red, shown.Color);
+            Undo();
+            Assert.Equal(before, shown.Color);
+            host.Input("click BookAuth/Toolbar/TextToolbar/colorButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #00FF00");
+
             UiElement image = SelectImage();
+            Assert.Equal(before, shown.Color);
             var imageData = (Framework.Elements.Image)image.Data;
             host.Input("click BookAuth/Toolbar/ImageToolbar/mirrorHorizontallyToggle");
             Assert.Equal(Framework.Elements.Image.FlipTypes.Horizontal, imageData.Flip & Framework.Elements.Image.FlipTypes.Horizontal);
             Undo();
             Assert.Equal((Framework.Elements.Image.FlipTypes)0, imageData.Flip & Framework.Elements.Image.FlipTypes.Horizontal);
+            host.Input("click BookAuth/Toolbar/ImageToolbar/mirrorVerticallyToggle");
+            Assert.Equal(Framework.Elements.Image.FlipTypes.Vertical, imageData.Flip);
+            Undo();
+            Assert.Equal((Framework.Elements.Image.FlipTypes)0, imageData.Flip);
 
             host.Menu("Create", "createVideoButton");
             Wait(() => Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
@@ -153,6 +181,11 @@ namespace Jalnolin.Tests
             Assert.True(TestHost.Open("Persistent/ErrorDialog"));
             host.Input("click Persistent/ErrorDialog/cancelButton");
             Assert.True(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Video>().IsLoop);
+            host.Input("click BookAuth/Toolbar/VideoToolbar/autoplayToggle");
+            Assert.True(video.Autoplay);
+            Undo();
+            Assert.False(video.Autoplay);
+            Assert.True(video.Loop);
             Undo();
             Assert.False(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Video>().IsLoop);
         }
@@ -162,7 +195,11 @@ namespace Jalnolin.Tests
         {
             host.Menu("Create", "createVideoButton");
             Wait(() => Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
+            var thumbnail = EngineHost.Find("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)");
             host.Input("click BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)");
+            // Redrawn, the list keeps the chosen video for OK.
+            host.Input("click BookAuth/UI/VideoSelector/refreshButton");
+            Wait(() => thumbnail == null && Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
             host.Input("click BookAuth/UI/VideoSelector/okButton");
             UiElement element = selected;
             var video = (Framework.Elements.Video)element.Data;
@@ -253,6 +290,9 @@ namespace Jalnolin.Tests
             float x = ghosts[1].transform.localPosition.x;
             host.Input("drag BookAuth/View/Workspace/Spread/dummyElementContainer/DummyElement(Clone)[2] 40 0");
             host.Input("type BookAuth/UI/AnimationPanel/keyframePanel/durationInput/inputField 2");
+            // A number below the least is taken as the least.
+            host.Input("type BookAuth/UI/AnimationPanel/keyframePanel/delayInput/inputField -1");
+            Assert.Equal(0, image.Data.Animation.Keyframes[1].Delay);
             // The preview plays the second step on its ghost, from the first keyframe to the second.
             var steps = image.Data.Animation.Keyframes;
             host.Input("click BookAuth/UI/AnimationPanel/keyframePanel/previewAnimationButton");
@@ -476,12 +516,22 @@ namespace Jalnolin.Tests
             Assert.Equal("LiberationSans SDF", Book().Settings.Font.FontName);
             // The workspace's spread takes it as the default of its pages.
             Assert.Same(Book().Settings.Font, Get<Jalnolin.Authoring.Ui.Spread>("BookAuth/View/Workspace/Spread").DefaultFontSettings);
+            // So does the default style.
+            host.Input("click BookAuth/BackgroundToolbar/bookFontStyleButton");
+            host.Input("click BookAuth/UI/FontStyleDialog/defaultButton");
+            Assert.Equal(FontStyle.Default().FontName, Book().Settings.Font.FontName);
+            Assert.Same(Book().Settings.Font, Get<Jalnolin.Authoring.Ui.Spread>("BookAuth/View/Workspace/Spread").DefaultFontSettings);
 
             host.Input("click BookAuth/BackgroundToolbar/pageBackgroundButton");
             Wait(() => Shown("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)"));
             host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
+            // A tint cancelled in the picker is not kept.
+            host.Input("click BookAuth/UI/ImageSelector/tintButton");
+            host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #3366CC");
+            host.Input("click BookAuth/UI/ColorPickerWindow/cancelButton");
             host.Input("click BookAuth/UI/ImageSelector/okButton");
             Assert.Equal(1, Book().Spreads[0].RightPage.Settings.Value.Background.Value.ImageId);
+            Assert.Equal(Color.white, Book().Spreads[0].RightPage.Settings.Value.Background.Value.Tint);
 
             host.Input("click BookAuth/BackgroundToolbar/playlistButton");
             for (int i = 0; i < 2; i++)

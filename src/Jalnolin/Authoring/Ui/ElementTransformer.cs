@@ -35,9 +35,9 @@ namespace Jalnolin.Authoring.Ui
 
         public void Start()
         {
-            // Wires the handles on the referenced object itself, with no new instance created; it
+            // Wires the handles on an instance of the prefab under the container transform; it
             // stays hidden until something is selected.
-            var container = this.grabPointContainerPrefab.GetComponent<GrabPointContainer>();
+            var container = Instantiate(this.grabPointContainerPrefab, this.grabPointContainer).GetComponent<GrabPointContainer>();
             container.transform.SetAsLastSibling();
             container.gameObject.SetActive(false);
 
@@ -69,7 +69,7 @@ namespace Jalnolin.Authoring.Ui
 
                 // Each frame the handle container is matched to the selected element's position,
                 // size and pivot.
-                this.containerInstance.transform.localPosition = this.selectedElement.transform.position;
+                this.containerInstance.transform.position = this.selectedElement.transform.position;
                 this.containerInstance.RectTransform.sizeDelta = size;
                 ((RectTransform) this.containerInstance.transform).pivot = this.selectedElement.RectTransform.pivot;
             }

@@ -83,6 +83,7 @@ namespace Jalnolin.Authoring.Ui
             tintButton.PickerWindow = colorPicker;
             tintButton.OnColorChanged += changeColor;
             tintButton.OnOkClicked += changeColor;
+            tintButton.OnPickerClosed += changeColor;
 
             noImageButton.onClick.AddListener(noImageClicked);
 
@@ -206,6 +207,11 @@ namespace Jalnolin.Authoring.Ui
                 thumbnail.OnDoubleClick += onThumbAccepted;
 
                 thumbnail.IsSelected = selectedImageId.HasValue && selectedImageId.Value == kvp.Key;
+                // The highlighted copy replaces the destroyed one as the selection.
+                if (selectedImageId.HasValue && selectedImageId.Value == kvp.Key)
+                {
+                    selectedThumbnail = thumbnail;
+                }
 
                 thumbList.Add(thumbnail);
 
