@@ -49,8 +49,17 @@ namespace Jalnolin.Tests
             Assert.False(string.IsNullOrEmpty(LoginCredentials.AccessToken));
             RestManager.AccessToken = "expired";
             Assert.Single(Call<List<Project>>(RestManager.GetProjects));
+            // A texture fetched without the token (from outside the API) is refused, not retried with it.
+            RestCallError refused = null;
+            RestManager.GetTextureRaw(url + "api/v2/episode/1/asset/1", x => { }, x => refused = x, false);
+            Wait(() => refused != null);
+            Assert.Equal(401, refused.Code);
+            // The asset call sends the token.
+            File.WriteAllText(Path.Combine(data, "files", "moon.png"), "{\"Id\": 1, \"Name\": \"moon\"}");
+            Assert.Equal("moon", Call<Asset>((ok, fail) => RestManager.GetObjAsset(1, ok, fail)).Name);
             Assert.Equal(new[] { "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 401",
-                "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 200" },
+                "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 200",
+                "GET /api/v2/episode/1/asset/1 -> 401", "GET /api/v2/episode/1/asset/1 -> 200" },
                 requests.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim().Replace("//", "/")));
         }
 

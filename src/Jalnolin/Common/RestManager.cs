@@ -160,6 +160,7 @@ namespace Jalnolin.Common
         {
             var builder = new WebRequestBuilder()
                 .Url(string.Format(GetApiUrl(GET_ASSET), 1, assetId));
+            addAuthHeader(ref builder);
             instance.restUtil.Send(builder,
                 (handler) =>
                 {
@@ -393,7 +394,7 @@ namespace Jalnolin.Common
                     if (onCompletion != null)
                         onCompletion((DownloadHandlerTexture)handler);
                 },
-                (restError) => { interceptError(restError, () => { GetTextureRaw(url, onCompletion, onError); }, onError);});
+                (restError) => { if (requestAuthentication) interceptError(restError, () => { GetTextureRaw(url, onCompletion, onError); }, onError); else onError(restError); });
         }
 
         public static void GetTextureRaw(int episodeId, int assetId, Action<DownloadHandlerTexture> onCompletion,
