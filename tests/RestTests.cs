@@ -108,6 +108,9 @@ namespace Jalnolin.Tests
             AudioLibrary.Instance.AddAssets(1, new List<int> { 3 });
             GifLibrary.Instance.AddAssets(2, new List<int> { 2 });
             VideoLibrary.Instance.AddAssets(2, new List<int> { 4 });
+            // The picture and the sound are in the second episode too.
+            ImageLibrary.Instance.AddAssets(2, new List<int> { 1 });
+            AudioLibrary.Instance.AddAssets(2, new List<int> { 3 });
             ImageLibrary.Instance.PreloadAssets();
             AudioLibrary.Instance.PreloadAssets();
             GifLibrary.Instance.PreloadAssets();

@@ -179,10 +179,10 @@ namespace Jalnolin.Common
             {
                 this.AssetEpisodeMap.Add(episodeId, assetIds);
             }
-            // Removes duplicates when an episode's list is extended. TotalAssets counts ids across
-            // episodes, so an id shared by two episodes is counted twice.
+            // Removes duplicates when an episode's list is extended. TotalAssets counts an id
+            // shared by two episodes once, as initialization and preloading handle it once.
             this.AssetEpisodeMap[episodeId] = this.AssetEpisodeMap[episodeId].Distinct().ToList();
-            TotalAssets = AssetEpisodeMap.Sum(x => x.Value.Count);
+            TotalAssets = AssetEpisodeMap.SelectMany(x => x.Value).Distinct().Count();
         }
 
         public virtual void PreloadAssets()
@@ -200,7 +200,9 @@ namespace Jalnolin.Common
             {
                 foreach (var id in item.Value)
                 {
-                    PreloadAsset(item.Key, id);
+                    // An id shared by two episodes is preloaded once, from the first.
+                    if (GetEpisodeIdForAsset(id) == item.Key)
+                        PreloadAsset(item.Key, id);
                 }
             }
         }
