@@ -260,6 +260,16 @@ namespace Jalnolin.Tests
             Assert.Equal(2, Shown().Pages.Count);
             host.Menu("Create", "createImageButton");
             Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
+            // Refresh with the server away shows the failure; with it back, refresh fetches the images again.
+            server.Unanswered = "GET /api/v2/episode/2/assets/image";
+            host.Input("click BookAuth/UI/ImageSelector/refreshButton");
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal("The request failed.", TestHost.Text("Persistent/ErrorDialog/message"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            server.Unanswered = null;
+            host.Input("click BookAuth/UI/ImageSelector/refreshButton");
+            Wait(() => ImageLibrary.Instance.IsInitialized && GifLibrary.Instance.IsInitialized);
+            Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
             var thumbnail = EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)").GetComponent<Jalnolin.Authoring.Ui.ImageSelectorThumbnail>();
             host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
             host.Input("click BookAuth/UI/ImageSelector/okButton");

@@ -160,6 +160,19 @@ namespace Jalnolin.Tests
             Assert.Equal(1, Build.Get(EngineHost.Find("Managers").GetComponent<Jalnolin.Authoring.Analytics>(), "projectId"));
         }
 
+        [Theory]
+        [InlineData("GET /api/v2/project/1")]
+        [InlineData("GET /api/v2/episode/2")]
+        public void AProjectOrEpisodeWhoseAnswerBreaksOffShowsTheFailure(string request)
+        {
+            var host = Start(ApplicationMode.Player);
+            host.SignIn();
+            server.Unanswered = request;
+            host.Choose("Login/ProjectChooser", 1);
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal("The request failed.", TestHost.Text("Persistent/ErrorDialog/message"));
+        }
+
         [Fact]
         public void ChoosingAProjectAndAnEpisodeInAuthoringOpensTheEpisodesBook()
         {

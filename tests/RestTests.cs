@@ -111,6 +111,8 @@ namespace Jalnolin.Tests
             // The picture and the sound are in the second episode too.
             ImageLibrary.Instance.AddAssets(2, new List<int> { 1 });
             AudioLibrary.Instance.AddAssets(2, new List<int> { 3 });
+            // The sound's download breaks off: it is shown, and counted all the same.
+            server.Unanswered = "GET /api/v2/episode/1/asset/3";
             ImageLibrary.Instance.PreloadAssets();
             AudioLibrary.Instance.PreloadAssets();
             GifLibrary.Instance.PreloadAssets();
@@ -120,6 +122,7 @@ namespace Jalnolin.Tests
                 VideoLibrary.Instance.AssetsPreloaded && GifLibrary.Instance.AssetsPreloaded);
             EngineHost.RunFrames(10);
             Assert.True(GifLibrary.Instance.AssetsPreloaded);
+            Assert.True(TestHost.Open("Persistent/ErrorDialog"));
             Assert.Equal(6, ImageLibrary.Instance.GetAsset(1).texture.height);
         }
     }

@@ -46,6 +46,10 @@ public class Server
     /// <summary>Where each request is logged ("GET /api/v2/projects -> 200"); none when null.</summary>
     public TextWriter Log { get; set; }
 
+    /// <summary>Requests whose line ("GET /api/v2/projects") begins with this have their answer
+    /// broken off, as in a network failure. None when null.</summary>
+    public string Unanswered { get; set; }
+
     /// <summary>"http://127.0.0.1:PORT/" once started.</summary>
     public string BaseUrl { get; private set; }
 
@@ -86,6 +90,14 @@ public class Server
     void Serve(HttpListenerContext context)
     {
         var request = context.Request;
+        if (Unanswered != null && $"{request.HttpMethod} {request.Url.PathAndQuery}".StartsWith(Unanswered))
+        {
+            // Promises a body, sends a byte of it and drops the connection.
+            context.Response.ContentLength64 = 2;
+            context.Response.OutputStream.Write(new byte[1]);
+            context.Response.Abort();
+            return;
+        }
         Reply reply;
         try
         {

@@ -133,7 +133,7 @@ namespace Jalnolin.Common
 
         /// <summary>
         /// Clears data and cache and refetches. The coroutine posts AssetsRefreshed once every
-        /// asset has initialized again.
+        /// asset has initialized again; a failed fetch of the asset list ends it without.
         /// </summary>
         public virtual void RefreshAssets()
         {
@@ -162,10 +162,10 @@ namespace Jalnolin.Common
 
         private IEnumerator waitForRefresh()
         {
-            yield return new WaitUntil(() => this.IsInitialized);
+            yield return new WaitUntil(() => this.IsInitialized || !this.isRefreshing);
 
             this.PostMessage(Events.HideLoadingScreen);
-            this.PostMessage(Events.AssetsRefreshed);
+            if (this.IsInitialized) { this.PostMessage(Events.AssetsRefreshed); }
             this.isRefreshing = false;
         }
 
@@ -266,7 +266,8 @@ namespace Jalnolin.Common
 				    addAssetData(filtered);
                 }, (RestCallError error) =>
                 {
-                    this.ShowErrorDialog(error.Response.Message);
+                    this.isRefreshing = false;
+                    this.ShowErrorDialog(error.Response != null ? error.Response.Message : "error_request_failed".T(error.Code, error.Error));
                 });
             }
         }

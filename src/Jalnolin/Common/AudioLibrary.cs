@@ -99,8 +99,8 @@ namespace Jalnolin.Common
                 }
 
             }, (RestCallError error) => {
-                this.ShowErrorDialog(error.Response.Message);
-                Debug.LogWarningFormat("Error fetching sound #{0}: {1}", assetId, error.Response.Message);
+                this.ShowErrorDialog(error.Response != null ? error.Response.Message : "error_request_failed".T(error.Code, error.Error));
+                Debug.LogWarningFormat("Error fetching sound #{0}: {1}", assetId, error.Response != null ? error.Response.Message : error.Error);
 
                 if (onSoundFetched != null)
                 {

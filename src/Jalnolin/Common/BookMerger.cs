@@ -48,7 +48,7 @@ namespace Jalnolin.Common
             }, delegate (RestCallError error)
             {
                 this.PostMessage(Events.HideLoadingScreen);
-                this.ShowErrorDialog("error_request_failed".T(error.Response.Message));
+                this.ShowErrorDialog("error_request_failed".T(error.Response != null ? error.Response.Message : error.Error));
             });
         }
 
@@ -96,7 +96,7 @@ namespace Jalnolin.Common
             }, delegate (RestCallError error)
             {
                 this.PostMessage(Events.HideLoadingScreen);
-                this.ShowErrorDialog("error_request_failed".T(error.Response.Message));
+                this.ShowErrorDialog("error_request_failed".T(error.Response != null ? error.Response.Message : error.Error));
             });
         }
 

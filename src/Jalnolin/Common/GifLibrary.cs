@@ -97,8 +97,8 @@ namespace Jalnolin.Common
               },
               (error) =>
               {
-                  this.ShowErrorDialog(error.Response.Message);
-                  Debug.LogWarningFormat("Error fetching gif #{0}: {1}", assetId, error.Response.Message);
+                  this.ShowErrorDialog(error.Response != null ? error.Response.Message : "error_request_failed".T(error.Code, error.Error));
+                  Debug.LogWarningFormat("Error fetching gif #{0}: {1}", assetId, error.Response != null ? error.Response.Message : error.Error);
                   if (onAssetFetched != null)
                       onAssetFetched(null);
                   if (onError != null)
@@ -194,7 +194,7 @@ namespace Jalnolin.Common
                   // A failed thumbnail still caches a default copy and counts as initialized, so
                   // loading finishes even when requests fail.
                   cacheSpriteThumb(assetId, Config.DefaultThumbnail.Copy(AssetData[assetId].Name));
-                  Debug.LogWarningFormat("Error fetching thumb #{0}: {1}", assetId, error.Response.Message);
+                  Debug.LogWarningFormat("Error fetching thumb #{0}: {1}", assetId, error.Response != null ? error.Response.Message : error.Error);
                   OnAssetInitialized();
               });
         }

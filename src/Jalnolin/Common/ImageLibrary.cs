@@ -124,7 +124,7 @@ namespace Jalnolin.Common
               },
               (error) =>
               {
-                  Debug.LogWarningFormat("Error fetching image #{0}: {1}", assetId, error.Response.Message);
+                  Debug.LogWarningFormat("Error fetching image #{0}: {1}", assetId, error.Response != null ? error.Response.Message : error.Error);
                   if (onAssetFetched != null)
                       onAssetFetched(null);
                   if (onError != null)
@@ -158,7 +158,7 @@ namespace Jalnolin.Common
                   // Any failure still records a default thumbnail and counts as initialized so the
                   // counter reaches its total.
                   cacheSpriteThumb(assetId, Config.DefaultThumbnail.Copy(AssetData[assetId].Name));
-                  Debug.LogWarningFormat("Error fetching thumb #{0}: {1}", assetId, error.Response.Message);
+                  Debug.LogWarningFormat("Error fetching thumb #{0}: {1}", assetId, error.Response != null ? error.Response.Message : error.Error);
                   OnAssetInitialized();
               });
         }
