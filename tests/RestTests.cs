@@ -91,6 +91,12 @@ namespace Jalnolin.Tests
             Assert.Equal(new[] { 2, 8, 8 }, new[] { gif.Textures.Count, gif.Width, gif.Height });
             AudioClip sound = Call<AudioClip>((ok, fail) => AudioLibrary.Instance.GetAsset(3, ok, fail));
             Assert.Equal(0.324f, sound.length, 3);
+            // A reset while a fetch is out (back to the menu): once the episode is in again, the asset loads.
+            GifLibrary.Instance.GetAsset(2);
+            GifLibrary.Instance.ResetLibrary();
+            MessageKitLite<Episode>.Post((int)Events.EpisodeLoaded, episode);
+            EngineHost.RunFor(2);
+            Assert.Equal(2, Call<GifData>((ok, fail) => GifLibrary.Instance.GetAsset(2, ok, fail)).Textures.Count);
 
             // The players stream the video from its path without a token.
             string path = VideoLibrary.Instance.GetPath(4) + "/stream";

@@ -93,14 +93,14 @@ namespace Jalnolin.Common
             {
                 this.FetchAsset(this.GetEpisodeIdForAsset(assetId), assetId, (T asset) =>
                 {
-                    if (this.assetFetchedCallback[assetId] != null)
+                    if (this.assetFetchedCallback.ContainsKey(assetId) && this.assetFetchedCallback[assetId] != null)
                     {
                         this.assetFetchedCallback[assetId].Invoke(asset);
                     }
                     this.beingFetched.Remove(assetId);
                 }, (RestCallError error) =>
                 {
-                    if (this.assetErrorCallback[assetId] != null)
+                    if (this.assetErrorCallback.ContainsKey(assetId) && this.assetErrorCallback[assetId] != null)
                     {
                         this.assetErrorCallback[assetId].Invoke(error);
                     }
