@@ -366,13 +366,16 @@ namespace Jalnolin.Tests
             Assert.Empty(page.Elements);
             Assert.Empty(Views());
 
-            // Copy and paste gives a second element like the first; cut takes one away at once.
+            // Copy and paste gives a second element like the first, with a style of its own; cut takes one away at once.
             host.Menu("Create", "createTextButton");
+            host.Input("click BookAuth/Toolbar/TextToolbar/increaseFontSizeButton");
             host.Menu("Edit", "copyButton");
             host.Menu("Edit", "pasteButton");
             Assert.Equal(2, page.Elements.Count);
             Assert.NotSame(page.Elements[0], page.Elements[1]);
             Assert.Equal(((Framework.Elements.Text)page.Elements[0]).DisplayedText, ((Framework.Elements.Text)page.Elements[1]).DisplayedText);
+            host.Input("click BookAuth/Toolbar/TextToolbar/increaseFontSizeButton");
+            Assert.NotEqual(((Framework.Elements.Text)page.Elements[0]).Style.FontSize, ((Framework.Elements.Text)page.Elements[1]).Style.FontSize);
             host.Menu("Edit", "cutButton");
             Assert.Single(page.Elements);
             host.Menu("Edit", "pasteButton");

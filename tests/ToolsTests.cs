@@ -266,6 +266,19 @@ namespace Jalnolin.Tests
             Assert.Equal(2, animation.Keyframes[1].Duration);
             Assert.True(animation.Keyframes[1].Position.X > x);
 
+            // A copy's keyframes are its own: saved, the original's and the copy's are each stored in millimetres.
+            SelectImage();
+            host.Menu("Edit", "copyButton");
+            host.Menu("Edit", "pasteButton");
+            host.Menu("Edit", "saveButton");
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            var animated = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(data, "books", "1.json")))
+                .SelectTokens("Spreads.$values[0].Pages.$values[*].Elements.$values[*]").Where(e => e["Animation"].HasValues).ToList();
+            Assert.Equal(2, animated.Count);
+            Assert.All(animated, e => Assert.Equal(animation.Keyframes[0].Position.Y / Config.MmToAuthoringCanvasUnits,
+                (float)e["Animation"]["Keyframes"]["$values"][0]["Position"]["Y"], 3));
+
             SelectImage();
             host.Input("click BookAuth/Toolbar/PageToolbar/animationDisplay");
             host.Input("click BookAuth/UI/AnimationPanel/deleteButton");

@@ -32,7 +32,7 @@ namespace Jalnolin.Framework.Elements {
 			newElement.Link = Link;
 			newElement.Sound = Sound;
 			newElement.SoundId = SoundId;
-			newElement.Animation = Animation;
+			newElement.Animation = Animation != null ? Animation.Copy() : null;
 			newElement.Minigame = Minigame;
 			return newElement;
 		}

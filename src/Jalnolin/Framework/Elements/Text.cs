@@ -13,7 +13,7 @@ namespace Jalnolin.Framework.Elements {
 		public override Element Copy() {
 			var newText = (Text)base.Copy();
 			newText.DisplayedText = DisplayedText;
-			newText.Style = Style;
+			newText.Style = Style != null ? Style.Copy() : null;
 			return newText;
 		}
 
