@@ -197,6 +197,11 @@ namespace Jalnolin.Tests
         [Fact]
         public void WithAutomaticLoadTheProjectsFirstEpisodeOpensWithoutAsking()
         {
+            // The cover's book names its pages' background and its spreads' music, the second
+            // spread without elements.
+            string book = Path.Combine(data, "books", "1.json");
+            File.WriteAllText(book, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(book), "\"Playlist\":{[^}]*}", "\"Playlist\":[\"wind\"]")
+                .Replace("\"Settings\":null", "\"Settings\":{\"Background\":{\"Image\":\"moon\",\"ImageId\":-1}}"));
             var host = Start(ApplicationMode.Authoring);
             Configuration().AutomaticalyLoadFirstEpisode = true;
             host.SignIn();
@@ -206,6 +211,10 @@ namespace Jalnolin.Tests
 
             Assert.False(TestHost.Open("Login/EpisodeChooser"));
             Assert.Equal(1, Cached<Episode>("episodeData").Id);
+            // The names are the library's ids now, on every page and spread.
+            var spreads = Cached<Book>("bookData").Spreads;
+            Assert.All(spreads.SelectMany(x => x.Pages), x => Assert.Equal(1, x.Settings.Value.Background.Value.ImageId));
+            Assert.All(spreads, x => Assert.Equal(new[] { 3 }, x.PlaylistIds));
         }
 
         [Fact]

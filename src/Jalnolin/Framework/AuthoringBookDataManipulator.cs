@@ -18,6 +18,24 @@ namespace Jalnolin.Framework {
 			Deserialization.ResolveBackgroundSettingsImages(ref bookData);
 			Deserialization.OverrideFontSettings(ref bookData);
 			var version = bookData.DataVersion;
+			// Spreads and pages are resolved once each, those without elements too.
+			bookData.Spreads.ForEach(spreadData =>
+			{
+				if(spreadData.Playlist != null && spreadData.Playlist.Count > 0) {
+					// Sound names are resolved to ids once and then nulled, so a repeated pass
+					// skips this step.
+					spreadData.PlaylistIds = new List<int>(spreadData.Playlist.Count);
+					spreadData.Playlist.ForEach(x => spreadData.PlaylistIds.Add(AudioLibrary.Instance.GetIdFromName(x)));
+					spreadData.Playlist = null;
+				}
+				spreadData.Pages.ForEach(pageData =>
+				{
+					if (pageData.Settings.HasValue && pageData.Settings.Value.Background.HasValue)
+					{
+						Deserialization.ResolvePageBackgroundSettingsImages(ref pageData);
+					}
+				});
+			});
 			loopPageElements (
 				bookData: bookData,
 				tamperingFunction: (Spread spreadData, Page pageData, Element elementData, List<Keyframe> keyframes) =>
@@ -25,10 +43,6 @@ namespace Jalnolin.Framework {
 					// post-deserialization tampering of elements
 					elementData.Size *= Config.MmToAuthoringCanvasUnits;
 					elementData.Position *= Config.MmToAuthoringCanvasUnits;
-					if (pageData.Settings.HasValue && pageData.Settings.Value.Background.HasValue)
-					{
-						Deserialization.ResolvePageBackgroundSettingsImages(ref pageData);
-					}
 					if (keyframes != null)
 					{
 						// Data saved before version 2 stored an extra leading keyframe. This
@@ -46,14 +60,6 @@ namespace Jalnolin.Framework {
 					if (spreadData.Type == Spread.Types.Normal)
 					{
 						Deserialization.FixElementPositions(spreadData, pageData, ref elementData, halfPageWidth);
-					}
-
-					if(spreadData.Playlist != null && spreadData.Playlist.Count > 0) {
-						// Sound names are resolved to ids once and then nulled, so a repeated pass
-						// skips this step.
-						spreadData.PlaylistIds = new List<int>(spreadData.Playlist.Count);
-						spreadData.Playlist.ForEach(x => spreadData.PlaylistIds.Add(AudioLibrary.Instance.GetIdFromName(x)));
-						spreadData.Playlist = null;
 					}
 
 					if(!string.IsNullOrEmpty(elementData.Sound)) { 
