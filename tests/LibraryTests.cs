@@ -155,7 +155,7 @@ namespace Jalnolin.Tests
             Assert.Equal(0f, tilt.y, 1);
         }
 
-        private enum Phase { None, Title, Play }
+        private enum Phase { None, Intro, Title, Play }
 
         private class Machine : MonoBehaviour
         {
@@ -164,11 +164,13 @@ namespace Jalnolin.Tests
         private class LoggingState : IState<Phase>
         {
             private readonly List<string> log;
+            private readonly Phase? next;
 
-            public LoggingState(Phase state, List<string> log)
+            public LoggingState(Phase state, List<string> log, Phase? next = null)
             {
                 State = state;
                 this.log = log;
+                this.next = next;
             }
 
             public StateMachine<Phase> StateMachine { get; set; }
@@ -178,6 +180,8 @@ namespace Jalnolin.Tests
             public IEnumerator Enter(Phase previousState)
             {
                 log.Add("enter " + State + " from " + previousState);
+                if (next != null)
+                    StateMachine.Advance(next.Value);
                 yield break;
             }
 
@@ -199,12 +203,14 @@ namespace Jalnolin.Tests
             EngineHost.Reset();
             var log = new List<string>();
             var machine = new StateMachine<Phase>(new GameObject("machine").AddComponent<Machine>())
+                .AddState(new LoggingState(Phase.Intro, log, Phase.Title))
                 .AddState(new LoggingState(Phase.Title, log))
                 .AddState(new LoggingState(Phase.Play, log));
             Assert.Throws<StateMachineException>(() => machine.GoBack());
             Assert.Throws<KeyNotFoundException>(() => machine.Advance(Phase.None));
 
-            machine.StartFrom(Phase.Title);
+            // The intro moves on to the title as it is entered.
+            machine.StartFrom(Phase.Intro);
             EngineHost.RunFrames(3);
             machine.Advance(Phase.Play);
             EngineHost.RunFrames(3);
@@ -214,7 +220,7 @@ namespace Jalnolin.Tests
 
             Assert.Equal(Phase.Title, machine.CurrentState);
             Assert.False(machine.IsTransitioning);
-            Assert.Equal(new[] { "enter Title from None", "exit Title to Play", "enter Play from Title", "exit Play to Title", "enter Title from Play" }, log);
+            Assert.Equal(new[] { "enter Intro from None", "exit Intro to Title", "enter Title from Intro", "exit Title to Play", "enter Play from Title", "exit Play to Title", "enter Title from Play" }, log);
         }
 
         [Fact]

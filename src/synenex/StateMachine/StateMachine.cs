@@ -102,20 +102,20 @@ namespace synenex.StateMachine
         }
 
         /// <summary>
-        /// Each pass first waits for the old state's Exit and the new state's Enter, then for the
-        /// current state's Update. Enter receives the previous state, or default(T) on the first
-        /// run. ForceStop is checked only after each Update.
+        /// Each pass first waits for the old state's Exit and the new state's Enter, again while
+        /// they ask for another transition, then for the current state's Update. Enter receives the
+        /// previous state, or default(T) on the first run. ForceStop is checked only after each Update.
         /// </summary>
         public IEnumerator Update(){
             
             do
             {
-                if (IsTransitioning)
+                while (IsTransitioning)
                 {
+                    IsTransitioning = false;
                     if (previousState != null)
                     yield return previousState.Exit(currentState.State);
                     yield return currentState.Enter(previousState != null ? previousState.State : default(T));
-                    IsTransitioning = false;
                 }
 
                 yield return currentState.Update();
