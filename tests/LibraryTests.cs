@@ -251,8 +251,6 @@ namespace Jalnolin.Tests
         public void PersistentFilesAreWrittenOnceAndAgainAfterAVersionChange()
         {
             TestHost.Start();
-            var config = EngineHost.Find("Managers").GetComponent<Jalnolin.Common.Config>();
-            ((Jalnolin.Common.Configuration)Build.Get(config, "configuration")).Version = "1.2.0";
             string path = DirectoriesAndFilesUtil.CreatePersistentFile("dictionaries", "words.txt", "one\ntwo\nthree");
             Assert.Equal(Path.Combine(Application.persistentDataPath, "dictionaries", "words.txt"), path);
             DirectoriesAndFilesUtil.CreatePersistentFile("dictionaries", "words.txt", "changed");
@@ -263,13 +261,15 @@ namespace Jalnolin.Tests
             while (parse.MoveNext()) { }
             Assert.Equal(new[] { "one", "two", "three" }, lines);
 
+            // After an update, each file is written again, not only the first.
+            string rhymes = DirectoriesAndFilesUtil.CreatePersistentFile("dictionaries", "rhymes.txt", "moon spoon");
             string versionPath = Path.Combine(Application.persistentDataPath, Jalnolin.Common.Config.VersionFileName);
             File.WriteAllText(versionPath, "an older version");
             DirectoriesAndFilesUtil.CreatePersistentFile("dictionaries", "words.txt", "new");
+            DirectoriesAndFilesUtil.CreatePersistentFile("dictionaries", "rhymes.txt", "moon spoon noon");
             Assert.Equal("new", File.ReadAllText(path));
+            Assert.Equal("moon spoon noon", File.ReadAllText(rhymes));
             Assert.Equal(Jalnolin.Common.Config.Version, File.ReadAllText(versionPath));
-            DirectoriesAndFilesUtil.CreatePersistentFile("dictionaries", "words.txt", "newer");
-            Assert.Equal("new", File.ReadAllText(path));
         }
     }
 }

@@ -79,11 +79,12 @@ namespace LanneTra.Utils
 
         /// <summary>
         /// Compares the saved version with Config.Version, then always writes the current version.
-        /// Only the first call after an update sees the change, and the flag stays set until a
-        /// later call reads a matching version.
+        /// Once a call has seen a change, the flag stays set for the session, so every file created
+        /// after an update is written again.
         /// </summary>
         private static void checkVersioning()
         {
+            if (newFileVersion) { return; }
             string versionPath = Path.Combine(Application.persistentDataPath, Config.VersionFileName);
             // On the first run there is no version file, so the flag stays as it was.
             if (File.Exists(versionPath))
