@@ -96,6 +96,8 @@ namespace Jalnolin.Tests
             string preview = Get<TMPro.TextMeshProUGUI>("BookAuth/UI/TextEditor/previewText").text;
             Assert.Contains("<mark=#ff000033>teh</mark>", preview);
             Assert.DoesNotContain("<mark=#ff000033>fox</mark>", preview);
+            // A word short of its last letter is corrected to the word.
+            Assert.Equal("forest", SpellChecker.Spelling.Correct("fores", out _));
 
             // The person selects "fox", makes it bold, selects it again and colours it red.
             host.Input("select BookAuth/UI/TextEditor/inputField 4 7");

@@ -159,10 +159,10 @@ namespace SpellChecker
 			//Inserts for the input.
 			List<string> inserts = new List<string>();
 
-			// Splits happen at positions 0..n-1. For a word of length n this yields n deletes, n-1
-			// transposes, 26n replaces and 26n inserts, with duplicates removed by Union. Only 'a'
+			// Splits happen at positions 0..n. For a word of length n this yields n deletes, n-1
+			// transposes, 26n replaces and 26(n+1) inserts, with duplicates removed by Union. Only 'a'
 			// to 'z' are tried.
-			for (int i = 0; i < word.Length; i++)
+			for (int i = 0; i <= word.Length; i++)
 			{
 				var pair = new KeyValuePair<string, string>(word.Substring(0, i), word.Substring(i));
 				pairs.Add(pair);
