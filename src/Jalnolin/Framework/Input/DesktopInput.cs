@@ -76,6 +76,9 @@ namespace Jalnolin.Framework.Input {
 
 		public void RemoveObserver(KeyCode keyCode, Action<KeyCode> action, params KeyCode[] modifiers) {
 			var key = new KeyWithModifiers(keyCode, modifiers);
+			if (!keyMap.ContainsKey(key)) {
+				return;
+			}
 
 			if (keyMap[key] != null) {
 				keyMap[key] -= action;

@@ -28,7 +28,7 @@ namespace Jalnolin.Framework.Input {
 		public Action<Vector2> OnMouseDrag { get { return onMouseDrag; } set { onMouseDrag = value; } }
 
 		private Action<Vector2> onSwipe;
-		public Action<Vector2> OnSwipe { get { return onSwipe; } set { onSwipe = null; } }
+		public Action<Vector2> OnSwipe { get { return onSwipe; } set { onSwipe = value; } }
 
 		private Action<float> onScrollWheel;
 		public Action<float> OnScrollWheel { get { return onScrollWheel; } set { onScrollWheel = value; } }
