@@ -14,6 +14,8 @@ public abstract class AJsonCustomConverter<T> : Newtonsoft.Json.JsonConverter
     public override object ReadJson(Newtonsoft.Json.JsonReader reader, System.Type objectType,
         object existingValue, Newtonsoft.Json.JsonSerializer serializer)
     {
+        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
+            return null;
         // Loads the whole object first so Create can inspect its properties before any value is
         // read into the target.
         var jObject = Newtonsoft.Json.Linq.JObject.Load(reader);

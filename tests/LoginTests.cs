@@ -176,6 +176,9 @@ namespace Jalnolin.Tests
         [Fact]
         public void ChoosingAProjectAndAnEpisodeInAuthoringOpensTheEpisodesBook()
         {
+            // The forest's book leaves its shadow offset null.
+            string stored = Path.Combine(data, "books", "2.json");
+            File.WriteAllText(stored, File.ReadAllText(stored).Replace("\"Offset\":{\"x\":0.0,\"y\":0.0}", "\"Offset\":null"));
             var host = Start(ApplicationMode.Authoring);
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
