@@ -78,9 +78,9 @@ namespace LanneTra.Utils
         }
 
         /// <summary>
-        /// Compares the saved version with Config.Version, then always writes the current version.
-        /// Once a call has seen a change, the flag stays set for the session, so every file created
-        /// after an update is written again.
+        /// Compares the saved version with Config.Version, then writes the current version. Once a
+        /// call has seen a change, later calls skip this and the flag stays set for the session, so
+        /// every file created after an update is written again.
         /// </summary>
         private static void checkVersioning()
         {
