@@ -268,6 +268,16 @@ namespace Jalnolin.Tests
             Assert.Equal(2, Shown().Pages.Count);
             host.Menu("Create", "createImageButton");
             Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
+            // Refresh with the server away shows the failure; with it back, refresh fetches the images again.
+            server.Unanswered = "GET /api/v2/episode/2/assets/image";
+            host.Input("click BookAuth/UI/ImageSelector/refreshButton");
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal("The request failed.", TestHost.Text("Persistent/ErrorDialog/message"));
+            host.Input("click Persistent/ErrorDialog/cancelButton");
+            server.Unanswered = null;
+            host.Input("click BookAuth/UI/ImageSelector/refreshButton");
+            Wait(() => ImageLibrary.Instance.IsInitialized && GifLibrary.Instance.IsInitialized);
+            Wait(() => EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)") != null);
             var thumbnail = EngineHost.Find("BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)").GetComponent<Jalnolin.Authoring.Ui.ImageSelectorThumbnail>();
             host.Input("click BookAuth/UI/ImageSelector/container/thumbnailPrefab(Clone)");
             // Redrawn, the list keeps the chosen image for OK.
@@ -396,13 +406,16 @@ namespace Jalnolin.Tests
             Assert.Empty(page.Elements);
             Assert.Empty(Views());
 
-            // Copy and paste gives a second element like the first; cut takes one away at once.
+            // Copy and paste gives a second element like the first, with a style of its own; cut takes one away at once.
             host.Menu("Create", "createTextButton");
+            host.Input("click BookAuth/Toolbar/TextToolbar/increaseFontSizeButton");
             host.Menu("Edit", "copyButton");
             host.Menu("Edit", "pasteButton");
             Assert.Equal(2, page.Elements.Count);
             Assert.NotSame(page.Elements[0], page.Elements[1]);
             Assert.Equal(((Framework.Elements.Text)page.Elements[0]).DisplayedText, ((Framework.Elements.Text)page.Elements[1]).DisplayedText);
+            host.Input("click BookAuth/Toolbar/TextToolbar/increaseFontSizeButton");
+            Assert.NotEqual(((Framework.Elements.Text)page.Elements[0]).Style.FontSize, ((Framework.Elements.Text)page.Elements[1]).Style.FontSize);
             host.Menu("Edit", "cutButton");
             Assert.Single(page.Elements);
             host.Menu("Edit", "pasteButton");

@@ -160,9 +160,25 @@ namespace Jalnolin.Tests
             Assert.Equal(1, Build.Get(EngineHost.Find("Managers").GetComponent<Jalnolin.Authoring.Analytics>(), "projectId"));
         }
 
+        [Theory]
+        [InlineData("GET /api/v2/project/1")]
+        [InlineData("GET /api/v2/episode/2")]
+        public void AProjectOrEpisodeWhoseAnswerBreaksOffShowsTheFailure(string request)
+        {
+            var host = Start(ApplicationMode.Player);
+            host.SignIn();
+            server.Unanswered = request;
+            host.Choose("Login/ProjectChooser", 1);
+            Wait(() => TestHost.Open("Persistent/ErrorDialog"));
+            Assert.Equal("The request failed.", TestHost.Text("Persistent/ErrorDialog/message"));
+        }
+
         [Fact]
         public void ChoosingAProjectAndAnEpisodeInAuthoringOpensTheEpisodesBook()
         {
+            // The forest's book leaves its shadow offset null.
+            string stored = Path.Combine(data, "books", "2.json");
+            File.WriteAllText(stored, File.ReadAllText(stored).Replace("\"Offset\":{\"x\":0.0,\"y\":0.0}", "\"Offset\":null"));
             var host = Start(ApplicationMode.Authoring);
             host.SignIn();
             Wait(() => TestHost.Open("Login/ProjectChooser"));
@@ -184,6 +200,11 @@ namespace Jalnolin.Tests
         [Fact]
         public void WithAutomaticLoadTheProjectsFirstEpisodeOpensWithoutAsking()
         {
+            // The cover's book names its pages' background and its spreads' music, the second
+            // spread without elements.
+            string book = Path.Combine(data, "books", "1.json");
+            File.WriteAllText(book, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(book), "\"Playlist\":{[^}]*}", "\"Playlist\":[\"wind\"]")
+                .Replace("\"Settings\":null", "\"Settings\":{\"Background\":{\"Image\":\"moon\",\"ImageId\":-1}}"));
             var host = Start(ApplicationMode.Authoring);
             Configuration().AutomaticalyLoadFirstEpisode = true;
             host.SignIn();
@@ -193,6 +214,10 @@ namespace Jalnolin.Tests
 
             Assert.False(TestHost.Open("Login/EpisodeChooser"));
             Assert.Equal(1, Cached<Episode>("episodeData").Id);
+            // The names are the library's ids now, on every page and spread.
+            var spreads = Cached<Book>("bookData").Spreads;
+            Assert.All(spreads.SelectMany(x => x.Pages), x => Assert.Equal(1, x.Settings.Value.Background.Value.ImageId));
+            Assert.All(spreads, x => Assert.Equal(new[] { 3 }, x.PlaylistIds));
         }
 
         [Fact]

@@ -49,8 +49,17 @@ namespace Jalnolin.Tests
             Assert.False(string.IsNullOrEmpty(LoginCredentials.AccessToken));
             RestManager.AccessToken = "expired";
             Assert.Single(Call<List<Project>>(RestManager.GetProjects));
+            // A texture fetched without the token (from outside the API) is refused, not retried with it.
+            RestCallError refused = null;
+            RestManager.GetTextureRaw(url + "api/v2/episode/1/asset/1", x => { }, x => refused = x, false);
+            Wait(() => refused != null);
+            Assert.Equal(401, refused.Code);
+            // The asset call sends the token.
+            File.WriteAllText(Path.Combine(data, "files", "moon.png"), "{\"Id\": 1, \"Name\": \"moon\"}");
+            Assert.Equal("moon", Call<Asset>((ok, fail) => RestManager.GetObjAsset(1, ok, fail)).Name);
             Assert.Equal(new[] { "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 401",
-                "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 200" },
+                "POST /oauth/v2/token -> 200", "GET /api/v2/projects -> 200",
+                "GET /api/v2/episode/1/asset/1 -> 401", "GET /api/v2/episode/1/asset/1 -> 200" },
                 requests.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim().Replace("//", "/")));
         }
 
@@ -82,6 +91,12 @@ namespace Jalnolin.Tests
             Assert.Equal(new[] { 2, 8, 8 }, new[] { gif.Textures.Count, gif.Width, gif.Height });
             AudioClip sound = Call<AudioClip>((ok, fail) => AudioLibrary.Instance.GetAsset(3, ok, fail));
             Assert.Equal(0.324f, sound.length, 3);
+            // A reset while a fetch is out (back to the menu): once the episode is in again, the asset loads.
+            GifLibrary.Instance.GetAsset(2);
+            GifLibrary.Instance.ResetLibrary();
+            MessageKitLite<Episode>.Post((int)Events.EpisodeLoaded, episode);
+            EngineHost.RunFor(2);
+            Assert.Equal(2, Call<GifData>((ok, fail) => GifLibrary.Instance.GetAsset(2, ok, fail)).Textures.Count);
 
             // The players stream the video from its path without a token.
             string path = VideoLibrary.Instance.GetPath(4) + "/stream";
@@ -99,6 +114,11 @@ namespace Jalnolin.Tests
             AudioLibrary.Instance.AddAssets(1, new List<int> { 3 });
             GifLibrary.Instance.AddAssets(2, new List<int> { 2 });
             VideoLibrary.Instance.AddAssets(2, new List<int> { 4 });
+            // The picture and the sound are in the second episode too.
+            ImageLibrary.Instance.AddAssets(2, new List<int> { 1 });
+            AudioLibrary.Instance.AddAssets(2, new List<int> { 3 });
+            // The sound's download breaks off: it is shown, and counted all the same.
+            server.Unanswered = "GET /api/v2/episode/1/asset/3";
             ImageLibrary.Instance.PreloadAssets();
             AudioLibrary.Instance.PreloadAssets();
             GifLibrary.Instance.PreloadAssets();
@@ -108,6 +128,7 @@ namespace Jalnolin.Tests
                 VideoLibrary.Instance.AssetsPreloaded && GifLibrary.Instance.AssetsPreloaded);
             EngineHost.RunFrames(10);
             Assert.True(GifLibrary.Instance.AssetsPreloaded);
+            Assert.True(TestHost.Open("Persistent/ErrorDialog"));
             Assert.Equal(6, ImageLibrary.Instance.GetAsset(1).texture.height);
         }
     }

@@ -93,14 +93,14 @@ namespace Jalnolin.Common
             {
                 this.FetchAsset(this.GetEpisodeIdForAsset(assetId), assetId, (T asset) =>
                 {
-                    if (this.assetFetchedCallback[assetId] != null)
+                    if (this.assetFetchedCallback.ContainsKey(assetId) && this.assetFetchedCallback[assetId] != null)
                     {
                         this.assetFetchedCallback[assetId].Invoke(asset);
                     }
                     this.beingFetched.Remove(assetId);
                 }, (RestCallError error) =>
                 {
-                    if (this.assetErrorCallback[assetId] != null)
+                    if (this.assetErrorCallback.ContainsKey(assetId) && this.assetErrorCallback[assetId] != null)
                     {
                         this.assetErrorCallback[assetId].Invoke(error);
                     }
@@ -133,7 +133,7 @@ namespace Jalnolin.Common
 
         /// <summary>
         /// Clears data and cache and refetches. The coroutine posts AssetsRefreshed once every
-        /// asset has initialized again.
+        /// asset has initialized again; a failed fetch of the asset list ends it without.
         /// </summary>
         public virtual void RefreshAssets()
         {
@@ -162,10 +162,10 @@ namespace Jalnolin.Common
 
         private IEnumerator waitForRefresh()
         {
-            yield return new WaitUntil(() => this.IsInitialized);
+            yield return new WaitUntil(() => this.IsInitialized || !this.isRefreshing);
 
             this.PostMessage(Events.HideLoadingScreen);
-            this.PostMessage(Events.AssetsRefreshed);
+            if (this.IsInitialized) { this.PostMessage(Events.AssetsRefreshed); }
             this.isRefreshing = false;
         }
 
@@ -179,10 +179,10 @@ namespace Jalnolin.Common
             {
                 this.AssetEpisodeMap.Add(episodeId, assetIds);
             }
-            // Removes duplicates when an episode's list is extended. TotalAssets counts ids across
-            // episodes, so an id shared by two episodes is counted twice.
+            // Removes duplicates when an episode's list is extended. TotalAssets counts an id
+            // shared by two episodes once, as initialization and preloading handle it once.
             this.AssetEpisodeMap[episodeId] = this.AssetEpisodeMap[episodeId].Distinct().ToList();
-            TotalAssets = AssetEpisodeMap.Sum(x => x.Value.Count);
+            TotalAssets = AssetEpisodeMap.SelectMany(x => x.Value).Distinct().Count();
         }
 
         public virtual void PreloadAssets()
@@ -200,7 +200,9 @@ namespace Jalnolin.Common
             {
                 foreach (var id in item.Value)
                 {
-                    PreloadAsset(item.Key, id);
+                    // An id shared by two episodes is preloaded once, from the first.
+                    if (GetEpisodeIdForAsset(id) == item.Key)
+                        PreloadAsset(item.Key, id);
                 }
             }
         }
@@ -264,7 +266,8 @@ namespace Jalnolin.Common
 				    addAssetData(filtered);
                 }, (RestCallError error) =>
                 {
-                    this.ShowErrorDialog(error.Response.Message);
+                    this.isRefreshing = false;
+                    this.ShowErrorDialog(error.Response != null ? error.Response.Message : "error_request_failed".T(error.Code, error.Error));
                 });
             }
         }
