@@ -91,11 +91,24 @@ namespace Jalnolin.Tests
             Assert.Equal(new[] { 2, 8, 8 }, new[] { gif.Textures.Count, gif.Width, gif.Height });
             AudioClip sound = Call<AudioClip>((ok, fail) => AudioLibrary.Instance.GetAsset(3, ok, fail));
             Assert.Equal(0.324f, sound.length, 3);
-            // A reset while a fetch is out (back to the menu): once the episode is in again, the asset loads.
+            // A reset while fetches are out (sign-in again): once the episode is in again, the assets load.
+            void Reset(float seconds)
+            {
+                ImageLibrary.Instance.ResetLibrary();
+                GifLibrary.Instance.ResetLibrary();
+                AudioLibrary.Instance.ResetLibrary();
+                // The fetches out end while the libraries are empty.
+                EngineHost.RunUntil(() => false, seconds);
+                MessageKitLite<Episode>.Post((int)Events.EpisodeLoaded, episode);
+                Wait(() => ImageLibrary.Instance.IsInitialized && GifLibrary.Instance.IsInitialized && AudioLibrary.Instance.IsInitialized);
+            }
+            Reset(0);
+            ImageLibrary.Instance.GetAsset(1);
             GifLibrary.Instance.GetAsset(2);
-            GifLibrary.Instance.ResetLibrary();
-            MessageKitLite<Episode>.Post((int)Events.EpisodeLoaded, episode);
-            EngineHost.RunFor(2);
+            AudioLibrary.Instance.GetAsset(3);
+            Reset(1);
+            // The image replaces its 4-pixel thumbnail once fetched.
+            Wait(() => ImageLibrary.Instance.GetAsset(1).texture.width == 8 && AudioLibrary.Instance.GetAsset(3) != null);
             Assert.Equal(2, Call<GifData>((ok, fail) => GifLibrary.Instance.GetAsset(2, ok, fail)).Textures.Count);
 
             // The players stream the video from its path without a token.

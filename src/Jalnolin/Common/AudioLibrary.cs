@@ -119,8 +119,12 @@ namespace Jalnolin.Common
         private AudioClip handleResponse(DownloadHandlerAudioClip response, int assetId)
         {
             var soundClip = Mp3Converter.FromMp3Data(response.data);
-            // Throws if the clip is null. The clip takes the name stored in Sounds.
-            soundClip.name = Sounds[assetId].Name;
+            // Throws if the clip is null. The clip takes the name stored in Sounds, which a
+            // ResetLibrary during the fetch has cleared.
+            if (Sounds.ContainsKey(assetId))
+            {
+                soundClip.name = Sounds[assetId].Name;
+            }
             if (AssetCache.ContainsKey(assetId))
             {
                 AssetCache[assetId] = soundClip;

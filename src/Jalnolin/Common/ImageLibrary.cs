@@ -108,7 +108,10 @@ namespace Jalnolin.Common
               (texture) =>
               {
                   var t = texture as Texture2D;
-                  t.name = AssetData[assetId].Name;
+                  // A fetch that ends after ResetLibrary finds no AssetData entry and keeps the
+                  // texture's own name.
+                  if (AssetData.ContainsKey(assetId))
+                      t.name = AssetData[assetId].Name;
                   var sprite = t.ToSprite();
 
                   // Unlike GifLibrary, images are cached in every application mode.
