@@ -119,8 +119,8 @@ namespace Jalnolin.Common
         private AudioClip handleResponse(DownloadHandlerAudioClip response, int assetId)
         {
             var soundClip = Mp3Converter.FromMp3Data(response.data);
-            // Throws if the clip is null. The clip takes the name stored in Sounds, which a
-            // ResetLibrary during the fetch has cleared.
+            // Throws if the clip is null. The clip takes the name stored in Sounds, unless a
+            // ResetLibrary during the fetch cleared it.
             if (Sounds.ContainsKey(assetId))
             {
                 soundClip.name = Sounds[assetId].Name;
