@@ -273,6 +273,8 @@ namespace Jalnolin.Tests
             host.Input("click BookAuth/UI/ImageSelector/refreshButton");
             Wait(() => TestHost.Open("Persistent/ErrorDialog"));
             Assert.Equal("The request failed.", TestHost.Text("Persistent/ErrorDialog/message"));
+            // Both libraries ask for the list; a refresh still under way ignores the next click.
+            Wait(() => !(bool)Build.Get(ImageLibrary.Instance, "isRefreshing") && !(bool)Build.Get(GifLibrary.Instance, "isRefreshing"));
             host.Input("click Persistent/ErrorDialog/cancelButton");
             server.Unanswered = null;
             host.Input("click BookAuth/UI/ImageSelector/refreshButton");
