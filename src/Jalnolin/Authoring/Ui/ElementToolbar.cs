@@ -25,8 +25,7 @@ namespace Jalnolin.Authoring.Ui
         [SerializeField]
         protected ColorPickerWindow colorPicker;
 
-        protected Element ko;
-        protected Element element { get { return ko; } }
+        protected Element element;
         private System.Collections.Generic.List<IToolbarPopup> popups;
         private bool isDummy;
         #endregion
@@ -44,13 +43,13 @@ namespace Jalnolin.Authoring.Ui
         /// </summary>
         public virtual void UpdateValues(Element element, bool isDummy = false)
         {
-            if (ko != element)
+            if (this.element != element)
             {
                 closePopups();
                 rotateToggle.isOn = false;
             }
 
-            ko = element;
+            this.element = element;
             this.isDummy = isDummy;
         }
 
@@ -58,7 +57,7 @@ namespace Jalnolin.Authoring.Ui
         {
             if (isOn)
             {
-                rotationPopup.Open(ko.Rotation, ROTATION_MIN_VALUE, ROTATION_MAX_VALUE, 
+                rotationPopup.Open(element.Rotation, ROTATION_MIN_VALUE, ROTATION_MAX_VALUE, 
                     onRotationPropertyChanged, onRotationValueChanged, "error_parsing_rotation");
             }
             else
@@ -75,7 +74,7 @@ namespace Jalnolin.Authoring.Ui
         {
             if (!isDummy)
             {
-                this.PostAction(new RotateElementAction(ko, rotation));
+                this.PostAction(new RotateElementAction(element, rotation));
             }
         }
 
@@ -87,11 +86,11 @@ namespace Jalnolin.Authoring.Ui
         {
             if (isDummy)
             {
-                this.Post(Events.DummyElementRotated, ko, rotation);
+                this.Post(Events.DummyElementRotated, element, rotation);
             }
             else
             {
-                ko.Rotation = rotation;
+                element.Rotation = rotation;
             }
         }
 
