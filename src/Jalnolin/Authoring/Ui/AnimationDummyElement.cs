@@ -103,9 +103,9 @@ namespace Jalnolin.Authoring.Ui {
 			this.RemoveObserver(Events.DummyElementRotated);
 		}
 
-		private void onElementResizeEnded(Vector2 oldRotation, Vector2 oldPosition) {
+		private void onElementResizeEnded(Vector2 oldSize, Vector2 oldPosition) {
 			if (OnResizeEnded != null) {
-				OnResizeEnded(this, oldRotation, oldPosition);
+				OnResizeEnded(this, oldSize, oldPosition);
 			}
 		}
 
