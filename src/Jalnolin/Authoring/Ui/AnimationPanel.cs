@@ -112,12 +112,11 @@ namespace Jalnolin.Authoring.Ui
             keyframes.ForEach(x => x.IsOn = false);
             resize();
             
-            // True when the element already has an animation, despite the name. The
-            // "!newAnimation" branch handles the case with no animation.
-            bool newAnimation = element.Data.Animation != null;
+            // True when the element already has an animation.
+            bool hasAnimation = element.Data.Animation != null;
             // Edits go to a copy, so the element's stored animation stays unchanged until
             // closeClicked writes this copy back.
-            animationData = newAnimation ? element.Data.Animation.Copy() : new Jalnolin.Framework.Animation();
+            animationData = hasAnimation ? element.Data.Animation.Copy() : new Jalnolin.Framework.Animation();
             // Thumbnails and dummies are rebuilt whenever the copy's keyframes differ from the
             // ones the thumbnails were built from.
             if (displayedHash != animationData.Keyframes.GetContentHashCode())
@@ -135,7 +134,7 @@ namespace Jalnolin.Authoring.Ui
 
             // An element with no animation starts with one keyframe, placed 150 units from the
             // element's own position.
-            if (!newAnimation)
+            if (!hasAnimation)
             {
                 // add the first keyframe right away
                 addKeyframeClicked();
