@@ -59,7 +59,7 @@ namespace Jalnolin.Authoring.Ui
                               this.inputManager.IsKeyDown(KeyCode.RightControl);
 
             this.containerInstance.IsRotateHandle = this.isRotating;
-            this.currentHandler = this.isRotating ? (IElementTransformBehaviour) this.rotator : this.resizer;
+            this.currentHandler = this.isRotating ? this.rotator : this.resizer;
 
             if (this.selectedElement != null)
             {
