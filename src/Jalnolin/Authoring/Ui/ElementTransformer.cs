@@ -63,9 +63,7 @@ namespace Jalnolin.Authoring.Ui
 
             if (this.selectedElement != null)
             {
-                var pos = (Vector3) this.selectedElement.Position;
                 var size = this.selectedElement.RectTransform.sizeDelta;
-                pos = new Vector3(pos.x + size.x / 2f, pos.y + size.y / 2, 0);
 
                 // Each frame the handle container is matched to the selected element's position,
                 // size and pivot.
