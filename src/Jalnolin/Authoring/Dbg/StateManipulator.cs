@@ -39,8 +39,8 @@ namespace Jalnolin.Authoring.Dbg {
         /// <summary>
         /// Logs the server message from the failed response.
         /// </summary>
-        private void onError(RestCallError obj) {
-            Debug.LogErrorFormat("Overwrite failed: {0}", obj.Response.Message);
+        private void onError(RestCallError error) {
+            Debug.LogErrorFormat("Overwrite failed: {0}", error.Response.Message);
         }
     }
 }
