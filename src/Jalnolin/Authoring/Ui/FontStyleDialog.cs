@@ -138,13 +138,12 @@ namespace Jalnolin.Authoring.Ui
             this.onDefaultClicked = onDefaultClicked;
             this.onCancelClicked = onCancelClicked;
 
-            // Despite their names these calls always open the popups, rebinding each to the
-            // current style.
-            toggleCharacterSpacingPopup();
-            toggleLineSpacingPopup();
-            toggleFaceSoftnessPopup();
-            toggleOutlineOptionsPopup();
-            toggleShadowOptionsPopup();
+            // These calls open the popups, rebinding each to the current style.
+            openCharacterSpacingPopup();
+            openLineSpacingPopup();
+            openFaceSoftnessPopup();
+            openOutlineOptionsPopup();
+            openShadowOptionsPopup();
 
             gameObject.SetActive(true);
         }
@@ -219,8 +218,8 @@ namespace Jalnolin.Authoring.Ui
         }
         #endregion
 
-        #region Toggle popups
-        private void toggleShadowOptionsPopup()
+        #region Open popups
+        private void openShadowOptionsPopup()
         {
             shadowOptionsPopup.OnColorChanged = onShadowColorChanged;
             shadowOptionsPopup.OnSoftnessChanged = onShadowSoftnessChanged;
@@ -246,7 +245,7 @@ namespace Jalnolin.Authoring.Ui
             updatePreview();
         }
 
-        private void toggleOutlineOptionsPopup()
+        private void openOutlineOptionsPopup()
         {
             outlineOptionsPopup.OnColorChanged = onOutlineColorChanged;
             outlineOptionsPopup.OnThicknessChanged = onOutlineThicknessChanged;
@@ -265,7 +264,7 @@ namespace Jalnolin.Authoring.Ui
             updatePreview();
         }
 
-        private void toggleFaceSoftnessPopup()
+        private void openFaceSoftnessPopup()
         {
             // No commit callback is passed; values are written on every slider move and kept only
             // if OK is pressed.
@@ -277,7 +276,7 @@ namespace Jalnolin.Authoring.Ui
                 }, "error_parsing_face_softness");
         }
 
-        private void toggleCharacterSpacingPopup()
+        private void openCharacterSpacingPopup()
         {
             characterSpacingPopup.Open(currentStyle.CharacterSpacing, Config.MinCharacterSpacing, Config.MaxCharacterSpacing, null,
                 spacing =>
@@ -287,7 +286,7 @@ namespace Jalnolin.Authoring.Ui
                 }, "error_parsing_character_spacing");
         }
 
-        private void toggleLineSpacingPopup()
+        private void openLineSpacingPopup()
         {
             lineSpacingPopup.Open(currentStyle.LineSpacing, Config.MinLineSpacing, Config.MaxLineSpacing, null,
                 spacing =>
