@@ -236,7 +236,7 @@ namespace Jalnolin.Authoring.Ui
                 element.OnDrag += (previousPosition, newPosition) => { onElementDrag(element, previousPosition, newPosition); };
                 element.OnEndDrag += (startPosition, endPosition) => { onElementEndDrag(element, startPosition, endPosition); };
                 element.OnResizeEnded += (oldSize, oldPosition) => { onElementResizeEnded(element, oldSize, oldPosition); };
-                element.OnRotate += (newRotation) => { onElementRotate(element, newRotation); };
+                element.OnRotate += (oldRotation) => { onElementRotate(element, oldRotation); };
             }
             elements.Add(element);
             refreshElementOrder();
