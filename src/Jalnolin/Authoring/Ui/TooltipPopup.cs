@@ -55,7 +55,7 @@ namespace Jalnolin.Authoring.Ui
         {
             // ParentRect must be set before the first Update. The out value is local to
             // ParentRect, with its origin at that rect's pivot.
-            var relativePos = RectTransformUtility.ScreenPointToLocalPointInRectangle(ParentRect, Input.mousePosition, Camera.main, out Vector2 mouseInWorldSpace);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(ParentRect, Input.mousePosition, Camera.main, out Vector2 mouseInWorldSpace);
 
             if (reset)
             {
