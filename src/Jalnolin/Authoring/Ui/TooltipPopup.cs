@@ -55,25 +55,25 @@ namespace Jalnolin.Authoring.Ui
         {
             // ParentRect must be set before the first Update. The out value is local to
             // ParentRect, with its origin at that rect's pivot.
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(ParentRect, Input.mousePosition, Camera.main, out Vector2 mouseInWorldSpace);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(ParentRect, Input.mousePosition, Camera.main, out Vector2 localMousePosition);
 
             if (reset)
             {
                 // Pivot corner follows the mouse's side of the parent's origin. For example, a
                 // mouse at (-120, 40) gives pivot (0, 1), so the popup hangs down and to the
                 // right.
-                var pivot = new Vector2(mouseInWorldSpace.x < 0 ? 0 : 1, mouseInWorldSpace.y < 0 ? 0 : 1 );
+                var pivot = new Vector2(localMousePosition.x < 0 ? 0 : 1, localMousePosition.y < 0 ? 0 : 1 );
                 rectTransform.SetPivot(pivot);
                 rectTransform.anchorMin = pivot;
                 rectTransform.anchorMax = pivot;
                 // The offset is mirrored with the pivot. For a positionOffset of (10, 10) and the
                 // mouse at (-120, 40), the offset is (10, -10), which keeps the popup clear of the
                 // cursor on every side.
-                modifiedOffset = new Vector2(mouseInWorldSpace.x < 0 ? positionOffset.x : positionOffset.x * -1, mouseInWorldSpace.y < 0 ? positionOffset.y : positionOffset.y * -1);
+                modifiedOffset = new Vector2(localMousePosition.x < 0 ? positionOffset.x : positionOffset.x * -1, localMousePosition.y < 0 ? positionOffset.y : positionOffset.y * -1);
                 reset = false;
             }
 
-            rectTransform.localPosition = mouseInWorldSpace + modifiedOffset;
+            rectTransform.localPosition = localMousePosition + modifiedOffset;
         }
         #endregion
 
