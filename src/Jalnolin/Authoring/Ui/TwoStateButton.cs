@@ -62,7 +62,7 @@ namespace Jalnolin.Authoring.Ui
         /// <summary>
         /// The current state of the button.
         /// </summary>
-        private States currentState = 0;
+        private States currentState = States.First;
         #endregion
 
         #region Internal Methods
