@@ -391,8 +391,7 @@ namespace Jalnolin.Authoring.Ui
         /// </summary>
         public void onMessageReceived(int messageType, Framework.Page payload1, Framework.Elements.Element payload2)
         {
-            Events message = (Events)messageType;
-            switch (message)
+            switch ((Events)messageType)
             {
                 case Events.ElementDeleted:
                     gameObject.SetActive(false);

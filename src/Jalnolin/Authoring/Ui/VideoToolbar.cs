@@ -390,8 +390,7 @@ namespace Jalnolin.Authoring.Ui
         public void onMessageReceived(int messageType, Framework.Page payload1, Framework.Elements.Element payload2)
         {
             // Only ElementDeleted is handled. Other message types are ignored.
-            var type = (Events)messageType;
-            switch (type)
+            switch ((Events)messageType)
             {
                 case Events.ElementDeleted:
                     gameObject.SetActive(false);
