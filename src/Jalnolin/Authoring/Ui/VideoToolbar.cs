@@ -347,9 +347,8 @@ namespace Jalnolin.Authoring.Ui
         private void changeHeight(string newHeight)
         {
             float newValue = 0;
-            var result = float.TryParse(newHeight, out newValue);
 
-            if (!result)
+            if (!float.TryParse(newHeight, out newValue))
             {
                 this.ShowErrorDialog("error_parsing_video_height");
                 return;
@@ -368,9 +367,8 @@ namespace Jalnolin.Authoring.Ui
         private void changeWidth(string newWidth)
         {
             float newValue = 0;
-            var result = float.TryParse(newWidth, out newValue);
 
-            if(!result)
+            if(!float.TryParse(newWidth, out newValue))
             {
                 this.ShowErrorDialog("error_parsing_video_width");
                 return;
