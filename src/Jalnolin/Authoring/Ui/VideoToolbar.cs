@@ -347,9 +347,8 @@ namespace Jalnolin.Authoring.Ui
         private void changeHeight(string newHeight)
         {
             float newValue = 0;
-            var result = float.TryParse(newHeight, out newValue);
 
-            if (!result)
+            if (!float.TryParse(newHeight, out newValue))
             {
                 this.ShowErrorDialog("error_parsing_video_height");
                 return;
@@ -368,9 +367,8 @@ namespace Jalnolin.Authoring.Ui
         private void changeWidth(string newWidth)
         {
             float newValue = 0;
-            var result = float.TryParse(newWidth, out newValue);
 
-            if(!result)
+            if(!float.TryParse(newWidth, out newValue))
             {
                 this.ShowErrorDialog("error_parsing_video_width");
                 return;
@@ -390,8 +388,7 @@ namespace Jalnolin.Authoring.Ui
         public void onMessageReceived(int messageType, Framework.Page payload1, Framework.Elements.Element payload2)
         {
             // Only ElementDeleted is handled. Other message types are ignored.
-            var type = (Events)messageType;
-            switch (type)
+            switch ((Events)messageType)
             {
                 case Events.ElementDeleted:
                     gameObject.SetActive(false);
