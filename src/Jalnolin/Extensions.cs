@@ -181,13 +181,13 @@ namespace Jalnolin
 
 		public static Vector2 RotateAroundPoint(this Vector2 vector2, Vector2 point, float angle)
 		{
-			Vector2 q = vector2 - point;
+			Vector2 offset = vector2 - point;
 			// Degrees to radians. Positive angles rotate counter-clockwise, so (1,0) turned 90
 			// degrees around the origin gives (0,1).
-			float num = angle * 0.0174532924f;
-			float num2 = Mathf.Sin(num);
-			float num3 = Mathf.Cos(num);
-			return point + new Vector2(q.x * num3 - q.y * num2, q.y * num3 + q.x * num2);
+			float radians = angle * Mathf.Deg2Rad;
+			float sin = Mathf.Sin(radians);
+			float cos = Mathf.Cos(radians);
+			return point + new Vector2(offset.x * cos - offset.y * sin, offset.y * cos + offset.x * sin);
 		}
 
 		public static bool InRange<T>(this IList<T> list, int index)
