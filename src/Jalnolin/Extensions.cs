@@ -224,12 +224,12 @@ namespace Jalnolin
 		{
 			// Covers the whole texture, not the source sprite's rect, and pivots at the
 			// bottom-left, unlike ToSprite's centre pivot.
-			var sprite2 = Sprite.Create(sprite.texture, new Rect(0, 0, sprite.texture.width, sprite.texture.height), Vector2.zero);
+			var copy = Sprite.Create(sprite.texture, new Rect(0, 0, sprite.texture.width, sprite.texture.height), Vector2.zero);
 			if (name != null)
 			{
-				sprite2.name = name;
+				copy.name = name;
 			}
-			return sprite2;
+			return copy;
 		}
 
 		public static string ToHex(this Color32 color)
