@@ -14,9 +14,9 @@ namespace Jalnolin {
 		public static Vector3 GetAbsolutePointerPosition ( this PointerEventData eventData ) {
 			if(eventData.pointerEnter != null) {
 				RectTransform targetTransform = (RectTransform)eventData.pointerEnter.transform;
-				Vector3 localPos;
-				if (RectTransformUtility.ScreenPointToWorldPointInRectangle( targetTransform, eventData.position, eventData.pressEventCamera, out localPos )) {
-					return localPos;
+				Vector3 worldPos;
+				if (RectTransformUtility.ScreenPointToWorldPointInRectangle( targetTransform, eventData.position, eventData.pressEventCamera, out worldPos )) {
+					return worldPos;
 				}else {
 					return eventData.pointerEnter.transform.position;
 				}
