@@ -180,11 +180,10 @@ namespace Jalnolin.Common
               assetId,
               (texture) =>
               {
-                  var t = texture as Texture;
                   // Assumes AssetData already holds this id; a missing key throws inside the
                   // callback.
-                  t.name = AssetData[assetId].Name;
-                  cacheSpriteThumb(assetId, t.ToSprite());
+                  texture.name = AssetData[assetId].Name;
+                  cacheSpriteThumb(assetId, texture.ToSprite());
                   // Progress is shown one-based, so the first thumbnail reads as 1 of TotalAssets.
                   this.Post(Events.ShowLoadingScreen, "loading_thumbs", (AssetCounter + 1).ToString(), TotalAssets.ToString());
                   OnAssetInitialized();

@@ -147,12 +147,11 @@ namespace Jalnolin.Common
               assetId,
               (texture) =>
               {
-                  var t = texture as Texture;
                   // Unlike the error path, success tolerates a missing AssetData entry and keeps
                   // the texture's own name.
                   if (AssetData.ContainsKey(assetId))
-                      t.name = AssetData[assetId].Name;
-                  cacheSpriteThumb(assetId, t.ToSprite());
+                      texture.name = AssetData[assetId].Name;
+                  cacheSpriteThumb(assetId, texture.ToSprite());
                   this.Post(Events.ShowLoadingScreen, "loading_thumbs", (AssetCounter + 1).ToString(), TotalAssets.ToString());
                   OnAssetInitialized();
               },
