@@ -89,7 +89,7 @@ namespace Jalnolin.Common
                 .FormData("username", username)
                 .FormData("password", password);
 
-            addSecurityHeaders(ref builder);
+            addClientCredentials(ref builder);
 
 
             instance.restUtil.Send(builder,
@@ -123,7 +123,7 @@ namespace Jalnolin.Common
                 .FormData("grant_type", "refresh_token")
                 .FormData("refresh_token", instance.refreshToken);
 
-            addSecurityHeaders(ref builder);
+            addClientCredentials(ref builder);
 
 
             instance.restUtil.Send(builder,
@@ -548,10 +548,10 @@ namespace Jalnolin.Common
         }
 
         /// <summary>
-        /// Despite the name, the client id and secret go into the form body, not into headers. The
-        /// method only works on builders that post form data.
+        /// The client id and secret go into the form body, not into headers, so the method only
+        /// works on builders that post form data.
         /// </summary>
-        private static void addSecurityHeaders(ref WebRequestBuilder builder)
+        private static void addClientCredentials(ref WebRequestBuilder builder)
         {
             builder
                 .FormData("client_id", Common.Config.ApiClientId)
