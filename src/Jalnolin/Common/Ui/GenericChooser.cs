@@ -24,7 +24,7 @@ namespace Jalnolin.Common.Ui {
 
 		private Func<T, string> displayDelegate;
 		private Func<T, string> displayImageDelegate;
-		private Action<T> onStatusChosen;
+		private Action<T> onEntryChosen;
 		private Action onCancelClicked;
 
 		public override void Awake () {
@@ -36,10 +36,10 @@ namespace Jalnolin.Common.Ui {
 			cancelButton.onClick.AddListener (cancelButtonClicked);
 		}
 		
-		public virtual void Open(List<T> list, Func<T, string> displayDelegate, Action<T> onStatusChosen, Action onCancelClicked = null) {
+		public virtual void Open(List<T> list, Func<T, string> displayDelegate, Action<T> onEntryChosen, Action onCancelClicked = null) {
 			// Destroys entries from a previous opening so reopening never duplicates rows.
 			clear();
-			this.onStatusChosen = onStatusChosen;
+			this.onEntryChosen = onEntryChosen;
 			this.onCancelClicked = onCancelClicked;
 			this.displayDelegate = displayDelegate;
 			foreach(T entryData in list) {
@@ -48,9 +48,9 @@ namespace Jalnolin.Common.Ui {
 			IsOpen = true;
 		}
 
-		public virtual void Open(List<T> list, Func<T, string> displayDelegate, Func<T, string> displayImageDelegate, bool entryFilterActivity, Action<T> onStatusChosen, Action onCancelClicked = null) {
+		public virtual void Open(List<T> list, Func<T, string> displayDelegate, Func<T, string> displayImageDelegate, bool entryFilterActivity, Action<T> onEntryChosen, Action onCancelClicked = null) {
 			clear();
-			this.onStatusChosen = onStatusChosen;
+			this.onEntryChosen = onEntryChosen;
 			this.onCancelClicked = onCancelClicked;
 			this.displayDelegate = displayDelegate;
 			this.displayImageDelegate = displayImageDelegate;
@@ -114,8 +114,8 @@ namespace Jalnolin.Common.Ui {
 			// OK does nothing until an entry is selected; the chooser stays open.
 			if (selectedEntry != null) {
 				IsOpen = false;
-				if (onStatusChosen != null) {
-					onStatusChosen(selectedEntry.Data);
+				if (onEntryChosen != null) {
+					onEntryChosen(selectedEntry.Data);
 				}
 			}
 		}

@@ -33,7 +33,7 @@ namespace Jalnolin.Common.Ui
         private GenericChooserEntry<T> selectedEntry;
         private Func<T, string> displayDelegate;
 
-        private Action<T> onStatusChosen;
+        private Action<T> onEntryChosen;
         private Action onCancelClicked;
 
         public void Awake()
@@ -46,11 +46,11 @@ namespace Jalnolin.Common.Ui
         /// Entries from a previous opening are destroyed first, but the earlier selection reference
         /// is not cleared.
         /// </summary>
-        public virtual void Open(List<T> list, Func<T, string> displayDelegate, Action<T> onStatusChosen, Action onCancelClicked = null)
+        public virtual void Open(List<T> list, Func<T, string> displayDelegate, Action<T> onEntryChosen, Action onCancelClicked = null)
         {
             clear();
 
-            this.onStatusChosen = onStatusChosen;
+            this.onEntryChosen = onEntryChosen;
             this.onCancelClicked = onCancelClicked;
             this.displayDelegate = displayDelegate;
 
@@ -117,9 +117,9 @@ namespace Jalnolin.Common.Ui
             {
                 Hide();
 
-                if (onStatusChosen != null)
+                if (onEntryChosen != null)
                 {
-                    onStatusChosen(selectedEntry.Data);
+                    onEntryChosen(selectedEntry.Data);
                 }
             }
         }
