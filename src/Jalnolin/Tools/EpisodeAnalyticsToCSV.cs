@@ -25,7 +25,7 @@ namespace Jalnolin.Tools
         private int m_ProjectsCounter = -1;
         private int m_EpisodesCounter = -1;
         private int m_DataEntriesCounter = 0;
-        private int m_CSCCounter = 0;
+        private int m_CSVCounter = 0;
 
         [ContextMenu("Create CSV")]
         private void GetProjects()
@@ -144,10 +144,10 @@ namespace Jalnolin.Tools
             // Writes under "CSV Analytics" in the Assets folder, which must already exist or
             // WriteAllText throws. The index goes up after every save, so repeated runs on one
             // component write new files instead of overwriting.
-            string csvFilePath = System.IO.Path.Combine(Application.dataPath, string.Format("CSV Analytics/EpisodeAnalytics_{0}.csv", m_CSCCounter));
+            string csvFilePath = System.IO.Path.Combine(Application.dataPath, string.Format("CSV Analytics/EpisodeAnalytics_{0}.csv", m_CSVCounter));
             System.IO.File.WriteAllText(csvFilePath, m_CSVStringBuilder.ToString());
             Debug.LogFormat("Analytics saved: {0}", csvFilePath);
-            m_CSCCounter++;
+            m_CSVCounter++;
         }
 
         private void ShowError(LanneTra.Utils.RestUtil.RestCallError error)
