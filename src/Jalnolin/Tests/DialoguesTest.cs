@@ -5,7 +5,7 @@ namespace Jalnolin.Tests
 {
 	public class DialoguesTest : MonoBehaviour
 	{
-		private int i;
+		private int errorCount;
 
 		private void Awake()
 		{
@@ -17,8 +17,8 @@ namespace Jalnolin.Tests
 		private void ShowError()
 		{
 			// Each dialog gets a distinct message: 1, 2, 3, and so on.
-			i++;
-			this.ShowErrorDialog (i.ToString());
+			errorCount++;
+			this.ShowErrorDialog (errorCount.ToString());
 		}
 	}
 }
