@@ -87,11 +87,11 @@ namespace Jalnolin.Common
                 }
                 // The array order is images, GIFs, sounds, videos, matching the order gatherAssets
                 // returns.
-                List<int>[] array = gatherAssets(book);
-                ImageLibrary.Instance.AddAssets(episode.Id, array[0]);
-                GifLibrary.Instance.AddAssets(episode.Id, array[1]);
-                AudioLibrary.Instance.AddAssets(episode.Id, array[2]);
-                VideoLibrary.Instance.AddAssets(episode.Id, array[3]);
+                List<int>[] assetIds = gatherAssets(book);
+                ImageLibrary.Instance.AddAssets(episode.Id, assetIds[0]);
+                GifLibrary.Instance.AddAssets(episode.Id, assetIds[1]);
+                AudioLibrary.Instance.AddAssets(episode.Id, assetIds[2]);
+                VideoLibrary.Instance.AddAssets(episode.Id, assetIds[3]);
                 books[projectData.Episodes.IndexOf(item)] = book;
             }, delegate (RestCallError error)
             {
