@@ -81,12 +81,12 @@ namespace Jalnolin.Common.Ui
             IsOpen = true;
         }
 
-        private void spawnEntry(string text)
+        private void spawnEntry(string path)
         {
             // Activated briefly so the spawned copy starts active, then deactivated again.
             entryPrefab.SetActive(true);
             LoadDialogEntry entry = entryPrefab.Spawn<LoadDialogEntry>(entryContainer, false);
-            entry.Path = text;
+            entry.Path = path;
             entry.OnSelect += entrySelected;
             entries.Add(entry);
             entryPrefab.SetActive(false);
