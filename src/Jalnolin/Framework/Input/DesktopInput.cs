@@ -151,7 +151,7 @@ namespace Jalnolin.Framework.Input {
 		/// <summary>
 		/// Drag starts by time held (startDragThreshold seconds), not by distance moved.
 		/// </summary>
-		private void checkMouseButton(int button, ref float startTime, ref bool dragBoolean, ref Vector3 oldMousePosition, Action<Vector2> clickCallback) {
+		private void checkMouseButton(int button, ref float startTime, ref bool isButtonDragging, ref Vector3 oldMousePosition, Action<Vector2> clickCallback) {
 			if (UnityEngine.Input.GetMouseButtonDown(button)) {
 				startTime = Time.time;
 				oldMousePosition = mousePosition;
@@ -159,14 +159,14 @@ namespace Jalnolin.Framework.Input {
 					onMouseDown(mousePosition);
 				}
 			} else if (UnityEngine.Input.GetMouseButton(button)) {
-				dragBoolean = startTime + startDragThreshold < Time.time;
-				if (dragBoolean && onMouseDrag != null) {
+				isButtonDragging = startTime + startDragThreshold < Time.time;
+				if (isButtonDragging && onMouseDrag != null) {
 					// Delta is previous minus current: moving from x=100 to x=110 reports -10.
 					onMouseDrag(new Vector2(oldMousePosition.x - mousePosition.x, oldMousePosition.y - mousePosition.y));
 				}
 				oldMousePosition = mousePosition;
 			} else if (UnityEngine.Input.GetMouseButtonUp(button)) {
-				if (!dragBoolean) {
+				if (!isButtonDragging) {
 					// oldMousePosition holds the last held frame's position, so a click needs no
 					// movement in the final frame; otherwise it counts as a swipe.
 					if (oldMousePosition == mousePosition && clickCallback != null) {
@@ -175,7 +175,7 @@ namespace Jalnolin.Framework.Input {
 						onSwipe(oldMousePosition - mousePosition);
 					}
 				}
-				dragBoolean = false;
+				isButtonDragging = false;
 			}
 		}
 	}
