@@ -110,10 +110,10 @@ namespace Jalnolin.Player.Rendering {
         private void focusSpread(int diff) {
             currentSpreadIndex += diff;
             //unload if exists
-            int widthIndex = currentSpreadIndex - diff * 2;
+            int unloadingIndex = currentSpreadIndex - diff * 2;
             // Only the GameObject is destroyed; the list entry is not reset to null.
-            if (spreads.InRange(widthIndex) && spreads[widthIndex] != null) {
-                unloadSpread(widthIndex);
+            if (spreads.InRange(unloadingIndex) && spreads[unloadingIndex] != null) {
+                unloadSpread(unloadingIndex);
             }
             //load if not exists
             int loadingIndex = currentSpreadIndex + diff;
