@@ -53,7 +53,7 @@ namespace Jalnolin.Player {
 
         private int currentSpreadIndex;
 
-        private readonly Vector2 handlePivot = new Vector2(13, 1);
+        private readonly Vector2 interactableCursorHotspot = new Vector2(13, 1);
 
         public int CurrentSpreadIndex => currentSpreadIndex;
 
@@ -90,7 +90,7 @@ namespace Jalnolin.Player {
              Vector2 pos = Input.mousePosition;
              IInteractable obj = interactionManager.GetInteractableAtPosition(pos);
              if (obj != null && obj.CanInteract) {
-                 Cursor.SetCursor(interactableCursor, handlePivot, CursorMode.Auto);
+                 Cursor.SetCursor(interactableCursor, interactableCursorHotspot, CursorMode.Auto);
              } else {
                  Cursor.SetCursor(defaultCursor, defaultCursorHotspot, CursorMode.Auto);
              }
