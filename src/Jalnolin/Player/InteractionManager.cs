@@ -118,12 +118,12 @@ namespace Jalnolin.Player
             // about the camera x.
             float xOffsetMultiplier = pageType == Framework.Page.Types.Right ? 0 : -1;
             float xOffset = renderedSpread.PageSize.x * xOffsetMultiplier;
-            Vector2 halfSpreadSize = renderedSpread.PageSize * 0.5f;
+            Vector2 halfPageSize = renderedSpread.PageSize * 0.5f;
             // For example, a right page with width 10 and a hit at local x 0.25 gives x = 7.5, and
             // y 0 maps to the centre.
             Vector3 rayOrigin = new Vector3(
                                     Mathf.Lerp(0, renderedSpread.PageSize.x, Mathf.InverseLerp(-0.5f, 0.5f, localHitPoint.x)) + xOffset,
-                                    Mathf.Lerp(halfSpreadSize.y * (-1), halfSpreadSize.y, localHitPoint.y + 0.5f),
+                                    Mathf.Lerp(halfPageSize.y * (-1), halfPageSize.y, localHitPoint.y + 0.5f),
                                     RAYCAST_Z_FIX);
             // Z is offset by -20 from the camera so the ray starts in front of all rendered
             // elements.
