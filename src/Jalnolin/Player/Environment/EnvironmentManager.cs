@@ -113,7 +113,7 @@ namespace Jalnolin.Player.Environment
         /// <summary>
         /// Has no caller in this class.
         /// </summary>
-        private void setPreviewEnvironmanetImageObject(string description)
+        private void setPreviewEnvironmentImageObject(string description)
         {
             if (!episodeEnvironmentDictionary.ContainsKey(description.ToUpper())) { return; }
             if (currentPreviewImageObject != null) { currentPreviewImageObject.SetActive(false); }
