@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Jalnolin.Common;
 using Jalnolin.Framework;
 using UnityEngine;
-using AnimationClip = Jalnolin.Common.AnimationManager.AnimationData;
 using Keyframe = Jalnolin.Framework.Keyframe;
 
 namespace Jalnolin.Player.Rendering {
@@ -80,7 +79,7 @@ namespace Jalnolin.Player.Rendering {
             //access current keyframe range
             var to = keyframes[frameIndex];
             //play and set current animation id
-            animationName = AnimationManager.Instance.AnimateElement(element.gameObject, new AnimationClip{
+            animationName = AnimationManager.Instance.AnimateElement(element.gameObject, new AnimationManager.AnimationData{
                 Position = new AnimationManager.Vector3Range {
                     From = (Vector3) from.Position,
                     To = (Vector3) to.Position
