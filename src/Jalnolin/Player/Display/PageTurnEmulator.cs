@@ -54,27 +54,24 @@ namespace Jalnolin.Player.Display
 
         private void turnPage(PageDirections orientation)
         {
+            // Only one turn at a time; the flag is cleared only by the animation-end events,
+            // so a missing event blocks all further turns.
+            if (IsPageTurning)
             {
+                return;
+            }
+            IsPageTurning = true;
 
-                // Only one turn at a time; the flag is cleared only by the animation-end events,
-                // so a missing event blocks all further turns.
-                if (IsPageTurning)
-                {
-                    return;
-                }
-                IsPageTurning = true;
+            this.Post(Events.TurnThePage, orientation);
 
-                this.Post(Events.TurnThePage, orientation);
-
-                switch (orientation)
-                {
-                    case PageDirections.Next:
-                        animator.SetTrigger(NEXT_PAGE_TURN_TRIGGER);
-                        break;
-                    case PageDirections.Previous:
-                        animator.SetTrigger(PREVIOUS_PAGE_TURN_TRIGGER);
-                        break;
-                }
+            switch (orientation)
+            {
+                case PageDirections.Next:
+                    animator.SetTrigger(NEXT_PAGE_TURN_TRIGGER);
+                    break;
+                case PageDirections.Previous:
+                    animator.SetTrigger(PREVIOUS_PAGE_TURN_TRIGGER);
+                    break;
             }
         }
 
