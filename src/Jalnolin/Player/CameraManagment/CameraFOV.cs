@@ -19,7 +19,7 @@ namespace Jalnolin.Player.CameraManagment
 
         private void Update()
         {
-            m_camera.fieldOfView = Config.PlayerCameraFovAParam + Config.PlayerCameraFovBParam * ((float)Screen.width / (float)Screen.height);
+            m_camera.fieldOfView = Config.PlayerCameraFovAParam + Config.PlayerCameraFovBParam * ((float)Screen.width / Screen.height);
         }
     }
 }
