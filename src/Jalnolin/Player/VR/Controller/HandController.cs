@@ -232,7 +232,6 @@ namespace Jalnolin.Player.VR.Controller
 				{
 					Debug.Log("Hitting UI");
 
-					Vector3 localHit = hit.transform.InverseTransformDirection(hit.point);
 					Collider coll = hit.collider;
 					if (coll != null)
 					{
