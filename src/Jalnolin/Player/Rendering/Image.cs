@@ -63,7 +63,7 @@ namespace Jalnolin.Player.Rendering {
             // Reuses a GifAnimator already on the object, so repeated updates do not add more of
             // them.
             var script = GetComponent<GifAnimator>() ?? gameObject.AddComponent<GifAnimator>();
-            var data = GifLibrary.Instance.GetAsset(this.data.Id, (gifData) => {
+            var cachedGif = GifLibrary.Instance.GetAsset(this.data.Id, (gifData) => {
                     //null checking for async operation
                     if (script != null) {
                         script.Animate(gifData);
@@ -71,8 +71,8 @@ namespace Jalnolin.Player.Rendering {
             });
             // A GIF already in the library is animated right away; otherwise the load callback
             // starts it.
-            if (data != null) {
-                script.Animate(data);
+            if (cachedGif != null) {
+                script.Animate(cachedGif);
             }
         }
     }
