@@ -44,11 +44,11 @@ public class TiltWindow : MonoBehaviour
 	{
 		Vector3 mp = Input.mousePosition;
 		float halfWidth = Screen.width * 0.5f;
-		float halfWeight = Screen.height * 0.5f;
+		float halfHeight = Screen.height * 0.5f;
 		// The mouse offset from screen centre is normalised to -1..1, e.g. x at three quarters of
 		// the width gives 0.5.
 		float x = Mathf.Clamp((mp.x - halfWidth) / halfWidth, -1f, 1f);
-		float y = Mathf.Clamp((mp.y - halfWeight) / halfWeight, -1f, 1f);
+		float y = Mathf.Clamp((mp.y - halfHeight) / halfHeight, -1f, 1f);
 		// The tilt eases toward the target at rate 5 per second. With range (5, 3), a corner
 		// position tilts up to 5° about y and 3° about x.
 		mRot = Vector2.Lerp(mRot, new Vector2(x, y), Time.deltaTime * 5f);
