@@ -14,14 +14,14 @@ public class Vector3Converter : AJsonCustomConverter<Vector3>
 
     public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
     {
-        Vector3 color = (Vector3)value;
+        Vector3 vector = (Vector3)value;
         writer.WriteStartObject();
         writer.WritePropertyName(X_KEY);
-        serializer.Serialize(writer, color.x);
+        serializer.Serialize(writer, vector.x);
         writer.WritePropertyName(Y_KEY);
-        serializer.Serialize(writer, color.y);
+        serializer.Serialize(writer, vector.y);
         writer.WritePropertyName(Z_KEY);
-        serializer.Serialize(writer, color.z);
+        serializer.Serialize(writer, vector.z);
         writer.WriteEndObject();
     }
     protected override Vector3 Create(Type objectType, JObject jObject)
