@@ -120,10 +120,8 @@ namespace SpellChecker
 			}
 			yield return monoBehaviour.StartCoroutine(DirectoriesAndFilesUtil.ParseFileLineByLine(DirectoriesAndFilesUtil.CreatePersistentFile("Languages", filename + ".txt", dictionaryFile.text), (line) =>
 			{
-				var item = line;
-
 				// We tolerate comments and words with comments (Such as there's...)
-				string word = item.Trim().Split('/')[0].ToLower();
+				string word = line.Trim().Split('/')[0].ToLower();
 				word = word.Split(' ')[0];
 
 				if (_dictionary.ContainsKey(word))
