@@ -159,8 +159,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
         public void LookAt(Transform target)
         {
             rotation = Quaternion.LookRotation(target.position - position, Vector3.up);
