@@ -144,6 +144,11 @@ namespace Jalnolin.Tests
             host.Input("type BookAuth/UI/ColorPickerWindow/colorPicker/hexField #00FF00");
             host.Input("click BookAuth/UI/ColorPickerWindow/okButton");
             Assert.Equal(new Color(0f, 1f, 0f, 1f), selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().OutlineColor);
+            // Each offset slider commits with the other axis kept.
+            host.Input("click BookAuth/Toolbar/TextToolbar/shadowOptionsToggle");
+            host.Input("type BookAuth/Toolbar/TextToolbar/shadowOptionsPopup/xOffsetSlider/textInput 0.5");
+            host.Input("type BookAuth/Toolbar/TextToolbar/shadowOptionsPopup/yOffsetSlider/textInput 0.3");
+            Assert.Equal(new Vector2(0.5f, 0.3f), selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Text>().ShadowOffset);
 
             // The text colour: OK is undone; opened again, the picker starts on the confirmed
             // colour, and closing it or choosing another element rolls the preview back.
@@ -172,6 +177,12 @@ namespace Jalnolin.Tests
             Assert.Equal(Framework.Elements.Image.FlipTypes.Vertical, imageData.Flip);
             Undo();
             Assert.Equal((Framework.Elements.Image.FlipTypes)0, imageData.Flip);
+            // A value typed into a popup is undone back to the one committed before it.
+            float rotation = imageData.Rotation;
+            host.Input("click BookAuth/Toolbar/ImageToolbar/rotateToggle");
+            host.Input("type BookAuth/Toolbar/ImageToolbar/rotationPopup/floatSlider/textInput 45");
+            Undo();
+            Assert.Equal(rotation, imageData.Rotation);
 
             host.Menu("Create", "createVideoButton");
             Wait(() => Shown("BookAuth/UI/VideoSelector/container/thumbnailPrefab(Clone)"));
@@ -183,6 +194,11 @@ namespace Jalnolin.Tests
             Assert.True(TestHost.Open("Persistent/ErrorDialog"));
             host.Input("click Persistent/ErrorDialog/cancelButton");
             Assert.True(selected.Graphic.GetComponent<Jalnolin.Authoring.Ui.Video>().IsLoop);
+            float volume = video.Volume;
+            host.Input("click BookAuth/Toolbar/VideoToolbar/volumePopupToggle");
+            host.Input("type BookAuth/Toolbar/VideoToolbar/volumeChooser/floatSlider/textInput 0.5");
+            Undo();
+            Assert.Equal(volume, video.Volume);
             host.Input("click BookAuth/Toolbar/VideoToolbar/autoplayToggle");
             Assert.True(video.Autoplay);
             Undo();

@@ -3,8 +3,8 @@ using Jalnolin.Authoring.Ui;
 namespace Jalnolin.Authoring.Actions
 {
     /// <summary>
-    /// Undoable playback speed change; construct before applying it so the current speed becomes
-    /// the undo value.
+    /// Undoable playback speed change; construct after applying it so the current speed becomes
+    /// the redo value.
     /// </summary>
     public class VideoPlaybackSpeedAction : AVideoAction
     {
@@ -12,11 +12,11 @@ namespace Jalnolin.Authoring.Actions
         private float oldValue;
 
         /// <summary>
-        /// Construct before Redo, since oldValue is read from the current playback speed here.
+        /// Construct after the change, since newValue is read from the current playback speed here.
         /// </summary>
-        public VideoPlaybackSpeedAction(Element element, float newValue) : base(element) {
-            this.newValue = newValue;
-            this.oldValue = video.PlaybackSpeed;
+        public VideoPlaybackSpeedAction(Element element, float oldValue) : base(element) {
+            this.oldValue = oldValue;
+            this.newValue = video.PlaybackSpeed;
         }
         public override void Redo() {
             video.PlaybackSpeed = newValue;

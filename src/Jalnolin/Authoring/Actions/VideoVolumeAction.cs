@@ -3,7 +3,7 @@ using Jalnolin.Authoring.Ui;
 namespace Jalnolin.Authoring.Actions
 {
     /// <summary>
-    /// Undoable volume change; construct before applying it so the current volume becomes the undo
+    /// Undoable volume change; construct after applying it so the current volume becomes the redo
     /// value.
     /// </summary>
     public class VideoVolumeAction : AVideoAction
@@ -12,11 +12,11 @@ namespace Jalnolin.Authoring.Actions
         private float oldValue;
 
         /// <summary>
-        /// Construct before Redo, since the current volume is read here as the undo value.
+        /// Construct after the change, since the current volume is read here as the redo value.
         /// </summary>
-        public VideoVolumeAction(Element element, float newValue) : base(element) {
-            this.newValue = newValue;
-            this.oldValue = video.Volume;
+        public VideoVolumeAction(Element element, float oldValue) : base(element) {
+            this.oldValue = oldValue;
+            this.newValue = video.Volume;
         }
         public override void Redo() {
             video.Volume = newValue;

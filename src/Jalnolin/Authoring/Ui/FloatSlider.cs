@@ -77,15 +77,16 @@ namespace Jalnolin.Authoring.Ui
         }
 
         /// <summary>
-        /// Commits the shown value: it becomes the fallback for bad text input and is passed to
-        /// onPropertyChanged.
+        /// Commits the shown value: it becomes the fallback for bad text input, and the value
+        /// committed before it is passed to onPropertyChanged.
         /// </summary>
         public void RegisterPropertyChange()
         {
+            float previousValue = oldValue;
             oldValue = newValue;
             if (onPropertyChanged != null)
             {
-                onPropertyChanged(oldValue);
+                onPropertyChanged(previousValue);
             }
         }
 

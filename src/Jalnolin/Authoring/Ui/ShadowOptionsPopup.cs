@@ -109,7 +109,6 @@ namespace Jalnolin.Authoring.Ui
                 Config.MaxShadowOffset,
                 value =>
                 {
-                    changeOffsetX(value);
                     onOffsetSelected();
                 },
                 value =>
@@ -124,7 +123,6 @@ namespace Jalnolin.Authoring.Ui
                 Config.MaxShadowOffset,
                 value =>
                 {
-                    changeOffsetY(value);
                     onOffsetSelected();
                 },
                 value =>
